@@ -1,0 +1,689 @@
+namespace MelriVik.UtileriasDevExpress
+{
+    partial class DramelinReportTemplateTicket58mmInvSelectivo
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DramelinReportTemplateTicket58mmInvSelectivo));
+            this.MargenSuperior = new DevExpress.XtraReports.UI.TopMarginBand();
+            this.MargenInferior = new DevExpress.XtraReports.UI.BottomMarginBand();
+            this.Detalle = new DevExpress.XtraReports.UI.DetailBand();
+            this.EncabezadoReporte = new DevExpress.XtraReports.UI.ReportHeaderBand();
+            this.xrLabel1 = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblAlmacen = new DevExpress.XtraReports.UI.XRLabel();
+            this.xrLine1 = new DevExpress.XtraReports.UI.XRLine();
+            this.xrPictureBox1 = new DevExpress.XtraReports.UI.XRPictureBox();
+            this.lblFechaHora = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTDocto = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblSerieFolio = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTRFC = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblRFC = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblEmpresa = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTEmpresa = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblRazonSocial = new DevExpress.XtraReports.UI.XRLabel();
+            this.xrLine4 = new DevExpress.XtraReports.UI.XRLine();
+            this.PageFooter = new DevExpress.XtraReports.UI.PageFooterBand();
+            this.lblObservaciones = new DevExpress.XtraReports.UI.XRLabel();
+            this.xrLabel2 = new DevExpress.XtraReports.UI.XRLabel();
+            this.pnlSelectivosTotales = new DevExpress.XtraReports.UI.XRPanel();
+            this.lblTTotalImporteSobrante = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTTotalSobrante = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTTotalImpFaltante = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTTotalFaltante = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTotalSobrante = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTotalImporteSobrante = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTotalImpFaltante = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTotalFaltante = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTotalImporteDiferencia = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTotalDiferencia = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTTotalDiferencia = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTTotalImporteDiferencia = new DevExpress.XtraReports.UI.XRLabel();
+            this.Selectivos = new DevExpress.XtraReports.UI.DetailReportBand();
+            this.DetallesSelectivos = new DevExpress.XtraReports.UI.DetailBand();
+            this.lblTimporteDiferencias = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTCDiferencias = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblTTeorico = new DevExpress.XtraReports.UI.XRLabel();
+            this.xrLabel3 = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblCantidadDiferencia = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblImporteDiferencia = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblCantidadTeorica = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblCantidadFisica = new DevExpress.XtraReports.UI.XRLabel();
+            this.lblProducto = new DevExpress.XtraReports.UI.XRLabel();
+            ((System.ComponentModel.ISupportInitialize)(this)).BeginInit();
+            // 
+            // MargenSuperior
+            // 
+            this.MargenSuperior.Dpi = 254F;
+            this.MargenSuperior.HeightF = 0F;
+            this.MargenSuperior.Name = "MargenSuperior";
+            // 
+            // MargenInferior
+            // 
+            this.MargenInferior.Dpi = 254F;
+            this.MargenInferior.HeightF = 0F;
+            this.MargenInferior.Name = "MargenInferior";
+            // 
+            // Detalle
+            // 
+            this.Detalle.Dpi = 254F;
+            this.Detalle.Expanded = false;
+            this.Detalle.HeightF = 26.52301F;
+            this.Detalle.HierarchyPrintOptions.Indent = 50.8F;
+            this.Detalle.Name = "Detalle";
+            // 
+            // EncabezadoReporte
+            // 
+            this.EncabezadoReporte.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] {
+            this.xrLabel1,
+            this.lblAlmacen,
+            this.xrLine1,
+            this.xrPictureBox1,
+            this.lblFechaHora,
+            this.lblTDocto,
+            this.lblSerieFolio,
+            this.lblTRFC,
+            this.lblRFC,
+            this.lblEmpresa,
+            this.lblTEmpresa,
+            this.lblRazonSocial});
+            this.EncabezadoReporte.Dpi = 254F;
+            this.EncabezadoReporte.HeightF = 533.3401F;
+            this.EncabezadoReporte.Name = "EncabezadoReporte";
+            // 
+            // xrLabel1
+            // 
+            this.xrLabel1.Dpi = 254F;
+            this.xrLabel1.Font = new System.Drawing.Font("Arial", 6.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.xrLabel1.LocationFloat = new DevExpress.Utils.PointFloat(1.322937F, 280.8163F);
+            this.xrLabel1.Multiline = true;
+            this.xrLabel1.Name = "xrLabel1";
+            this.xrLabel1.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.xrLabel1.SizeF = new System.Drawing.SizeF(166.4653F, 26.52298F);
+            this.xrLabel1.StylePriority.UseFont = false;
+            this.xrLabel1.Text = "ALMACEN:";
+            // 
+            // lblAlmacen
+            // 
+            this.lblAlmacen.Dpi = 254F;
+            this.lblAlmacen.Font = new System.Drawing.Font("Arial", 6.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblAlmacen.LocationFloat = new DevExpress.Utils.PointFloat(181.5005F, 280.1533F);
+            this.lblAlmacen.Multiline = true;
+            this.lblAlmacen.Name = "lblAlmacen";
+            this.lblAlmacen.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblAlmacen.SizeF = new System.Drawing.SizeF(274.5066F, 26.52292F);
+            this.lblAlmacen.StylePriority.UseFont = false;
+            this.lblAlmacen.Text = "Serie/Folio";
+            // 
+            // xrLine1
+            // 
+            this.xrLine1.Dpi = 254F;
+            this.xrLine1.LocationFloat = new DevExpress.Utils.PointFloat(0.001130422F, 522.3159F);
+            this.xrLine1.Name = "xrLine1";
+            this.xrLine1.SizeF = new System.Drawing.SizeF(456.0106F, 11.02417F);
+            // 
+            // xrPictureBox1
+            // 
+            this.xrPictureBox1.Dpi = 254F;
+            this.xrPictureBox1.ImageSource = new DevExpress.XtraPrinting.Drawing.ImageSource("img", resources.GetString("xrPictureBox1.ImageSource"));
+            this.xrPictureBox1.LocationFloat = new DevExpress.Utils.PointFloat(0F, 12.28422F);
+            this.xrPictureBox1.Name = "xrPictureBox1";
+            this.xrPictureBox1.SizeF = new System.Drawing.SizeF(439.9998F, 105.9594F);
+            this.xrPictureBox1.Sizing = DevExpress.XtraPrinting.ImageSizeMode.ZoomImage;
+            // 
+            // lblFechaHora
+            // 
+            this.lblFechaHora.Dpi = 254F;
+            this.lblFechaHora.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblFechaHora.LocationFloat = new DevExpress.Utils.PointFloat(0.001130422F, 379.6507F);
+            this.lblFechaHora.Multiline = true;
+            this.lblFechaHora.Name = "lblFechaHora";
+            this.lblFechaHora.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblFechaHora.SizeF = new System.Drawing.SizeF(456.0106F, 26.52301F);
+            this.lblFechaHora.StylePriority.UseFont = false;
+            this.lblFechaHora.Text = "FECHAHORA";
+            // 
+            // lblTDocto
+            // 
+            this.lblTDocto.Dpi = 254F;
+            this.lblTDocto.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTDocto.LocationFloat = new DevExpress.Utils.PointFloat(0.001130422F, 329.6094F);
+            this.lblTDocto.Multiline = true;
+            this.lblTDocto.Name = "lblTDocto";
+            this.lblTDocto.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTDocto.SizeF = new System.Drawing.SizeF(167.7917F, 26.52295F);
+            this.lblTDocto.StylePriority.UseFont = false;
+            this.lblTDocto.Text = "DOCTO:";
+            // 
+            // lblSerieFolio
+            // 
+            this.lblSerieFolio.Dpi = 254F;
+            this.lblSerieFolio.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblSerieFolio.LocationFloat = new DevExpress.Utils.PointFloat(181.5051F, 329.6094F);
+            this.lblSerieFolio.Multiline = true;
+            this.lblSerieFolio.Name = "lblSerieFolio";
+            this.lblSerieFolio.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblSerieFolio.SizeF = new System.Drawing.SizeF(274.5021F, 26.52295F);
+            this.lblSerieFolio.StylePriority.UseFont = false;
+            this.lblSerieFolio.Text = "Serie/Folio";
+            // 
+            // lblTRFC
+            // 
+            this.lblTRFC.Dpi = 254F;
+            this.lblTRFC.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTRFC.LocationFloat = new DevExpress.Utils.PointFloat(0.001130422F, 229.5263F);
+            this.lblTRFC.Multiline = true;
+            this.lblTRFC.Name = "lblTRFC";
+            this.lblTRFC.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTRFC.SizeF = new System.Drawing.SizeF(167.7917F, 26.52298F);
+            this.lblTRFC.StylePriority.UseFont = false;
+            this.lblTRFC.Text = "RFC:";
+            // 
+            // lblRFC
+            // 
+            this.lblRFC.Dpi = 254F;
+            this.lblRFC.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblRFC.LocationFloat = new DevExpress.Utils.PointFloat(181.505F, 229.5263F);
+            this.lblRFC.Multiline = true;
+            this.lblRFC.Name = "lblRFC";
+            this.lblRFC.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblRFC.SizeF = new System.Drawing.SizeF(274.5065F, 26.5228F);
+            this.lblRFC.StylePriority.UseFont = false;
+            this.lblRFC.Text = "RFC";
+            // 
+            // lblEmpresa
+            // 
+            this.lblEmpresa.Dpi = 254F;
+            this.lblEmpresa.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblEmpresa.LocationFloat = new DevExpress.Utils.PointFloat(181.505F, 179.4848F);
+            this.lblEmpresa.Multiline = true;
+            this.lblEmpresa.Name = "lblEmpresa";
+            this.lblEmpresa.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblEmpresa.SizeF = new System.Drawing.SizeF(274.5065F, 26.52299F);
+            this.lblEmpresa.StylePriority.UseFont = false;
+            this.lblEmpresa.Text = "Empresa";
+            // 
+            // lblTEmpresa
+            // 
+            this.lblTEmpresa.Dpi = 254F;
+            this.lblTEmpresa.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTEmpresa.LocationFloat = new DevExpress.Utils.PointFloat(0.001130422F, 179.4848F);
+            this.lblTEmpresa.Multiline = true;
+            this.lblTEmpresa.Name = "lblTEmpresa";
+            this.lblTEmpresa.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTEmpresa.SizeF = new System.Drawing.SizeF(167.7917F, 26.52301F);
+            this.lblTEmpresa.StylePriority.UseFont = false;
+            this.lblTEmpresa.Text = "EMPRESA:";
+            // 
+            // lblRazonSocial
+            // 
+            this.lblRazonSocial.Dpi = 254F;
+            this.lblRazonSocial.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblRazonSocial.LocationFloat = new DevExpress.Utils.PointFloat(0.001130422F, 129.0309F);
+            this.lblRazonSocial.Multiline = true;
+            this.lblRazonSocial.Name = "lblRazonSocial";
+            this.lblRazonSocial.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblRazonSocial.SizeF = new System.Drawing.SizeF(456.0106F, 26.52301F);
+            this.lblRazonSocial.StylePriority.UseFont = false;
+            this.lblRazonSocial.Text = "RAZON SOCIAL";
+            // 
+            // xrLine4
+            // 
+            this.xrLine4.Dpi = 254F;
+            this.xrLine4.LocationFloat = new DevExpress.Utils.PointFloat(0F, 8.002525F);
+            this.xrLine4.Name = "xrLine4";
+            this.xrLine4.SizeF = new System.Drawing.SizeF(456.0107F, 11.02417F);
+            // 
+            // PageFooter
+            // 
+            this.PageFooter.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] {
+            this.lblObservaciones,
+            this.xrLabel2,
+            this.xrLine4,
+            this.pnlSelectivosTotales});
+            this.PageFooter.Dpi = 254F;
+            this.PageFooter.HeightF = 374.0521F;
+            this.PageFooter.Name = "PageFooter";
+            // 
+            // lblObservaciones
+            // 
+            this.lblObservaciones.Dpi = 254F;
+            this.lblObservaciones.Font = new System.Drawing.Font("Arial", 6.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lblObservaciones.LocationFloat = new DevExpress.Utils.PointFloat(1.39621F, 51.52298F);
+            this.lblObservaciones.Multiline = true;
+            this.lblObservaciones.Name = "lblObservaciones";
+            this.lblObservaciones.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblObservaciones.SizeF = new System.Drawing.SizeF(456.0104F, 107.4526F);
+            this.lblObservaciones.StylePriority.UseFont = false;
+            this.lblObservaciones.Text = "Observaciones";
+            // 
+            // xrLabel2
+            // 
+            this.xrLabel2.Dpi = 254F;
+            this.xrLabel2.Font = new System.Drawing.Font("Arial", 6.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.xrLabel2.LocationFloat = new DevExpress.Utils.PointFloat(1.39621F, 19.0267F);
+            this.xrLabel2.Multiline = true;
+            this.xrLabel2.Name = "xrLabel2";
+            this.xrLabel2.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.xrLabel2.SizeF = new System.Drawing.SizeF(456.0117F, 26.52298F);
+            this.xrLabel2.StylePriority.UseFont = false;
+            this.xrLabel2.Text = "Observaciones:";
+            // 
+            // pnlSelectivosTotales
+            // 
+            this.pnlSelectivosTotales.BorderColor = System.Drawing.Color.Transparent;
+            this.pnlSelectivosTotales.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] {
+            this.lblTTotalImporteSobrante,
+            this.lblTTotalSobrante,
+            this.lblTTotalImpFaltante,
+            this.lblTTotalFaltante,
+            this.lblTotalSobrante,
+            this.lblTotalImporteSobrante,
+            this.lblTotalImpFaltante,
+            this.lblTotalFaltante,
+            this.lblTotalImporteDiferencia,
+            this.lblTotalDiferencia,
+            this.lblTTotalDiferencia,
+            this.lblTTotalImporteDiferencia});
+            this.pnlSelectivosTotales.Dpi = 254F;
+            this.pnlSelectivosTotales.LocationFloat = new DevExpress.Utils.PointFloat(1.395813F, 158.9756F);
+            this.pnlSelectivosTotales.Name = "pnlSelectivosTotales";
+            this.pnlSelectivosTotales.SizeF = new System.Drawing.SizeF(473.6042F, 190.0765F);
+            this.pnlSelectivosTotales.StylePriority.UseBorderColor = false;
+            // 
+            // lblTTotalImporteSobrante
+            // 
+            this.lblTTotalImporteSobrante.Dpi = 254F;
+            this.lblTTotalImporteSobrante.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTTotalImporteSobrante.LocationFloat = new DevExpress.Utils.PointFloat(240.457F, 58.9845F);
+            this.lblTTotalImporteSobrante.Multiline = true;
+            this.lblTTotalImporteSobrante.Name = "lblTTotalImporteSobrante";
+            this.lblTTotalImporteSobrante.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTTotalImporteSobrante.SizeF = new System.Drawing.SizeF(215.5536F, 26.52301F);
+            this.lblTTotalImporteSobrante.StylePriority.UseFont = false;
+            this.lblTTotalImporteSobrante.StylePriority.UseTextAlignment = false;
+            this.lblTTotalImporteSobrante.Text = "Importe sobrante:";
+            this.lblTTotalImporteSobrante.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblTTotalSobrante
+            // 
+            this.lblTTotalSobrante.Dpi = 254F;
+            this.lblTTotalSobrante.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTTotalSobrante.LocationFloat = new DevExpress.Utils.PointFloat(0F, 58.9845F);
+            this.lblTTotalSobrante.Multiline = true;
+            this.lblTTotalSobrante.Name = "lblTTotalSobrante";
+            this.lblTTotalSobrante.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTTotalSobrante.SizeF = new System.Drawing.SizeF(231.2917F, 26.52301F);
+            this.lblTTotalSobrante.StylePriority.UseFont = false;
+            this.lblTTotalSobrante.StylePriority.UseTextAlignment = false;
+            this.lblTTotalSobrante.Text = "Total sobrante:";
+            this.lblTTotalSobrante.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblTTotalImpFaltante
+            // 
+            this.lblTTotalImpFaltante.Dpi = 254F;
+            this.lblTTotalImpFaltante.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTTotalImpFaltante.LocationFloat = new DevExpress.Utils.PointFloat(240.457F, 5.938538F);
+            this.lblTTotalImpFaltante.Multiline = true;
+            this.lblTTotalImpFaltante.Name = "lblTTotalImpFaltante";
+            this.lblTTotalImpFaltante.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTTotalImpFaltante.SizeF = new System.Drawing.SizeF(215.5536F, 26.52301F);
+            this.lblTTotalImpFaltante.StylePriority.UseFont = false;
+            this.lblTTotalImpFaltante.StylePriority.UseTextAlignment = false;
+            this.lblTTotalImpFaltante.Text = "Importe faltante:";
+            this.lblTTotalImpFaltante.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblTTotalFaltante
+            // 
+            this.lblTTotalFaltante.Dpi = 254F;
+            this.lblTTotalFaltante.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTTotalFaltante.LocationFloat = new DevExpress.Utils.PointFloat(1.907349E-06F, 5.938538F);
+            this.lblTTotalFaltante.Multiline = true;
+            this.lblTTotalFaltante.Name = "lblTTotalFaltante";
+            this.lblTTotalFaltante.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTTotalFaltante.SizeF = new System.Drawing.SizeF(231.2917F, 26.52301F);
+            this.lblTTotalFaltante.StylePriority.UseFont = false;
+            this.lblTTotalFaltante.StylePriority.UseTextAlignment = false;
+            this.lblTTotalFaltante.Text = "Total faltante:";
+            this.lblTTotalFaltante.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblTotalSobrante
+            // 
+            this.lblTotalSobrante.Dpi = 254F;
+            this.lblTotalSobrante.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTotalSobrante.LocationFloat = new DevExpress.Utils.PointFloat(68.07271F, 85.50755F);
+            this.lblTotalSobrante.Multiline = true;
+            this.lblTotalSobrante.Name = "lblTotalSobrante";
+            this.lblTotalSobrante.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTotalSobrante.SizeF = new System.Drawing.SizeF(163.219F, 26.52295F);
+            this.lblTotalSobrante.StylePriority.UseFont = false;
+            this.lblTotalSobrante.StylePriority.UseTextAlignment = false;
+            this.lblTotalSobrante.Text = "Cdiferencia";
+            this.lblTotalSobrante.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblTotalImporteSobrante
+            // 
+            this.lblTotalImporteSobrante.Dpi = 254F;
+            this.lblTotalImporteSobrante.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTotalImporteSobrante.LocationFloat = new DevExpress.Utils.PointFloat(297.9464F, 85.50755F);
+            this.lblTotalImporteSobrante.Multiline = true;
+            this.lblTotalImporteSobrante.Name = "lblTotalImporteSobrante";
+            this.lblTotalImporteSobrante.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTotalImporteSobrante.SizeF = new System.Drawing.SizeF(158.0596F, 26.52295F);
+            this.lblTotalImporteSobrante.StylePriority.UseFont = false;
+            this.lblTotalImporteSobrante.StylePriority.UseTextAlignment = false;
+            this.lblTotalImporteSobrante.Text = "IDiferencia";
+            this.lblTotalImporteSobrante.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblTotalImpFaltante
+            // 
+            this.lblTotalImpFaltante.Dpi = 254F;
+            this.lblTotalImpFaltante.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTotalImpFaltante.LocationFloat = new DevExpress.Utils.PointFloat(297.9464F, 32.46151F);
+            this.lblTotalImpFaltante.Multiline = true;
+            this.lblTotalImpFaltante.Name = "lblTotalImpFaltante";
+            this.lblTotalImpFaltante.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTotalImpFaltante.SizeF = new System.Drawing.SizeF(158.0642F, 26.52295F);
+            this.lblTotalImpFaltante.StylePriority.UseFont = false;
+            this.lblTotalImpFaltante.StylePriority.UseTextAlignment = false;
+            this.lblTotalImpFaltante.Text = "CTeorico";
+            this.lblTotalImpFaltante.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblTotalFaltante
+            // 
+            this.lblTotalFaltante.Dpi = 254F;
+            this.lblTotalFaltante.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTotalFaltante.LocationFloat = new DevExpress.Utils.PointFloat(68.07271F, 32.46151F);
+            this.lblTotalFaltante.Multiline = true;
+            this.lblTotalFaltante.Name = "lblTotalFaltante";
+            this.lblTotalFaltante.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTotalFaltante.SizeF = new System.Drawing.SizeF(163.219F, 26.52298F);
+            this.lblTotalFaltante.StylePriority.UseFont = false;
+            this.lblTotalFaltante.StylePriority.UseTextAlignment = false;
+            this.lblTotalFaltante.Text = "CFisico";
+            this.lblTotalFaltante.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblTotalImporteDiferencia
+            // 
+            this.lblTotalImporteDiferencia.Dpi = 254F;
+            this.lblTotalImporteDiferencia.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTotalImporteDiferencia.LocationFloat = new DevExpress.Utils.PointFloat(297.9467F, 138.5535F);
+            this.lblTotalImporteDiferencia.Multiline = true;
+            this.lblTotalImporteDiferencia.Name = "lblTotalImporteDiferencia";
+            this.lblTotalImporteDiferencia.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTotalImporteDiferencia.SizeF = new System.Drawing.SizeF(158.0596F, 26.52295F);
+            this.lblTotalImporteDiferencia.StylePriority.UseFont = false;
+            this.lblTotalImporteDiferencia.StylePriority.UseTextAlignment = false;
+            this.lblTotalImporteDiferencia.Text = "IDiferencia";
+            this.lblTotalImporteDiferencia.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblTotalDiferencia
+            // 
+            this.lblTotalDiferencia.Dpi = 254F;
+            this.lblTotalDiferencia.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTotalDiferencia.LocationFloat = new DevExpress.Utils.PointFloat(68.0729F, 138.5536F);
+            this.lblTotalDiferencia.Multiline = true;
+            this.lblTotalDiferencia.Name = "lblTotalDiferencia";
+            this.lblTotalDiferencia.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTotalDiferencia.SizeF = new System.Drawing.SizeF(163.219F, 26.52295F);
+            this.lblTotalDiferencia.StylePriority.UseFont = false;
+            this.lblTotalDiferencia.StylePriority.UseTextAlignment = false;
+            this.lblTotalDiferencia.Text = "Cdiferencia";
+            this.lblTotalDiferencia.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblTTotalDiferencia
+            // 
+            this.lblTTotalDiferencia.Dpi = 254F;
+            this.lblTTotalDiferencia.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTTotalDiferencia.LocationFloat = new DevExpress.Utils.PointFloat(0.0001926422F, 112.0305F);
+            this.lblTTotalDiferencia.Multiline = true;
+            this.lblTTotalDiferencia.Name = "lblTTotalDiferencia";
+            this.lblTTotalDiferencia.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTTotalDiferencia.SizeF = new System.Drawing.SizeF(231.2917F, 26.52301F);
+            this.lblTTotalDiferencia.StylePriority.UseFont = false;
+            this.lblTTotalDiferencia.StylePriority.UseTextAlignment = false;
+            this.lblTTotalDiferencia.Text = "Total diferencia:";
+            this.lblTTotalDiferencia.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblTTotalImporteDiferencia
+            // 
+            this.lblTTotalImporteDiferencia.Dpi = 254F;
+            this.lblTTotalImporteDiferencia.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTTotalImporteDiferencia.LocationFloat = new DevExpress.Utils.PointFloat(240.4572F, 112.0305F);
+            this.lblTTotalImporteDiferencia.Multiline = true;
+            this.lblTTotalImporteDiferencia.Name = "lblTTotalImporteDiferencia";
+            this.lblTTotalImporteDiferencia.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTTotalImporteDiferencia.SizeF = new System.Drawing.SizeF(215.5536F, 26.52301F);
+            this.lblTTotalImporteDiferencia.StylePriority.UseFont = false;
+            this.lblTTotalImporteDiferencia.StylePriority.UseTextAlignment = false;
+            this.lblTTotalImporteDiferencia.Text = "Importe diferencia:";
+            this.lblTTotalImporteDiferencia.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // Selectivos
+            // 
+            this.Selectivos.Bands.AddRange(new DevExpress.XtraReports.UI.Band[] {
+            this.DetallesSelectivos});
+            this.Selectivos.Dpi = 254F;
+            this.Selectivos.Level = 0;
+            this.Selectivos.Name = "Selectivos";
+            // 
+            // DetallesSelectivos
+            // 
+            this.DetallesSelectivos.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] {
+            this.lblTimporteDiferencias,
+            this.lblTCDiferencias,
+            this.lblTTeorico,
+            this.xrLabel3,
+            this.lblCantidadDiferencia,
+            this.lblImporteDiferencia,
+            this.lblCantidadTeorica,
+            this.lblCantidadFisica,
+            this.lblProducto});
+            this.DetallesSelectivos.Dpi = 254F;
+            this.DetallesSelectivos.HeightF = 158.8786F;
+            this.DetallesSelectivos.HierarchyPrintOptions.Indent = 50.8F;
+            this.DetallesSelectivos.Name = "DetallesSelectivos";
+            // 
+            // lblTimporteDiferencias
+            // 
+            this.lblTimporteDiferencias.Dpi = 254F;
+            this.lblTimporteDiferencias.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTimporteDiferencias.LocationFloat = new DevExpress.Utils.PointFloat(240.4581F, 98.08984F);
+            this.lblTimporteDiferencias.Multiline = true;
+            this.lblTimporteDiferencias.Name = "lblTimporteDiferencias";
+            this.lblTimporteDiferencias.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTimporteDiferencias.SizeF = new System.Drawing.SizeF(215.5536F, 26.52301F);
+            this.lblTimporteDiferencias.StylePriority.UseFont = false;
+            this.lblTimporteDiferencias.StylePriority.UseTextAlignment = false;
+            this.lblTimporteDiferencias.Text = "Importe diferencia:";
+            this.lblTimporteDiferencias.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblTCDiferencias
+            // 
+            this.lblTCDiferencias.Dpi = 254F;
+            this.lblTCDiferencias.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTCDiferencias.LocationFloat = new DevExpress.Utils.PointFloat(0.001130422F, 98.08984F);
+            this.lblTCDiferencias.Multiline = true;
+            this.lblTCDiferencias.Name = "lblTCDiferencias";
+            this.lblTCDiferencias.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTCDiferencias.SizeF = new System.Drawing.SizeF(231.2917F, 26.52301F);
+            this.lblTCDiferencias.StylePriority.UseFont = false;
+            this.lblTCDiferencias.StylePriority.UseTextAlignment = false;
+            this.lblTCDiferencias.Text = "Cantidad diferencia:";
+            this.lblTCDiferencias.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblTTeorico
+            // 
+            this.lblTTeorico.Dpi = 254F;
+            this.lblTTeorico.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblTTeorico.LocationFloat = new DevExpress.Utils.PointFloat(240.4581F, 45.04388F);
+            this.lblTTeorico.Multiline = true;
+            this.lblTTeorico.Name = "lblTTeorico";
+            this.lblTTeorico.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblTTeorico.SizeF = new System.Drawing.SizeF(215.5536F, 26.52301F);
+            this.lblTTeorico.StylePriority.UseFont = false;
+            this.lblTTeorico.StylePriority.UseTextAlignment = false;
+            this.lblTTeorico.Text = "Cantidad teorica:";
+            this.lblTTeorico.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // xrLabel3
+            // 
+            this.xrLabel3.Dpi = 254F;
+            this.xrLabel3.Font = new System.Drawing.Font("Arial", 7F);
+            this.xrLabel3.LocationFloat = new DevExpress.Utils.PointFloat(0.001132665F, 45.04388F);
+            this.xrLabel3.Multiline = true;
+            this.xrLabel3.Name = "xrLabel3";
+            this.xrLabel3.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.xrLabel3.SizeF = new System.Drawing.SizeF(231.2917F, 26.52301F);
+            this.xrLabel3.StylePriority.UseFont = false;
+            this.xrLabel3.StylePriority.UseTextAlignment = false;
+            this.xrLabel3.Text = "Cantidad fisica:";
+            this.xrLabel3.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblCantidadDiferencia
+            // 
+            this.lblCantidadDiferencia.Dpi = 254F;
+            this.lblCantidadDiferencia.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblCantidadDiferencia.LocationFloat = new DevExpress.Utils.PointFloat(68.07384F, 124.6129F);
+            this.lblCantidadDiferencia.Multiline = true;
+            this.lblCantidadDiferencia.Name = "lblCantidadDiferencia";
+            this.lblCantidadDiferencia.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblCantidadDiferencia.SizeF = new System.Drawing.SizeF(163.219F, 26.52295F);
+            this.lblCantidadDiferencia.StylePriority.UseFont = false;
+            this.lblCantidadDiferencia.StylePriority.UseTextAlignment = false;
+            this.lblCantidadDiferencia.Text = "Cdiferencia";
+            this.lblCantidadDiferencia.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblImporteDiferencia
+            // 
+            this.lblImporteDiferencia.Dpi = 254F;
+            this.lblImporteDiferencia.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblImporteDiferencia.LocationFloat = new DevExpress.Utils.PointFloat(297.9475F, 124.6129F);
+            this.lblImporteDiferencia.Multiline = true;
+            this.lblImporteDiferencia.Name = "lblImporteDiferencia";
+            this.lblImporteDiferencia.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblImporteDiferencia.SizeF = new System.Drawing.SizeF(158.0596F, 26.52295F);
+            this.lblImporteDiferencia.StylePriority.UseFont = false;
+            this.lblImporteDiferencia.StylePriority.UseTextAlignment = false;
+            this.lblImporteDiferencia.Text = "IDiferencia";
+            this.lblImporteDiferencia.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblCantidadTeorica
+            // 
+            this.lblCantidadTeorica.Dpi = 254F;
+            this.lblCantidadTeorica.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblCantidadTeorica.LocationFloat = new DevExpress.Utils.PointFloat(297.9475F, 71.56686F);
+            this.lblCantidadTeorica.Multiline = true;
+            this.lblCantidadTeorica.Name = "lblCantidadTeorica";
+            this.lblCantidadTeorica.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblCantidadTeorica.SizeF = new System.Drawing.SizeF(158.0642F, 26.52295F);
+            this.lblCantidadTeorica.StylePriority.UseFont = false;
+            this.lblCantidadTeorica.StylePriority.UseTextAlignment = false;
+            this.lblCantidadTeorica.Text = "CTeorico";
+            this.lblCantidadTeorica.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblCantidadFisica
+            // 
+            this.lblCantidadFisica.Dpi = 254F;
+            this.lblCantidadFisica.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblCantidadFisica.LocationFloat = new DevExpress.Utils.PointFloat(68.07384F, 71.56686F);
+            this.lblCantidadFisica.Multiline = true;
+            this.lblCantidadFisica.Name = "lblCantidadFisica";
+            this.lblCantidadFisica.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblCantidadFisica.SizeF = new System.Drawing.SizeF(163.219F, 26.52298F);
+            this.lblCantidadFisica.StylePriority.UseFont = false;
+            this.lblCantidadFisica.StylePriority.UseTextAlignment = false;
+            this.lblCantidadFisica.Text = "CFisico";
+            this.lblCantidadFisica.TextAlignment = DevExpress.XtraPrinting.TextAlignment.MiddleRight;
+            // 
+            // lblProducto
+            // 
+            this.lblProducto.Dpi = 254F;
+            this.lblProducto.Font = new System.Drawing.Font("Arial", 7F);
+            this.lblProducto.LocationFloat = new DevExpress.Utils.PointFloat(0.001130422F, 0F);
+            this.lblProducto.Multiline = true;
+            this.lblProducto.Name = "lblProducto";
+            this.lblProducto.Padding = new DevExpress.XtraPrinting.PaddingInfo(5, 5, 0, 0, 254F);
+            this.lblProducto.SizeF = new System.Drawing.SizeF(456.0106F, 26.52307F);
+            this.lblProducto.StylePriority.UseFont = false;
+            this.lblProducto.Text = "Producto";
+            // 
+            // DramelinReportTemplateTicket58mmInvSelectivo
+            // 
+            this.Bands.AddRange(new DevExpress.XtraReports.UI.Band[] {
+            this.MargenSuperior,
+            this.MargenInferior,
+            this.Detalle,
+            this.EncabezadoReporte,
+            this.PageFooter,
+            this.Selectivos});
+            this.DisplayName = "Plantilla Para Ticket 58mm";
+            this.Dpi = 254F;
+            this.Font = new System.Drawing.Font("Arial", 7F);
+            this.Margins = new System.Drawing.Printing.Margins(0, 0, 0, 0);
+            this.PageHeight = 2794;
+            this.PageWidth = 500;
+            this.PaperKind = System.Drawing.Printing.PaperKind.Custom;
+            this.ReportUnit = DevExpress.XtraReports.UI.ReportUnit.TenthsOfAMillimeter;
+            this.RollPaper = true;
+            this.SnapGridSize = 25F;
+            this.Version = "22.1";
+            ((System.ComponentModel.ISupportInitialize)(this)).EndInit();
+        }
+
+        private DevExpress.XtraReports.UI.TopMarginBand MargenSuperior;
+        private DevExpress.XtraReports.UI.BottomMarginBand MargenInferior;
+        private DevExpress.XtraReports.UI.DetailBand Detalle;
+        private DevExpress.XtraReports.UI.ReportHeaderBand EncabezadoReporte;
+        private DevExpress.XtraReports.UI.XRLabel lblRazonSocial;
+        private DevExpress.XtraReports.UI.XRLabel lblFechaHora;
+        private DevExpress.XtraReports.UI.XRLabel lblTDocto;
+        private DevExpress.XtraReports.UI.XRLabel lblSerieFolio;
+        private DevExpress.XtraReports.UI.XRLabel lblTRFC;
+        private DevExpress.XtraReports.UI.XRLabel lblRFC;
+        private DevExpress.XtraReports.UI.XRLabel lblEmpresa;
+        private DevExpress.XtraReports.UI.XRLabel lblTEmpresa;
+        private DevExpress.XtraReports.UI.XRPictureBox xrPictureBox1;
+        private DevExpress.XtraReports.UI.XRLine xrLine1;
+        private DevExpress.XtraReports.UI.XRLine xrLine4;
+        private DevExpress.XtraReports.UI.PageFooterBand PageFooter;
+        private DevExpress.XtraReports.UI.DetailReportBand Selectivos;
+        private DevExpress.XtraReports.UI.DetailBand DetallesSelectivos;
+        private DevExpress.XtraReports.UI.XRLabel lblProducto;
+        private DevExpress.XtraReports.UI.XRLabel lblCantidadFisica;
+        private DevExpress.XtraReports.UI.XRLabel lblCantidadTeorica;
+        private DevExpress.XtraReports.UI.XRLabel lblCantidadDiferencia;
+        private DevExpress.XtraReports.UI.XRLabel lblImporteDiferencia;
+        private DevExpress.XtraReports.UI.XRLabel lblTimporteDiferencias;
+        private DevExpress.XtraReports.UI.XRLabel lblTCDiferencias;
+        private DevExpress.XtraReports.UI.XRLabel lblTTeorico;
+        private DevExpress.XtraReports.UI.XRLabel xrLabel3;
+        private DevExpress.XtraReports.UI.XRLabel lblObservaciones;
+        private DevExpress.XtraReports.UI.XRLabel xrLabel2;
+        private DevExpress.XtraReports.UI.XRLabel xrLabel1;
+        private DevExpress.XtraReports.UI.XRLabel lblAlmacen;
+        private DevExpress.XtraReports.UI.XRPanel pnlSelectivosTotales;
+        private DevExpress.XtraReports.UI.XRLabel lblTTotalImporteSobrante;
+        private DevExpress.XtraReports.UI.XRLabel lblTTotalSobrante;
+        private DevExpress.XtraReports.UI.XRLabel lblTTotalImpFaltante;
+        private DevExpress.XtraReports.UI.XRLabel lblTTotalFaltante;
+        private DevExpress.XtraReports.UI.XRLabel lblTotalSobrante;
+        private DevExpress.XtraReports.UI.XRLabel lblTotalImporteSobrante;
+        private DevExpress.XtraReports.UI.XRLabel lblTotalImpFaltante;
+        private DevExpress.XtraReports.UI.XRLabel lblTotalFaltante;
+        private DevExpress.XtraReports.UI.XRLabel lblTotalImporteDiferencia;
+        private DevExpress.XtraReports.UI.XRLabel lblTotalDiferencia;
+        private DevExpress.XtraReports.UI.XRLabel lblTTotalDiferencia;
+        private DevExpress.XtraReports.UI.XRLabel lblTTotalImporteDiferencia;
+    }
+}
