@@ -129,7 +129,7 @@ namespace IxdeRex.Entidades
             IdDocumento = Utilerias.ValidaColumna(dr, "IdDocumento" + PosFijo) ? dr["IdDocumento" + PosFijo] as int? ?? 0 : 0;
             // Convert.ToInt16 throws on DBNull, so this column must not be null when present; a
             // missing column defaults to factura.
-            TipoDocumento = Utilerias.ValidaColumna(dr, "IdTipoDocumento" + PosFijo) ? (ETipoDocumentoPOS)Convert.ToInt16(dr["IdTipoDocumento" + PosFijo]) : ETipoDocumentoPOS.factura;
+            TipoDocumento = Utilerias.ValidaColumna(dr, "IdTipoDocumento" + PosFijo) ? (ETipoDocumentoPOS)Convert.ToInt16(dr["IdTipoDocumento" + PosFijo]) : ETipoDocumentoPOS.Venta;
             // The token property is filled from the column "Token", not one named like the
             // property.
             TokenIdentidades = (Utilerias.ValidaColumna(dr, "Token" + PosFijo) ? dr["Token" + PosFijo].ToString() : "");

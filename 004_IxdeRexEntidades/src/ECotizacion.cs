@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using IxdeRex.Componentes;
 using IxdeRex.Entidades.Sincronizaciones.Interfaces;
 
 namespace IxdeRex.Entidades

@@ -147,7 +147,7 @@ namespace IxdeRex.Entidades
             ClaveMonedaBase = !Utilerias.ValidaColumna(dr, "ClaveMonedaBase", false) ? "" : dr["ClaveMonedaBase"].ToString();
             // Without the column the mode is ContraEntrega; with it, only the exact text "CREDITO"
             // gives Credito and any other value, including lowercase, gives Caja.
-            ModalidadPago = !Utilerias.ValidaColumna(dr, "ModalidadPago", false) ? ModalidadPago.ContraEntrega : (dr["ModalidadPago"].ToString() == "CREDITO" ? ModalidadPago.Credito : ModalidadPago.Caja);
+            ModalidadPago = !Utilerias.ValidaColumna(dr, "ModalidadPago", false) ? ModalidadPago.NINGUNO : (dr["ModalidadPago"].ToString() == "CREDITO" ? ModalidadPago.CREDITO : ModalidadPago.CONTADO);
             EnviadoACONTPAQ = Utilerias.ValidaColumna(dr, "EnviadoACONTPAQ", false) && Convert.ToBoolean(dr["EnviadoACONTPAQ"]);
             EnviadoPedidoACONTPAQ = Utilerias.ValidaColumna(dr, "EnviadoPedidoACONTPAQ", false) && Convert.ToBoolean(dr["EnviadoPedidoACONTPAQ"]);
             Enviando = Utilerias.ValidaColumna(dr, "Enviando", false) && Convert.ToBoolean(dr["Enviando"]);

@@ -266,7 +266,7 @@ namespace IxdeRex.Entidades
             Producto.Producto = !Utilerias.ValidaColumna(dr, "Producto", false) ? "" : dr["Producto"].ToString();
             // A missing ControlExistencia defaults to Inventario. The cast from int is not
             // range-checked, so an unknown number becomes an enum value with no name.
-            Producto.ControlExistencia = !Utilerias.ValidaColumna(dr, "ControlExistencia", false) ? EControlExistencia.Inventario : (EControlExistencia)Convert.ToInt32(dr["ControlExistencia"]);
+            Producto.ControlExistencia = !Utilerias.ValidaColumna(dr, "ControlExistencia", false) ? EControlExistencia.Unidades : (EControlExistencia)Convert.ToInt32(dr["ControlExistencia"]);
 
             // Header fields of the transfer are taken from the same row. Each line carries its own
             // copy of this header, so two lines of one transfer do not share an object.

@@ -162,8 +162,8 @@ namespace IxdeRex.Entidades
                     !Utilerias.ValidaColumna(dr, "ModalidadPago") ? 
                         0 : 
                         dr["ModalidadPago"].ToString() == "CREDITO" ? 
-                            ModalidadPago.Credito : 
-                            ModalidadPago.Contado);
+                            ModalidadPago.CREDITO : 
+                            ModalidadPago.CONTADO);
             EnviadoACONTPAQ = Utilerias.ValidaColumna(dr, "EnviadoACONTPAQ") ? Convert.ToBoolean(dr["EnviadoACONTPAQ"]) : false;
             EnviadoPedidoACONTPAQ = Utilerias.ValidaColumna(dr, "EnviadoPedidoACONTPAQ") ? Convert.ToBoolean(dr["EnviadoPedidoACONTPAQ"]) : false;
             Enviando = Utilerias.ValidaColumna(dr, "Enviando") ? Convert.ToBoolean(dr["Enviando"]) : false;

@@ -94,7 +94,7 @@ namespace IxdeRex.Entidades
                         /// <summary>
                         /// Each column is read only when Utilerias.ValidaColumna accepts it.
                         /// Otherwise the field gets a default: 0, "", false, DateTime.MinValue or
-                        /// ModalidadPago.INVALIDO. Detalle is never filled here and stays empty.
+                        /// ModalidadPago.NINGUNO. Detalle is never filled here and stays empty.
                         /// </summary>
                         public EPedidoAgil(DataRow dr)
                         {
@@ -123,7 +123,7 @@ namespace IxdeRex.Entidades
             ClaveMonedaBase =				!Utilerias.ValidaColumna(dr, "ClaveMonedaBase", false) ? "" : dr["ClaveMonedaBase"].ToString();
             // Only the exact text "CREDITO" maps to CREDITO. Any other present value, including
             // lowercase or empty text, becomes CONTADO.
-            ModalidadPago =					!Utilerias.ValidaColumna(dr, "ModalidadPago", false) ? ModalidadPago.INVALIDO : (dr["ModalidadPago"].ToString() == "CREDITO" ? ModalidadPago.CREDITO : ModalidadPago.CONTADO);
+            ModalidadPago =					!Utilerias.ValidaColumna(dr, "ModalidadPago", false) ? ModalidadPago.NINGUNO : (dr["ModalidadPago"].ToString() == "CREDITO" ? ModalidadPago.CREDITO : ModalidadPago.CONTADO);
             ImporteDescuento =				!Utilerias.ValidaColumna(dr, "ImporteDescuento", false) ? 0 : Math.Round(Convert.ToDecimal(dr["ImporteDescuento"]), NumeroDecimalesEmpresa, MidpointRounding.AwayFromZero);
             IdAlmacen =						!Utilerias.ValidaColumna(dr, "IdAlmacen", false) ? 0 : Convert.ToInt32(dr["IdAlmacen"]);
             // The column is named EstatusPedido, not Estatus.

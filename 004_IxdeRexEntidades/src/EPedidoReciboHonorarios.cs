@@ -72,7 +72,7 @@ namespace IxdeRex.Entidades
 			this.Pedido.Pagado = (Utilerias.ValidaColumna(dr, "Pagado")) ? Convert.ToBoolean( dr["Pagado"]) : false;
 			// Only the exact text "CREDITO" maps to Credito. Any other present value, including
 			// lower case, becomes Contado, and a missing column gives the enum default.
-			this.Pedido.ModalidadPago = (!Utilerias.ValidaColumna(dr, "ModalidadPago")) ? default(ModalidadPago) : ((dr["ModalidadPago"].ToString() == "CREDITO") ? ModalidadPago.Credito : ModalidadPago.Contado);
+			this.Pedido.ModalidadPago = (!Utilerias.ValidaColumna(dr, "ModalidadPago")) ? default(ModalidadPago) : ((dr["ModalidadPago"].ToString() == "CREDITO") ? ModalidadPago.CREDITO : ModalidadPago.CONTADO);
 			this.Pedido.PorcDescuentoCliente = (!Utilerias.ValidaColumna(dr, "PorcDescuentoCliente")) ? 0 : Convert.ToDecimal( dr["PorcDescuentoCliente"]);
 			this.Pedido.CorreoEnvioPDF = (!Utilerias.ValidaColumna(dr, "CorreoEnvioPDF")) ? "" : dr["CorreoEnvioPDF"].ToString();
 			// 1900-01-01 marks "no date" for rows without the column. Code reading these dates has

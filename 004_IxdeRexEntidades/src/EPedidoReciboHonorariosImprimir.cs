@@ -121,7 +121,7 @@ namespace IxdeRex.Entidades
 			this.Pedido.CantidadProductos = (!Utilerias.ValidaColumna(dr, "CantidadProductos")) ? 0 : Convert.ToInt32( dr["CantidadProductos"]);
 			this.Pedido.Referencia = (!Utilerias.ValidaColumna(dr, "Referencia")) ? "" : dr["Referencia"].ToString();
 			this.Pedido.Pagado = (Utilerias.ValidaColumna(dr, "Pagado")) ? Convert.ToBoolean( dr["Pagado"]) : false;
-			this.Pedido.ModalidadPago = (!Utilerias.ValidaColumna(dr, "ModalidadPago")) ? default(ModalidadPago) : ((dr["ModalidadPago"].ToString() == "CREDITO") ? ModalidadPago.Credito : ModalidadPago.Contado);
+			this.Pedido.ModalidadPago = (!Utilerias.ValidaColumna(dr, "ModalidadPago")) ? default(ModalidadPago) : ((dr["ModalidadPago"].ToString() == "CREDITO") ? ModalidadPago.CREDITO : ModalidadPago.CONTADO);
 			this.Pedido.PorcDescuentoCliente = (!Utilerias.ValidaColumna(dr, "PorcDescuentoCliente")) ? 0 : Convert.ToDecimal( dr["PorcDescuentoCliente"]);
 			this.Pedido.CorreoEnvioPDF = (!Utilerias.ValidaColumna(dr, "CorreoEnvioPDF")) ? "" : dr["CorreoEnvioPDF"].ToString();
 			this.Pedido.FechaHoraAlta = (!Utilerias.ValidaColumna(dr, "FechaHoraAlta")) ? new DateTime(1900, 1, 1) : Convert.ToDateTime( dr["FechaHoraAlta"]);

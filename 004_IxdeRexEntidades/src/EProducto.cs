@@ -93,7 +93,7 @@ namespace IxdeRex.Entidades
 
         /// <summary>
         /// Builds a product from a query row. A column absent from the row becomes 0, an empty
-        /// string, false, 1900-01-01 or Mostrador, so one constructor serves queries that select
+        /// string, false, 1900-01-01 or Unidades, so one constructor serves queries that select
         /// different column sets. ParaVendedor picks the salesperson column set: it reads
         /// IdVendedorProducto and IdVendedor but skips the SAT keys, the change user, margin,
         /// promotion and Presentaciones, which keep their type defaults.
@@ -140,10 +140,10 @@ namespace IxdeRex.Entidades
                 EstatusProducto.IdEstatusProducto = !Utilerias.ValidaColumna(dr, "IdEstatusProducto") ? 0 : Convert.ToInt32(dr["IdEstatusProducto"]);
                 EstatusProducto.EstatusProducto = !Utilerias.ValidaColumna(dr, "EstatusProducto") ? "" : dr["EstatusProducto"].ToString();
                 Vendedor.IdVendedor = !Utilerias.ValidaColumna(dr, "IdVendedor") ? 0 : Convert.ToInt32(dr["IdVendedor"]);
-                // A missing column defaults to Mostrador. A present value is cast straight to the
+                // A missing column defaults to Unidades. A present value is cast straight to the
                 // enum with no range check, so an integer outside the defined members still
                 // becomes an EControlExistencia value.
-                ControlExistencia = !Utilerias.ValidaColumna(dr, "ControlExistencia") ? EControlExistencia.Mostrador : (EControlExistencia)Convert.ToInt32(dr["ControlExistencia"]);
+                ControlExistencia = !Utilerias.ValidaColumna(dr, "ControlExistencia") ? EControlExistencia.Unidades : (EControlExistencia)Convert.ToInt32(dr["ControlExistencia"]);
                 // Precedence makes this parse as present ? Convert.ToBoolean(...) : ((bool?)null
                 // ?? false), so a missing column yields false. The null-coalescing part never
                 // affects a column that is present.
@@ -210,7 +210,7 @@ namespace IxdeRex.Entidades
                 MargenUtilidad = !Utilerias.ValidaColumna(dr, "MargenUtilidad") ? 0 : Convert.ToDecimal(dr["MargenUtilidad"]);
                 PorcDescPromocion = !Utilerias.ValidaColumna(dr, "PorcDescPromocion") ? 0 : Convert.ToDecimal(dr["PorcDescPromocion"]);
                 IdProductoCONTPAQi = !Utilerias.ValidaColumna(dr, "IdProductoCONTPAQi") ? 0 : Convert.ToInt32(dr["IdProductoCONTPAQi"]);
-                ControlExistencia = !Utilerias.ValidaColumna(dr, "ControlExistencia") ? EControlExistencia.Mostrador : (EControlExistencia)Convert.ToInt32(dr["ControlExistencia"]);
+                ControlExistencia = !Utilerias.ValidaColumna(dr, "ControlExistencia") ? EControlExistencia.Unidades : (EControlExistencia)Convert.ToInt32(dr["ControlExistencia"]);
                 DesglosarImpuestos = Utilerias.ValidaColumna(dr, "DesglosarImpuestos") ? Convert.ToBoolean(dr["DesglosarImpuestos"]) : (bool?)null ?? false;
                 CantidadFiscal = !Utilerias.ValidaColumna(dr, "CantidadFiscal") ? 0 : Convert.ToDecimal(dr["CantidadFiscal"]);
                 IdEmpresa = !Utilerias.ValidaColumna(dr, "IdEmpresa") ? 0 : Convert.ToInt32(dr["IdEmpresa"]);

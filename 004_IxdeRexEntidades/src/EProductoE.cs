@@ -150,9 +150,9 @@ namespace IxdeRex.Entidades
             EstatusProducto.IdEstatusProducto = !Utilerias.ValidaColumna(dr, "IdEstatusProducto") ? 0 : Convert.ToInt32(dr["IdEstatusProducto"]);
             EstatusProducto.EstatusProducto = !Utilerias.ValidaColumna(dr, "EstatusProducto") ? "" : dr["EstatusProducto"].ToString();
             Vendedor.IdVendedor = !Utilerias.ValidaColumna(dr, "IdVendedor") ? 0 : Convert.ToInt32(dr["IdVendedor"]);
-            // A missing column defaults to Mostrador. A present value is cast without validation,
+            // A missing column defaults to Unidades. A present value is cast without validation,
             // so an out-of-range integer is kept as-is.
-            ControlExistencia = !Utilerias.ValidaColumna(dr, "ControlExistencia") ? EControlExistencia.Mostrador : (EControlExistencia)Convert.ToInt32(dr["ControlExistencia"]);
+            ControlExistencia = !Utilerias.ValidaColumna(dr, "ControlExistencia") ? EControlExistencia.Unidades : (EControlExistencia)Convert.ToInt32(dr["ControlExistencia"]);
             CantidadFiscal = !Utilerias.ValidaColumna(dr, "CantidadFiscal") ? 0 : Convert.ToDecimal(dr["CantidadFiscal"]);
             // Parses as present ? value : ((bool?)null ?? false), which means a missing column
             // gives false.

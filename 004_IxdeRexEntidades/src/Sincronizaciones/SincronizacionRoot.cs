@@ -272,7 +272,7 @@ namespace IxdeRex.Entidades.Sincronizaciones
                             // An order and its invoice share IdDocumentoDramelin (IdPedido). Only
                             // TipoDocumentoDramelin and the chosen series and folio tell the two
                             // apart.
-                            this.TipoDocumentoDramelin = Pedido.EsPedido ? ETipoDocumentoPOS.Pedido : ETipoDocumentoPOS.FacturaGlobalContado;
+                            this.TipoDocumentoDramelin = Pedido.EsPedido ? ETipoDocumentoPOS.Pedido : ETipoDocumentoPOS.FacturaGlobal;
                             this.EnviadoACONTPAQ = Pedido.EsPedido ? Pedido.EnviadoPedidoACONTPAQ : Pedido.EnviadoACONTPAQ;
                             this.Factura = Pedido.Factura;
                             // The date is printed with ToString() and parsed back with a null
@@ -375,7 +375,7 @@ namespace IxdeRex.Entidades.Sincronizaciones
                             this.Almacen = EsEntrada ? TransferenciaGLobal.AlmacenDestino : TransferenciaGLobal.AlmacenOrigen;
                             // The transfer fills only the unit total. Money amounts, client data
                             // and discounts stay at their defaults.
-                            this.TotalUnidades = EsEntrada ? TransferenciaGLobal.TotalRecibido : TransferenciaGLobal.TotalSurtido;
+                            this.TotalUnidades = (double)(EsEntrada ? TransferenciaGLobal.TotalRecibido : TransferenciaGLobal.TotalSurtido);
                             this.TipoDocumentoDramelin = ETipoDocumentoPOS.TransferenciaGlobal;
                             this.EstatusDocumento = TransferenciaGLobal.EstatusTransferenciaGlobal.EstatusTransferenciaGlobal;
                             this.FechaVencimiento = FechaEntregaRecepcion = FechaProntoPago = Fecha = DateTime.ParseExact(
@@ -411,7 +411,7 @@ namespace IxdeRex.Entidades.Sincronizaciones
                             // The warehouse is rebuilt from bare ids so the company stays
                             // reachable through Almacen.Empresa.
                             this.Almacen = new EAlmacen { IdAlmacen = InventarioTotal.IdAlmacen, Empresa = new EEmpresa { IdEmpresa = InventarioTotal.IdEmpresa } };
-                            this.TotalUnidades = EsEntrada ? InventarioTotal.CantidadSobrante : InventarioTotal.CantidadFaltante;
+                            this.TotalUnidades = (double)(EsEntrada ? InventarioTotal.CantidadSobrante : InventarioTotal.CantidadFaltante);
                             this.TipoDocumentoDramelin = ETipoDocumentoPOS.InventarioTotal;
                             // A count is always exported with the fixed status "Finalizado".
                             this.EstatusDocumento = "Finalizado";

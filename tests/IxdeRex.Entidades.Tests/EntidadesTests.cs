@@ -1,0 +1,109 @@
+using System;
+using System.Data;
+using IxdeRex.Entidades;
+using Xunit;
+
+namespace IxdeRex.Entidades.Tests
+{
+    public class LecturaDataRowTests
+    {
+        private static DataRow Fila(params (string Columna, Type Tipo, object Valor)[] columnas)
+        {
+            DataTable dt = new DataTable();
+            foreach (var c in columnas)
+                dt.Columns.Add(c.Columna, c.Tipo);
+            DataRow dr = dt.NewRow();
+            foreach (var c in columnas)
+                dr[c.Columna] = c.Valor ?? DBNull.Value;
+            dt.Rows.Add(dr);
+            return dr;
+        }
+
+        [Fact]
+        public void ValidaColumna_RechazaColumnaAusenteYDBNullSalvoQueSePermita()
+        {
+            DataRow dr = Fila(("Nombre", typeof(string), "A"), ("Vacio", typeof(string), null));
+
+            Assert.True(Utilerias.ValidaColumna(dr, "Nombre"));
+            Assert.False(Utilerias.ValidaColumna(dr, "NoExiste"));
+            Assert.False(Utilerias.ValidaColumna(dr, "Vacio"));
+            Assert.True(Utilerias.ValidaColumna(dr, "Vacio", true));
+        }
+
+        [Fact]
+        public void Producto_ColumnasAusentesONulasTomanSusValoresPorDefecto()
+        {
+            DataRow dr = Fila(
+                ("IdProducto", typeof(int), 7),
+                ("Producto", typeof(string), "Refresco"),
+                ("PrecioUnitario", typeof(decimal), 12.5m),
+                ("PrecioCosto", typeof(decimal), null),
+                ("FechaHoraAlta", typeof(DateTime), null),
+                ("IdUsuarioCambio", typeof(int), null));
+
+            EProducto producto = new EProducto(dr, false);
+
+            Assert.Equal(7, producto.IdProducto);
+            Assert.Equal("Refresco", producto.Producto);
+            Assert.Equal(12.5m, producto.PrecioUnitario);
+            Assert.Equal(0m, producto.PrecioCosto);
+            Assert.Equal(new DateTime(1900, 1, 1), producto.FechaHoraAlta);
+            Assert.Equal(0, producto.UsuarioCambio.IdUsuario);
+            Assert.Equal("", producto.CodigoProducto);
+            Assert.Equal(EControlExistencia.Unidades, producto.ControlExistencia);
+        }
+
+        [Theory]
+        [InlineData("CREDITO", ModalidadPago.CREDITO)]
+        [InlineData("credito", ModalidadPago.CONTADO)]
+        [InlineData(null, ModalidadPago.NINGUNO)]
+        public void Pedido_ModalidadPagoSoloEsCreditoConElTextoExacto(string valor, ModalidadPago esperada)
+        {
+            DataRow dr = valor == null
+                ? Fila(("IdPedido", typeof(int), 1))
+                : Fila(("IdPedido", typeof(int), 1), ("ModalidadPago", typeof(string), valor));
+
+            Assert.Equal(esperada, new EPedido(dr).ModalidadPago);
+        }
+    }
+
+    public class ProgresoTests
+    {
+        [Fact]
+        public void Add_UnPasoEnProgresoReemplazaElMensajeDelAnterior()
+        {
+            Progreso progreso = new Progreso("Exportar Productos");
+            progreso.Add(new PasoProgreso("Inicio", EEstatusProgreso.Inicio, ""));
+            progreso.Add(new PasoProgreso("1 de 3", EEstatusProgreso.Progreso));
+            progreso.Add(new PasoProgreso("2 de 3", EEstatusProgreso.Progreso));
+
+            Assert.Equal(2, progreso.Pasos.Count);
+            Assert.Equal("2 de 3", progreso.Pasos[1].Mensaje);
+            Assert.Equal("Progreso", progreso.Estatus);
+            Assert.Contains("Progreso - " + progreso.Pasos[1].FechaHora.ToString("HH:mm:ss") + " - 2 de 3", progreso.Mensaje);
+        }
+
+        [Fact]
+        public void Estatus_UnErrorPrevaleceSobreTerminado()
+        {
+            Progreso progreso = new Progreso("Sincronizar");
+            progreso.Add(new PasoProgreso("Listo", EEstatusProgreso.Terminado));
+            Assert.Equal("Terminado", progreso.Estatus);
+
+            progreso.Add(new PasoProgreso("Falló", EEstatusProgreso.Error));
+            Assert.Equal("Error", progreso.Estatus);
+        }
+
+        [Fact]
+        public void ToHtml_AlTerminarMuestraLosConteosYElEnlaceDeBitacora()
+        {
+            Progreso progreso = new Progreso("Sincronizar Clientes") { RegistrosExito = 4, RegistrosError = 1 };
+            progreso.Add(new PasoProgreso("Listo", EEstatusProgreso.Terminado));
+
+            string html = progreso.ToHtml();
+
+            Assert.Contains("Éxito = 4 Error = 1", html);
+            Assert.Contains("MostrarBitacora('Sincronizar Clientes')", html);
+        }
+    }
+}
