@@ -1,5 +1,6 @@
 using GeneradorLayoutDramelin.Datos;
 using GeneradorLayoutDramelin.Entidades;
+using EAsociacionImpuesto = IxdeRex.Entidades.EAsociacionImpuesto;
 using GeneradorLayoutDramelin.LogicaNegocios;
 using System;
 using System.Collections.Generic;

@@ -58,8 +58,6 @@ namespace GeneradorLayoutDramelin.Entidades
             this.NumeroSerie = !Utilerias.ValidaColumna(dr, "NumeroSerie") ? "" : dr["NumeroSerie"].ToString();
             this.NumeroLote = !Utilerias.ValidaColumna(dr, "NumeroLote") ? "" : dr["NumeroLote"].ToString();
             this.NumeroPedimento = !Utilerias.ValidaColumna(dr, "NumeroPedimento") ? "" : dr["NumeroPedimento"].ToString();
-            // Convert.ToDateTime throws on DBNull, so a present but null date column fails here
-            // instead of falling back to 1900-01-01.
             this.FechaHoraPedimento = !Utilerias.ValidaColumna(dr, "FechaHoraPedimento") ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraPedimento"]);
             this.FechaHoraFabricacion = !Utilerias.ValidaColumna(dr, "FechaHoraFabricacion") ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraFabricacion"]);
             this.FechaHoraCaducidad = !Utilerias.ValidaColumna(dr, "FechaHoraCaducidad") ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraCaducidad"]);

@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using Newtonsoft.Json;
 using GeneradorLayoutDramelin.Entidades;
+using EAsociacionImpuesto = IxdeRex.Entidades.EAsociacionImpuesto;
 
 namespace GeneradorLayoutDramelin.LogicaNegocios
 {

@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using GeneradorLayoutDramelin.Datos;
 using GeneradorLayoutDramelin.Entidades;
+using EAsociacionImpuesto = IxdeRex.Entidades.EAsociacionImpuesto;
 using GeneradorLayoutDramelin.Entidades.Interfaces;
 
 namespace GeneradorLayoutDramelin.LogicaNegocios
