@@ -201,7 +201,7 @@ namespace IxdeRex
             {
                 // Users with read permission over every company get IdEmpresa forced to 0, which
                 // the query treats as "no company filter".
-                bool consultrarInfoTodasLasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)Permisos.Tipos.SoloLectura, null, null);
+                bool consultrarInfoTodasLasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2, null, null);
                 if (consultrarInfoTodasLasEmpresas)
                     IdEmpresa = 0;
 
@@ -304,7 +304,7 @@ namespace IxdeRex
             DataTable dtTemp = new DataTable();
             try
             {
-                bool consultrarInfoTodasLasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)Permisos.Tipos.SoloLectura, null, null);
+                bool consultrarInfoTodasLasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2, null, null);
                 if (consultrarInfoTodasLasEmpresas)
                     IdEmpresa = 0;
 
@@ -347,7 +347,7 @@ namespace IxdeRex
             DataTable dtTemp = new DataTable();
             try
             {
-                bool consultrarInfoTodasLasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)Permisos.Tipos.SoloLectura, null, null);
+                bool consultrarInfoTodasLasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2, null, null);
                 if (consultrarInfoTodasLasEmpresas)
                     IdEmpresa = 0;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Entidades;
+using IxdeRex.Entidades;
 using System.Data;
 
 namespace IxdeRex

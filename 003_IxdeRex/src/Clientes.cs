@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Data;
 using System.Data.SqlClient;
-using IdeaTransferContPAQi.Manager;
 
 namespace IxdeRex
 {
@@ -467,7 +466,7 @@ namespace IxdeRex
             DataTable dt = new DataTable();
             try
             {
-                bool TodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)EnumTiposPermisosWeb.SoloPermisosIdRol);
+                bool TodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2);
                 if (TodasEmpresas) IdEmpresa = 0;
 
                 dt = Sql.ObtenerDTDesdeQuery(idLicencia, "SELECT * FROM vwClientes WHERE IdEstatusCliente <> 3 AND ISNULL(IdEmpresa,0) = CASE WHEN @IdEmpresa = 0 THEN ISNULL(IdEmpresa,0) ELSE @IdEmpresa END ORDER BY IdCliente DESC",
@@ -486,7 +485,7 @@ namespace IxdeRex
             DataTable dt = new DataTable();
             try
             {
-                bool TodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)EnumTiposPermisosWeb.SoloPermisosIdRol);
+                bool TodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2);
                 if (TodasEmpresas) IdEmpresa = 0;
 
                 dt = Sql.ObtenerDTDesdeQuery(idLicencia, @"SELECT * FROM vwClientes 
@@ -1611,7 +1610,7 @@ namespace IxdeRex
             DataTable dt = new DataTable();
             try
             {
-                bool TodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)EnumTiposPermisosWeb.SoloPermisosIdRol);
+                bool TodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2);
                 if (TodasEmpresas) idEmpresa = 0;
 
                 dt = Sql.ObtenerDTDesdeQuery(idLicencia, @"SELECT IdEmpresa, NombreEmpresa, Cliente, 
@@ -1675,7 +1674,7 @@ namespace IxdeRex
             DataTable dt;
             try
             {
-                bool TodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)EnumTiposPermisosWeb.SoloPermisosIdRol);
+                bool TodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2);
                 if (TodasEmpresas) idEmpresa = 0;
 
                 dt = Sql.ObtenerDTDesdeQuery(idLicencia, @"SELECT rmc.IdMovtoCliente, rmc.IdEmpresa, rmc.NombreEmpresa, rmc.Almacen, rmc.RazonSocialCliente, rmc.FechaHora, 

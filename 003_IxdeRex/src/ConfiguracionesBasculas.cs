@@ -177,7 +177,7 @@ namespace IxdeRex
             {
                 // The permission check runs inside the try, so a failure in it is logged and the
                 // method returns an empty table.
-                bool bPermisoWeb = Permisos.ValidaPermisoWeb(idLicencia, IdUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)ETiposPermiso.Consultar);
+                bool bPermisoWeb = Permisos.ValidaPermisoWeb(idLicencia, IdUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2);
 
                 if (bPermisoWeb)
                     IdEmpresa = 0;

@@ -322,7 +322,7 @@ namespace IxdeRex
             {
                 // Users with the ConsultarInfoTodasEmpresasWeb permission get the unfiltered list.
                 // The IdEmpresa argument is overwritten here and ignored for them.
-                bool ConsultarInfoTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)Permisos.TipoPermiso.VENTANA);
+                bool ConsultarInfoTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2);
                 if (ConsultarInfoTodasEmpresas) //Si es superadmin consulta todas las empresas, por lo tanto no filtra
                     IdEmpresa = 0;
 

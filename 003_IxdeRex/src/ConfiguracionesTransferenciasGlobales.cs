@@ -258,7 +258,7 @@ namespace IxdeRex
             DataTable dtConfiguracionesTransferenciasGlobales = new DataTable();
             try
             {
-                bool bPermisoWeb = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)ETiposPermiso.Consultar);
+                bool bPermisoWeb = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2);
 
                 if (bPermisoWeb)
                     IdEmpresa = 0;

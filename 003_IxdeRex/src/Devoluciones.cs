@@ -1,4 +1,4 @@
-using Entidades;
+using IxdeRex.Entidades;
 using System;
 using System.Data;
 using System.Data.SqlClient;

@@ -1,4 +1,3 @@
-using Sistema.Helper;
 using System;
 using System.Data;
 

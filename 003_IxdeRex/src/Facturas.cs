@@ -272,7 +272,7 @@ namespace IxdeRex
             {
                 // The permission to view all companies replaces the given company with 0. The
                 // queries below read 0 as "any company", including rows whose IdEmpresa is null.
-                bool VerTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarInfoTodasEmpresasWeb", (int)modificadoresPermiso.solicitarPermiso, null, null);
+                bool VerTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarInfoTodasEmpresasWeb", 2, null, null);
 
                 if (VerTodasEmpresas)
                     IdEmpresa = 0;
@@ -281,14 +281,14 @@ namespace IxdeRex
                 // scope: all invoices, then the user's warehouse, then the invoices the user
                 // created. With none of them granted, the code falls back to the per-company
                 // procedure.
-                if (Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarTodasFacturas", (int)modificadoresPermiso.solicitarPermiso, null, null))
+                if (Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarTodasFacturas", 2, null, null))
                 {
                    dt = Sql.ObtenerDTDesdeSP(idLicencia, "ObtenerFacturasPorEmpresa", new Sql.Parametro("@Folio", SqlDbType.NVarChar, folio),
                                                                                   new Sql.Parametro("@IdEmpresa", SqlDbType.Int, IdEmpresa), 
                                                                                   new Sql.Parametro("@FechaIni", SqlDbType.DateTime, fechaIni),
                                                                                   new Sql.Parametro("@FechaFin", SqlDbType.DateTime, fechaFin));
                 }
-                else if (Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarPorAlmacenFacturas", (int)modificadoresPermiso.solicitarPermiso, null, null))
+                else if (Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarPorAlmacenFacturas", 2, null, null))
                 {
                     // The warehouse is taken from the first seller row linked to this user. With
                     // no seller row, idAlmacen stays null and the method returns an empty table
@@ -309,7 +309,7 @@ namespace IxdeRex
                                                                            , new Sql.Parametro("@IdAlmacen", SqlDbType.Int, idAlmacen)
                                                                            );
                 }
-                else if (Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarPorVendedorFacturas", (int)modificadoresPermiso.solicitarPermiso, null, null))
+                else if (Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarPorVendedorFacturas", 2, null, null))
                 {
                         // This branch restricts results to invoices whose IdUsuarioAlta is the
                         // current user, within the same date, folio and company filters.
@@ -365,19 +365,19 @@ namespace IxdeRex
 
             try
             {
-                bool VerTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarInfoTodasEmpresasWeb", (int)modificadoresPermiso.solicitarPermiso, null, null);
+                bool VerTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarInfoTodasEmpresasWeb", 2, null, null);
 
                 if (VerTodasEmpresas)
                     IdEmpresa = 0;
 
-                if (Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarTodasFacturas", (int)modificadoresPermiso.solicitarPermiso, null, null))
+                if (Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarTodasFacturas", 2, null, null))
                 {
                     dt = Sql.ObtenerDTDesdeSP(idLicencia, "ObtenerFacturasConSerieEnURLPorEmpresa", new Sql.Parametro("@Folio", SqlDbType.NVarChar, folio),
                                                                                                    new Sql.Parametro("@IdEmpresa", SqlDbType.Int, IdEmpresa),
                                                                                                    new Sql.Parametro("@FechaIni", SqlDbType.DateTime, fechaIni),
                                                                                                    new Sql.Parametro("@FechaFin", SqlDbType.DateTime, fechaFin));
                 }
-                else if (Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarPorAlmacenFacturas", (int)modificadoresPermiso.solicitarPermiso, null, null))
+                else if (Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarPorAlmacenFacturas", 2, null, null))
                 {
                     // A user without a seller row gets an empty table in the warehouse branch.
                     dvtbl = Vendedores.ObtenerVendedorPorIdUsuario(idLicencia, idUsuario, idUsuario, IdEmpresa);
@@ -394,7 +394,7 @@ namespace IxdeRex
                                                                                  , new Sql.Parametro("@IdAlmacen", SqlDbType.Int, idAlmacen)
                                                                                  );
                 }
-                else if (Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarPorVendedorFacturas", (int)modificadoresPermiso.solicitarPermiso, null, null))
+                else if (Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarPorVendedorFacturas", 2, null, null))
                 {
                     dt = Sql.ObtenerDTDesdeQuery(idLicencia, "SELECT * FROM vwFacturasConSerieEnURL WITH (NOLOCK) WHERE CAST(CONVERT(nvarchar(10), FechaHora, 112) as datetime) between @FechaIni and @FechaFin and Folio = (case @Folio when '' then Folio else @Folio end) and IdUsuarioAlta = @IdUsuario AND ISNULL(IdEmpresa,0) = CASE WHEN @IdEmpresa = 0 THEN ISNULL(IdEmpresa,0) ELSE @IdEmpresa END"
 
@@ -721,7 +721,7 @@ namespace IxdeRex
             {
                 // With the all-companies permission, idEmpresa becomes 0, and the company filter
                 // then accepts any company or a null company.
-                bool VerTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarInfoTodasEmpresasWeb", (int)modificadoresPermiso.solicitarPermiso, null, null);
+                bool VerTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, idRol, "ConsultarInfoTodasEmpresasWeb", 2, null, null);
 
                 if (VerTodasEmpresas)
                     idEmpresa = 0;

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
-using Entidades;
-using static Sql;
+using IxdeRex.Entidades;
+using static IxdeRex.Sql;
 
 namespace IxdeRex
 {

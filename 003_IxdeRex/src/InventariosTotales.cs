@@ -1,4 +1,3 @@
-using IdeaTransferContPAQi.Modelo;
 using System;
 using System.Data;
 using System.Data.SqlClient;

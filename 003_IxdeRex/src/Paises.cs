@@ -81,12 +81,12 @@ namespace IxdeRex
             {
 
                 Sql.Parametro[] parametros = new Sql.Parametro[] {
-                new Sql.Parametro("@Pais", Field: pais)
+                new Sql.Parametro("@Pais", SqlDbType.NVarChar, pais)
                 };
 
                 // A failed lookup reports true, so a caller that checks before inserting will not
                 // add a duplicate when the check itself errors.
-                if (Convert.ToBoolean(Sql.ObtenerEscalar(idLicencia, "ExistePais", parametros: parametros))) { return true; }
+                if (Convert.ToBoolean(Sql.ObtenerEscalar(idLicencia, "ExistePais", CommandType.StoredProcedure, parametros: parametros))) { return true; }
                 else { return false; }
             }
             catch (Exception ex)
@@ -103,7 +103,7 @@ namespace IxdeRex
             try
             {
                 Sql.Parametro[] parametros = new Sql.Parametro[] {
-                new Sql.Parametro("@Pais", Field: pais)
+                new Sql.Parametro("@Pais", SqlDbType.NVarChar, pais)
                 };
 
                 DataTable dtPais = Sql.ObtenerDTDesdeSP(idLicencia, "ObtenerPaisPorNombrePais", parametros: parametros);

@@ -54,7 +54,7 @@ namespace IxdeRex
                 // The account credit is the amount actually kept, not the amount tendered, and it
                 // is negative. For example, importe 500 with cambio 50 is stored as -450.
                 cmd.Parameters.Add("@Importe", SqlDbType.Money).Value = (importe - cambio) * -1;
-                cmd.Parameters.Add("@IdTipoDocumento", SqlDbType.Int).Value = (int)EnumTipoDocumento.PEDIDO;
+                cmd.Parameters.Add("@IdTipoDocumento", SqlDbType.Int).Value = 1;
                 cmd.Parameters.Add("@IdReferenciaDocumento", SqlDbType.Int).Value = idPedido;
                 cmd.Parameters.Add("@IdUsuario", SqlDbType.Int).Value = idUsuario;
                 cmd.Parameters.Add("@Fecha", SqlDbType.DateTime).Value = fechaPago;
@@ -250,7 +250,7 @@ namespace IxdeRex
                 cmd.Parameters.Add("@IdCliente", SqlDbType.Int).Value = idCliente;
                 cmd.Parameters.Add("@Tipo", SqlDbType.NVarChar).Value = "C";
                 cmd.Parameters.Add("@Importe", SqlDbType.Money).Value = importe;
-                cmd.Parameters.Add("@IdTipoDocumento", SqlDbType.Int).Value = (int)EnumTipoDocumento.PEDIDO;
+                cmd.Parameters.Add("@IdTipoDocumento", SqlDbType.Int).Value = 1;
                 cmd.Parameters.Add("@IdReferenciaDocumento", SqlDbType.Int).Value = idPedido;
                 cmd.Parameters.Add("@IdUsuario", SqlDbType.Int).Value = idUsuario;
                 // A null Fecha means the movement is dated with the local clock at the moment of
@@ -322,7 +322,7 @@ namespace IxdeRex
                         // below adds a negative credit ("A"), so a fully paid order nets toward
                         // zero.
                         cmd.Parameters.Add("@Importe", SqlDbType.Money).Value = Pedido.ImporteTotal;
-                        cmd.Parameters.Add("@IdTipoDocumento", SqlDbType.Int).Value = (int)EnumTipoDocumento.PEDIDO;
+                        cmd.Parameters.Add("@IdTipoDocumento", SqlDbType.Int).Value = 1;
                         cmd.Parameters.Add("@IdReferenciaDocumento", SqlDbType.Int).Value = Pedido.IdPedido;
                         cmd.Parameters.Add("@IdUsuario", SqlDbType.Int).Value = IdUsuario;
                         cmd.Parameters.Add("@Fecha", SqlDbType.DateTime).Value = DateTime.Now;
@@ -371,7 +371,7 @@ namespace IxdeRex
                             // Credit equals tendered minus change, negated. For example, Importe
                             // 200 with Cambio 20 gives -180.
                             cmd.Parameters.Add("@Importe", SqlDbType.Money).Value = (item.Importe - item.Cambio) * -1;
-                            cmd.Parameters.Add("@IdTipoDocumento", SqlDbType.Int).Value = (int)EnumTipoDocumento.PEDIDO;
+                            cmd.Parameters.Add("@IdTipoDocumento", SqlDbType.Int).Value = 1;
                             cmd.Parameters.Add("@IdReferenciaDocumento", SqlDbType.Int).Value = Pedido.IdPedido;
                             cmd.Parameters.Add("@IdUsuario", SqlDbType.Int).Value = IdUsuario;
                             cmd.Parameters.Add("@Fecha", SqlDbType.DateTime).Value = item.FechaHora;
@@ -605,7 +605,7 @@ namespace IxdeRex
                 cmd.CommandText = "CambiarEstatusPedido";
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.Add("@IdPedido", SqlDbType.Int).Value = idPedido;
-                cmd.Parameters.Add("@IdEstatusPedido", SqlDbType.Int).Value = (int)EnumEstatus.CANCEL;
+                cmd.Parameters.Add("@IdEstatusPedido", SqlDbType.Int).Value = 3;
                 cmd.Parameters.Add("@IdUsuario", SqlDbType.Int).Value = idUsuario;
                 cmd.ExecuteNonQuery();
 
@@ -661,7 +661,7 @@ namespace IxdeRex
             {
                 // When the role has this permission, the company filter is replaced with 0 before
                 // calling the procedure. Otherwise the caller's IdEmpresa is used.
-                bool permiso = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)EnumPermiso.Activo);
+                bool permiso = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2);
                 if (permiso)
                     IdEmpresa = 0;
                 // The date strings are sent as DateTime parameters, so they must be in a format

@@ -138,7 +138,7 @@ namespace IxdeRex
             }
         }
 
-        public static bool ValidaPermisoWeb(int idLicencia, int idUsuario,  int idRol, string permiso, int idTipoPermiso, int? idEmpresa, int? idAlmacen)
+        public static bool ValidaPermisoWeb(int idLicencia, int idUsuario,  int idRol, string permiso, int idTipoPermiso = 2, int? idEmpresa = null, int? idAlmacen = null)
         {
             try
             {

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using Entidades;
+using IxdeRex.Entidades;
 
 namespace IxdeRex
 {
@@ -93,7 +93,7 @@ namespace IxdeRex
             {
                 // A role holding ConsultarInfoTodasEmpresasWeb at the high access level has the
                 // company filter dropped by forcing IdEmpresa to 0.
-                bool ConsultarInfoTodasEmpresasWeb = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)Permisos.NivelesAccesoExpress.Alto);
+                bool ConsultarInfoTodasEmpresasWeb = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2);
 
                 if (ConsultarInfoTodasEmpresasWeb == true)
                     IdEmpresa = 0;
@@ -124,7 +124,7 @@ namespace IxdeRex
 
             try
             {
-                bool ConsultarInfoTodasEmpresasWeb = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)Permisos.NivelesAccesoExpress.Alto);
+                bool ConsultarInfoTodasEmpresasWeb = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2);
 
                 if (ConsultarInfoTodasEmpresasWeb == true)
                     IdEmpresa = 0;

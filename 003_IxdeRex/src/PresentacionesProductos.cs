@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using Entidades;
+using IxdeRex.Entidades;
 
 namespace IxdeRex
 {

@@ -240,7 +240,7 @@ namespace IxdeRex
             try
             {
 
-                bool Acceso = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)Permisos.eAccesos.CONSULTAR);
+                bool Acceso = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2);
 
                 // A user with the permission to see every company's data gets IdEmpresa set to 0.
                 // In the query below, 0 means no company filter.

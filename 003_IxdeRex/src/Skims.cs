@@ -201,7 +201,7 @@ namespace IxdeRex
             DataTable dtResultado = new DataTable();
             try
             {
-                bool permiso = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (short)EnumPermisosAcciones.Leer);
+                bool permiso = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2);
                 if (permiso)
                 {
                     IdEmpresa = 0;

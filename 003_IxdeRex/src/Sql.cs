@@ -537,6 +537,23 @@ namespace IxdeRex
             return tabla;
         }
 
+        /// <summary>
+        /// Runs a stored procedure on the caller's command, so it takes part in the caller's
+        /// transaction, and returns the rows it selects.
+        /// </summary>
+        internal static DataTable ObtenerDTDesdeSP(SqlCommand comando, string storedProcedure, params Parametro[] parametros)
+        {
+            var tabla = new DataTable();
+            comando.Parameters.Clear();
+            comando.CommandType = CommandType.StoredProcedure;
+            comando.CommandText = storedProcedure;
+            foreach (Parametro param in parametros)
+                comando.Parameters.Add(param.nombreParametro, param.tipo).Value = param.valor;
+            using (SqlDataReader myReader = comando.ExecuteReader())
+                tabla.Load(myReader);
+            return tabla;
+        }
+
         internal static object ObtenerEscalar(int idLicencia, string query, CommandType tipoComando, params Parametro[] parametros)
         {
             SqlCommand myCommand = new SqlCommand();
@@ -675,6 +692,12 @@ namespace IxdeRex
             public object valor;
             public int tamano;
 
+            // The initializer form { NombreParametro, TipoSql, Valor } fills the same fields as the constructors.
+            public Parametro() { }
+            public string NombreParametro { get => nombreParametro; set => nombreParametro = value; }
+            public SqlDbType TipoSql { get => tipo; set => tipo = value; }
+            public object Valor { get => valor; set => valor = value ?? System.DBNull.Value; }
+
             public Parametro(string nombreParametro, SqlDbType sqlType, object valor)
             {
                 this.tipo = sqlType;
@@ -732,6 +755,14 @@ namespace IxdeRex
 
                 myCommand.Transaction = tran;
                 myCommand.ExecuteNonQuery();
+            }
+
+            /// <summary>
+            /// A command bound to this connection and transaction.
+            /// </summary>
+            public SqlCommand comando()
+            {
+                return new SqlCommand { Connection = conex, Transaction = tran };
             }
 
             public void agregarSP(string storedProcedure, params Parametro[] parametros)

@@ -1,4 +1,3 @@
-using IdeaTransferContPAQi.Entidades;
 using System;
 using System.Data;
 

@@ -1,5 +1,4 @@
 using System;
-using IdeaTransferContPAQi.Entidades;
 using System.Data;
 
 namespace IxdeRex

@@ -401,7 +401,7 @@ namespace IxdeRex
             try
             {
                 //Si es admin, aprueba el permiso de que todas las empresas jale todos los almacenes entonces cambiamos los filtros de empresa para que jale todas las empresas
-                bool ApruebaPermiso = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)Permisos.Acciones.Consultar, null, null);
+                bool ApruebaPermiso = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2, null, null);
 
                 //En caso de tener permiso trae todas las empresas
                 if (ApruebaPermiso)
@@ -435,7 +435,7 @@ namespace IxdeRex
             try
             {
                 //Si es admin, aprueba el permiso de que todas las empresas jale todos los almacenes entonces cambiamos los filtros de empresa para que jale todas las empresas
-                bool ApruebaPermiso = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", (int)Permisos.Acciones.Consultar, null, null);
+                bool ApruebaPermiso = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb", 2, null, null);
 
                 //En caso de tener permiso trae todas las empresas
                 if (ApruebaPermiso)

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Data;
-using IxdeRex.Entidades.Consultas;
 using System.Data.Entity;
 using IxdeRex.Entidades;
 

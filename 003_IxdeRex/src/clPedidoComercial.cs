@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using IxdeRex;
-using IdeaWinForms;
 using System.Data;
 using System.Globalization;
 

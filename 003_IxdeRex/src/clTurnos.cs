@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 
 // Asignar alias para referencias que se deben ver y entender como entidades
-using Respuesta = IxdeRex.Respuesta;
-using Usr = IxdeRex.Entidades.Usuario;
 
 
 namespace IxdeRex

@@ -14,10 +14,10 @@ namespace IxdeRex.LayOutCFD
         {
             try
             {
-                DataTable dt = BrimeVan.Sql.ObtenerDTDesdeQuery(idLicencia, "SELECT * FROM vwConfiguracionesCFDs WHERE IdEmpresa = @IdEmpresa and IdTipoDocumento = @IdTipoDocumento and TipoDocumentoIdea = @TipoDocumentoIdea AND Baja = 0",
-                new BrimeVan.Sql.Parametro[] { new BrimeVan.Sql.Parametro("@IdEmpresa", SqlDbType.Int, idEmpresa),
-                                                   new BrimeVan.Sql.Parametro("@IdTipoDocumento", SqlDbType.Int, idTipoDoc),
-                                                   new BrimeVan.Sql.Parametro("@TipoDocumentoIdea", SqlDbType.Int, tipoDocumentoIdea)});
+                DataTable dt = IxdeRex.Sql.ObtenerDTDesdeQuery(idLicencia, "SELECT * FROM vwConfiguracionesCFDs WHERE IdEmpresa = @IdEmpresa and IdTipoDocumento = @IdTipoDocumento and TipoDocumentoIdea = @TipoDocumentoIdea AND Baja = 0",
+                new IxdeRex.Sql.Parametro[] { new IxdeRex.Sql.Parametro("@IdEmpresa", SqlDbType.Int, idEmpresa),
+                                                   new IxdeRex.Sql.Parametro("@IdTipoDocumento", SqlDbType.Int, idTipoDoc),
+                                                   new IxdeRex.Sql.Parametro("@TipoDocumentoIdea", SqlDbType.Int, tipoDocumentoIdea)});
                 // Only the first active configuration row is used. When there is none, the error
                 // is logged and false is returned; no exception is raised.
                 if (dt.Rows.Count > 0)
@@ -115,14 +115,14 @@ namespace IxdeRex.LayOutCFD
                                     }
                                     else
                                     {
-                                        BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
+                                        IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
                                         return false;
                                     }
                                 }
                             }
                             else
                             {
-                                BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe el documento", "Pedido:" + idDocumento.ToString(), "LayoutCFD.cs");
+                                IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe el documento", "Pedido:" + idDocumento.ToString(), "LayoutCFD.cs");
                                 return false;
                             }
                             break;
@@ -135,7 +135,7 @@ namespace IxdeRex.LayOutCFD
                                 descuentoCFD = Decimal.Round(Convert.ToDecimal(dr1["ImporteDescuento"]), 2, MidpointRounding.AwayFromZero);
 
                                 totalCFD = subtotalCFD - descuentoCFD;
-                                DataTable dtImp = IxdeRex.Entidades.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenADesglosar(idLicencia, idUsuario, idDocumento);
+                                DataTable dtImp = IxdeRex.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenADesglosar(idLicencia, idUsuario, idDocumento);
 
                                 foreach (DataRow dr2 in dtImp.Rows)
                                 {
@@ -190,7 +190,7 @@ namespace IxdeRex.LayOutCFD
                                     }
                                     else
                                     {
-                                        BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
+                                        IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
                                         return false;
                                     }
                                 }
@@ -209,14 +209,14 @@ namespace IxdeRex.LayOutCFD
                                     }
                                     else
                                     {
-                                        BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe el almacén", "Almacén:" + dr1["IdAlmacen"].ToString(), "LayoutCFD.cs");
+                                        IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe el almacén", "Almacén:" + dr1["IdAlmacen"].ToString(), "LayoutCFD.cs");
                                         return false;
                                     }
                                 }
                             }
                             else
                             {
-                                BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe el documento", "Pedido:" + idDocumento.ToString(), "LayoutCFD.cs");
+                                IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe el documento", "Pedido:" + idDocumento.ToString(), "LayoutCFD.cs");
                                 return false;
                             }
                             break;
@@ -236,7 +236,7 @@ namespace IxdeRex.LayOutCFD
                 }
                 else
                 {
-                    BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe la configuración de CFD", "IdEmpresa:" + idEmpresa.ToString() + "|IdTipoDoc:" + idTipoDoc.ToString(), "LayoutCFD.cs");
+                    IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe la configuración de CFD", "IdEmpresa:" + idEmpresa.ToString() + "|IdTipoDoc:" + idTipoDoc.ToString(), "LayoutCFD.cs");
                     return false;
                 }
 
@@ -246,7 +246,7 @@ namespace IxdeRex.LayOutCFD
             {
                 // Any exception is logged and reported as false. Fields set before the failure
                 // keep their new values.
-                BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "LayoutCFD.cs");
+                IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "LayoutCFD.cs");
                 return false;
             }
         }
@@ -258,10 +258,10 @@ namespace IxdeRex.LayOutCFD
                 // Unlike EstablecerDatosCFD, the serie comes from the caller and addenda fields
                 // 15–19 are cleared first.
                 conSerie = true;
-                DataTable dt = BrimeVan.Sql.ObtenerDTDesdeQuery(idLicencia, "SELECT * FROM vwConfiguracionesCFDs WHERE IdEmpresa = @IdEmpresa and IdTipoDocumento = @IdTipoDocumento and TipoDocumentoIdea = @TipoDocumentoIdea AND Baja = 0",
-                new BrimeVan.Sql.Parametro[] { new BrimeVan.Sql.Parametro("@IdEmpresa", SqlDbType.Int, idEmpresa),
-                                                   new BrimeVan.Sql.Parametro("@IdTipoDocumento", SqlDbType.Int, idTipoDoc),
-                                                   new BrimeVan.Sql.Parametro("@TipoDocumentoIdea", SqlDbType.Int, tipoDocumentoIdea)});
+                DataTable dt = IxdeRex.Sql.ObtenerDTDesdeQuery(idLicencia, "SELECT * FROM vwConfiguracionesCFDs WHERE IdEmpresa = @IdEmpresa and IdTipoDocumento = @IdTipoDocumento and TipoDocumentoIdea = @TipoDocumentoIdea AND Baja = 0",
+                new IxdeRex.Sql.Parametro[] { new IxdeRex.Sql.Parametro("@IdEmpresa", SqlDbType.Int, idEmpresa),
+                                                   new IxdeRex.Sql.Parametro("@IdTipoDocumento", SqlDbType.Int, idTipoDoc),
+                                                   new IxdeRex.Sql.Parametro("@TipoDocumentoIdea", SqlDbType.Int, tipoDocumentoIdea)});
 
                 adendaC15 = "";
                 adendaC16 = "";
@@ -346,7 +346,7 @@ namespace IxdeRex.LayOutCFD
                                 descuentoCFD = Decimal.Round(Convert.ToDecimal(dr1["ImporteDescuento"]), 2, MidpointRounding.AwayFromZero);
 
                                 totalCFD = subtotalCFD - descuentoCFD;
-                                DataTable dtImp = IxdeRex.Entidades.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenADesglosar(idLicencia, idUsuario, idDocumento);
+                                DataTable dtImp = IxdeRex.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenADesglosar(idLicencia, idUsuario, idDocumento);
 
                                 foreach (DataRow dr2 in dtImp.Rows)
                                 {
@@ -397,7 +397,7 @@ namespace IxdeRex.LayOutCFD
                                     }
                                     else
                                     {
-                                        BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
+                                        IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
                                         return false;
                                     }
                                 }
@@ -416,14 +416,14 @@ namespace IxdeRex.LayOutCFD
                                     }
                                     else
                                     {
-                                        BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe el almacén", "Almacén:" + dr1["IdAlmacen"].ToString(), "LayoutCFD.cs");
+                                        IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe el almacén", "Almacén:" + dr1["IdAlmacen"].ToString(), "LayoutCFD.cs");
                                         return false;
                                     }
                                 }
                             }
                             else
                             {
-                                BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe el documento", "Pedido:" + idDocumento.ToString(), "LayoutCFD.cs");
+                                IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe el documento", "Pedido:" + idDocumento.ToString(), "LayoutCFD.cs");
                                 return false;
                             }
                             break;
@@ -448,14 +448,14 @@ namespace IxdeRex.LayOutCFD
                                     }
                                     else
                                     {
-                                        BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
+                                        IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
                                         return false;
                                     }
                                 }
                             }
                             else
                             {
-                                BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe el documento", "Pedido:" + idDocumento.ToString(), "LayoutCFD.cs");
+                                IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe el documento", "Pedido:" + idDocumento.ToString(), "LayoutCFD.cs");
                                 return false;
                             }
                             break;
@@ -510,7 +510,7 @@ namespace IxdeRex.LayOutCFD
                                     }
                                     else
                                     {
-                                        BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
+                                        IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
                                         return false;
                                     }
                                 }
@@ -528,14 +528,14 @@ namespace IxdeRex.LayOutCFD
                                     }
                                     else
                                     {
-                                        BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe el almacén", "Almacén:" + dr1["IdAlmacen"].ToString(), "LayoutCFD.cs");
+                                        IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe el almacén", "Almacén:" + dr1["IdAlmacen"].ToString(), "LayoutCFD.cs");
                                         return false;
                                     }
                                 }
                             }
                             else
                             {
-                                BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe el documento", "Cotización:" + idDocumento.ToString(), "LayoutCFD.cs");
+                                IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe el documento", "Cotización:" + idDocumento.ToString(), "LayoutCFD.cs");
                                 return false;
                             }
                             break;
@@ -553,7 +553,7 @@ namespace IxdeRex.LayOutCFD
                                     if (dtt.Rows.Count > 0)
                                     {
                                         DataRow dr2 = dtt.Rows[0];
-                                        decimal importeImpuestos = IxdeRex.Entidades.DetallePedidoImpuestos.ObtenerImporteImpuestosNoDesglosablesFacturaGlobal(idLicencia, idUsuario, Convert.ToInt32(dr1["IdDocumento"]), false);
+                                        decimal importeImpuestos = IxdeRex.DetallePedidoImpuestos.ObtenerImporteImpuestosNoDesglosablesFacturaGlobal(idLicencia, idUsuario, Convert.ToInt32(dr1["IdDocumento"]), false);
                                         // The warehouse of the first pedido found is the place of
                                         // issue for source A.
                                         if (idalmacen == 0)
@@ -571,7 +571,7 @@ namespace IxdeRex.LayOutCFD
                                 // below. The fields are not reset here, so they start from
                                 // whatever this instance held before.
                                 totalCFD += subtotalCFD - descuentoCFD;
-                                DataTable dtImpTot = IxdeRex.Entidades.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenPorTipoFacturaGlobal(idLicencia, idUsuario, idFactura, false);
+                                DataTable dtImpTot = IxdeRex.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenPorTipoFacturaGlobal(idLicencia, idUsuario, idFactura, false);
 
                                 foreach (DataRow dr2 in dtImpTot.Rows)
                                 {
@@ -594,7 +594,7 @@ namespace IxdeRex.LayOutCFD
                                     }
                                     else
                                     {
-                                        BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
+                                        IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
                                         return false;
                                     }
                                 }
@@ -613,14 +613,14 @@ namespace IxdeRex.LayOutCFD
                                     }
                                     else
                                     {
-                                        BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe el almacén", "Almacén:" + idalmacen.ToString(), "LayoutCFD.cs");
+                                        IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe el almacén", "Almacén:" + idalmacen.ToString(), "LayoutCFD.cs");
                                         return false;
                                     }
                                 }
                             }
                             else
                             {
-                                BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe el documento", "Factura Global:" + idFactura.ToString(), "LayoutCFD.cs");
+                                IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe el documento", "Factura Global:" + idFactura.ToString(), "LayoutCFD.cs");
                                 return false;
                             }
                             break;
@@ -628,7 +628,7 @@ namespace IxdeRex.LayOutCFD
                 }
                 else
                 {
-                    BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe la configuración de CFD", "IdEmpresa:" + idEmpresa.ToString() + "|IdTipoDoc:" + idTipoDoc.ToString(), "LayoutCFD.cs");
+                    IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe la configuración de CFD", "IdEmpresa:" + idEmpresa.ToString() + "|IdTipoDoc:" + idTipoDoc.ToString(), "LayoutCFD.cs");
                     return false;
                 }
 
@@ -645,7 +645,7 @@ namespace IxdeRex.LayOutCFD
             }
             catch (Exception ex)
             {
-                BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "LayoutCFD.cs");
+                IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "LayoutCFD.cs");
                 return false;
             }
         }
@@ -708,7 +708,7 @@ namespace IxdeRex.LayOutCFD
                     }
                     else
                     {
-                        BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe el almacén", "Almacén:" + idAlmacen.ToString(), "LayoutCFD.cs");
+                        IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe el almacén", "Almacén:" + idAlmacen.ToString(), "LayoutCFD.cs");
                         return false;
                     }
                 }
@@ -738,7 +738,7 @@ namespace IxdeRex.LayOutCFD
             }
             else
             {
-                BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
+                IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
                 return false;
             }
             return true;
@@ -769,13 +769,13 @@ namespace IxdeRex.LayOutCFD
                     }
                     else
                     {
-                        BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe el almacén", "Almacén:" + idAlmacen.ToString(), "LayoutCFD.cs");
+                        IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe el almacén", "Almacén:" + idAlmacen.ToString(), "LayoutCFD.cs");
                     }
                 }
             }
             else
             {
-                BrimeVan.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
+                IxdeRex.Sql.RegistrarError(idLicencia, idUsuario, "No existe la empresa", "Empresa:" + idEmpresa.ToString(), "LayoutCFD.cs");
             }
             cp = cp.Replace("\r\n", " ").Replace("\r", " ").Replace("\n", " ").Replace("|", "¿66!").Replace("|", "¿77!");
 
@@ -859,7 +859,7 @@ namespace IxdeRex.LayOutCFD
             // Si es de tipo factura tomar los datos de periodicidad desde la factura
             switch (TipoDocumento)
             {
-                case IxdeRex.Entidades.ETipoDocumentoPOS.Factura:
+                case IxdeRex.Entidades.ETipoDocumentoPOS.FacturaGlobal:
                     dtFactura = Facturas.ObtenerFactura(idLicencia, idUsuario, IdDocumento);
                     if (dtFactura.Rows.Count > 0)
                     {
@@ -894,11 +894,11 @@ namespace IxdeRex.LayOutCFD
                     // built, so those header lines keep the configured version.
                     versionCFD = "3.3";
                     Identificador = "Cotizacion";
-                    DTImpuestosDesglosar = Entidades.DetalleCotizacionImpuestos.ObtenerDetalleCotizacionImpuestosADesglosarPorCotizacion(idLicencia, idUsuario, Convert.ToInt32(dtConceptos.Rows.Count > 0 ? dtConceptos.Rows[0]["IdCotizacion"] : 0));
+                    DTImpuestosDesglosar = DetalleCotizacionImpuestos.ObtenerDetalleCotizacionImpuestosADesglosarPorCotizacion(idLicencia, idUsuario, Convert.ToInt32(dtConceptos.Rows.Count > 0 ? dtConceptos.Rows[0]["IdCotizacion"] : 0));
                     break;
                 default:
                     Identificador = "Pedido";
-                    DTImpuestosDesglosar = IxdeRex.Entidades.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosADesglosarPorPedido(idLicencia, idUsuario, Convert.ToInt32(dtConceptos.Rows.Count > 0 ? dtConceptos.Rows[0]["IdPedido"] : 0));
+                    DTImpuestosDesglosar = IxdeRex.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosADesglosarPorPedido(idLicencia, idUsuario, Convert.ToInt32(dtConceptos.Rows.Count > 0 ? dtConceptos.Rows[0]["IdPedido"] : 0));
                     break;
             }
             foreach (DataRow dr in dtConceptos.Rows)
@@ -930,7 +930,7 @@ namespace IxdeRex.LayOutCFD
                 idDocumentoConceptos = Convert.ToInt32(dr["Id" + Identificador]);
                 // Concepts on a factura whose observations mention PEDIMENTO get one 1030 line for
                 // each layer moved for that detail. Each line takes the layer's SAT key.
-                if (TipoDocumento == IxdeRex.Entidades.ETipoDocumentoPOS.Factura && dr["Observaciones"].ToString().ToUpperInvariant().Contains("PEDIMENTO"))
+                if (TipoDocumento == IxdeRex.Entidades.ETipoDocumentoPOS.FacturaGlobal && dr["Observaciones"].ToString().ToUpperInvariant().Contains("PEDIMENTO"))
                 {
                     DataTable dtMovtosCapas = MovtosProductosCapas.ObtenerMovtoProductoCapasPorIdReferenciaDetalleDocumento(idLicencia, idUsuario, idDocumentoConceptos, Convert.ToInt32(dr["IdDetallePedido"]), 1);
                     foreach (DataRow drMovtoCapa in dtMovtosCapas.Rows)
@@ -941,14 +941,14 @@ namespace IxdeRex.LayOutCFD
                 }
             }
 
-            if (TipoDocumento == IxdeRex.Entidades.ETipoDocumentoPOS.Cotizacion) DTImpuestosDesglosar = Entidades.DetalleCotizacionImpuestos.ObtenerDetalleCotizacionImpuestosResumenPorTipoADesglosar(idLicencia, idUsuario, idDocumentoConceptos);
-            else DTImpuestosDesglosar = IxdeRex.Entidades.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenPorTipoADesglosar(idLicencia, idUsuario, idDocumentoConceptos);
+            if (TipoDocumento == IxdeRex.Entidades.ETipoDocumentoPOS.Cotizacion) DTImpuestosDesglosar = DetalleCotizacionImpuestos.ObtenerDetalleCotizacionImpuestosResumenPorTipoADesglosar(idLicencia, idUsuario, idDocumentoConceptos);
+            else DTImpuestosDesglosar = IxdeRex.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenPorTipoADesglosar(idLicencia, idUsuario, idDocumentoConceptos);
             (string, string) RetenidosP = GetLineasTotalRetenciones(DTImpuestosDesglosar);
             textoLins2000 = RetenidosP.Item1;
             textoLins2001 = RetenidosP.Item2;
 
-            if (TipoDocumento == IxdeRex.Entidades.ETipoDocumentoPOS.Cotizacion) DTImpuestosDesglosar = Entidades.DetalleCotizacionImpuestos.ObtenerDetalleCotizacionImpuestosResumenADesglosar(idLicencia, idUsuario, idDocumentoConceptos);
-            else DTImpuestosDesglosar = IxdeRex.Entidades.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenADesglosar(idLicencia, idUsuario, idDocumentoConceptos);
+            if (TipoDocumento == IxdeRex.Entidades.ETipoDocumentoPOS.Cotizacion) DTImpuestosDesglosar = DetalleCotizacionImpuestos.ObtenerDetalleCotizacionImpuestosResumenADesglosar(idLicencia, idUsuario, idDocumentoConceptos);
+            else DTImpuestosDesglosar = IxdeRex.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenADesglosar(idLicencia, idUsuario, idDocumentoConceptos);
             (string, string) traslados = GetLineasTotalTraslados(DTImpuestosDesglosar, tipoCambio);
             textoLins2010 = traslados.Item1;
             textoLins2011 = traslados.Item2;
@@ -1036,7 +1036,7 @@ namespace IxdeRex.LayOutCFD
 
                 foreach (DataRow dr in dtConceptos.Rows)
                 {
-                    DTImpuestosDesglosar = IxdeRex.Entidades.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosFacturaGlobal(idLicencia, idUsuario, Convert.ToInt32(dr["IdDocumento"]), false);
+                    DTImpuestosDesglosar = IxdeRex.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosFacturaGlobal(idLicencia, idUsuario, Convert.ToInt32(dr["IdDocumento"]), false);
                     // The total table takes the schema of the first non-empty tax table. Until a
                     // table has columns, it stays empty.
                     if (dtImpuestosTotal.Columns.Count == 0)
@@ -1045,7 +1045,7 @@ namespace IxdeRex.LayOutCFD
                     // "01".
                     string ClaveObjetoImp = DTImpuestosDesglosar.Rows.Count > 0 ? "02" : "01";
                     int decimalesRedondeoConcepto = Convert.ToInt32(dr["NumeroDecimalesEmpresa"]);
-                    decimal importeImpuestos = IxdeRex.Entidades.DetallePedidoImpuestos.ObtenerImporteImpuestosNoDesglosablesFacturaGlobal(idLicencia, idUsuario, Convert.ToInt32(dr["IdDocumento"]), false);
+                    decimal importeImpuestos = IxdeRex.DetallePedidoImpuestos.ObtenerImporteImpuestosNoDesglosablesFacturaGlobal(idLicencia, idUsuario, Convert.ToInt32(dr["IdDocumento"]), false);
                     tipoCambio = Convert.ToDecimal(dr["ValorTipoCambio"]);
                     // Each sale in a global invoice becomes one concept with a fixed product key,
                     // quantity 1 and unit ACT. Its price is the sale subtotal minus taxes that are
@@ -1185,7 +1185,7 @@ namespace IxdeRex.LayOutCFD
             string ClaveObjetoImp = "01";
             int decimalesRedondeoConcepto = dtConceptos.Rows.Count > 0 ? Convert.ToInt32(dtConceptos.Rows[0]["NumeroDecimalesEmpresa"]) : 2;
             decimal tipoCambio = 1;
-            DTImpuestosDesglosar = IxdeRex.Entidades.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosADesglosarPorPedido(idLicencia, idUsuario, IdDocumento);
+            DTImpuestosDesglosar = IxdeRex.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosADesglosarPorPedido(idLicencia, idUsuario, IdDocumento);
 
             foreach (DataRow drDetallePedido in dtConceptos.Rows)
             {
@@ -1209,11 +1209,11 @@ namespace IxdeRex.LayOutCFD
                 // checked.
                 textoLins1000 = textoLins1000 + "|" + ClaveObjetoImp;
             }
-            DTImpuestosDesglosar = IxdeRex.Entidades.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenPorTipoADesglosar(idLicencia, idUsuario, IdDocumento);
+            DTImpuestosDesglosar = IxdeRex.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenPorTipoADesglosar(idLicencia, idUsuario, IdDocumento);
             (string, string) RetenidosP = GetLineasTotalRetenciones(DTImpuestosDesglosar);
             lineas3307 = RetenidosP.Item1;
             lineas3308 = RetenidosP.Item2;
-            DTImpuestosDesglosar = IxdeRex.Entidades.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenADesglosar(idLicencia, idUsuario, IdDocumento);
+            DTImpuestosDesglosar = IxdeRex.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenADesglosar(idLicencia, idUsuario, IdDocumento);
             (string, string) traslados = GetLineasTotalTraslados(DTImpuestosDesglosar, tipoCambio);
             lineas3305 = traslados.Item1;
             lineas3306 = traslados.Item2;
@@ -1347,7 +1347,7 @@ namespace IxdeRex.LayOutCFD
                     // after the next line.
                     decimal porcDesgloseImporteDoctoRel = (Convert.ToDecimal(ImportePagado) * 100) / Convert.ToDecimal(ped.Rows[0]["ImporteTotal"]);
                     porcDesgloseImporteDoctoRel = porcDesgloseImporteDoctoRel / 100;
-                    DTImpuestosDesglosar = IxdeRex.Entidades.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenADesglosar(idLicencia, idUsuario, Convert.ToInt32(drDoctoRelPago["IdDocumento"]));
+                    DTImpuestosDesglosar = IxdeRex.DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosResumenADesglosar(idLicencia, idUsuario, Convert.ToInt32(drDoctoRelPago["IdDocumento"]));
                     ClaveObjetoImp = DTImpuestosDesglosar.Rows.Count > 0 ? "02" : "01";
 
                     lineas3303 = lineas3303 + "|" + ClaveObjetoImp + Environment.NewLine;
