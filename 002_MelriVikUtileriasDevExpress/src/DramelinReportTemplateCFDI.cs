@@ -7,7 +7,6 @@ namespace MelriVik.UtileriasDevExpress
     using DevExpress.XtraReports.UI;
     using DevExpress.XtraReports.Web;
     using DevExpress.XtraReports;
-    using IxdeRex.Utilidades;
     using IxdeRex.Entidades;
 
     /// <summary>

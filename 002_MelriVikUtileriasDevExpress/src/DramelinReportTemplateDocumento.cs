@@ -1,6 +1,5 @@
 using DevExpress.XtraPrinting;
 using DevExpress.XtraReports.UI;
-using DevExpress.XtraReports.UserDesigner;
 using MelriVik.UtileriasDevExpress.Entidades;
 using IxdeRex.Entidades;
 using System;

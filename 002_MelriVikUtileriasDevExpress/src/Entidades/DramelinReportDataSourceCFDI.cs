@@ -71,7 +71,7 @@ namespace MelriVik.UtileriasDevExpress.Entidades
                         break;
                     case "NOTACREDITO-CFDI":
                         IxdeRex.Entidades.ENotaCreditoImprimir notaCredito = IxdeRex.LogicaNegocios.LNNotasCredito.ObtenerNotaCreditoImprimir(token, sesion, IdDocumento);
-                        dataSource.ComprobanteCFDI = ObtenerCFDI(token, sesion, IdDocumento, IxdeRex.Entidades.ETipoDocumentoPOS.Notacredito);
+                        dataSource.ComprobanteCFDI = ObtenerCFDI(token, sesion, IdDocumento, IxdeRex.Entidades.ETipoDocumentoPOS.NotaCredito);
                         dataSource.Documento = notaCredito;
                         dataSource.DetalleDocumento = IxdeRex.LogicaNegocios.LNDetallePedido.ObtenerDetallePedidoParaImprimir(token, sesion, notaCredito.IdDocumento);
 
@@ -88,7 +88,7 @@ namespace MelriVik.UtileriasDevExpress.Entidades
                         cliente.RFC = "XAXX010101000";
                         cliente.RazonSocial = "PUBLICO EN GENERAL";
 
-                        dataSource.ComprobanteCFDI = ObtenerCFDI(token, sesion, IdDocumento, IxdeRex.Entidades.ETipoDocumentoPOS.FacturaCfdiGlobal);
+                        dataSource.ComprobanteCFDI = ObtenerCFDI(token, sesion, IdDocumento, IxdeRex.Entidades.ETipoDocumentoPOS.FacturaGlobal);
                         dataSource.Documento = facturaGlobal;
                         dataSource.DetalleDocumento = detalleFacturaGlobal;
                         dataSource.Cliente = cliente;
@@ -98,7 +98,7 @@ namespace MelriVik.UtileriasDevExpress.Entidades
                         break;
                     case "RECIBOHONORARIOS-CFDI":
                         IxdeRex.Entidades.EPedidoReciboHonorariosImprimir pedidoReciboHonorarios = IxdeRex.LogicaNegocios.LNRecibosHonorarios.ObtenerPedidoRecibosHonorariosImprimir(token, sesion, IdDocumento);
-                        dataSource.ComprobanteCFDI = ObtenerCFDI(token, sesion, IdDocumento, IxdeRex.Entidades.ETipoDocumentoPOS.ReciboHonorarios);
+                        dataSource.ComprobanteCFDI = ObtenerCFDI(token, sesion, IdDocumento, IxdeRex.Entidades.ETipoDocumentoPOS.ReciboHonorario);
                         dataSource.Documento = pedidoReciboHonorarios;
                         dataSource.DetalleDocumento = IxdeRex.LogicaNegocios.LNDetallePedido.ObtenerDetallePedidoParaImprimir(token, sesion, IdDocumento);
                         dataSource.Cliente = IxdeRex.LogicaNegocios.LNCliente.ObtenerImprimir(token, sesion, pedidoReciboHonorarios.Cliente.IdCliente);
@@ -107,7 +107,7 @@ namespace MelriVik.UtileriasDevExpress.Entidades
                         break;
                     case "REP-CFDI":
                         IxdeRex.Entidades.ERecepcionPagoImprimir recepcionPago = IxdeRex.LogicaNegocios.LNRecepcionPagos.ObtenerRecepcionPagoImprimir(token, sesion, IdDocumento);
-                        dataSource.ComprobanteCFDI = ObtenerCFDI(token, sesion, IdDocumento, IxdeRex.Entidades.ETipoDocumentoPOS.RecepcionPago);
+                        dataSource.ComprobanteCFDI = ObtenerCFDI(token, sesion, IdDocumento, IxdeRex.Entidades.ETipoDocumentoPOS.REP);
                         dataSource.REP = dataSource.ComprobanteCFDI.ReciboElectronicoDePagos;
                         dataSource.Documento = recepcionPago;
                         dataSource.DetalleDocumento = null;

@@ -1,11 +1,10 @@
 using DevExpress.DataAccess.ObjectBinding;
 using DevExpress.XtraReports.UI;
 using MelriVik.UtileriasDevExpress.Interfaces;
-using ZalsaNoContPAQi;
+using IdeaTransferContPAQi;
 using IxdeRex;
 using IxdeRex.Entidades;
 using IxdeRex.Entidades.Interfaces;
-using IxdeRex.Entidades.Sincronizaciones.Comercial;
 using IxdeRex.LogicaNegocios;
 using IxdeRex.LogicaNegocios.Sincronizaciones.Comercial;
 using Newtonsoft.Json;
@@ -61,12 +60,12 @@ namespace MelriVik.UtileriasDevExpress.Entidades
                             DataSource.Cajero = LNVendedor.ObtenerImprimir(Token, Sesion, DataSource.Caja.IdVendedor);
                         }
                         DataSource.Vendedor = LNVendedor.ObtenerImprimir(Token, Sesion, Pedido.Vendedor.IdVendedor);
-                        DataSource.PagosTerminalesBancarias = LNPagosTerminalesBancarias.Obtener(Token, Sesion, IdDocumento);
+                        DataSource.PagosTerminalesBancarias = LNPagosTerminalesBancarias.Obtener(Token, Sesion, IdDocumento, (int)ETipoDocumentoPOS.Venta);
                         DataSource.Pagos = LNPagos.ObtenerImprimir(Token, Sesion, IdDocumento);
                         DataSource.Cliente = LNCliente.ObtenerImprimir(Token, Sesion, Pedido.Cliente.IdCliente);
-                        if (LNConfiguracion.ValidarConexionTransfer(Token, Sesion, DataSource.Empresa, out LicenciaZalsaNo licenciaCliente).Exito)
+                        if (LNConfiguracion.ValidarConexionTransfer(Token, Sesion, DataSource.Empresa, out LicenciaIdeaTransfer licenciaCliente).Exito)
                         {
-                            (int diasCredito, string mensajeCredito) = Documentos.ValidaCreditoCliente(Token, Sesion, DataSource.Cliente.IdCliente, licenciaCliente, DataSource.Documento.ImporteTotal);
+                            (int diasCredito, string mensajeCredito) = IxdeRex.LogicaNegocios.Sincronizaciones.Comercial.Documentos.ValidaCreditoCliente(Token, Sesion, DataSource.Cliente.IdCliente, licenciaCliente, DataSource.Documento.ImporteTotal);
                             DataSource.Cliente.MensajeCredito = mensajeCredito;
                             DataSource.Cliente.DiasCredito = diasCredito;
                             if (mensajeCredito != "")

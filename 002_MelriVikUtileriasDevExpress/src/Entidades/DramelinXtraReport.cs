@@ -1,5 +1,4 @@
 using DevExpress.XtraReports.UI;
-using DevExpress.XtraReports.Web.DocumentViewer;
 using MelriVik.UtileriasDevExpress.Interfaces;
 using IxdeRex.Entidades;
 using Newtonsoft.Json;

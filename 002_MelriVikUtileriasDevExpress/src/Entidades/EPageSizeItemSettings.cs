@@ -1,5 +1,4 @@
 using DevExpress.Web;
-using DevExpress.Web.Internal;
 using System;
 
 namespace MelriVik.UtileriasDevExpress.Entidades

@@ -1,6 +1,5 @@
 using DevExpress.Web;
 using DevExpress.Web.Bootstrap;
-using DevExpress.Web.Internal;
 using System;
 using static System.Net.Mime.MediaTypeNames;
 

@@ -1,6 +1,5 @@
 using DevExpress.Data;
 using DevExpress.Web;
-using DevExpress.Web.Internal;
 using System;
 
 namespace MelriVik.UtileriasDevExpress.Entidades

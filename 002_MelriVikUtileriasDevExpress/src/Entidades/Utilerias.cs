@@ -6,8 +6,6 @@ using System.Web;
 using System.Web.UI.WebControls;
 using DevExpress.Web;
 using DevExpress.Web.Bootstrap;
-using FuncionesConectate.Comun;
-using IxdeRex.Comun.Entidades;
 using IxdeRex.Entidades;
 using IxdeRex.LogicaNegocios;
 
@@ -131,7 +129,7 @@ namespace MelriVik.UtileriasDevExpress.Entidades
                 BootstrapGridView.SettingsPager.ShowNumericButtons = ConfiguracionGrid.SettingsPager.ShowNumericButtons;
                 // Summary is a nested settings object. It is copied with Assign rather than
                 // reassigned, so the grid keeps its own instance and only takes the values.
-                BootstrapGridView.SettingsPager.Summary.Assign(ConfiguracionGrid.SettingsPager.Summary);
+                BootstrapGridView.SettingsPager.Summary.Assign((SummaryProperties)ConfiguracionGrid.SettingsPager.Summary);
                 BootstrapGridView.SettingsPager.Visible = ConfiguracionGrid.SettingsPager.Visible;
                 BootstrapGridView.SettingsPager.AlwaysShowPager = ConfiguracionGrid.SettingsPager.AlwaysShowPager;
                 BootstrapGridView.SettingsPager.CurrentPageNumberFormat = ConfiguracionGrid.SettingsPager.CurrentPageNumberFormat;
@@ -141,7 +139,7 @@ namespace MelriVik.UtileriasDevExpress.Entidades
                 BootstrapGridView.SettingsPager.NumericButtonCount = ConfiguracionGrid.SettingsPager.NumericButtonCount;
                 BootstrapGridView.SettingsPager.PageNumberFormat = ConfiguracionGrid.SettingsPager.PageNumberFormat;
                 // Like Summary, PageSizeItemSettings is nested and copied by value through Assign.
-                BootstrapGridView.SettingsPager.PageSizeItemSettings.Assign(ConfiguracionGrid.SettingsPager.PageSizeItemSettings);
+                BootstrapGridView.SettingsPager.PageSizeItemSettings.Assign((PageSizeItemSettings)ConfiguracionGrid.SettingsPager.PageSizeItemSettings);
                 BootstrapGridView.SettingsPager.Position = ConfiguracionGrid.SettingsPager.Position;
                 BootstrapGridView.SettingsPager.ShowDefaultImages = ConfiguracionGrid.SettingsPager.ShowDefaultImages;
                 BootstrapGridView.SettingsPager.ShowDisabledButtons = ConfiguracionGrid.SettingsPager.ShowDisabledButtons;
@@ -278,7 +276,7 @@ namespace MelriVik.UtileriasDevExpress.Entidades
             if (ConfiguracionGrid.SettingsPager != null)
             {
                 GridView.SettingsPager.ShowNumericButtons = ConfiguracionGrid.SettingsPager.ShowNumericButtons;
-                GridView.SettingsPager.Summary.Assign(ConfiguracionGrid.SettingsPager.Summary);
+                GridView.SettingsPager.Summary.Assign((SummaryProperties)ConfiguracionGrid.SettingsPager.Summary);
                 GridView.SettingsPager.Visible = ConfiguracionGrid.SettingsPager.Visible;
                 GridView.SettingsPager.AlwaysShowPager = ConfiguracionGrid.SettingsPager.AlwaysShowPager;
                 GridView.SettingsPager.CurrentPageNumberFormat = ConfiguracionGrid.SettingsPager.CurrentPageNumberFormat;
@@ -287,7 +285,7 @@ namespace MelriVik.UtileriasDevExpress.Entidades
                 GridView.SettingsPager.Mode = ConfiguracionGrid.SettingsPager.Mode;
                 GridView.SettingsPager.NumericButtonCount = ConfiguracionGrid.SettingsPager.NumericButtonCount;
                 GridView.SettingsPager.PageNumberFormat = ConfiguracionGrid.SettingsPager.PageNumberFormat;
-                GridView.SettingsPager.PageSizeItemSettings.Assign(ConfiguracionGrid.SettingsPager.PageSizeItemSettings);
+                GridView.SettingsPager.PageSizeItemSettings.Assign((PageSizeItemSettings)ConfiguracionGrid.SettingsPager.PageSizeItemSettings);
                 GridView.SettingsPager.Position = ConfiguracionGrid.SettingsPager.Position;
                 GridView.SettingsPager.ShowDefaultImages = ConfiguracionGrid.SettingsPager.ShowDefaultImages;
                 GridView.SettingsPager.ShowDisabledButtons = ConfiguracionGrid.SettingsPager.ShowDisabledButtons;

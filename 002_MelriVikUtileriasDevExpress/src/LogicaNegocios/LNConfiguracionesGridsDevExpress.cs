@@ -79,7 +79,7 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios
 				{
                     Resultado.Exito = true;
                     // The full configuration is written to the operation log as JSON.
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ActualizacionDeInformacion, "LNConfiguracionesGridsDevExpress.Actualizar"
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNConfiguracionesGridsDevExpress.Actualizar"
                         , "La Configuracion del grid " + ConfiguracionGridDevExpress.IdGrid + " se actualizó con éxito :\n\n" +
                         JsonConvert.SerializeObject(ConfiguracionGridDevExpress));
                 }

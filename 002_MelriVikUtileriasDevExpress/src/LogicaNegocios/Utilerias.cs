@@ -3,9 +3,9 @@ using IxdeRex.Entidades;
 using IxdeRex.LogicaNegocios;
 using DevExpress.XtraReports.UI;
 using DevExpress.XtraReports.Web;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using IxdeRex.LogicaNegocios.TransaccionesPos;
 using IdeaTransferContPAQi;
 
 namespace MelriVik.UtileriasDevExpress.LogicaNegocios
@@ -34,11 +34,30 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios
             if (Reporte == null)
                 return null;
             EReferenciaDocumento paraDevolver = null;
-            // Only the top-level controls are searched, so a barcode named "BarCode" inside a band
-            // or panel is not found and the result stays null.
+            // The whole control tree is searched (the barcode sits in a band); false keeps the
+            // name match case-sensitive.
             XRControl control = Reporte.FindControl("BarCode", false); if (control != null && control is XRBarCode)
                 paraDevolver = LNReportes.DescifrarReferencia((control as XRBarCode).Text);
             return paraDevolver;
+        }
+        /// <summary>
+        /// Splits a sequence into consecutive lists of Tamano items, in order; the last list holds
+        /// the rest. For example 45,000 rows in lists of 20,000 give 20,000, 20,000 and 5,000.
+        /// </summary>
+        public static IEnumerable<IEnumerable<T>> ToChunks<T>(this IEnumerable<T> Elementos, int Tamano)
+        {
+            List<T> Bloque = new List<T>();
+            foreach (T Elemento in Elementos)
+            {
+                Bloque.Add(Elemento);
+                if (Bloque.Count == Tamano)
+                {
+                    yield return Bloque;
+                    Bloque = new List<T>();
+                }
+            }
+            if (Bloque.Count > 0)
+                yield return Bloque;
         }
     }
 }

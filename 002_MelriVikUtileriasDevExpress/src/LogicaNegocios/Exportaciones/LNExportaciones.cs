@@ -75,7 +75,7 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios.Exportaciones
                         Sincronizaciones.Comercial.Productos.ObtenerCantidadProductosYServicios(Token, Sesion,
                             Filtropc);
                     DataTable dtprocon = Sincronizaciones.Comercial.Productos.ObtenerProductosYServicios(Token, Sesion, null,
-                        Conf_TodosLosProductosEnCONTPAQiTienenIVA, Conf_AsumirIvaAlImportarProductosCompraZero,
+                        Convert.ToBoolean(Conf_TodosLosProductosEnCONTPAQiTienenIVA), Convert.ToBoolean(Conf_AsumirIvaAlImportarProductosCompraZero),
                         Filtropc, 0, cantidatarealpc, "[idproducto]");
                     Listas = dtprocon.AsEnumerable().ToChunks(20000);
                     break;

@@ -33,7 +33,7 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios.Exportaciones.Comercial
                 if (Token == null || Sesion == null || ReportarProgreso == null) throw new ArgumentNullException(Token == null ? "token" : "Sesión");
                 ReportarProgreso.TotalRegistros = 0;
                 IEnumerable<IEnumerable<object>> ListaDatos = LNExportaciones.PrepararDatos(Token, Sesion, ReportarProgreso, GridClientes, Entidades.EntidadesExportar.ClientesComercial, TipoDocumento, TokenCancelacion, false);
-                ReportarProgreso.Add(new PasoProgreso("Generando Archivo (Puede tardar algunos minutos)", EEstatusProgreso.PROGRESANDO));
+                ReportarProgreso.Add(new PasoProgreso("Generando Archivo (Puede tardar algunos minutos)", EEstatusProgreso.Progreso));
                 // The progress state is published before the long generation step so a reader sees
                 // "Generando Archivo" while the file is built.
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
@@ -44,11 +44,11 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios.Exportaciones.Comercial
                 {
                     // Any TipoDocumento other than exactly "pdf" is stored as Excel, including a
                     // different letter case.
-                    int IdBinario = BinariosExportaciones.AgregarBinarioExportacion(Token.IdLicencia, Token.IdUsuario, TipoDocumento == "pdf" ? TiposBinarios.Pdf : TiposBinarios.Excel, ReportarProgreso.Entidad, ReportarProgreso.ExtensionArchivo, Datos);
+                    int IdBinario = BinariosExportaciones.AgregarBinarioExportacion(Token.IdLicencia, Token.IdUsuario, TipoDocumento == "pdf" ? TiposBinarios.PDF : TiposBinarios.Excel, ReportarProgreso.Entidad, ReportarProgreso.ExtensionArchivo, Datos);
                     ReportarProgreso.IdBinarioArchivo = IdBinario;
-                    ReportarProgreso.Add(new PasoProgreso("Archivo listo para descargar", EEstatusProgreso.COMPLETADO));
+                    ReportarProgreso.Add(new PasoProgreso("Archivo listo para descargar", EEstatusProgreso.Terminado));
                 }
-                else ReportarProgreso.Add(new PasoProgreso("Estatus: Error al exportar documento", EEstatusProgreso.COMPLETADO));
+                else ReportarProgreso.Add(new PasoProgreso("Estatus: Error al exportar documento", EEstatusProgreso.Terminado));
                 // The final state is published after the success or null-result step, so the
                 // reader sees the job finished either way.
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
@@ -58,9 +58,9 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios.Exportaciones.Comercial
             }
             catch (Exception Ex)
             {
-                // An error still closes the job as COMPLETADO so the reader stops polling; a
+                // An error still closes the job as Terminado so the reader stops polling; a
                 // cancellation ends silently with no step and no publish.
-                ReportarProgreso.Add(new PasoProgreso("Estatus: Error al exportar documento", EEstatusProgreso.COMPLETADO));
+                ReportarProgreso.Add(new PasoProgreso("Estatus: Error al exportar documento", EEstatusProgreso.Terminado));
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNExportaciones.cs.Comercial.Clientes");
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
             }

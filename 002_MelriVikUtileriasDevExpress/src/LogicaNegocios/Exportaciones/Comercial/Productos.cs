@@ -34,7 +34,7 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios.Exportaciones.Comercial
                 ReportarProgreso.TotalRegistros = 0;
 
                 IEnumerable<IEnumerable<object>> ListaDatos = LNExportaciones.PrepararDatos(Token, Sesion, ReportarProgreso, GridProductos, Entidades.EntidadesExportar.ProductosComercial, TipoDocumento, TokenCancelacion, false);
-                ReportarProgreso.Add(new PasoProgreso("Generando Archivo (Puede tardar algunos minutos)", EEstatusProgreso.PROGRESANDO));
+                ReportarProgreso.Add(new PasoProgreso("Generando Archivo (Puede tardar algunos minutos)", EEstatusProgreso.Progreso));
                 // The progress state is published before generation so the "Generando Archivo"
                 // step is visible while the file is built.
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
@@ -44,11 +44,11 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios.Exportaciones.Comercial
                 if (Datos != null)
                 {
                     // Any TipoDocumento other than exactly "pdf" is stored as Excel.
-                    int IdBinario = BinariosExportaciones.AgregarBinarioExportacion(Token.IdLicencia, Token.IdUsuario, TipoDocumento == "pdf" ? TiposBinarios.Pdf : TiposBinarios.Excel, ReportarProgreso.Entidad, ReportarProgreso.ExtensionArchivo, Datos);
+                    int IdBinario = BinariosExportaciones.AgregarBinarioExportacion(Token.IdLicencia, Token.IdUsuario, TipoDocumento == "pdf" ? TiposBinarios.PDF : TiposBinarios.Excel, ReportarProgreso.Entidad, ReportarProgreso.ExtensionArchivo, Datos);
                     ReportarProgreso.IdBinarioArchivo = IdBinario;
-                    ReportarProgreso.Add(new PasoProgreso("Archivo listo para descargar", EEstatusProgreso.COMPLETADO));
+                    ReportarProgreso.Add(new PasoProgreso("Archivo listo para descargar", EEstatusProgreso.Terminado));
                 }
-                else ReportarProgreso.Add(new PasoProgreso("Estatus: Error al exportar documento", EEstatusProgreso.COMPLETADO));
+                else ReportarProgreso.Add(new PasoProgreso("Estatus: Error al exportar documento", EEstatusProgreso.Terminado));
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
             }
             catch (OperationCanceledException)
@@ -56,9 +56,9 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios.Exportaciones.Comercial
             }
             catch (Exception Ex)
             {
-                // An error still closes the job as COMPLETADO; a cancellation ends silently with
+                // An error still closes the job as Terminado; a cancellation ends silently with
                 // no step and no publish.
-                ReportarProgreso.Add(new PasoProgreso("Estatus: Error al exportar documento", EEstatusProgreso.COMPLETADO));
+                ReportarProgreso.Add(new PasoProgreso("Estatus: Error al exportar documento", EEstatusProgreso.Terminado));
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNExportaciones.cs.Comercial.Productos");
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
             }

@@ -37,22 +37,22 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios.Exportaciones.Dramelin
                 ReportarProgreso.TotalRegistros = 1;
 
                 IEnumerable<IEnumerable<object>> ListaDatos = LNExportaciones.PrepararDatos(Token, Sesion, ReportarProgreso, GridProductos, Entidades.EntidadesExportar.Productos, TipoDocumento, TokenCancelacion, TodasEmpresas);
-                ReportarProgreso.Add(new PasoProgreso("Generando Archivo (Puede tardar algunos minutos)", EEstatusProgreso.PROGRESANDO));
+                ReportarProgreso.Add(new PasoProgreso("Generando Archivo (Puede tardar algunos minutos)", EEstatusProgreso.Progreso));
                 // The progress state is published once before the long file generation so a reader
                 // sees the "Generando Archivo" step, and again at the end with the final outcome.
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 // A null result is treated as a failed export below, not as an exception, so both
-                // paths must still end in a COMPLETADO step.
+                // paths must still end in a Terminado step.
                 byte[] Datos = LNExportaciones.Exportar(Token, Sesion, ReportarProgreso, ContainerGrid, ListaDatos, GridProductos, TipoDocumento, "Productos", PaperKind.A3Extra, TokenCancelacion, CustomColumnDisplayText);
                 if (Datos != null)
                 {
                     // Any TipoDocumento other than exactly "pdf" is stored as Excel, including a
                     // different letter case.
-                    int IdBinario = BinariosExportaciones.AgregarBinarioExportacion(Token.IdLicencia, Token.IdUsuario, TipoDocumento == "pdf" ? TiposBinarios.Pdf : TiposBinarios.Excel, ReportarProgreso.Entidad, ReportarProgreso.ExtensionArchivo, Datos);
+                    int IdBinario = BinariosExportaciones.AgregarBinarioExportacion(Token.IdLicencia, Token.IdUsuario, TipoDocumento == "pdf" ? TiposBinarios.PDF : TiposBinarios.Excel, ReportarProgreso.Entidad, ReportarProgreso.ExtensionArchivo, Datos);
                     ReportarProgreso.IdBinarioArchivo = IdBinario;
-                    ReportarProgreso.Add(new PasoProgreso("Archivo listo para descargar", EEstatusProgreso.COMPLETADO));
+                    ReportarProgreso.Add(new PasoProgreso("Archivo listo para descargar", EEstatusProgreso.Terminado));
                 }
-                else ReportarProgreso.Add(new PasoProgreso("Estatus: Error al exportar documento", EEstatusProgreso.COMPLETADO));
+                else ReportarProgreso.Add(new PasoProgreso("Estatus: Error al exportar documento", EEstatusProgreso.Terminado));
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
             }
             catch (OperationCanceledException)
@@ -60,9 +60,9 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios.Exportaciones.Dramelin
             }
             catch (Exception Ex)
             {
-                // A failure also closes the job as COMPLETADO so the progress reader stops
+                // A failure also closes the job as Terminado so the progress reader stops
                 // waiting; a cancellation is swallowed without adding a step or publishing state.
-                ReportarProgreso.Add(new PasoProgreso("Estatus: Error al exportar documento", EEstatusProgreso.COMPLETADO));
+                ReportarProgreso.Add(new PasoProgreso("Estatus: Error al exportar documento", EEstatusProgreso.Terminado));
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNExportaciones.cs.Productos");
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
             }
