@@ -26,7 +26,10 @@ namespace IxdeRex.Entidades
   {
     NINGUNO = 0,
     CREDITO = 1,
-    CONTADO = 2
+    CONTADO = 2,
+    Credito = CREDITO,
+    PPD = CREDITO,
+    Parcial = CREDITO
   }
 
   /// <summary>
@@ -80,19 +83,25 @@ namespace IxdeRex.Entidades
     /// The highest bit in use is 2097152; new members must keep to single powers of two.
     /// </summary>
     FinPeriodoConvivenciaFormato = 1 << 21,
+    UsuarioOPContraseñaIncorrecta = 1 << 22,
+    ClaveConexionInvalida = 1 << 23,
+    DatosLicenciaInvalidos = 1 << 24,
   }
 
   public enum EDocumentoTimbrable
   {
     Desconocido,
     Timbrable,
-    NoTimbrable
+    NoTimbrable,
+    Si = Timbrable,
+    No = NoTimbrable
   }
 
   public enum ETipoCorteCaja
   {
     Venta=1,
-    Devolucion=2
+    Devolucion=2,
+    Normal = Venta
   }
 
   public enum ETipoSkim
@@ -113,7 +122,8 @@ namespace IxdeRex.Entidades
     Pago = 5,
     InventarioSelectivo = 6,
     PlantillaInventarioSelectivo = 7, 
-    InventarioTotal = 8
+    InventarioTotal = 8,
+    VENTA = Venta
   }
 
   /// <summary>
@@ -164,7 +174,51 @@ namespace IxdeRex.Entidades
     [Description("Skims")]
     Skim,
     [Description("Inventario Selectivo")]
-    InventarioSelectivo
+    InventarioSelectivo,
+    [Description("Remisión")]
+    Remision,
+    [Description("Factura")]
+    Factura,
+    [Description("Recibo")]
+    Recibo,
+    [Description("Reporte de Venta Diaria")]
+    ReporteDeVentaDiaria,
+    [Description("Reporte de Venta Mensual")]
+    ReporteDeVentaMensual,
+    [Description("Corte de Caja")]
+    CorteDeCaja,
+    [Description("Configuración")]
+    Configuracion,
+    [Description("Comanda")]
+    Comanda,
+    [Description("Producción")]
+    Produccion,
+    [Description("Producción Desensamble")]
+    ProduccionDesensamble,
+    [Description("Devolución de Compra")]
+    CompraDevolucion,
+    [Description("Compra DLL")]
+    CompraDLL,
+    [Description("Compra Pagaré")]
+    CompraPagare,
+    [Description("Devolución Global")]
+    DEVOLUCION_G,
+    [Description("Registro")]
+    REGISTRO,
+    [Description("Recepción")]
+    Recepcion,
+    [Description("Recepción CEDIS")]
+    RecepcionCEDIS,
+    [Description("Envío CEDIS")]
+    EnvioCEDIS,
+    [Description("Vale de Inventario")]
+    ValeInventario,
+    [Description("Entrada")]
+    Entrada,
+    [Description("Retiro")]
+    Retiro,
+    [Description("Comercial Premium")]
+    ComercialPremium
   }
 
   public enum EPrioridadNotificacion
@@ -173,7 +227,8 @@ namespace IxdeRex.Entidades
     Baja = 2,
     Normal = 3,
     Alta = 4,
-    MasAlta = 5
+    MasAlta = 5,
+    MEDIA = Normal
   }
 
   public enum EEstatusNotificacion
@@ -220,7 +275,16 @@ namespace IxdeRex.Entidades
     /// <summary>
     /// Sugerencia de cambios. Mensajes del tipo "Acción de Mejora"
     /// </summary>
-    Sugerencias = 9
+    Sugerencias = 9,
+    /// <summary>
+    /// Revisión pendiente del usuario.
+    /// </summary>
+    Revisar = 10,
+    /// <summary>
+    /// Revisión que será necesaria más adelante.
+    /// </summary>
+    RevisarProximamente = 11,
+    ENVIO_COMERCIAL = EnviarAComercial
   }
 
   public enum EEntidadNotificacion
@@ -235,7 +299,11 @@ namespace IxdeRex.Entidades
     Vendedores = 8,
     Productos = 9,
     Cajas = 10,
-    Conceptos = 11
+    Conceptos = 11,
+    DOCUMENTO = 12,
+    ProductosDuplicados = 13,
+    VendedorCaja = 14,
+    Venta = Ventas
   }
 
   public enum ETipoNotificacion
@@ -243,7 +311,9 @@ namespace IxdeRex.Entidades
     Notificacion = 1,
     Modal = 2,
     Listado = 3,
-    Banner = 4
+    Banner = 4,
+    ERROR_DOCUMENTOS = 5,
+    Informativa = Notificacion
   }
 
   [Serializable]
@@ -251,7 +321,15 @@ namespace IxdeRex.Entidades
   {
     Correcto = 0,
     Error = 1,
-    Token_Invalido = 2
+    Token_Invalido = 2,
+    ADVERTENCIA = 3,
+    Informativo = 4,
+    Correcta = Correcto, EsCorrecto = Correcto, EXITO = Correcto, Exito = Correcto, Exitoso = Correcto, OK = Correcto, Ok = Correcto,
+    Guardado = Correcto, Normal = Correcto, Activo = Correcto, Nuevo = Correcto, Modificado = Correcto,
+    ERROR = Error, Erroneo = Error, ErrorGeneral = Error, ErrorControlado = Error, Excepcion = Error, Fallo = Error, HayError = Error,
+    Inactivo = Error, Incompleta = Error, Incorrecta = Error, Inconsistente = Error, Invalido = Error, NoEncontrado = Error, SinInformacionODatos = Error,
+    Alerta = ADVERTENCIA, MensajeAdvertencia = ADVERTENCIA,
+    RespuestaConInformacion = Informativo
   }
 
   public enum ETipoBitacoraOperacion
@@ -259,7 +337,17 @@ namespace IxdeRex.Entidades
     Ninguna = 0,
     Acceso = 1,
     Operación = 2,
-    Medición = 3
+    Medición = 3,
+    Informacion = 4,
+    BitacoraOperacionInformacional = Informacion,
+    Operacion = Operación, OPERACIONLOCAL = Operación, Otros = Operación, Datos = Operación,
+    Add = Operación, Agregar = Operación, AgregarRegistro = Operación, Agregado = Operación, Alta = Operación, ALTA = Operación, Insercion = Operación,
+    ACTUALIZAR = Operación, Actualizacion = Operación, Cambio = Operación, CambioValorTabla = Operación, Edicion = Operación,
+    Modificacion = Operación, ModificacionPersonalizada = Operación, Modificar = Operación, AltaModificacion = Operación,
+    Eliminacion = Operación, Eliminación = Operación, Eliminar = Operación,
+    Importar = Operación, ImportarDatos = Operación, ImportarDesdeExcel = Operación, Inventarios = Operación, ClonacionEmpresas = Operación,
+    Sincronizacion = Operación, EnviarAComercial = Operación, ENVIAR_A_COMERCIAL = Operación, Sincronizador_enviado_documento_a_Comercial = Operación, SE = Operación,
+    Administrativa = Operación, UsuariosAdmon = Operación, Autorizacion = Operación, Solicitud = Operación, SolicitudTimbrado = Operación, Impresion = Operación
   }
 
   public enum EEstatusBitacoraSW
@@ -279,7 +367,20 @@ namespace IxdeRex.Entidades
     Caracteristicas = 2,
     Series = 4,
     Pedimentos = 8,
-    Lotes = 16
+    Lotes = 16,
+    KIT = 32,
+    KITPadre = 64,
+    Combo = 128,
+    ComboPadre = 256,
+    PACK = 512,
+    PROMOCION = 1024,
+    NoSeVende = 2048,
+    Servicio = 4096,
+    PrecioAbierto = 8192,
+    RequiereGarantia = 16384,
+    Transferencia = 32768,
+    CambioDePresentacion = 65536,
+    NumeroMAT = 131072
   }
 
   public enum EEstatusProgreso
@@ -301,7 +402,8 @@ namespace IxdeRex.Entidades
     POS = 0,
     DOF = 1,
     BANXICO = 2,
-    GOOGLE = 3
+    GOOGLE = 3,
+    Google = GOOGLE
   }
 
   /// <summary>
@@ -314,7 +416,10 @@ namespace IxdeRex.Entidades
     None = 0,
     StandAlone = 1,
     Sync = 2,
-    VR = 4
+    VR = 4,
+    Demo = 8,
+    Comercial = Sync, COMERCIAL = Sync, Premium = Sync, TSP = Sync,
+    Lite = StandAlone, Estandar = StandAlone
   }
   
 }

@@ -303,7 +303,7 @@ namespace IxdeRex.LogicaNegocios
                             // The type name comes from the accounting attribute list. If that name
                             // converts to null, the numeric parent id is used as text.
                             string descTipoCaracteristica1 = dicTiposCaracteristicasCONTPAQ[IdCaracteristicaPadre1]?["CNOMBRECARACTERISTICA"].ToString() ?? $"{IdCaracteristicaPadre1}";
-                            IdTipoCaracteristica1 = LogicaNegocios.TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, descTipoCaracteristica1, IdEmpresa);
+                            IdTipoCaracteristica1 = IxdeRex.TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, descTipoCaracteristica1, IdEmpresa);
                             TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdCaracteristicaPadre1, IdCaracteristicaPadre1, true);
                             DataRow dataRow = dtTiposCaracteristicasPOS.NewRow();
                             dataRow["IdTipoCaracteristica"] = IdTipoCaracteristica1;
@@ -324,7 +324,7 @@ namespace IxdeRex.LogicaNegocios
                         if (!dicTiposCaracteristicasPOS.ContainsKey(IdCaracteristicaPadre2))
                         {
                             string descTipoCaracteristica1 = dicTiposCaracteristicasCONTPAQ[IdCaracteristicaPadre2]?["CNOMBRECARACTERISTICA"].ToString() ?? $"{IdCaracteristicaPadre2}";
-                            IdTipoCaracteristica2 = LogicaNegocios.TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, descTipoCaracteristica1, IdEmpresa);
+                            IdTipoCaracteristica2 = IxdeRex.TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, descTipoCaracteristica1, IdEmpresa);
                             TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdCaracteristicaPadre1, IdCaracteristicaPadre1, true);
                             DataRow dataRow = dtTiposCaracteristicasPOS.NewRow();
                             dataRow["IdTipoCaracteristica"] = IdTipoCaracteristica2;
@@ -344,7 +344,7 @@ namespace IxdeRex.LogicaNegocios
                         if (!dicTiposCaracteristicasPOS.ContainsKey(IdCaracteristicaPadre3))
                         {
                             string descTipoCaracteristica3 = dicTiposCaracteristicasCONTPAQ[IdCaracteristicaPadre3]?["CNOMBRECARACTERISTICA"].ToString() ?? $"{IdCaracteristicaPadre3}";
-                            IdTipoCaracteristica3 = LogicaNegocios.TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, descTipoCaracteristica3, IdEmpresa);
+                            IdTipoCaracteristica3 = IxdeRex.TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, descTipoCaracteristica3, IdEmpresa);
                             TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdCaracteristicaPadre3, IdCaracteristicaPadre1, true);
                             DataRow dataRow = dtTiposCaracteristicasPOS.NewRow();
                             dataRow["IdTipoCaracteristica"] = IdTipoCaracteristica3;

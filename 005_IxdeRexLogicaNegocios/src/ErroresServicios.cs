@@ -64,10 +64,10 @@ namespace IxdeRex.LogicaNegocios
                     {
                         // Any exception that is neither a user nor an internal error is stored as
                         // an internal Error503, with the full exception text as its message.
-                        var IncorporarError503 = nErroresServicios.ErroresInternos.FirstOrDefault(a => a.TipoError == TiposErrores.Error503);
+                        var IncorporarError503 = nErroresServicios.ErroresInternos.FirstOrDefault(a => a.TipoError == TiposErrores.ErrorGenerico);
                         var eid = new ErroresInternos
                         {
-                            TipoError = TiposErrores.Error503,
+                            TipoError = TiposErrores.ErrorGenerico,
                             Mensaje = ex?.ToString() ?? ""
                         };
                         if (IncorporarError503 == null)

@@ -1,8 +1,6 @@
 using IxdeRex.Entidades;
 
 using IdeaTransferContPAQi;
-using IdeaTransferContPAQi.Core;
-using IdeaTransferContPAQi.Clases;
 
 namespace IxdeRex.LogicaNegocios
 {
@@ -15,7 +13,7 @@ namespace IxdeRex.LogicaNegocios
         public static void InicializaConexionesIdeaTransfer(string cadenaConexion)
         {
             // The connection string is passed through unchanged to the shared Core.Sql setup.
-            Core.Sql.InicializaConexiones(cadenaConexion);
+            IdeaTransferContPAQi.Core.Sql.InicializaConexiones(cadenaConexion);
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using ERP = IxdeRex.Entidades;
-using IxdeRex.DataAccessLayer;
 
 namespace IxdeRex.LogicaNegocios
 {

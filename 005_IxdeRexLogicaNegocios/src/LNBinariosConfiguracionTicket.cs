@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using IxdeRex.Entidades;
-using IxdeRex.Utilidades;
 #endregion
 namespace IxdeRex.LogicaNegocios
 {
@@ -37,7 +36,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The read is scoped to the licence taken from the token, so an id that belongs to
                 // another licence yields no row.
-                DataTable dt = IxdeRex.LogicaNegocios.DALLoadStoreProcedure.BinariosConfiguracionTicket.Obtener(IdConfigTicket, Token.IdLicencia);
+                DataTable dt = IxdeRex.BinariosConfiguracionTicket.Obtener(IdConfigTicket, Token.IdLicencia);
 
                 // Only the first row is mapped; any further rows returned for the same id are
                 // ignored.
@@ -48,7 +47,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 // Errors are logged and swallowed here, including the null Token or Sesion check,
                 // so this method never throws to its caller.
-                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, IdAssembly: "LNBinariosConfiguracionTicket.Obtener");
+                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosConfiguracionTicket.Obtener");
             }
             return eObjResult;
         }
@@ -71,14 +70,14 @@ namespace IxdeRex.LogicaNegocios
 
                 // Returns every record for the licence in the token; there is no paging, so all
                 // blobs for the licence come back in one table.
-                DataTable dt = IxdeRex.LogicaNegocios.DALLoadStoreProcedure.BinariosConfiguracionTicket.Obtener(Token.IdLicencia);
+                DataTable dt = IxdeRex.BinariosConfiguracionTicket.Obtener(Token.IdLicencia);
 
                 if (dt != null && dt.Rows.Count > 0)
                     eObjResult = dt.AsEnumerable().Select(dr => new EBinariosConfiguracionTicket(dr, "")).ToList();
             }
             catch (System.Exception ex)
             {
-                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, IdAssembly: "LNBinariosConfiguracionTicket.Obtener");
+                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosConfiguracionTicket.Obtener");
             }
 
             return eObjResult;
@@ -135,7 +134,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The extension is passed through without a blank check, unlike the update method,
                 // which requires it.
-                eObjResult.Exito = IxdeRex.LogicaNegocios.DALLoadStoreProcedure.BinariosConfiguracionTicket.RegistrarBinarioTicket(Token.IdUsuario, Token.IdLicencia, extension, nombreArchivo, idConfiguracionTicket, binario, tipoBinario);
+                eObjResult.Exito = IxdeRex.BinariosConfiguracionTicket.RegistrarBinarioTicket(Token.IdUsuario, Token.IdLicencia, extension, nombreArchivo, idConfiguracionTicket, binario, tipoBinario);
 
                 // When the store call returns false, Mensaje stays empty and Estado is not set, so
                 // callers must check Exito rather than Mensaje.
@@ -159,7 +158,7 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (Exception ex)
             {
-                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, IdAssembly: "LNBinariosConfiguracionTicket.RegistrarBinario");
+                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosConfiguracionTicket.RegistrarBinario");
                 eObjResult.Info.Estado = EstadoEntidad.Inactivo;
                 eObjResult.Info.Mensaje = "Ocurrió un error al registrar el binario. Consulte la bitácora de errores para más detalles.";
             }
@@ -212,7 +211,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The update is keyed on IdBinarioConfiguracionTicket and scoped by the token's
                 // licence and user.
-                eObjResult.Exito = IxdeRex.LogicaNegocios.DALLoadStoreProcedure.BinariosConfiguracionTicket.ActualizarBinarioTicket(Token.IdUsuario, Token.IdLicencia, ticket.IdTipoBinario, ticket.NombreArchivo, ticket.Blob, ticket.Extension, ticket.IdBinarioConfiguracionTicket);
+                eObjResult.Exito = IxdeRex.BinariosConfiguracionTicket.ActualizarBinarioTicket(Token.IdUsuario, Token.IdLicencia, ticket.IdTipoBinario, ticket.NombreArchivo, ticket.Blob, ticket.Extension, ticket.IdBinarioConfiguracionTicket);
 
                 if (eObjResult.Exito)
                 {
@@ -234,7 +233,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 // The log identifier and user message are the same as for registration, so update
                 // failures appear under the RegistrarBinario name.
-                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, IdAssembly: "LNBinariosConfiguracionTicket.RegistrarBinario");
+                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosConfiguracionTicket.RegistrarBinario");
                 eObjResult.Info.Estado = EstadoEntidad.Inactivo;
                 eObjResult.Info.Mensaje = "Ocurrió un error al registrar el binario. Consulte la bitácora de errores para más detalles.";
             }

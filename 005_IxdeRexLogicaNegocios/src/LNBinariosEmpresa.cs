@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IxdeRex.LogicaNegocios.DALLoadStoreProcedure;
 using IxdeRex.Entidades;
-using IxdeRex.Utilidades;
 using System.Data;
 
 namespace IxdeRex.LogicaNegocios
@@ -36,7 +34,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The lookup is scoped to the licence in the token, so an IdEmpresa from another
                 // licence returns no row.
-                DataTable dt = IxdeRex.LogicaNegocios.DALLoadStoreProcedure.BinariosEmpresa.ObtenerPorIdEmpresa(IdEmpresa, Token.IdLicencia);
+                DataTable dt = IxdeRex.BinariosEmpresa.ObtenerPorIdEmpresa(IdEmpresa, Token.IdLicencia);
 
                 // Only the first row is mapped; extra rows for the same company are ignored.
                 if (dt != null && dt.Rows.Count > 0)
@@ -46,7 +44,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 // All exceptions, including the null Token or Sesion check, are logged and
                 // swallowed, so this method never throws.
-                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, IdAssembly: "LNBinariosEmpresa.ObtenerPorIdEmpresa");
+                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosEmpresa.ObtenerPorIdEmpresa");
             }
             return eObjResult;
         }
@@ -68,14 +66,14 @@ namespace IxdeRex.LogicaNegocios
                     throw new System.ArgumentNullException((Token == null ? "Token" : "Sesión"));
 
                 // All records for the token's licence are loaded at once, blobs included.
-                DataTable dt = IxdeRex.LogicaNegocios.DALLoadStoreProcedure.BinariosEmpresa.Obtener(Token.IdLicencia);
+                DataTable dt = IxdeRex.BinariosEmpresa.Obtener(Token.IdLicencia);
 
                 if (dt != null && dt.Rows.Count > 0)
                     eObjResult = dt.AsEnumerable().Select(dr => new EBinariosEmpresa(dr, "")).ToList();
             }
             catch (System.Exception ex)
             {
-                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, IdAssembly: "LNBinariosEmpresa.Obtener");
+                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosEmpresa.Obtener");
             }
 
             return eObjResult;
@@ -132,7 +130,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The extension is not checked for blank before this call, unlike the update
                 // method.
-                eObjResult.Exito = IxdeRex.LogicaNegocios.DALLoadStoreProcedure.BinariosEmpresa.AgregarBinarioEmpresa(Token.IdLicencia, Token.IdUsuario, idEmpresa, ext, nombreArchivo,binario, 1);
+                eObjResult.Exito = IxdeRex.BinariosEmpresa.AgregarBinarioEmpresa(Token.IdLicencia, Token.IdUsuario, idEmpresa, ext, nombreArchivo,binario, 1);
 
                 // A false result from the store leaves Mensaje empty and Estado unset; callers
                 // must rely on Exito.
@@ -156,7 +154,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 // Only exceptions other than ArgumentNullException and InvalidOperationException
                 // are logged; the caller gets a generic message.
-                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, IdAssembly: "LNBinariosEmpresa.RegistrarBinarioEmpresa");
+                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosEmpresa.RegistrarBinarioEmpresa");
                 eObjResult.Info.Estado = EstadoEntidad.Inactivo;
                 eObjResult.Info.Mensaje = "Ocurrió un error al registrar el binario. Consulte la bitácora de errores para más detalles.";
             }
@@ -208,7 +206,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The update is keyed on IdBinarioEmpresa within the token's licence and passes
                 // the entity's own IdTipoBinario.
-                eObjResult.Exito = IxdeRex.LogicaNegocios.DALLoadStoreProcedure.BinariosEmpresa.ModificarBinarioEmpresa(
+                eObjResult.Exito = IxdeRex.BinariosEmpresa.ModificarBinarioEmpresa(
                     Token.IdLicencia,
                     Token.IdUsuario,
                     eBinarioEmpresa.IdBinarioEmpresa,
@@ -235,7 +233,7 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (Exception ex)
             {
-                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, IdAssembly: "LNBinariosEmpresa.ActualizarBinarioEmpresa");
+                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosEmpresa.ActualizarBinarioEmpresa");
                 eObjResult.Info.Estado = EstadoEntidad.Inactivo;
                 eObjResult.Info.Mensaje = "Ocurrió un error al Actualizar el binario. Consulte la bitácora de errores para más detalles.";
             }

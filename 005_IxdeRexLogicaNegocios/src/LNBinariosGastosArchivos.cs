@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using IxdeRex.LogicaNegocios.DALLoadStoreProcedure;
 using IxdeRex.Entidades;
-using IxdeRex.Utilidades;
 
 namespace IxdeRex.LogicaNegocios
 {
@@ -37,14 +35,14 @@ namespace IxdeRex.LogicaNegocios
 
                 // The lookup is scoped to the token's licence, so an idGasto from another licence
                 // returns no rows.
-                DataTable dt = IxdeRex.LogicaNegocios.DALLoadStoreProcedure.BinariosGastosArchivos.ObtenerPorIdGasto(idGasto, Token.IdLicencia);
+                DataTable dt = IxdeRex.BinariosGastosArchivos.ObtenerPorIdGasto(idGasto, Token.IdLicencia);
 
                 if (dt != null && dt.Rows.Count > 0)
                     eObjResult = dt.AsEnumerable().Select(dr => new EBinariosGastosArchivos(dr, "")).ToList();
             }
             catch (System.Exception ex)
             {
-                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, IdAssembly: "LNBinariosGastosArchivos.ObtenerPorIdGasto");
+                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosGastosArchivos.ObtenerPorIdGasto");
             }
             return eObjResult;
         }
@@ -66,14 +64,14 @@ namespace IxdeRex.LogicaNegocios
                     throw new System.ArgumentNullException((Token == null ? "Token" : "Sesión"));
 
                 // All file records for the token's licence are loaded at once, blobs included.
-                DataTable dt = IxdeRex.LogicaNegocios.DALLoadStoreProcedure.BinariosGastosArchivos.Obtener(Token.IdLicencia);
+                DataTable dt = IxdeRex.BinariosGastosArchivos.Obtener(Token.IdLicencia);
 
                 if (dt != null && dt.Rows.Count > 0)
                     eObjResult = dt.AsEnumerable().Select(dr => new EBinariosGastosArchivos(dr, "")).ToList();
             }
             catch (System.Exception ex)
             {
-                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, IdAssembly: "LNBinariosGastosArchivos.Obtener");
+                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosGastosArchivos.Obtener");
             }
 
             return eObjResult;
@@ -111,7 +109,7 @@ namespace IxdeRex.LogicaNegocios
                 eObjResult.Info.Mensaje = AuxEx.Message;
                 // The log identifier names the modify method, so add failures are recorded under
                 // ModificarBinarioGastosArchivos.
-                LNBitacoras.RegistrarError(Token:Token, Sesion:Sesion, ex:AuxEx, IdAssembly: "LNBinariosGastosArchivos.ModificarBinarioGastosArchivos" );
+                LNBitacoras.RegistrarError(Token:Token, Sesion:Sesion, ex:AuxEx, Componente: "LNBinariosGastosArchivos.ModificarBinarioGastosArchivos" );
             }
             return eObjResult;
         }
@@ -145,7 +143,7 @@ namespace IxdeRex.LogicaNegocios
                 eObjResult.Exito = false;
                 eObjResult.Info.Estado = EstadoEntidad.Inactivo;
                 eObjResult.Info.Mensaje = AuxEx.Message;
-                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: AuxEx, IdAssembly: "LNBinariosGastosArchivos.ModificarBinarioGastosArchivos");
+                LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: AuxEx, Componente: "LNBinariosGastosArchivos.ModificarBinarioGastosArchivos");
             }
             return eObjResult;
         }

@@ -1,7 +1,7 @@
-using IxdeRex.Datos;
 using IxdeRex.Entidades;
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 
 namespace IxdeRex.LogicaNegocios

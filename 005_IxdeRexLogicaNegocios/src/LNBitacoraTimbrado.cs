@@ -438,7 +438,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // Validation messages are accumulated in Info.Mensaje, and any message at this
                 // point stops the insert.
-                if (!string.IsNullOrWhiteSpace(ResultadoEntrada.Info.Mensaje))
+                if (!string.IsNullOrWhiteSpace(ResultadoEntrada.Info.Mensaje?.ToString()))
                 {
                     ResultadoEntrada.Exito = false;
                     return ResultadoEntrada;
@@ -1350,7 +1350,7 @@ namespace IxdeRex.LogicaNegocios
 
                 ResultadoEntrada.Exito =
                     BitacoraTimbrado.ActualizarMensajeBitacoraTimbrado(Token.IdUsuario, IdBitacoraTimbrado, Mensaje,
-                        (!string.IsNullOrWhiteSpace(Mensaje) ? ((("ÉXITO".Equals(Mensaje.ToUpperInvariant()) || ("EXITO".Equals(Mensaje.ToUpperInvariant()))) ? 0L : Convert.ToInt64(TiposErrores.Exito))) : (long?) null));
+                        (!string.IsNullOrWhiteSpace(Mensaje) ? ((("ÉXITO".Equals(Mensaje.ToUpperInvariant()) || ("EXITO".Equals(Mensaje.ToUpperInvariant()))) ? 0L : Convert.ToInt64(TiposErrores.None))) : (long?) null));
 
                 if (!ResultadoEntrada.Exito)
                     ResultadoEntrada.Info.Mensaje = "Ocurrió un error al Actualizar la Mensaje.";
@@ -1845,7 +1845,7 @@ namespace IxdeRex.LogicaNegocios
                             R.Exito = IxdeRex.Facturas.ActualizarUUIDFactura(Token.IdLicencia, Token.IdUsuario,
                                 BitacoraTimbrado.IdDocumento, BitacoraTimbrado.UUID);
                         }
-                        else if (BitacoraTimbrado.TipoDocumento == ETipoDocumentoPOS.ReciboHonorarios)
+                        else if (BitacoraTimbrado.TipoDocumento == ETipoDocumentoPOS.ReciboHonorario)
                         {
                             // The fee receipt is found through its order document, and the UUID is
                             // stored against IdReciboHonorarios.
@@ -1854,7 +1854,7 @@ namespace IxdeRex.LogicaNegocios
                                 Token.IdLicencia, Token.IdUsuario,
                                 RecHonorariosTemp.IdReciboHonorarios, BitacoraTimbrado.UUID);
                         }
-                        else if (BitacoraTimbrado.TipoDocumento == ETipoDocumentoPOS.ReciboElectronico)
+                        else if (BitacoraTimbrado.TipoDocumento == ETipoDocumentoPOS.REP)
                         {
                             // Payment receipts need an XSL path because their stored fiscal data
                             // is the output of that transform. Without a path the method reports
@@ -2087,19 +2087,19 @@ namespace IxdeRex.LogicaNegocios
                             else
                                 throw new ErroresInternos
                                 {
-                                    TipoError = TiposErrores.ErrorGenerarCadenaOriginal,
+                                    TipoError = TiposErrores.ErrorCadenaOriginal,
                                     Mensaje = "Error al generar la cadena original"
                                 };
                         }
                         else
                             throw new ErroresInternos
                             {
-                                TipoError = TiposErrores.ErrorDigestionCertificado,
+                                TipoError = TiposErrores.CertificadoInvalido,
                                 Mensaje = "Error en la digestión del certificado"
                             };
                     }
                     else
-                        throw new ErroresUsuario { TipoError = TiposErrores.CertificadosOClavemFaltantes, Mensaje = "Faltan los certificados o la clave privada" };
+                        throw new ErroresUsuario { TipoError = TiposErrores.CertificadoNoEncontrado, Mensaje = "Faltan los certificados o la clave privada" };
 
                     // The sealed XML is written to the log only after every step above has
                     // succeeded. A throw before this point leaves the stored TextoXml unchanged.
@@ -2108,7 +2108,7 @@ namespace IxdeRex.LogicaNegocios
 
                 }
                 else
-                    throw new ErroresInternos { TipoError = TiposErrores.InternoXmlNoEsValido, Mensaje = BitacoraTimbrado.TextoXml };
+                    throw new ErroresInternos { TipoError = TiposErrores.ErrorXML1, Mensaje = BitacoraTimbrado.TextoXml };
             }
 
             // This line is reached only when nothing was thrown, so Exito is always true here.
@@ -2236,12 +2236,12 @@ namespace IxdeRex.LogicaNegocios
                                 "").Exito;
                         }
                         else
-                            throw new ErroresInternos { TipoError = TiposErrores.InternoProcesoTimbrado, Mensaje = strTimbre };
+                            throw new ErroresInternos { TipoError = TiposErrores.ErrorWebService, Mensaje = strTimbre };
                     }
                     else
                         throw new ErroresUsuario
                         {
-                            TipoError = TiposErrores.ErrorDesconocido,
+                            TipoError = TiposErrores.ErrorGenerico,
                             Mensaje = @"El documento se canceló, por lo que no se puede generar."
                         };
                 }
@@ -2444,12 +2444,12 @@ namespace IxdeRex.LogicaNegocios
                                 "").Exito;
                         }
                         else
-                            throw new ErroresInternos { TipoError = TiposErrores.InternoProcesoTimbrado, Mensaje = strTimbre };
+                            throw new ErroresInternos { TipoError = TiposErrores.ErrorWebService, Mensaje = strTimbre };
                     }
                     else
                         throw new ErroresUsuario
                         {
-                            TipoError = TiposErrores.ErrorDesconocido,
+                            TipoError = TiposErrores.ErrorGenerico,
                             Mensaje = @"El documento se canceló, por lo que no se puede generar."
                         };
                 }

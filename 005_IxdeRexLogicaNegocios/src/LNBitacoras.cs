@@ -1,7 +1,7 @@
-using IxdeRex.Datos;
 using IxdeRex.Entidades;
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 
 namespace IxdeRex.LogicaNegocios
@@ -33,7 +33,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The enum is stored as its integer value, so reordering or renumbering
                 // ETipoBitacoraOperacion changes the meaning of stored rows.
-                Resultado = Datos.Bitacora.Agregar(Token.IdLicencia, Token.IdUsuario, Sesion.IdSesion, Convert.ToInt32(TipoBitacora), Componente, Valor);
+                Resultado = IxdeRex.Bitacora.Agregar(Token.IdLicencia, Token.IdUsuario, Sesion.IdSesion, Convert.ToInt32(TipoBitacora), Componente, Valor);
             }
             catch (ArgumentNullException)
             {
@@ -68,7 +68,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new ArgumentNullException((Token == null) ? "Token" : "Sesion");
 
-                Resultado = Datos.Bitacora.Agregar(Token.IdLicencia, Token.IdUsuario, Sesion.IdSesion, Convert.ToInt32(TipoBitacora), Componente, Valor, Inicio, Fin);
+                Resultado = IxdeRex.Bitacora.Agregar(Token.IdLicencia, Token.IdUsuario, Sesion.IdSesion, Convert.ToInt32(TipoBitacora), Componente, Valor, Inicio, Fin);
             }
             catch (ArgumentNullException)
             {
@@ -100,7 +100,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The data layer returns the stored end time. It is copied back onto the entity,
                 // so the caller sees the database clock rather than a local one.
-                var tb = Datos.Bitacora.ActualizarFechaHoraFin(Token.IdLicencia, Token.IdUsuario, entidad.IdBitacoraOperacion);
+                var tb = IxdeRex.Bitacora.ActualizarFechaHoraFin(Token.IdLicencia, Token.IdUsuario, entidad.IdBitacoraOperacion);
                 if (tb != null && tb.Rows.Count > 0)
                 {
                     // Returns true only when a row came back. An update that returns no row leaves
@@ -141,7 +141,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The inserted row is read back so that the caller gets the generated id, to close
                 // the operation later.
-                var tb = Datos.Bitacora.AgregarRetDt(Token.IdLicencia, Token.IdUsuario, Sesion.IdSesion, Convert.ToInt32(TipoBitacora), Componente, Valor);
+                var tb = IxdeRex.Bitacora.AgregarRetDt(Token.IdLicencia, Token.IdUsuario, Sesion.IdSesion, Convert.ToInt32(TipoBitacora), Componente, Valor);
                 if (tb != null && tb.Rows.Count > 0)
                 {
                     var dr = tb.Rows[0];
@@ -316,7 +316,7 @@ namespace IxdeRex.LogicaNegocios
                     throw new ArgumentNullException((token == null) ? "token" : "Sesión");
 
                 // The operation type is sent as its integer value.
-                var tb = Datos.Bitacora.ObtenerBitacoraOperacion(token.IdLicencia, token.IdUsuario, IdRol, Sesion.IdEmpresa, FechaInicial, FechaFinal, Convert.ToInt32(TipoBitacoraOperacion));
+                var tb = IxdeRex.Bitacora.ObtenerBitacoraOperacion(token.IdLicencia, token.IdUsuario, IdRol, Sesion.IdEmpresa, FechaInicial, FechaFinal, Convert.ToInt32(TipoBitacoraOperacion));
                 if (tb != null && tb.Rows.Count > 0)
                 {
                     foreach (System.Data.DataRow dr in tb.Rows)
@@ -357,7 +357,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // Interval and decrement are passed through unchanged. How they rank the rows is
                 // decided in the data layer.
-                var tb = Datos.Bitacora.BitacoraOperacionMasUsados(token.IdLicencia, token.IdUsuario, Parametros.Intervalo, Parametros.Decremento);
+                var tb = IxdeRex.Bitacora.BitacoraOperacionMasUsados(token.IdLicencia, token.IdUsuario, Parametros.Intervalo, Parametros.Decremento);
                 if (tb != null && tb.Rows.Count > 0)
                     Entidades = tb.AsEnumerable().Select(dr =>
                     {
@@ -401,11 +401,11 @@ namespace IxdeRex.LogicaNegocios
                 if (token == null || Sesion == null)
                     throw new ArgumentNullException((token == null) ? "token" : "Sesión");
 
-                var tb = Datos.Bitacora.ObtenerBitacoraError(token.IdLicencia, token.IdUsuario, IdRol, Sesion.IdEmpresa, FechaInicial, FechaFinal);
+                var tb = IxdeRex.Bitacora.ObtenerBitacoraError(token.IdLicencia, token.IdUsuario, IdRol, Sesion.IdEmpresa, FechaInicial, FechaFinal);
                 
                 // Both queries run before either result is read. A failure in the second query
                 // discards the first result as well.
-                var tbT = Datos.BitacoraTimbrado.ObtenerBitacoraError(token.IdLicencia, token.IdUsuario, IdRol, Sesion.IdEmpresa, FechaInicial, FechaFinal);
+                var tbT = IxdeRex.BitacoraTimbrado.ObtenerBitacoraError(token.IdLicencia, token.IdUsuario, IdRol, Sesion.IdEmpresa, FechaInicial, FechaFinal);
 
                 if (tb != null && tb.Rows.Count > 0)
                 {
@@ -451,7 +451,7 @@ namespace IxdeRex.LogicaNegocios
                 if (token == null || Sesion == null)
                     throw new ArgumentNullException((token == null) ? "token" : "Sesión");
 
-                var tb = Datos.Bitacora.ObtenerBitacoraSW(token.IdLicencia, token.IdUsuario, IdRol, Sesion.IdEmpresa, FechaInicial, FechaFinal);
+                var tb = IxdeRex.Bitacora.ObtenerBitacoraSW(token.IdLicencia, token.IdUsuario, IdRol, Sesion.IdEmpresa, FechaInicial, FechaFinal);
                 if (tb != null && tb.Rows.Count > 0)
                 {
                     foreach (System.Data.DataRow dr in tb.Rows)
@@ -487,7 +487,7 @@ namespace IxdeRex.LogicaNegocios
                 if (token == null || Sesion == null)
                     throw new ArgumentNullException((token == null) ? "token" : "Sesión");
 
-                var tb = Datos.Bitacora.ObtenerTiposBitacora(token.IdLicencia, token.IdUsuario);
+                var tb = IxdeRex.Bitacora.ObtenerTiposBitacora(token.IdLicencia, token.IdUsuario);
                 if (tb != null && tb.Rows.Count > 0)
                 {
                     foreach (System.Data.DataRow dr in tb.Rows)
@@ -528,7 +528,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // Returns false when Token or Sesion is null, with nothing deleted and nothing
                 // logged.
-                Resultado = Datos.Bitacora.Limpiar(Token.IdLicencia, Token.IdUsuario, TipoBitacora, FechaHora);
+                Resultado = IxdeRex.Bitacora.Limpiar(Token.IdLicencia, Token.IdUsuario, TipoBitacora, FechaHora);
             }
             catch (ArgumentNullException)
             {

@@ -51,7 +51,7 @@ namespace IxdeRex.LogicaNegocios
                         case ETipoDocumentoPOS.TransferenciaGlobal:
                             DT = DetalleTransferenciasGlobales.ObtenerDetalleTransferenciasGlobalesPorIdTransferenciaGlobal(Token.IdLicencia, Token.IdUsuario, IdDocumento, true);
                             break;
-                        case ETipoDocumentoPOS.InventarioFisico:
+                        case ETipoDocumentoPOS.InventarioTotal:
                             DT = Inventarios.DetallesInventarioTotal.ObtenerDetallesInventarioTotal(Token.IdLicencia, Token.IdUsuario, IdDocumento);
                             break;
                         case ETipoDocumentoPOS.Recepcion:
@@ -94,7 +94,7 @@ namespace IxdeRex.LogicaNegocios
                                 // selects the incoming one.
                                 idMovimientoInventarioCONTPAQ = TipoMovto == "S" ? Convert.ToInt32(rowDetalle["IdDetalleDocumentoCONTPAQSalida"]) : Convert.ToInt32(rowDetalle["IdDetalleDocumentoCONTPAQEntrada"]);
                                 break;
-                            case ETipoDocumentoPOS.InventarioFisico:
+                            case ETipoDocumentoPOS.InventarioTotal:
                                 idDetalle = rowDetalle["IdDetalleInventarioTotal"].ToString();
                                 idMovimientoInventarioCONTPAQ = TipoMovto == "S" ? Convert.ToInt32(rowDetalle["IdDetalleDocumentoCONTPAQSalida"]) : Convert.ToInt32(rowDetalle["IdDetalleDocumentoCONTPAQEntrada"]);
                                 break;
@@ -115,7 +115,7 @@ namespace IxdeRex.LogicaNegocios
                             // Transfers and physical counts carry movements for both directions
                             // under the same detail, so rows are also filtered on TipoMovto.
                             // Otherwise the same characteristic would be sent to both movements.
-                            if (TipoDocumento == ETipoDocumentoPOS.TransferenciaGlobal || TipoDocumento == ETipoDocumentoPOS.InventarioFisico)
+                            if (TipoDocumento == ETipoDocumentoPOS.TransferenciaGlobal || TipoDocumento == ETipoDocumentoPOS.InventarioTotal)
                             {
                                 MovtosProductosCaracteristicasDetalle = MovtosCaracteristicas.Where(c => c["IdReferenciaDetalleDocumento"].ToString() == idDetalle && c["TipoMovto"].ToString() == TipoMovto).ToList();
                             }
@@ -152,7 +152,7 @@ namespace IxdeRex.LogicaNegocios
                                         CantidadProducto = TipoMovto == "S" ? Math.Abs(Convert.ToDouble(rowDetalle["CantidadSurtida"])) : Math.Abs(Convert.ToDouble(rowDetalle["CantidadRecibida"]));
                                         CantidadProductoBase = TipoMovto == "S" ? Math.Abs(Convert.ToDouble(rowDetalle["CantidadBaseSurtida"])) : Math.Abs(Convert.ToDouble(rowDetalle["CantidadBaseRecibida"]));
                                     }
-                                    else if (TipoDocumento == ETipoDocumentoPOS.InventarioFisico)
+                                    else if (TipoDocumento == ETipoDocumentoPOS.InventarioTotal)
                                     {
                                         // A physical count sends only the difference, and it is
                                         // used both as the quantity and as the base quantity.
@@ -280,7 +280,7 @@ namespace IxdeRex.LogicaNegocios
                         case ETipoDocumentoPOS.TransferenciaGlobal:
                             DT = DetalleTransferenciasGlobales.ObtenerDetalleTransferenciasGlobalesPorIdTransferenciaGlobal(Token.IdLicencia, Token.IdUsuario, IdDocumento, true);
                             break;
-                        case ETipoDocumentoPOS.InventarioFisico:
+                        case ETipoDocumentoPOS.InventarioTotal:
                             DT = Inventarios.DetallesInventarioTotal.ObtenerDetallesInventarioTotal(Token.IdLicencia, Token.IdUsuario, IdDocumento);
                             break;
                     }
@@ -304,7 +304,7 @@ namespace IxdeRex.LogicaNegocios
                                 idDetalle = rowDetalle["IdDetalleTransferenciaGlobal"].ToString();
                                 idMovimientoInventarioCONTPAQ = TipoMovto == "S" ? Convert.ToInt32(rowDetalle["IdDetalleDocumentoCONTPAQSalida"]) : Convert.ToInt32(rowDetalle["IdDetalleDocumentoCONTPAQEntrada"]);
                                 break;
-                            case ETipoDocumentoPOS.InventarioFisico:
+                            case ETipoDocumentoPOS.InventarioTotal:
                                 idDetalle = rowDetalle["IdDetalleInventarioTotal"].ToString();
                                 idMovimientoInventarioCONTPAQ = TipoMovto == "S" ? Convert.ToInt32(rowDetalle["IdDetalleDocumentoCONTPAQSalida"]) : Convert.ToInt32(rowDetalle["IdDetalleDocumentoCONTPAQEntrada"]);
                                 break;
@@ -313,7 +313,7 @@ namespace IxdeRex.LogicaNegocios
                         if (idMovimientoInventarioCONTPAQ > 0)
                         {
                             var MovtosProductosCapasDetalle = new System.Collections.Generic.List<DataRow>();
-                            if (TipoDocumento == ETipoDocumentoPOS.TransferenciaGlobal || TipoDocumento == ETipoDocumentoPOS.InventarioFisico)
+                            if (TipoDocumento == ETipoDocumentoPOS.TransferenciaGlobal || TipoDocumento == ETipoDocumentoPOS.InventarioTotal)
                             {
                                 MovtosProductosCapasDetalle = MovtosCapas.Where(c => c["IdReferenciaDetalleDocumento"].ToString() == idDetalle && c["TipoMovto"].ToString() == TipoMovto).ToList();
                             }
@@ -381,7 +381,7 @@ namespace IxdeRex.LogicaNegocios
                                     double CantidadAfectaInventario = 0;
                                     if(TipoDocumento == ETipoDocumentoPOS.TransferenciaGlobal)
                                         CantidadAfectaInventario = TipoMovto == "S" ? Math.Abs(Convert.ToDouble(rowDetalle["CantidadSurtida"])) : Math.Abs(Convert.ToDouble(rowDetalle["CantidadRecibida"]));
-                                    else if (TipoDocumento == ETipoDocumentoPOS.InventarioFisico)
+                                    else if (TipoDocumento == ETipoDocumentoPOS.InventarioTotal)
                                         CantidadAfectaInventario = Math.Abs(Convert.ToDouble(rowDetalle["CantidadDiferencia"]));
                                     else
                                         CantidadAfectaInventario = Math.Abs(Convert.ToDouble(rowDetalle["Cantidad"]));

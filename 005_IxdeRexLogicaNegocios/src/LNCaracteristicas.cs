@@ -26,7 +26,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? nameof(Token) : "Sesión");
 
                 //Aquí va el método que llama al DA
-                DataTable dtDatos = Datos.TiposCaracteristicas.ObtenerTiposCaracteristicas(Token.IdLicencia, Token.IdUsuario, IdRol, Sesion.IdEmpresa);
+                DataTable dtDatos = IxdeRex.TiposCaracteristicas.ObtenerTiposCaracteristicas(Token.IdLicencia, Token.IdUsuario, IdRol, Sesion.IdEmpresa);
 
                 if (dtDatos != null && dtDatos.Rows.Count > 0)
                 {
@@ -65,7 +65,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? nameof(Token) : "Sesión");
 
                 //Aquí va el método que llama al DA
-                DataTable dtDatos = Datos.TiposCaracteristicas.ObtenerTipoCaracteristica(Token.IdLicencia, Token.IdUsuario, IdTipoCaracteristica);
+                DataTable dtDatos = IxdeRex.TiposCaracteristicas.ObtenerTipoCaracteristica(Token.IdLicencia, Token.IdUsuario, IdTipoCaracteristica);
 
                 if (dtDatos != null && dtDatos.Rows.Count > 0)
                     entTipoCaracteristica = new ETipoCaracteristica(dtDatos.Rows[0]);
@@ -94,7 +94,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? nameof(Token) : "Sesión");
 
                 //Aquí va el método que llama al DA
-                DataTable dtDatos = Datos.Caracteristicas.ObtenerCaracteristicas(Token.IdLicencia, Token.IdUsuario, IdRol, Sesion.IdEmpresa);
+                DataTable dtDatos = IxdeRex.Caracteristicas.ObtenerCaracteristicas(Token.IdLicencia, Token.IdUsuario, IdRol, Sesion.IdEmpresa);
 
                 if (dtDatos != null && dtDatos.Rows.Count > 0)
                 {
@@ -140,7 +140,7 @@ namespace IxdeRex.LogicaNegocios
                 }
 
                 //Aquí va el método que llama al DA
-                DataTable dtDatos = Datos.Caracteristicas.ObtenerCaracteristicas(Token.IdLicencia, Token.IdUsuario, numRol, Token.IdEmpresa);
+                DataTable dtDatos = IxdeRex.Caracteristicas.ObtenerCaracteristicas(Token.IdLicencia, Token.IdUsuario, numRol, Token.IdEmpresa);
 
                 if (dtDatos != null && dtDatos.Rows.Count > 0)
                 {
@@ -175,7 +175,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? nameof(Token) : "Sesión");
 
                 //Aquí va el método que llama al DA
-                DataTable dtDatos = Datos.Caracteristicas.ObtenerCaracteristica(Token.IdLicencia, Token.IdUsuario, IdCaracteristica);
+                DataTable dtDatos = IxdeRex.Caracteristicas.ObtenerCaracteristica(Token.IdLicencia, Token.IdUsuario, IdCaracteristica);
 
                 if (dtDatos != null && dtDatos.Rows.Count > 0)
                     entCaracteristica = new ECaracteristica(dtDatos.Rows[0]);
@@ -226,11 +226,11 @@ namespace IxdeRex.LogicaNegocios
 
 
                 // Uniqueness is checked per company, using the company from the entity.
-                if (Datos.TiposCaracteristicas.ExisteTipoCaracteristica(Token.IdLicencia, Token.IdUsuario, TipoCaracteristica.TipoCaracteristica, TipoCaracteristica.Empresa.IdEmpresa))
+                if (IxdeRex.TiposCaracteristicas.ExisteTipoCaracteristica(Token.IdLicencia, Token.IdUsuario, TipoCaracteristica.TipoCaracteristica, TipoCaracteristica.Empresa.IdEmpresa))
                     throw new InvalidOperationException("El tipo característica: " + TipoCaracteristica.TipoCaracteristica + " ya existe en la empresa: " + TipoCaracteristica.Empresa.Nombre + ".");
 
 
-                var idInsertado = Datos.TiposCaracteristicas.AgregarTipoCaracteristicaRetId(Token.IdLicencia, Sesion.IdUsuario,
+                var idInsertado = IxdeRex.TiposCaracteristicas.AgregarTipoCaracteristicaRetId(Token.IdLicencia, Sesion.IdUsuario,
                                                                         TipoCaracteristica.TipoCaracteristica, TipoCaracteristica.Empresa.IdEmpresa);
 
                 // Exito and the new id are set only for a positive id. For any other value, the
@@ -309,11 +309,11 @@ namespace IxdeRex.LogicaNegocios
                 // so saving a record without renaming it passes even though the name is found. The
                 // comparison is ordinal and case-sensitive: changing only the case of a name that
                 // is already taken is treated as a rename and fails.
-                if (Datos.TiposCaracteristicas.ExisteTipoCaracteristica(Token.IdLicencia, Token.IdUsuario, TipoCaracteristica.TipoCaracteristica, Sesion.IdEmpresa) && TipoCaracteristica.TipoCaracteristica != entOriginal.TipoCaracteristica)
+                if (IxdeRex.TiposCaracteristicas.ExisteTipoCaracteristica(Token.IdLicencia, Token.IdUsuario, TipoCaracteristica.TipoCaracteristica, Sesion.IdEmpresa) && TipoCaracteristica.TipoCaracteristica != entOriginal.TipoCaracteristica)
                     throw new InvalidOperationException("El tipo característica: " + TipoCaracteristica.TipoCaracteristica + " ya existe en la empresa seleccionada.");
 
 
-                bool blnModificado = Datos.TiposCaracteristicas.ModificarTipoCaracteristica(Token.IdLicencia, Sesion.IdUsuario,
+                bool blnModificado = IxdeRex.TiposCaracteristicas.ModificarTipoCaracteristica(Token.IdLicencia, Sesion.IdUsuario,
                                                                                             TipoCaracteristica.IdTipoCaracteristica, TipoCaracteristica.TipoCaracteristica, 
                                                                                             TipoCaracteristica.Empresa.IdEmpresa);
 
@@ -375,8 +375,8 @@ namespace IxdeRex.LogicaNegocios
                 // Both lookups run before either result is used, and they are scoped to the
                 // characteristic's type. TipoCaracteristica is not validated, so a null type
                 // reaches the general catch as an error.
-                bool blnClave = Datos.Caracteristicas.ExisteCaracteristica(Token.IdLicencia, Token.IdUsuario, Caracteristica.TipoCaracteristica.IdTipoCaracteristica, EValidaCaracteristicaPor.Clave, Caracteristica.ClaveCaracteristica);
-                bool blnDescripcion = Datos.Caracteristicas.ExisteCaracteristica(Token.IdLicencia, Token.IdUsuario, Caracteristica.TipoCaracteristica.IdTipoCaracteristica, EValidaCaracteristicaPor.Descripcion, Caracteristica.DescripcionCaracteristica);
+                bool blnClave = IxdeRex.Caracteristicas.ExisteCaracteristica(Token.IdLicencia, Token.IdUsuario, Caracteristica.TipoCaracteristica.IdTipoCaracteristica, EValidaCaracteristicaPor.Clave, Caracteristica.ClaveCaracteristica);
+                bool blnDescripcion = IxdeRex.Caracteristicas.ExisteCaracteristica(Token.IdLicencia, Token.IdUsuario, Caracteristica.TipoCaracteristica.IdTipoCaracteristica, EValidaCaracteristicaPor.Descripcion, Caracteristica.DescripcionCaracteristica);
 
                 // Clave is reported before Descripcion; only one message is returned even when
                 // both collide.
@@ -386,7 +386,7 @@ namespace IxdeRex.LogicaNegocios
                     throw new InvalidOperationException("La descripción: " + Caracteristica.DescripcionCaracteristica + " ya existe en el tipo característica: " + Caracteristica.TipoCaracteristica.TipoCaracteristica);
 
 
-                var idInsertado = Datos.Caracteristicas.AgregarCaracteristicaRetId(Token.IdLicencia, Sesion.IdUsuario, 
+                var idInsertado = IxdeRex.Caracteristicas.AgregarCaracteristicaRetId(Token.IdLicencia, Sesion.IdUsuario, 
                                                                        Caracteristica.TipoCaracteristica.IdTipoCaracteristica, Caracteristica.ClaveCaracteristica,
                                                                        Caracteristica.DescripcionCaracteristica);
 
@@ -455,8 +455,8 @@ namespace IxdeRex.LogicaNegocios
                 // rather than null, so the comparisons that follow still run.
                 var entOriginal = ObtenerCaracteristica(Token, Sesion, Caracteristica.IdCaracteristica);
 
-                bool blnClave = Datos.Caracteristicas.ExisteCaracteristica(Token.IdLicencia, Token.IdUsuario, Caracteristica.TipoCaracteristica.IdTipoCaracteristica, EValidaCaracteristicaPor.Clave, Caracteristica.ClaveCaracteristica);
-                bool blnDescripcion = Datos.Caracteristicas.ExisteCaracteristica(Token.IdLicencia, Token.IdUsuario, Caracteristica.TipoCaracteristica.IdTipoCaracteristica, EValidaCaracteristicaPor.Descripcion, Caracteristica.DescripcionCaracteristica);
+                bool blnClave = IxdeRex.Caracteristicas.ExisteCaracteristica(Token.IdLicencia, Token.IdUsuario, Caracteristica.TipoCaracteristica.IdTipoCaracteristica, EValidaCaracteristicaPor.Clave, Caracteristica.ClaveCaracteristica);
+                bool blnDescripcion = IxdeRex.Caracteristicas.ExisteCaracteristica(Token.IdLicencia, Token.IdUsuario, Caracteristica.TipoCaracteristica.IdTipoCaracteristica, EValidaCaracteristicaPor.Descripcion, Caracteristica.DescripcionCaracteristica);
 
                 // Clave is checked before Descripcion, so when both collide only the Clave message
                 // is returned. Each collision is ignored when the value equals the stored one, so
@@ -468,7 +468,7 @@ namespace IxdeRex.LogicaNegocios
                     throw new InvalidOperationException("La descripción: " + Caracteristica.DescripcionCaracteristica + " ya existe en el tipo característica: " + Caracteristica.TipoCaracteristica.TipoCaracteristica);
 
 
-                bool blnModificado = Datos.Caracteristicas.ModificarCaracteristica(Token.IdLicencia, Sesion.IdUsuario, Caracteristica.IdCaracteristica, 
+                bool blnModificado = IxdeRex.Caracteristicas.ModificarCaracteristica(Token.IdLicencia, Sesion.IdUsuario, Caracteristica.IdCaracteristica, 
                                                                                         Caracteristica.TipoCaracteristica.IdTipoCaracteristica, Caracteristica.ClaveCaracteristica, 
                                                                                         Caracteristica.DescripcionCaracteristica);
 
@@ -524,7 +524,7 @@ namespace IxdeRex.LogicaNegocios
                 if (!string.IsNullOrWhiteSpace(Resultado.Info.Mensaje.ToString()))
                     throw new InvalidOperationException(Resultado.Info.Mensaje.ToString());
 
-                bool blnBajaTipoCaracteristica = Datos.TiposCaracteristicas.BajaTipoCaracteristica(Token.IdLicencia, 
+                bool blnBajaTipoCaracteristica = IxdeRex.TiposCaracteristicas.BajaTipoCaracteristica(Token.IdLicencia, 
                                                             Sesion.IdUsuario, TipoCaracteristica.IdTipoCaracteristica);
 
                 // The type is retired first and its characteristics second, with two separate data
@@ -540,7 +540,7 @@ namespace IxdeRex.LogicaNegocios
                     // Exito is set only when this cascade also succeeds, so a caller that checks
                     // only Exito will treat a retired type with active characteristics as a
                     // failure.
-                    bool blnBajaCaracteristica = Datos.Caracteristicas.BajaCaracteristicaPorTipo(Token.IdLicencia,
+                    bool blnBajaCaracteristica = IxdeRex.Caracteristicas.BajaCaracteristicaPorTipo(Token.IdLicencia,
                                                                                     Token.IdUsuario, TipoCaracteristica.IdTipoCaracteristica);
 
                     if (blnBajaCaracteristica)
@@ -604,7 +604,7 @@ namespace IxdeRex.LogicaNegocios
                 if (!string.IsNullOrWhiteSpace(Resultado.Info.Mensaje.ToString()))
                     throw new InvalidOperationException(Resultado.Info.Mensaje.ToString());
 
-                bool blnBajaCaracteristica = Datos.Caracteristicas.BajaCaracteristica(Token.IdLicencia, Sesion.IdUsuario, Caracteristica.IdCaracteristica);
+                bool blnBajaCaracteristica = IxdeRex.Caracteristicas.BajaCaracteristica(Token.IdLicencia, Sesion.IdUsuario, Caracteristica.IdCaracteristica);
 
                 // Exito stays false when the data layer reports no row retired, and in that case
                 // no audit entry is written.
@@ -650,7 +650,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? nameof(Token) : "Sesión");
 
                 //Aquí va el método que llama al DA
-                DataTable dtDatos = Datos.ProductosCaracteristicas.ObtenerProductosCaracteristicasPorIdProducto(Token.IdLicencia, Token.IdUsuario, idProducto);
+                DataTable dtDatos = IxdeRex.ProductosCaracteristicas.ObtenerProductosCaracteristicasPorIdProducto(Token.IdLicencia, Token.IdUsuario, idProducto);
 
                 if (dtDatos != null && dtDatos.Rows.Count > 0)
                 {
@@ -684,7 +684,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? nameof(Token) : "Sesión");
 
-                DataTable dtVendedor = Datos.Vendedores.ObtenerVendedorPorIdUsuario(Token.IdLicencia, Token.IdUsuario, idUsuarioVendedor);
+                DataTable dtVendedor = IxdeRex.Vendedores.ObtenerVendedorPorIdUsuario(Token.IdLicencia, Token.IdUsuario, idUsuarioVendedor);
 
                 int idVendedor = 0, idEmpresa = 0;
 
@@ -697,7 +697,7 @@ namespace IxdeRex.LogicaNegocios
                 }
 
                 //Aquí va el método que llama al DA
-                DataTable dtDatos = Datos.ProductosCaracteristicas.ObtenerProductosCaracteristicasPorVendedor(Token.IdLicencia, Token.IdUsuario, idVendedor, 1, idEmpresa);
+                DataTable dtDatos = IxdeRex.ProductosCaracteristicas.ObtenerProductosCaracteristicasPorVendedor(Token.IdLicencia, Token.IdUsuario, idVendedor, 1, idEmpresa);
 
                 if (dtDatos != null && dtDatos.Rows.Count > 0)
                 {
@@ -733,7 +733,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? nameof(Token) : "Sesión");
 
                 //Aquí va el método que llama al DA
-                DataTable dtDatos = Datos.Caracteristicas.ObtenerCaracteristicasPorIdTipoCaracteristica(Token.IdLicencia, Token.IdUsuario, idTipoCaracteristica);
+                DataTable dtDatos = IxdeRex.Caracteristicas.ObtenerCaracteristicasPorIdTipoCaracteristica(Token.IdLicencia, Token.IdUsuario, idTipoCaracteristica);
 
                 if (dtDatos != null && dtDatos.Rows.Count > 0)
                 {
@@ -775,7 +775,7 @@ namespace IxdeRex.LogicaNegocios
                 taskSync = new Task(() =>
                 {
                     //Aquí va el método que llama al DA
-                    DataTable dtDatos = Datos.ProductosCaracteristicas.ObtenerProductosCaracteristicas(Token.IdLicencia, Token.IdUsuario);
+                    DataTable dtDatos = IxdeRex.ProductosCaracteristicas.ObtenerProductosCaracteristicas(Token.IdLicencia, Token.IdUsuario);
 
                      if (dtDatos != null && dtDatos.Rows.Count > 0)
                         lstEntidades = dtDatos.AsEnumerable().Select(dr => new EProductoCaracteristicaE(dr)).ToList();
@@ -811,7 +811,7 @@ namespace IxdeRex.LogicaNegocios
                 taskSync = new Task(() =>
                 {
                     //Aquí va el método que llama al DA
-                    DataTable dtDatos = Datos.ProductosCaracteristicas.ObtenerProductosCaracteristicas(Token.IdLicencia, Token.IdUsuario, idEmpresa);
+                    DataTable dtDatos = IxdeRex.ProductosCaracteristicas.ObtenerProductosCaracteristicas(Token.IdLicencia, Token.IdUsuario, idEmpresa);
 
                     if (dtDatos != null && dtDatos.Rows.Count > 0)
                         lstEntidades = dtDatos.AsEnumerable().Select(dr => new EProductoCaracteristicaE(dr)).ToList();
@@ -846,7 +846,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? nameof(Token) : "Sesión");
 
-                DataTable dtVendedores = Datos.Vendedores.ObtenerVendedoresAppVRPorUsuario(Token.IdLicencia, Token.IdUsuario, idUsuarioVendedor);
+                DataTable dtVendedores = IxdeRex.Vendedores.ObtenerVendedoresAppVRPorUsuario(Token.IdLicencia, Token.IdUsuario, idUsuarioVendedor);
 
                 int idVendedor = 0, idEmpresa = 0;
 
@@ -861,7 +861,7 @@ namespace IxdeRex.LogicaNegocios
                         idEmpresa = Convert.ToInt32(dr["IdEmpresa"]);
 
                         //Aquí va el método que llama al DA
-                        DataTable dtDatos = Datos.ProductosCaracteristicas.ObtenerProductosCaracteristicasPorVendedor(Token.IdLicencia, Token.IdUsuario, idVendedor, 1, idEmpresa);
+                        DataTable dtDatos = IxdeRex.ProductosCaracteristicas.ObtenerProductosCaracteristicasPorVendedor(Token.IdLicencia, Token.IdUsuario, idVendedor, 1, idEmpresa);
 
                         if (dtDatos != null && dtDatos.Rows.Count > 0)
                         {
@@ -913,7 +913,7 @@ namespace IxdeRex.LogicaNegocios
                 // Up to three characteristics define a variant. Each missing characteristic is
                 // passed as a null id through the null-conditional access. Producto is
                 // dereferenced without a check, so a null product ends in the general catch.
-                var id = Datos.ProductosCaracteristicas.AgregarProductoCaracteristicaRetId(Token.IdLicencia, Token.IdUsuario,
+                var id = IxdeRex.ProductosCaracteristicas.AgregarProductoCaracteristicaRetId(Token.IdLicencia, Token.IdUsuario,
                                                                         ProductoCaracteristica.Producto.IdProducto, ProductoCaracteristica.Caracteristica1?.IdCaracteristica,
                                                                         ProductoCaracteristica.Caracteristica2?.IdCaracteristica, ProductoCaracteristica.Caracteristica3?.IdCaracteristica,
                                                                         ProductoCaracteristica.PrecioUnitario, ProductoCaracteristica.NumeroProducto);
@@ -959,7 +959,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? nameof(Token) : "Sesión");
 
-                var blnElimino = Datos.ProductosCaracteristicas.BajaProductoCaracteristica(Token.IdLicencia, Token.IdUsuario, idProductoCaracteristica);
+                var blnElimino = IxdeRex.ProductosCaracteristicas.BajaProductoCaracteristica(Token.IdLicencia, Token.IdUsuario, idProductoCaracteristica);
 
                 // The audit entry is written only when the data layer confirms that the row was
                 // retired.
@@ -1002,7 +1002,7 @@ namespace IxdeRex.LogicaNegocios
             // This query runs before the null check and outside the try, so a data-layer failure
             // here propagates to the caller instead of being logged. The id arguments come from
             // the parameters, not from Token or Sesion.
-            DataTable dtDatos = Datos.Caracteristicas.ObtenerCaracteristicas(idLicencia, idUsuario, idRol, idEmpresa);
+            DataTable dtDatos = IxdeRex.Caracteristicas.ObtenerCaracteristicas(idLicencia, idUsuario, idRol, idEmpresa);
 
             try
             {
@@ -1038,7 +1038,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? nameof(Token) : "Sesión");
 
                 //Aquí va el método que llama al DA
-                DataTable dtDatos = Datos.Caracteristicas.ObtenerCaracteristica(Token.IdLicencia, Token.IdUsuario, idCaracteristica);
+                DataTable dtDatos = IxdeRex.Caracteristicas.ObtenerCaracteristica(Token.IdLicencia, Token.IdUsuario, idCaracteristica);
 
                 // The table is not checked for null here; a null table ends in the general catch
                 // and an empty list.
@@ -1069,7 +1069,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? nameof(Token) : "Sesión");
 
                 //Aquí va el método que llama al DA
-                DataTable dtDatos = Datos.Caracteristicas.ObtenerCaracteristicasPorIdTipoCaracteristica(Token.IdLicencia, Token.IdUsuario, idTipoCaracteristia);
+                DataTable dtDatos = IxdeRex.Caracteristicas.ObtenerCaracteristicasPorIdTipoCaracteristica(Token.IdLicencia, Token.IdUsuario, idTipoCaracteristia);
 
                 foreach (DataRow dr in dtDatos.Rows)
                     lstEntidades.Add(new clCaracteristicas(dr));

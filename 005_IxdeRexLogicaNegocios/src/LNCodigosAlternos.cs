@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using IxdeRex.Entidades;
-using IxdeRex.AccesoDatos.PuntoDeVenta;
 
 namespace IxdeRex.LogicaNegocios
 {
@@ -56,7 +55,7 @@ namespace IxdeRex.LogicaNegocios
                                     // Products that need per-unit tracking such as layers,
                                     // characteristics, serials or presentation changes can't be
                                     // sold from a label.
-                                    if (!Producto.ControlExistencia.HasFlag(EControlExistencia.Capa) && !Producto.ControlExistencia.HasFlag(EControlExistencia.Caracteristicas) && !Producto.ControlExistencia.HasFlag(EControlExistencia.NumerosDeSerie) && !Producto.ControlExistencia.HasFlag(EControlExistencia.CambioDePresentacion))
+                                    if (!Producto.ControlExistencia.HasFlag(EControlExistencia.Lotes) && !Producto.ControlExistencia.HasFlag(EControlExistencia.Pedimentos) && !Producto.ControlExistencia.HasFlag(EControlExistencia.Caracteristicas) && !Producto.ControlExistencia.HasFlag(EControlExistencia.Series) && !Producto.ControlExistencia.HasFlag(EControlExistencia.CambioDePresentacion))
                                     {
                                         if (Configuracion.ImprimePeso)
                                         {
@@ -80,7 +79,7 @@ namespace IxdeRex.LogicaNegocios
 
                                         if (Configuracion.ImprimePrecio)
                                         {
-                                            DataTable ProductosImpuestos = IxdeRex.AccesoDatos.PuntoDeVenta.ProductosImpuestos.ObtenerProductosImpuestosGeneral(Token.IdLicencia, Token.IdUsuario, Producto.IdProducto, "");
+                                            DataTable ProductosImpuestos = IxdeRex.ProductosImpuestos.ObtenerProductosImpuestosGeneral(Token.IdLicencia, Token.IdUsuario, Producto.IdProducto, "");
 
                                             int IndicePrecio = Configuracion.Mascara.IndexOf('$');
                                             int LongitudPrecio = Configuracion.Mascara.LastIndexOf('$') - IndicePrecio + 1;

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using IxdeRex.Datos;
 using IxdeRex.Entidades;
 
 namespace IxdeRex.LogicaNegocios
@@ -16,7 +15,7 @@ namespace IxdeRex.LogicaNegocios
             DataTable dt = new DataTable();
             try
             {
-                dt = Datos.ConceptosSkim.ObtenerConceptosSkim(token.IdLicencia, token.IdUsuario);
+                dt = IxdeRex.ConceptosSkim.ObtenerConceptosSkim(token.IdLicencia, token.IdUsuario);
             }
             catch (Exception ex)
             {

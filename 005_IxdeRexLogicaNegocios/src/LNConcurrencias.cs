@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using IxdeRex.Entidades;
-using IxdeRex.Datos;
 
 namespace IxdeRex.LogicaNegocios
 {

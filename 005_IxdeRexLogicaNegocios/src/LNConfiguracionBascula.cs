@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using IxdeRex.Entidades;
-using IxdeRex.AccesoDatos.PuntoDeVenta;
 
 namespace IxdeRex.LogicaNegocios
 {

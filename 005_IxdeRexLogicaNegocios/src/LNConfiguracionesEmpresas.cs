@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using IxdeRex.Datos;
 using IxdeRex.Entidades;
 
 namespace IxdeRex.LogicaNegocios
@@ -116,7 +115,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The licence and the acting user always come from the token. Only the company,
                 // the setting and the value come from the caller.
-                Agregada = Datos.ConfiguracionesEmpresas.AgregarConfiguracionEmpresa(Token.IdLicencia, Token.IdUsuario, IdEmpresa, IdConfiguracion, Valor);
+                Agregada = IxdeRex.ConfiguracionesEmpresas.AgregarConfiguracionEmpresa(Token.IdLicencia, Token.IdUsuario, IdEmpresa, IdConfiguracion, Valor);
             }
             catch (ArgumentNullException) { }
             catch (Exception e)
@@ -135,7 +134,7 @@ namespace IxdeRex.LogicaNegocios
             EConfiguracionEmpresa Configuracion = new EConfiguracionEmpresa();
             try
             {
-                DataTable TablaDatos = Datos.ConfiguracionesEmpresas.ObtenerConfiguracionEmpresa(Token.IdLicencia, Token.IdUsuario, IdConfiguracionEmpresa);
+                DataTable TablaDatos = IxdeRex.ConfiguracionesEmpresas.ObtenerConfiguracionEmpresa(Token.IdLicencia, Token.IdUsuario, IdConfiguracionEmpresa);
                 // When several rows come back, each one overwrites the previous one, so the last
                 // row wins.
                 if (TablaDatos != null && TablaDatos.Rows.Count > 0)
@@ -150,16 +149,16 @@ namespace IxdeRex.LogicaNegocios
         }
 
         /// <summary>
-        /// Reads one setting and types it by its TipoDato column. The result is a boxed Int32,
+        /// Reads one setting and types it by its TipoDato column. The result is a dynamic Int32,
         /// String, Decimal or Boolean, or null when there is no row, when the type is not one of
         /// the four, or when an error occurs.
         /// </summary>
-        public static Object ObtenerValorConfiguracion(EToken Token, ESesion Sesion, Int32 IdEmpresa, String Configuracion)
+        public static dynamic ObtenerValorConfiguracion(EToken Token, ESesion Sesion, Int32 IdEmpresa, String Configuracion)
         {
             Object Valor = null;
             try
             {
-                DataTable TablaDatos = Datos.ConfiguracionesEmpresas.ObtenerValorConfiguracion(Token.IdLicencia, Token.IdUsuario, IdEmpresa, Configuracion);
+                DataTable TablaDatos = IxdeRex.ConfiguracionesEmpresas.ObtenerValorConfiguracion(Token.IdLicencia, Token.IdUsuario, IdEmpresa, Configuracion);
                 if (TablaDatos != null && TablaDatos.Rows.Count > 0)
                 {
                     String TipoDato = TablaDatos?.Rows[0]["TipoDato"].ToString();
@@ -205,7 +204,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                DataTable TablaDatos = Datos.ConfiguracionesEmpresas.ObtenerConfiguracionesEmpresas(Token.IdLicencia, Token.IdUsuario, IdRol, Sesion.IdEmpresa);
+                DataTable TablaDatos = IxdeRex.ConfiguracionesEmpresas.ObtenerConfiguracionesEmpresas(Token.IdLicencia, Token.IdUsuario, IdRol, Sesion.IdEmpresa);
 
                 // The company is loaded before the row check, so its licence type is on hand for
                 // the filter even though the filter may not run.
@@ -257,7 +256,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                DataTable TablaDatos = Datos.ConfiguracionesEmpresas.ObtenerConfiguracionesEmpresas(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
+                DataTable TablaDatos = IxdeRex.ConfiguracionesEmpresas.ObtenerConfiguracionesEmpresas(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
                 EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, Sesion.IdEmpresa);
 
                 if (TablaDatos != null && TablaDatos.Rows.Count > 0)
@@ -299,7 +298,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null || String.IsNullOrWhiteSpace(Referencia))
                     throw new ArgumentNullException(Token == null ? "Token" : Sesion == null ? "Sesión" : "Referencia");
 
-                DataTable TablaDatos = Datos.ConfiguracionesEmpresas.ObtenerConfiguracionesEmpresasVisiblesPorReferencia(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, Referencia);
+                DataTable TablaDatos = IxdeRex.ConfiguracionesEmpresas.ObtenerConfiguracionesEmpresasVisiblesPorReferencia(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, Referencia);
                 EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, Sesion.IdEmpresa);
 
                 if (TablaDatos != null && TablaDatos.Rows.Count > 0)
@@ -338,7 +337,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                DataTable TablaDatos = Datos.ConfiguracionesEmpresas.ObtenerConfiguracionesEmpresasVisibles(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
+                DataTable TablaDatos = IxdeRex.ConfiguracionesEmpresas.ObtenerConfiguracionesEmpresasVisibles(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
                 EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, Sesion.IdEmpresa);
 
                 if (TablaDatos != null && TablaDatos.Rows.Count > 0)
@@ -384,7 +383,7 @@ namespace IxdeRex.LogicaNegocios
                 // already processed.
                 foreach (Int32 IdEmpresa in Elementos)
                 {
-                    DataTable TablaDatos = Datos.ConfiguracionesEmpresas.ObtenerConfiguracionesEmpresas(Token.IdLicencia, Token.IdUsuario, IdEmpresa);
+                    DataTable TablaDatos = IxdeRex.ConfiguracionesEmpresas.ObtenerConfiguracionesEmpresas(Token.IdLicencia, Token.IdUsuario, IdEmpresa);
                     EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, IdEmpresa);
 
                     if (TablaDatos != null && TablaDatos.Rows.Count > 0)

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using IxdeRex.Entidades;
-using ConfiguracionesUsuario = IxdeRex.Datos.ConfiguracionesUsuario;
+using ConfiguracionesUsuario = IxdeRex.ConfiguracionesUsuario;
 
 namespace IxdeRex.LogicaNegocios
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using IxdeRex.AccesoDatos;
 using IxdeRex.Entidades;
 using IdeaTransferContPAQi;
 using System.Threading.Tasks;
@@ -88,7 +87,7 @@ namespace IxdeRex.LogicaNegocios
         /// <summary>
         /// Sets a new discount on the quote, then rebuilds every line so totals and taxes reflect
         /// it. Each line's taxes are deleted, then the line itself, and then all lines are added
-        /// back with recalcularTodo. The steps are not wrapped together, so a failure partway can
+        /// back with their taxes. The steps are not wrapped together, so a failure partway can
         /// leave the quote with some lines missing. Returns false if any delete or re-add failed,
         /// and exceptions are logged, not thrown.
         /// </summary>
@@ -140,7 +139,7 @@ namespace IxdeRex.LogicaNegocios
                             ValorTipoCambioPrecioProducto = Convert.ToDecimal(rowDetCotizacion["ValorTipoCambioPrecio"])
                         };
 
-                        EResultado itemELRet = LNDetalleCotizacion.AgregarDetalleCotizacion(Token, Sesion, itemEDetalleCot, recalcularTodo: true);
+                        EResultado itemELRet = LNDetalleCotizacion.AgregarDetalleCotizacion(Token, Sesion, itemEDetalleCot, AgregarImpuestos: true);
                         if (!itemELRet.Exito)
                             lRet = false;
                     }
@@ -257,18 +256,18 @@ namespace IxdeRex.LogicaNegocios
                         // awaited. Its result and any exception are not seen here, and it can
                         // still be running after this method returns.
                         if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Sesion.IdEmpresa, "EnviarDoctoComercialDesdeCot") && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, EmpresaAlmacen).Exito)
-                            Task.Run(() => Documentos.Enviar(Token, Sesion, Cotizacion, TokenActivo.AccessTokenID_ids, Entidades.Sincronizaciones.EAfectadoInventario.Si));
+                            Task.Run(() => Sincronizaciones.Comercial.Documentos.Enviar(Token, Sesion, Cotizacion, TokenActivo.AccessTokenID_ids, Entidades.Sincronizaciones.EAfectadoInventario.Si));
                     }
                     #endregion
 
                     #region Validar crédito en CONTPAQi
                     if (TipoDoctoDestino == ETipoDocumentoPOS.Venta)
                     {
-                        var validarCredito = LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Sesion.IdEmpresa, "ValidarCreditoClienteEnCONTPAQi");
+                        bool validarCredito = LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Sesion.IdEmpresa, "ValidarCreditoClienteEnCONTPAQi");
                         string resOK_error = "1";
                         if (validarCredito && ModalidadPago == ModalidadPago.Credito && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, EmpresaAlmacen, out LicenciaIdeaTransfer itemLicencia).Exito)
                         {
-                            (int, string) retValCredit = Documentos.ValidaCreditoCliente(Token, Sesion, Cotizacion.Cliente.IdCliente, itemLicencia, Cotizacion.ImporteTotal);
+                            (int, string) retValCredit = Sincronizaciones.Comercial.Documentos.ValidaCreditoCliente(Token, Sesion, Cotizacion.Cliente.IdCliente, itemLicencia, Cotizacion.ImporteTotal);
                             resOK_error = retValCredit.Item2;
                             if (string.IsNullOrWhiteSpace(resOK_error))
                                 resOK_error += "0:Error no se obtuvo un resultado de ValidaCreditoClienteEnCONTPAQi.</br>";

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using IxdeRex.AccesoDatos;
 using IxdeRex.Entidades;
 using Newtonsoft.Json;
 

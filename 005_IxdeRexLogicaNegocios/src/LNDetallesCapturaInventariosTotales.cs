@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data;
 using IxdeRex;
-using IxdeRex.Inventarios;
+using static IxdeRex.Inventarios;
 using Newtonsoft.Json;
 using IxdeRex.Entidades;
 

@@ -118,11 +118,11 @@ namespace IxdeRex.LogicaNegocios
                     doc = objPedido;
                     objOut.IdAlmacen = objPedido.Almacen.IdAlmacen;
                     break;
-                case ETipoDocumentoPOS.FacturaCFDI:
+                case ETipoDocumentoPOS.FacturaGlobal:
                     EFactura objFactura = LNFacturas.Obtener(Token, Sesion, idDocumento);
                     doc = objFactura;
                     break;
-                case ETipoDocumentoPOS.NotaDeCredito:
+                case ETipoDocumentoPOS.NotaCredito:
                     ENotaCredito objNotaCredito = LNNotasCredito.ObtenerNotaCredito(Token, Sesion, idDocumento);
                     doc = objNotaCredito;
                     // A credit note's warehouse comes from the order it references through
@@ -130,12 +130,12 @@ namespace IxdeRex.LogicaNegocios
                     EPedido objPedidoNota = LNPedido.ObtenerPedido(Token, Sesion, objNotaCredito.IdDocumento);
                     objOut.IdAlmacen = objPedidoNota.Almacen.IdAlmacen;
                     break;
-                case ETipoDocumentoPOS.ReciboDeHonorarios:
+                case ETipoDocumentoPOS.ReciboHonorario:
                     EPedidoReciboHonorarios objRecibosHonorarios = LNRecibosHonorarios.ObtenerPedidoRecibosHonorarios(Token, Sesion, idDocumento);
                     doc = objRecibosHonorarios;
                     objOut.IdAlmacen = objRecibosHonorarios.Pedido.Almacen.IdAlmacen;
                     break;
-                case ETipoDocumentoPOS.RecepcionDePago:
+                case ETipoDocumentoPOS.REP:
                     ERecepcionPago objRecepcionPago = LNRecepcionPagos.ObtenerRecepcionPago(Token, Sesion, idDocumento);
                     doc = objRecepcionPago;
                     break;
@@ -169,16 +169,16 @@ namespace IxdeRex.LogicaNegocios
                 switch (documento.TipoDocumento)
                 {
                     case ETipoDocumentoPOS.Remision:
-                    case ETipoDocumentoPOS.ReciboDeHonorarios:
+                    case ETipoDocumentoPOS.ReciboHonorario:
                         Exito = Pedidos.ActualizarCorreoEnvioPDF(Token.IdLicencia, Token.IdUsuario, documento.IdDocumento, documento.Cliente.CorreoContacto);
                         break;
                     case ETipoDocumentoPOS.Cotizacion:
                         Exito = Cotizaciones.ActualizarCorreoEnvioPDF(Token.IdLicencia, Token.IdUsuario, documento.IdDocumento, documento.Cliente.CorreoContacto); 
                         break;
-                    case ETipoDocumentoPOS.NotaDeCredito:
+                    case ETipoDocumentoPOS.NotaCredito:
                         Exito = NotasCredito.ActualizarCorreoEnvioPDF(Token.IdLicencia, Token.IdUsuario, documento.IdDocumento, documento.Cliente.CorreoContacto);
                         break;
-                    case ETipoDocumentoPOS.RecepcionDePago:
+                    case ETipoDocumentoPOS.REP:
                         Exito = RecepcionesPagos.ActualizarCorreoEnvioPDF(Token.IdLicencia, Token.IdUsuario, documento.IdDocumento, documento.Cliente.CorreoContacto);
                         break;
                 }
@@ -206,21 +206,21 @@ namespace IxdeRex.LogicaNegocios
                 switch (documento.TipoDocumento)
                 {
                     case ETipoDocumentoPOS.Remision:
-                    case ETipoDocumentoPOS.ReciboDeHonorarios:
+                    case ETipoDocumentoPOS.ReciboHonorario:
                         Exito = Pedidos.ActualizarEstatusPedido(Token.IdLicencia, Token.IdUsuario, documento.IdDocumento, "CANCELADO");
                         break;
                     case ETipoDocumentoPOS.Cotizacion:
                         Exito = Cotizaciones.ActualizarEstatusCotizacion(Token.IdLicencia, Token.IdUsuario, documento.IdDocumento, "CANCELADA");
                         break;
-                    case ETipoDocumentoPOS.NotaDeCredito:
+                    case ETipoDocumentoPOS.NotaCredito:
                         Exito = NotasCredito.ActualizarEstatusNotaCredito(Token.IdLicencia, Token.IdUsuario, documento.IdDocumento, "CANCELADA");
                         break;
-                    case ETipoDocumentoPOS.RecepcionDePago:
+                    case ETipoDocumentoPOS.REP:
                         // The payment status update returns a table, and at least one row counts
                         // as success.
                         Exito = RecepcionesPagos.ActualizarEstatusRecepcionPago(Token.IdLicencia, Token.IdUsuario, documento.IdDocumento, "CANCELADO").Rows.Count > 0;
                         break;
-                    case ETipoDocumentoPOS.FacturaCFDI:
+                    case ETipoDocumentoPOS.FacturaGlobal:
                         // Cancelling a global invoice releases its sales with a new, empty
                         // session. For this type Exito comes from that result rather than a status
                         // update.
@@ -263,28 +263,28 @@ namespace IxdeRex.LogicaNegocios
                             Timbrable = dtPedido?.Rows[0]["EstatusPedido"]?.ToString() != "CANCELADO" ? EDocumentoTimbrable.Si : EDocumentoTimbrable.No;
                         }
                         break;
-                    case ETipoDocumentoPOS.NotaDeCredito:
+                    case ETipoDocumentoPOS.NotaCredito:
                         DataTable dtNotaCredito = NotasCredito.ObtenerNotaCredito(token.IdLicencia, token.IdUsuario, IdDocumento);
                         if (dtNotaCredito != null & dtNotaCredito.Rows.Count > 0)
                         {
                             Timbrable = dtNotaCredito?.Rows[0]["EstatusNotaCredito"]?.ToString() == "ACTIVA" ? EDocumentoTimbrable.Si : EDocumentoTimbrable.No;
                         }
                         break;
-                    case ETipoDocumentoPOS.ReciboDeHonorarios:
+                    case ETipoDocumentoPOS.ReciboHonorario:
                         DataTable dtReciboHonorarios = Pedidos.ObtenerPedidoRecibosHonorarios(token.IdLicencia, token.IdUsuario, IdDocumento);
                         if (dtReciboHonorarios != null & dtReciboHonorarios.Rows.Count > 0)
                         {
                             Timbrable = dtReciboHonorarios?.Rows[0]["EstatusPedido"]?.ToString() != "CANCELADO" ? EDocumentoTimbrable.Si : EDocumentoTimbrable.No;
                         }
                         break;
-                    case ETipoDocumentoPOS.RecepcionDePago:
+                    case ETipoDocumentoPOS.REP:
                         DataTable dtRecepcionPago = RecepcionesPagos.ObtenerRecepcionPago(token.IdLicencia, token.IdUsuario, IdDocumento);
                         if (dtRecepcionPago != null & dtRecepcionPago.Rows.Count > 0)
                         {
                             Timbrable = dtRecepcionPago?.Rows[0]["EstatusPago"]?.ToString() != "CANCELADO" ? EDocumentoTimbrable.Si : EDocumentoTimbrable.No;
                         }
                         break;
-                    case ETipoDocumentoPOS.FacturaCFDI:
+                    case ETipoDocumentoPOS.FacturaGlobal:
                         DataRow drFactura = Facturas.ObtenerFactura(token.IdLicencia, token.IdUsuario, IdDocumento).AsEnumerable().FirstOrDefault();
                         if (drFactura != null)
                         {
@@ -334,17 +334,17 @@ namespace IxdeRex.LogicaNegocios
                         // reports that the document could not be obtained.
                         idDocumento = dtDocumentoGenerado.Rows.Count > 0 ? Convert.ToInt32(dtDocumentoGenerado.Rows[0]["IdPedido"]) : 0;
                         break;
-                    case ETipoDocumentoPOS.FacturaCFDI:
+                    case ETipoDocumentoPOS.FacturaGlobal:
                         dtDocumentoGenerado = Facturas.ObtenerFactura(Token.IdLicencia, Token.IdUsuario, idDocumento);
                         idTipoDoc = 11;
                         idDocumento = dtDocumentoGenerado.Rows.Count > 0 ? Convert.ToInt32(dtDocumentoGenerado.Rows[0]["IdFactura"]) : 0;
                         break;
-                    case ETipoDocumentoPOS.NotaDeCredito:
+                    case ETipoDocumentoPOS.NotaCredito:
                         dtDocumentoGenerado = NotasCredito.ObtenerNotaCredito(Token.IdLicencia, Token.IdUsuario, idDocumento);
                         idTipoDoc = 2;
                         idDocumento = dtDocumentoGenerado.Rows.Count > 0 ? Convert.ToInt32(dtDocumentoGenerado.Rows[0]["IdNotaCredito"]) : 0;
                         break;
-                    case ETipoDocumentoPOS.ReciboDeHonorarios:
+                    case ETipoDocumentoPOS.ReciboHonorario:
                         dtDocumentoGenerado = Pedidos.ObtenerPedidoRecibosHonorarios(Token.IdLicencia, Token.IdUsuario, idDocumento);
                         idTipoDoc = 4;
                         idDocumento = dtDocumentoGenerado.Rows.Count > 0 ? Convert.ToInt32(dtDocumentoGenerado.Rows[0]["IdPedido"]) : 0;
@@ -354,7 +354,7 @@ namespace IxdeRex.LogicaNegocios
                         idTipoDoc = 6;
                         idDocumento = dtDocumentoGenerado.Rows.Count > 0 ? Convert.ToInt32(dtDocumentoGenerado.Rows[0]["IdCotizacion"]) : 0;
                         break;
-                    case ETipoDocumentoPOS.RecepcionDePago:
+                    case ETipoDocumentoPOS.REP:
                         dtDocumentoGenerado = RecepcionesPagos.ObtenerRecepcionPago(Token.IdLicencia, Token.IdUsuario, idDocumento);
                         idTipoDoc = 7;
                         idDocumento = dtDocumentoGenerado.Rows.Count > 0 ? Convert.ToInt32(dtDocumentoGenerado.Rows[0]["IdRecepcionPago"]) : 0;
@@ -371,7 +371,7 @@ namespace IxdeRex.LogicaNegocios
                         Int32 idEmpresa = Convert.ToInt32(dtDocumentoGenerado.Rows[0]["IdEmpresa"]);
                         EEmpresa empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, idEmpresa);
                         // The configuration is keyed by both the POS enum value and the layout
-                        // type. For example, a global invoice uses enum FacturaCFDI with layout
+                        // type. For example, a global invoice uses enum FacturaGlobal with layout
                         // type 11.
                         configCFDI = ConfiguracionCFDs.ObtenerConfiguracionCFDPorIdEmpresaIdTipoDoc(Token.IdLicencia, Token.IdUsuario, idEmpresa, Convert.ToInt32(tipoDocumento), idTipoDoc);
 
@@ -398,7 +398,7 @@ namespace IxdeRex.LogicaNegocios
                                 // Quotations are logged as not stampable. Automatic e-mail is
                                 // requested from company configuration for every type except the
                                 // global invoice.
-                                ret.Exito = BitacoraTimbrado.AgregarBitacoraTimbrado(idLicencia: Token.IdLicencia, idUsuario: Token.IdUsuario, IdEmpresa: empresa.IdEmpresa, IdDocumento: idDocumento, IdTipoDocumento: (int)tipoDocumento, TXT: txt, NombreXML: nombreXML, RutaFormatoRTM: "En BD", EsDocumentoTimbrado: (tipoDocumento.ToString().ToUpperInvariant() != "COTIZACION"), Token: AccessTokenIDids.ToString(), EnvioCorreoSolicitado: LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, sesionRepDocGenCFD, idEmpresa, "EnvioAutomaticoDeDocumentosPorCorreo") && tipoDocumento != ETipoDocumentoPOS.FacturaCFDI, Serie: noAprobacion, Folio: fecha);
+                                ret.Exito = BitacoraTimbrado.AgregarBitacoraTimbrado(idLicencia: Token.IdLicencia, idUsuario: Token.IdUsuario, IdEmpresa: empresa.IdEmpresa, IdDocumento: idDocumento, IdTipoDocumento: (int)tipoDocumento, TXT: txt, NombreXML: nombreXML, RutaFormatoRTM: "En BD", EsDocumentoTimbrado: (tipoDocumento.ToString().ToUpperInvariant() != "COTIZACION"), Token: AccessTokenIDids.ToString(), EnvioCorreoSolicitado: LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, sesionRepDocGenCFD, idEmpresa, "EnvioAutomaticoDeDocumentosPorCorreo") && tipoDocumento != ETipoDocumentoPOS.FacturaGlobal, Serie: noAprobacion, Folio: fecha);
 
                                 ret.Info.Mensaje = ret.Exito ? "El documento se genero con éxito" : "Ocurrió un error al generar el documento";
                             }
@@ -415,15 +415,15 @@ namespace IxdeRex.LogicaNegocios
                                         Facturas.BajaFactura(Token.IdLicencia, Token.IdUsuario, IdFactura);
                                         LNPedido.ActualizarEstatusPedido(Token, sesionRepDocGenCFD, idDocumento, "PAGADO");
                                         break;
-                                    case ETipoDocumentoPOS.FacturaCFDI:
+                                    case ETipoDocumentoPOS.FacturaGlobal:
                                         break;
-                                    case ETipoDocumentoPOS.NotaDeCredito:
+                                    case ETipoDocumentoPOS.NotaCredito:
                                         break;
-                                    case ETipoDocumentoPOS.ReciboDeHonorarios:
+                                    case ETipoDocumentoPOS.ReciboHonorario:
                                         break;
                                     case ETipoDocumentoPOS.Cotizacion:
                                         break;
-                                    case ETipoDocumentoPOS.RecepcionDePago:
+                                    case ETipoDocumentoPOS.REP:
                                         break;
                                     default:
                                         break;
@@ -486,7 +486,7 @@ namespace IxdeRex.LogicaNegocios
                 switch (tipoDocumento)
                 {
                     case ETipoDocumentoPOS.Remision:
-                    case ETipoDocumentoPOS.FacturaCFDI:
+                    case ETipoDocumentoPOS.FacturaGlobal:
                         idTipoDoc = 1;
                         // With prev, a Remisión is read from orders and the extra-document log is
                         // used. In every other case the invoice is read.
@@ -505,11 +505,11 @@ namespace IxdeRex.LogicaNegocios
                             }
                         }
                         break;
-                    case ETipoDocumentoPOS.NotaDeCredito:
+                    case ETipoDocumentoPOS.NotaCredito:
                         dtDocumento = NotasCredito.ObtenerNotaCredito(Token.IdLicencia, Token.IdUsuario, idDocumento);
                         idTipoDoc = 2;
                         break;
-                    case ETipoDocumentoPOS.ReciboDeHonorarios:
+                    case ETipoDocumentoPOS.ReciboHonorario:
                         dtDocumento = Pedidos.ObtenerPedidoRecibosHonorarios(Token.IdLicencia, Token.IdUsuario, idDocumento);
                         idTipoDoc = 4;
                         break;
@@ -517,7 +517,7 @@ namespace IxdeRex.LogicaNegocios
                         dtDocumento = Cotizaciones.ObtenerCotizacion(Token.IdLicencia, Token.IdUsuario, idDocumento);
                         idTipoDoc = 6;
                         break;
-                    case ETipoDocumentoPOS.RecepcionDePago:
+                    case ETipoDocumentoPOS.REP:
                         dtDocumento = RecepcionesPagos.ObtenerRecepcionPago(Token.IdLicencia, Token.IdUsuario, idDocumento);
                         idTipoDoc = 7;
                         break;
@@ -758,7 +758,7 @@ namespace IxdeRex.LogicaNegocios
             numeroGenerado = Convert.ToInt32(dtDocumento.Rows[0]["Folio"]);
             // Remisión and global invoice rows expose FechaHora; every other type uses
             // FechaHoraAlta.
-            DateTime fecha = (tipoDocumento == ETipoDocumentoPOS.Remision || tipoDocumento == ETipoDocumentoPOS.FacturaCFDI) ? Convert.ToDateTime(dtDocumento.Rows[0]["FechaHora"]) : Convert.ToDateTime(dtDocumento.Rows[0]["FechaHoraAlta"]);
+            DateTime fecha = (tipoDocumento == ETipoDocumentoPOS.Remision || tipoDocumento == ETipoDocumentoPOS.FacturaGlobal) ? Convert.ToDateTime(dtDocumento.Rows[0]["FechaHora"]) : Convert.ToDateTime(dtDocumento.Rows[0]["FechaHoraAlta"]);
             switch (tipoDocumento)
             {
                 case ETipoDocumentoPOS.Cotizacion:
@@ -771,7 +771,7 @@ namespace IxdeRex.LogicaNegocios
                     dtImpRetenidos = Cotizaciones.ObtenerImpRetenidosPorCotizacion(token.IdLicencia, token.IdUsuario, IdPedido, IdAlmacen);
                     dtImpTrasladados = Cotizaciones.ObtenerImpTrasladadosPorCotizacion(token.IdLicencia, token.IdUsuario, IdPedido, IdAlmacen);
                     break;
-                case ETipoDocumentoPOS.RecepcionDePago:
+                case ETipoDocumentoPOS.REP:
                     IdPedido = Convert.ToInt32(dtDocumento.Rows[0]["IdRecepcionPago"]);
                     // Payment receipts use fixed values: uso P01, currency XXX and exchange rate
                     // 0. They have no payment method or form, and no tax tables are loaded for
@@ -790,7 +790,7 @@ namespace IxdeRex.LogicaNegocios
                         claveFormaPago = dtDocumento.Rows[0]["ClaveFormaPago"].ToString();
                         claveMetodoPago = dtDocumento.Rows[0]["ClaveMetodoPago"].ToString();
                         claveUsoCFDI = dtDocumento.Rows[0]["ClaveUsoCFDI"].ToString();
-                        if (tipoDocumento == ETipoDocumentoPOS.FacturaCFDI)
+                        if (tipoDocumento == ETipoDocumentoPOS.FacturaGlobal)
                         {
                             ClaveMotivoCancelacion = dtDocumento.Rows[0]["Observaciones"].ToString();
                             dtDetalle = DetalleFacturaGlobal.ObtenerDetalleFacturaGlobalPorIdFactura(token.IdLicencia, token.IdUsuario, Convert.ToInt32(dtDocumento.Rows[0]["IdFactura"]));
@@ -824,7 +824,7 @@ namespace IxdeRex.LogicaNegocios
                             IdAlmacen = objPedido.Almacen is null? 0: objPedido.Almacen.IdAlmacen;
                             // Recibos de honorarios take the cancellation reason from the order's
                             // Observaciones; the others read the document row's column.
-                            ClaveMotivoCancelacion = (tipoDocumento == ETipoDocumentoPOS.ReciboDeHonorarios) ? objPedido.Observaciones : dtDocumento.Rows[0]["Observaciones"].ToString();
+                            ClaveMotivoCancelacion = (tipoDocumento == ETipoDocumentoPOS.ReciboHonorario) ? objPedido.Observaciones : dtDocumento.Rows[0]["Observaciones"].ToString();
 
                             // The linked invoice UUID is only used later by the credit-note layout
                             // as the related CFDI.
@@ -845,7 +845,7 @@ namespace IxdeRex.LogicaNegocios
                 // A global CFDI invoice is always issued to the generic public receiver and never
                 // loads a client record. The later 4.0 block then gives it régimen 616 and the
                 // location CP.
-                if (tipoDocumento == ETipoDocumentoPOS.FacturaCFDI)
+                if (tipoDocumento == ETipoDocumentoPOS.FacturaGlobal)
                 {
                     objCliente.RFC = "XAXX010101000";
                     objCliente.RazonSocial = "PUBLICO EN GENERAL";
@@ -868,7 +868,7 @@ namespace IxdeRex.LogicaNegocios
                     // global invoice. When the document's RFC differs from the client's, the
                     // client phone is blanked so another party's number does not reach the
                     // addenda.
-                    Boolean ExisteRFC = (dtDocumento.Columns.Contains("RFCFactura") && tipoDocumento != ETipoDocumentoPOS.FacturaCFDI);
+                    Boolean ExisteRFC = (dtDocumento.Columns.Contains("RFCFactura") && tipoDocumento != ETipoDocumentoPOS.FacturaGlobal);
                     if (ExisteRFC)
                     {
                         string RFC = (Utilerias.ValidaColumna(dtDocumento.Rows[0], "RFCFactura") ? dtDocumento.Rows[0]["RFCFactura"].ToString() : "");
@@ -950,7 +950,7 @@ namespace IxdeRex.LogicaNegocios
                     // These overrides run after the columns were copied from dtDocumento. That
                     // lets a payment receipt under 4.0 always carry CP01, whatever the row or the
                     // earlier "P01" said.
-                    if (configCFDI.Rows[0]["Version"].ToString() == "4.0" && tipoDocumento == ETipoDocumentoPOS.RecepcionDePago)
+                    if (configCFDI.Rows[0]["Version"].ToString() == "4.0" && tipoDocumento == ETipoDocumentoPOS.REP)
                         objCliente.ClaveUsoCFDI = "CP01";
                     if (configCFDI.Rows[0]["Version"].ToString() == "3.3" && objCliente.RFC == "XEXX010101000")
                         objCliente.ClaveUsoCFDI = "P01";
@@ -961,9 +961,9 @@ namespace IxdeRex.LogicaNegocios
                         cFD.contieneComplementoSPC = true;
                     // Only these three types go through the series-aware setup. The global invoice
                     // also passes its IdFactura; the others pass 0.
-                    if (tipoDocumento == ETipoDocumentoPOS.Cotizacion || tipoDocumento == ETipoDocumentoPOS.FacturaCFDI || tipoDocumento == ETipoDocumentoPOS.Remision)
+                    if (tipoDocumento == ETipoDocumentoPOS.Cotizacion || tipoDocumento == ETipoDocumentoPOS.FacturaGlobal || tipoDocumento == ETipoDocumentoPOS.Remision)
                     {
-                        cFD.EstablecerDatosCFDConSerie(token.IdLicencia, token.IdUsuario, idEmpresa, (Int32)tipoDocumento, IdPedido, numeroGenerado, fecha, metodoPago, formaPago, "", "", claveFormaPago, claveMetodoPago, objCliente.ClaveUsoCFDI, ClaveMonedaExtranjera, ValorTipoCambio, dtDocumento.Rows[0]["Serie"].ToString(), (tipoDocumento == ETipoDocumentoPOS.FacturaCFDI ? Convert.ToInt32(dtDocumento.Rows[0]["IdFactura"]) : 0));
+                        cFD.EstablecerDatosCFDConSerie(token.IdLicencia, token.IdUsuario, idEmpresa, (Int32)tipoDocumento, IdPedido, numeroGenerado, fecha, metodoPago, formaPago, "", "", claveFormaPago, claveMetodoPago, objCliente.ClaveUsoCFDI, ClaveMonedaExtranjera, ValorTipoCambio, dtDocumento.Rows[0]["Serie"].ToString(), (tipoDocumento == ETipoDocumentoPOS.FacturaGlobal ? Convert.ToInt32(dtDocumento.Rows[0]["IdFactura"]) : 0));
                         // For a quotation flagged EsPedido, the layout type becomes 7 in place of
                         // the caller's value. The same flag adds "PED" to the XML name in
                         // GenerarCadenaCFDi.
@@ -983,22 +983,22 @@ namespace IxdeRex.LogicaNegocios
                     cFD.EstablecerDatosAdenda(token.IdLicencia, token.IdUsuario, ClaveMotivoCancelacion, objCliente.Telefono1);
                     switch (tipoDocumento)
                     {
-                        case ETipoDocumentoPOS.FacturaCFDI:
+                        case ETipoDocumentoPOS.FacturaGlobal:
                             txt = cFD.GenerarArchivoLayoutCFDGlobalRetString(token.IdLicencia, token.IdUsuario, dtDetalle, Convert.ToInt32(dtDocumento.Rows[0]["IdFactura"]));
                             break;
-                        case ETipoDocumentoPOS.NotaDeCredito:
+                        case ETipoDocumentoPOS.NotaCredito:
                             cFD.esCFDIRelacionadoCFD = true;
                             txt = cFD.GenerarArchivoLayoutCFDNotaCreditoRetString(token.IdLicencia, token.IdUsuario, dtDetalle, UUIDSustitucion, IdPedido);
                             break;
-                        case ETipoDocumentoPOS.ReciboDeHonorarios:
+                        case ETipoDocumentoPOS.ReciboHonorario:
                             // The ISR retained amount for fee receipts comes straight from the
                             // document row and is passed as the extra retention.
-                            txt = cFD.GenerarCadenaLayoutCFD(token.IdLicencia, token.IdUsuario, dtDetalle, idEmpresa, ETipoDocumentoPOS.ReciboDeHonorarios, IdPedido, Convert.ToDecimal(dtDocumento.Rows[0]["ImpuestosRetenidosISR_RTP"]));
+                            txt = cFD.GenerarCadenaLayoutCFD(token.IdLicencia, token.IdUsuario, dtDetalle, idEmpresa, ETipoDocumentoPOS.ReciboHonorario, IdPedido, Convert.ToDecimal(dtDocumento.Rows[0]["ImpuestosRetenidosISR_RTP"]));
                             break;
                         case ETipoDocumentoPOS.Cotizacion:
                             txt = cFD.GenerarCadenaLayoutCFD(token.IdLicencia, token.IdUsuario, dtDetalle, idEmpresa, ETipoDocumentoPOS.Cotizacion, IdPedido, decimal.Zero);
                             break;
-                        case ETipoDocumentoPOS.RecepcionDePago:
+                        case ETipoDocumentoPOS.REP:
                             // The payment layout parses dates and decimals from their string forms
                             // with the current culture. The stored text must therefore match the
                             // server's culture format.
@@ -1202,13 +1202,13 @@ namespace IxdeRex.LogicaNegocios
                 case ETipoDocumentoPOS.Remision:
                     idtipoDocumentoIdea = 1;
                     break;
-                case ETipoDocumentoPOS.NotaDeCredito:
+                case ETipoDocumentoPOS.NotaCredito:
                     idtipoDocumentoIdea = 2;
                     break;
                 case ETipoDocumentoPOS.Recibo:
                     idtipoDocumentoIdea = 3;
                     break;
-                case ETipoDocumentoPOS.ReciboDeHonorarios:
+                case ETipoDocumentoPOS.ReciboHonorario:
                     idtipoDocumentoIdea = 4;
                     break;
                 case ETipoDocumentoPOS.Factura:
@@ -1217,7 +1217,7 @@ namespace IxdeRex.LogicaNegocios
                 case ETipoDocumentoPOS.Cotizacion:
                     idtipoDocumentoIdea = 6;
                     break;
-                case ETipoDocumentoPOS.RecepcionDePago:
+                case ETipoDocumentoPOS.REP:
                     idtipoDocumentoIdea = 7;
                     break;
                 case ETipoDocumentoPOS.ReporteDeVentaDiaria:
@@ -1229,7 +1229,7 @@ namespace IxdeRex.LogicaNegocios
                 case ETipoDocumentoPOS.CorteDeCaja:
                     idtipoDocumentoIdea = 10;
                     break;
-                case ETipoDocumentoPOS.FacturaCFDI:
+                case ETipoDocumentoPOS.FacturaGlobal:
                     idtipoDocumentoIdea = 11;
                     break;
             }

@@ -7,6 +7,7 @@ using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using static MoreLinq.Extensions.DistinctByExtension;
 
 namespace IxdeRex.LogicaNegocios
 {
@@ -186,7 +187,7 @@ namespace IxdeRex.LogicaNegocios
 
                 DataTable dt = Empresas.ObtenerParaMenu(Token.IdLicencia, Token.IdUsuario, IdEmpresa);
                 if (dt is not null && dt.Rows.Count > 0)
-                    Empresa = new EEmpresaMenu(dt.Rows[0]);
+                    Empresa = new EEmpresaMenu(dt.Rows[0], "");
             }
             catch (ArgumentNullException) { }
             catch (Exception ex)
@@ -267,7 +268,7 @@ namespace IxdeRex.LogicaNegocios
                 DataTable dt = Empresas.ObtenerTodas(Token.IdLicencia, Token.IdUsuario);
                 if (dt is not null && dt.Rows.Count > 0)
                 {
-                    Lista = dt.AsEnumerable().Select(dr => new EEmpresaCombo(dr)).ToList();
+                    Lista = dt.AsEnumerable().Select(dr => new EEmpresaCombo(dr, "")).ToList();
                     // The "Todas" entry with IdEmpresa 0 goes at index 0, and only when at least
                     // one real company came back, so an empty result never shows "Todas" alone.
                     if (OpcionTodas)

@@ -144,7 +144,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // Both the company setting and a successful connection are required, so if the
                 // connection fails, the local quantities are returned.
-                if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
+                if ((bool)LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
                     && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer licenciaIdeaTransfer).Exito)
                 {
                     // This query is deferred. It is enumerated once by the loop that writes
@@ -210,7 +210,7 @@ namespace IxdeRex.LogicaNegocios
                         EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, Vendedor?.IdEmpresa ?? 0);
                         DataTable dtProductosExistenciasPorVendedor = Productos.ObtenerExistenciasPorVendedorPorAlmacenes(Token.IdLicencia, Token.IdUsuario, IdVendedor, 1);
 
-                        if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
+                        if ((bool)LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
                             && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer licenciaIdeaTransfer).Exito)
                         {
                             var dtProductosExistenciasValidas = dtProductosExistenciasPorVendedor.AsEnumerable().Where(dr => Convert.ToInt32(dr["IdProductoCONTPAQi"]) > 0);
@@ -276,7 +276,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     try
                     {
-                        if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
+                        if ((bool)LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
                             && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer licenciaIdeaTransfer).Exito)
                         {
                             // Rows are filtered per company because each company can have its own
@@ -373,7 +373,7 @@ namespace IxdeRex.LogicaNegocios
                 EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, idEmpresa);
                 try
                 {
-                    if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
+                    if ((bool)LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
                         && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer licenciaIdeaTransfer).Exito)
                     {
                         var dtProductosExistencias2 = dtProductosExistencias.AsEnumerable().Where(dr => Convert.ToInt32(dr["IdProductoCONTPAQi"]) > 0 && Convert.ToInt32(dr["IdEmpresa"]) == Empresa.IdEmpresa);
@@ -463,7 +463,7 @@ namespace IxdeRex.LogicaNegocios
                 DataRow drExistencia = dtExistencias.Rows[0];
                 int.TryParse(drExistencia["IdEmpresa"].ToString(), out int idEmpresa);
                 EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, idEmpresa);
-                if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
+                if ((bool)LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
                     && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer licenciaIdeaTransfer).Exito)
                 {
                     // The local warehouse id has to be translated, because remote rows are keyed
@@ -518,7 +518,7 @@ namespace IxdeRex.LogicaNegocios
                 EVendedor Vendedor = LNVendedor.Obtener(Token, Sesion, IdVendedor);
                 EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, Vendedor?.IdEmpresa ?? 0);
 
-                if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
+                if ((bool)LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
                     && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer licenciaIdeaTransfer).Exito)
                 {
                     // Distinct works on the anonymous type's value equality, so each product pair
@@ -595,7 +595,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     try
                     {
-                        if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
+                        if ((bool)LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
                             && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer licenciaIdeaTransfer).Exito)
                         {
                             var IdsProductosTransfer = dtExistencias.AsEnumerable().Where(dr => Convert.ToInt32(dr["IdProductoCONTPAQi"]) > 0 && Convert.ToInt32(dr["IdEmpresa"]) == Empresa.IdEmpresa).Select(dr => new { IdProducto = dr["IdProducto"].ToString(), IdProductoCONTPAQi = dr["IdProductoCONTPAQi"].ToString() }).Distinct();
@@ -693,7 +693,7 @@ namespace IxdeRex.LogicaNegocios
                 DataTable dtExistenciasProductoCapa = new DataTable();
                 try
                 {
-                    if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
+                    if ((bool)LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
                         && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer licenciaIdeaTransfer).Exito)
                     {
                         var IdsProductosTransfer = dtExistencias.AsEnumerable().Where(dr => Convert.ToInt32(dr["IdProductoCONTPAQi"]) > 0 && Convert.ToInt32(dr["IdEmpresa"]) == Empresa.IdEmpresa).Select(dr => new { IdProducto = dr["IdProducto"].ToString(), IdProductoCONTPAQi = dr["IdProductoCONTPAQi"].ToString() }).Distinct();
@@ -775,7 +775,7 @@ namespace IxdeRex.LogicaNegocios
                 DataRow drExistenciaCapa = dtExistenciasCapa.Rows[0];
                 int.TryParse(drExistenciaCapa["IdEmpresa"].ToString(), out int idEmpresa);
                 EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, idEmpresa);
-                if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
+                if ((bool)LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
                     && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer licenciaIdeaTransfer).Exito)
                 {
                     int idAlmacenAdminPAQ = Almacenes.ObtenerIdAlmacenAdminPAQ(Token.IdLicencia, Token.IdUsuario, IdAlmacen);
@@ -841,7 +841,7 @@ namespace IxdeRex.LogicaNegocios
                 EVendedor Vendedor = LNVendedor.Obtener(Token, Sesion, IdVendedor);
                 EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, Vendedor?.IdEmpresa ?? 0);
 
-                if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
+                if ((bool)LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
                     && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer licenciaIdeaTransfer).Exito)
                 {
                     var IdsProductosTransfer = dtExistenciasPorCaracteristica.AsEnumerable().Where(dr => Convert.ToInt32(dr["IdProductoCONTPAQi"]) > 0).Select(dr => new { IdProducto = dr["IdProducto"].ToString(), IdProductoCONTPAQi = dr["IdProductoCONTPAQi"].ToString() }).Distinct();
@@ -917,7 +917,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     try
                     {
-                        if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
+                        if ((bool)LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
                             && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer licenciaIdeaTransfer).Exito)
                         {
                             var IdsProductosTransfer = dtExistencias.AsEnumerable().Where(dr => Convert.ToInt32(dr["IdProductoCONTPAQi"]) > 0 && Convert.ToInt32(dr["IdEmpresa"]) == Empresa.IdEmpresa).Select(dr => new { IdProducto = dr["IdProducto"].ToString(), IdProductoCONTPAQi = dr["IdProductoCONTPAQi"].ToString() }).Distinct();
@@ -1016,7 +1016,7 @@ namespace IxdeRex.LogicaNegocios
                 DataTable dtExistenciasProductoCaracteristica = new DataTable();
                 try
                 {
-                    if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
+                    if ((bool)LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
                         && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer licenciaIdeaTransfer).Exito)
                     {
                         var IdsProductosTransfer = dtExistencias.AsEnumerable().Where(dr => Convert.ToInt32(dr["IdProductoCONTPAQi"]) > 0 && Convert.ToInt32(dr["IdEmpresa"]) == Empresa.IdEmpresa).Select(dr => new { IdProducto = dr["IdProducto"].ToString(), IdProductoCONTPAQi = dr["IdProductoCONTPAQi"].ToString() }).Distinct();
@@ -1103,7 +1103,7 @@ namespace IxdeRex.LogicaNegocios
                 DataRow drExistenciaCaracteristica = dtExistenciasCaracteristica.Rows[0];
                 int.TryParse(drExistenciaCaracteristica["IdEmpresa"].ToString(), out int idEmpresa);
                 EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, idEmpresa);
-                if (LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
+                if ((bool)LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "ConsultarExistenciasAdminPAQ")
                     && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer licenciaIdeaTransfer).Exito)
                 {
                     int idAlmacenAdminPAQ = Almacenes.ObtenerIdAlmacenAdminPAQ(Token.IdLicencia, Token.IdUsuario, IdAlmacen);

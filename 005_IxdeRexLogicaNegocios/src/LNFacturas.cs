@@ -1,7 +1,6 @@
 using IxdeRex.Entidades;
 using IxdeRex.Entidades.Sincronizaciones;
 using IxdeRex.LogicaNegocios.Sincronizaciones;
-using ZalsaNoContPAQi;
 using IdentidadesWeb.Entidades;
 using System;
 using System.Collections.Generic;
@@ -305,7 +304,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The Idea document type always comes from the FACTURACION mapping, whatever
                 // idTipoDocumento the caller passes.
-                int TipoDocumentoIdea = LNDocumentos.ObtenerTipoDocumentoIdea(ETipoDocumentoPOS.FACTURACION);
+                int TipoDocumentoIdea = LNDocumentos.ObtenerTipoDocumentoIdea(ETipoDocumentoPOS.FacturaGlobal);
                 Resultado.Exito = Facturas.EliminarFactura(Token.IdLicencia, Token.IdUsuario, idEmpresa, idTipoDocumento, idFactura, TipoDocumentoIdea);
             }
             catch (Exception ex)
@@ -439,7 +438,7 @@ namespace IxdeRex.LogicaNegocios
                             #region Pedido
 
                             //Si la licencia es comercial y hay conexión con comercial, validamos si el pedido fue timbrado en comercial
-                            if (Empresa.TipoLicencia == ETipoLicencia.COMERCIAL && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out LicenciaZalsaNo Licencia, 0, 0).Exito)
+                            if (Empresa.TipoLicencia == ETipoLicencia.COMERCIAL && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer Licencia, 0, 0).Exito)
                             {
                                 //Si la caja está configurada para validar modalidad de pago, ajustamos el concepto a enviar
                                 string TipoFactura = "";
@@ -459,7 +458,7 @@ namespace IxdeRex.LogicaNegocios
                                 // Ninguno means the concept has no document model in comercial. In
                                 // that case no stamp lookup or cancellation happens and
                                 // RemisionExiste stays true.
-                                if (DocumentoModelo != Sincronizaciones.EDocumentoModeloComercilPremium.Ninguno)
+                                if (DocumentoModelo != Sincronizaciones.EDocumentoModeloComercilPremium.Desconocido)
                                 {
                                     // Only a document already sent to comercial can have a stamp
                                     // there to look up.
@@ -487,7 +486,7 @@ namespace IxdeRex.LogicaNegocios
                                         {
                                             // A stamped remission is never cancelled in comercial.
                                             if (!TimbradoRemision.Exito)
-                                                ResultadoCancelacionEnvio = Sincronizaciones.Comercial.Documentos.Cancelar(Token, Sesion, Empresa, Licencia, ETipoDocumentoPOS.FACTURACION, Pedido.IdDocumentoCONTPAQ);
+                                                ResultadoCancelacionEnvio = Sincronizaciones.Comercial.Documentos.Cancelar(Token, Sesion, Empresa, Licencia, ETipoDocumentoPOS.FacturaGlobal, Pedido.IdDocumentoCONTPAQ);
                                         }
 
                                         //Si no está timbrada la remisión y se cancelló o NO estaba enviada, desmarcamos el pedido como enviado
@@ -610,7 +609,7 @@ namespace IxdeRex.LogicaNegocios
                                     AccessToken accessToken = new AccessToken();
 
                                     //Realizamos las validaciones del timbrado de la factura
-                                    ResultadoVenta = LNDocumentos.GenerarCadenaCFDi(Token, Sesion, idFactura, accessToken.AccessTokenID_ids, ETipoDocumentoPOS.FACTURACION);
+                                    ResultadoVenta = LNDocumentos.GenerarCadenaCFDi(Token, Sesion, idFactura, accessToken.AccessTokenID_ids, ETipoDocumentoPOS.FacturaGlobal);
 
                                     if (ResultadoVenta.Exito)
                                     {

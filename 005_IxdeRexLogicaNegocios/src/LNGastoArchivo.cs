@@ -94,7 +94,7 @@ namespace IxdeRex.LogicaNegocios
                                 case "png":
                                 case "gif":
                                 case "ico":
-                                    Tipo = (int)EArchivoBinario.Fotografia;
+                                    Tipo = (int)TiposBinarios.Imagen;
                                     // Only images get converted bytes. For every other type the
                                     // decoded bytes are stored unchanged, as chosen in the call
                                     // that stores the binary.
@@ -102,17 +102,17 @@ namespace IxdeRex.LogicaNegocios
                                     break;
                                 case "xls":
                                 case "xlsx":
-                                    Tipo = (int)EArchivoBinario.Excel;
+                                    Tipo = (int)TiposBinarios.Excel;
                                     break;
                                 case "doc":
                                 case "docx":
-                                    Tipo = (int)EArchivoBinario.Word;
+                                    Tipo = (int)TiposBinarios.Word;
                                     break;
                                 case "xml":
-                                    Tipo = (int)EArchivoBinario.XML;
+                                    Tipo = (int)TiposBinarios.Xml;
                                     break;
                                 case "pdf":
-                                    Tipo = (int)EArchivoBinario.Pdf;
+                                    Tipo = (int)TiposBinarios.PDF;
                                     break;
                                 default:
                                     Tipo = 10;

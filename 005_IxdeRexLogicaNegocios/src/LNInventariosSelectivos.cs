@@ -1,5 +1,5 @@
 using IxdeRex.Entidades;
-using IxdeRex.Inventarios;
+using static IxdeRex.Inventarios;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

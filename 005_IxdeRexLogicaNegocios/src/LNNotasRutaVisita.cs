@@ -1,4 +1,3 @@
-using IxdeRex.Datos;
 using IxdeRex.Entidades;
 using System;
 using System.Collections.Generic;

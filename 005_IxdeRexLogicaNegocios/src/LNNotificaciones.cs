@@ -1,4 +1,3 @@
-using Idea.Auxiliar;
 using IxdeRex.Entidades;
 using IdentidadesWeb.Entidades;
 using Microsoft.AspNet.SignalR.Client;
@@ -27,7 +26,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                DataTable dtNotificaciones = Idea.Auxiliar.Notificaciones.ObtenerNotificacionesDelDia(Token.IdLicencia, Token.IdUsuario, IdRol, Sesion.IdEmpresa, FechaInicial, FechaFinal);
+                DataTable dtNotificaciones = IxdeRex.Notificaciones.ObtenerNotificacionesDelDia(Token.IdLicencia, Token.IdUsuario, IdRol, Sesion.IdEmpresa, FechaInicial, FechaFinal);
 
                 if (dtNotificaciones != null && dtNotificaciones.Rows.Count > 0)
                     Notificaciones = (from DataRow dr in dtNotificaciones.AsEnumerable() select new EvwNotificacion(dr)).ToList();
@@ -53,7 +52,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                DataTable dtNotificacion = Idea.Auxiliar.Notificaciones.ObtenerNotificacion(Token.IdLicencia, Token.IdUsuario, IdNotificacion);
+                DataTable dtNotificacion = IxdeRex.Notificaciones.ObtenerNotificacion(Token.IdLicencia, Token.IdUsuario, IdNotificacion);
 
                 if (dtNotificacion != null && dtNotificacion.Rows.Count > 0)
                     notificacion = new EvwNotificacion(dtNotificacion.Rows[0]);
@@ -176,7 +175,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     // When no sales are pending, any stored pending-sales notification is deleted
                     // so it stops appearing.
-                    Idea.Auxiliar.Notificaciones.EliminarNotificacion(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, (int)EEntidadNotificacion.Venta, (int)EPrioridadNotificacion.Alta, (int)ETipoNotificacion.Informativa, (int)EAccionNotificacion.Revisar);
+                    IxdeRex.Notificaciones.EliminarNotificacion(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, (int)EEntidadNotificacion.Venta, (int)EPrioridadNotificacion.Alta, (int)ETipoNotificacion.Informativa, (int)EAccionNotificacion.Revisar);
                 }
 
                 // formatos RTM (DEPRECADOS)
@@ -221,7 +220,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                return Idea.Auxiliar.Notificaciones.ActualizarEstastusNotificacion(Token.IdLicencia, Token.IdUsuario, IdNotificacion, Convert.ToInt32(Estatus));
+                return IxdeRex.Notificaciones.ActualizarEstastusNotificacion(Token.IdLicencia, Token.IdUsuario, IdNotificacion, Convert.ToInt32(Estatus));
             }
             catch (ArgumentNullException) { return false; }
             catch (Exception ex)
@@ -238,7 +237,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                return Idea.Auxiliar.Notificaciones.ActualizarNotificacionDocumento(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, Convert.ToInt32(Entidad), Convert.ToInt32(Prioridad), Convert.ToInt32(Tipo), Convert.ToInt32(Accion));
+                return IxdeRex.Notificaciones.ActualizarNotificacionDocumento(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, Convert.ToInt32(Entidad), Convert.ToInt32(Prioridad), Convert.ToInt32(Tipo), Convert.ToInt32(Accion));
             }
             catch (ArgumentNullException) { return false; }
             catch (Exception ex)
@@ -256,7 +255,7 @@ namespace IxdeRex.LogicaNegocios
                     throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
                 // accion va antes que mensaje por que el método Sql verifica por ese orden, y no por nombre de parámetro
-                return Idea.Auxiliar.Notificaciones.ActualizarNotificacion(Token.IdLicencia, Token.IdUsuario, IdEmpresa, Convert.ToInt32(Entidad), Convert.ToInt32(Prioridad), Convert.ToInt32(Tipo), Convert.ToInt32(Accion), Mensaje) > 0;
+                return IxdeRex.Notificaciones.ActualizarNotificacion(Token.IdLicencia, Token.IdUsuario, IdEmpresa, Convert.ToInt32(Entidad), Convert.ToInt32(Prioridad), Convert.ToInt32(Tipo), Convert.ToInt32(Accion), Mensaje) > 0;
             }
             catch (ArgumentNullException) { return false; }
             catch (Exception ex)
@@ -275,7 +274,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The stored document notification is updated first, and the id it returns is used
                 // to reload the full record that is then pushed.
-                int IdNotificacion = Idea.Auxiliar.Notificaciones.ActualizarNotificacionDocumentoRetId(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, Convert.ToInt32(Entidad), Convert.ToInt32(Prioridad), Convert.ToInt32(Tipo), Convert.ToInt32(Accion));
+                int IdNotificacion = IxdeRex.Notificaciones.ActualizarNotificacionDocumentoRetId(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, Convert.ToInt32(Entidad), Convert.ToInt32(Prioridad), Convert.ToInt32(Tipo), Convert.ToInt32(Accion));
                 // If IdNotificacion matches no row, Obtener returns an empty EvwNotificacion. Its
                 // IdUsuarioAlta is then sent as the target user.
                 EvwNotificacion Notificacion = LNNotificaciones.Obtener(Token, Sesion, IdNotificacion);
@@ -516,7 +515,7 @@ namespace IxdeRex.LogicaNegocios
                     if (Token == null || Sesion == null)
                         throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
                     
-                    DataTable dtSuscripciones = Idea.Auxiliar.Notificaciones.ObtenerGrupoSuscriptorNotificacion(Token.IdLicencia, Token.IdUsuario, IdEmpresa, IdUsuarioSuscrito);
+                    DataTable dtSuscripciones = IxdeRex.Notificaciones.ObtenerGrupoSuscriptorNotificacion(Token.IdLicencia, Token.IdUsuario, IdEmpresa, IdUsuarioSuscrito);
 
                     if (dtSuscripciones != null && dtSuscripciones.Rows.Count > 0)
                         Grupos = (from DataRow dr in dtSuscripciones.AsEnumerable() select new EGrupoSuscriptorNotificacion(dr)).ToList();
@@ -540,7 +539,7 @@ namespace IxdeRex.LogicaNegocios
                     if (Token == null || Sesion == null)
                         throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
                     
-                    DataTable dtSuscripciones = Idea.Auxiliar.Notificaciones.ObtenerGrupoSuscriptorNotificacion(Token.IdLicencia, Token.IdUsuario, IdUsuarioSuscrito);
+                    DataTable dtSuscripciones = IxdeRex.Notificaciones.ObtenerGrupoSuscriptorNotificacion(Token.IdLicencia, Token.IdUsuario, IdUsuarioSuscrito);
 
                     if (dtSuscripciones != null && dtSuscripciones.Rows.Count > 0)
                         Grupos = (from DataRow dr in dtSuscripciones.AsEnumerable() select new EGrupoSuscriptorNotificacion(dr)).ToList();
@@ -568,7 +567,7 @@ namespace IxdeRex.LogicaNegocios
                     if (Token == null || Sesion == null)
                         throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                    DataTable dtSuscripciones = Idea.Auxiliar.Notificaciones.ObtenerGrupoSuscriptorNotificacion(Token.IdLicencia, Token.IdUsuario, IdEmpresa, Grupo, IdUsuarioSuscrito);
+                    DataTable dtSuscripciones = IxdeRex.Notificaciones.ObtenerGrupoSuscriptorNotificacion(Token.IdLicencia, Token.IdUsuario, IdEmpresa, Grupo, IdUsuarioSuscrito);
 
                     if (dtSuscripciones != null && dtSuscripciones.Rows.Count > 0)
                         Grupos = new EGrupoSuscriptorNotificacion(dtSuscripciones.Rows[0]);
@@ -603,7 +602,7 @@ namespace IxdeRex.LogicaNegocios
                         return Res;
                     }
 
-                    int IdGrupo = Idea.Auxiliar.Notificaciones.AgregarGrupoSuscriptorNotificacion(Token.IdLicencia, Token.IdUsuario, Grupo.IdEmpresa, Grupo.Grupo, Grupo.IdUsuarioSuscrito, Grupo.Vigencia);
+                    int IdGrupo = IxdeRex.Notificaciones.AgregarGrupoSuscriptorNotificacion(Token.IdLicencia, Token.IdUsuario, Grupo.IdEmpresa, Grupo.Grupo, Grupo.IdUsuarioSuscrito, Grupo.Vigencia);
 
                     // A non-positive id from the insert is treated as failure. On success the new
                     // id is written back onto the caller's Grupo.
@@ -650,7 +649,7 @@ namespace IxdeRex.LogicaNegocios
                         return Res;
                     }
 
-                    bool IdGrupo = Idea.Auxiliar.Notificaciones.EliminarGrupoSuscriptorNotificacion(Token.IdLicencia, Token.IdUsuario, Grupo.IdEmpresa, Grupo.Grupo, Grupo.IdUsuarioSuscrito);
+                    bool IdGrupo = IxdeRex.Notificaciones.EliminarGrupoSuscriptorNotificacion(Token.IdLicencia, Token.IdUsuario, Grupo.IdEmpresa, Grupo.Grupo, Grupo.IdUsuarioSuscrito);
 
                     // The delete reports only true or false. On false the caller gets a generic
                     // message and is pointed to the error log.

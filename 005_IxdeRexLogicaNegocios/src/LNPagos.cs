@@ -27,7 +27,7 @@ namespace IxdeRex.LogicaNegocios
                 // gets an empty list rather than an exception.
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                DataTable dt = Datos.PagosMaestros.ObtenerPagosMaestrosPorUsuario(Token.IdLicencia, idUsuario);
+                DataTable dt = IxdeRex.PagosMaestros.ObtenerPagosMaestrosPorUsuario(Token.IdLicencia, idUsuario);
 
                 if (dt != null && dt.Rows.Count > 0)
                 {
@@ -74,7 +74,7 @@ namespace IxdeRex.LogicaNegocios
                 // so the caller gets an empty list and nothing is logged.
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                DataTable dt = Datos.Pagos.ObtenerPagosPorReferencia(Token.IdLicencia, Token.IdUsuario, IdReferencia);
+                DataTable dt = IxdeRex.Pagos.ObtenerPagosPorReferencia(Token.IdLicencia, Token.IdUsuario, IdReferencia);
 
                 if (dt != null && dt.Rows.Count > 0)
                 {
@@ -114,7 +114,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // There is no null check here. A null Token throws on this line and is logged by
                 // the handler.
-                DataTable dt = Datos.Pagos.ObtenerPagosPorFechas(Token.IdLicencia, Token.IdUsuario, FechaInicial, FechaFinal);
+                DataTable dt = IxdeRex.Pagos.ObtenerPagosPorFechas(Token.IdLicencia, Token.IdUsuario, FechaInicial, FechaFinal);
 
                 if (dt != null && dt.Rows.Count > 0)
                 {
@@ -157,7 +157,7 @@ namespace IxdeRex.LogicaNegocios
 
             try
             {
-                tabla = Datos.Pagos.ObtenerPagosPorReferencia(Token.IdLicencia, Token.IdUsuario, IdReferencia);
+                tabla = IxdeRex.Pagos.ObtenerPagosPorReferencia(Token.IdLicencia, Token.IdUsuario, IdReferencia);
 
             }
             catch (Exception ex)
@@ -182,7 +182,7 @@ namespace IxdeRex.LogicaNegocios
             DataTable tabla = new DataTable();
             try
             {
-                tabla = Datos.Pagos.ObtenerPagosPorIdReferenciaAgrupadosPorFormaPago(Token.IdLicencia, Token.IdUsuario, IdReferencia);
+                tabla = IxdeRex.Pagos.ObtenerPagosPorIdReferenciaAgrupadosPorFormaPago(Token.IdLicencia, Token.IdUsuario, IdReferencia);
 
             }
             catch (Exception ex)
@@ -203,7 +203,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // This uses the same grouped-by-payment-method query as
                 // ObtenerPagosPorIdReferenciaAgrupadosPorFormaPago, mapped to print entities.
-                dt = Datos.Pagos.ObtenerPagosPorIdReferenciaAgrupadosPorFormaPago(Token.IdLicencia, Token.IdUsuario, IdReferencia);
+                dt = IxdeRex.Pagos.ObtenerPagosPorIdReferenciaAgrupadosPorFormaPago(Token.IdLicencia, Token.IdUsuario, IdReferencia);
                 if (dt != null && dt.Rows.Count > 0)
                 {
 
@@ -278,7 +278,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     /// se mandan los datos
 
-                    IdPagoMaestro = Datos.PagosMaestros.AgregarPagoMaestroRetId(Token.IdLicencia, Token.IdUsuario, pago.IdFormaPago, pago.ReferenciaPago, pago.FechaHoraPago, pago.Importe, pago.IdReferencia, pago.TipoReferencia);
+                    IdPagoMaestro = IxdeRex.PagosMaestros.AgregarPagoMaestroRetId(Token.IdLicencia, Token.IdUsuario, pago.IdFormaPago, pago.ReferenciaPago, pago.FechaHoraPago, pago.Importe, pago.IdReferencia, pago.TipoReferencia);
 
                     if (IdPagoMaestro > 0)
                     {
@@ -369,7 +369,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The order must exist. Its IdAlmacen is used for the insert, and any IdAlmacen in
                 // the payload is ignored.
-                DataTable dtPedido = Datos.Pedidos.ObtenerPedido(Token.IdLicencia, Token.IdUsuario, pago.IdPedido);
+                DataTable dtPedido = IxdeRex.Pedidos.ObtenerPedido(Token.IdLicencia, Token.IdUsuario, pago.IdPedido);
 
                 /// Obteniendo idAlmacen
                 if (dtPedido.Rows.Count > 0) //Se verifica que exista el idPedido
@@ -380,14 +380,14 @@ namespace IxdeRex.LogicaNegocios
                     // The order and client existence checks run before Errores is examined, so "El
                     // idPedido no existe" and "El Cliente no existe" take precedence over field
                     // validation messages.
-                    DataTable dtc = Datos.Clientes.ObtenerCliente(Token.IdLicencia, Token.IdUsuario, pago.IdCliente);
+                    DataTable dtc = IxdeRex.Clientes.ObtenerCliente(Token.IdLicencia, Token.IdUsuario, pago.IdCliente);
                     if(dtc.Rows.Count > 0)
                     {
                         if (Errores == "")
                         {                            
                             /// se mandan los datos
 
-                            idPago = Datos.Pagos.AgregarPagoRetId(Token.IdLicencia, Token.IdUsuario, pago.IdPedido, pago.IdFormaPago, pago.Importe, pago.ReferenciaPago, idAlmacen, pago.IdCliente, pago.FechaHora, pago.Cambio, pago.IdPagoMaestro, pago.TipoCambio <= 0 ? 1 : pago.TipoCambio, pago.ClaveMoneda, "", 0);
+                            idPago = IxdeRex.Pagos.AgregarPagoRetId(Token.IdLicencia, Token.IdUsuario, pago.IdPedido, pago.IdFormaPago, pago.Importe, pago.ReferenciaPago, idAlmacen, pago.IdCliente, pago.FechaHora, pago.Cambio, pago.IdPagoMaestro, pago.TipoCambio <= 0 ? 1 : pago.TipoCambio, pago.ClaveMoneda, "", 0);
 
                             if (idPago > 0)
                             {
@@ -475,7 +475,7 @@ namespace IxdeRex.LogicaNegocios
                 }
                                 
                 // A TipoCambio of zero or less is sent as 1, the same as in AgregarPago.
-                IdPago = Datos.Pagos.AgregarPagoRetId(Token.IdLicencia, Token.IdUsuario, Pago.IdPedido, Pago.IdFormaPago, Pago.Importe, Pago.ReferenciaPago, Pago.IdAlmacen, Pago.IdCliente, Pago.FechaHora, Pago.Cambio, Pago.IdPagoMaestro, Pago.TipoCambio <= 0 ? 1: Pago.TipoCambio, Pago.ClaveMoneda, serie, folio);
+                IdPago = IxdeRex.Pagos.AgregarPagoRetId(Token.IdLicencia, Token.IdUsuario, Pago.IdPedido, Pago.IdFormaPago, Pago.Importe, Pago.ReferenciaPago, Pago.IdAlmacen, Pago.IdCliente, Pago.FechaHora, Pago.Cambio, Pago.IdPagoMaestro, Pago.TipoCambio <= 0 ? 1: Pago.TipoCambio, Pago.ClaveMoneda, serie, folio);
                 dtCaja.Dispose();
 
             }
@@ -503,7 +503,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // Returns false both when the data layer reports failure and when an exception was
                 // logged.
-                exito = Datos.Pagos.ActualizarCajaEnPagos(Token.IdLicencia, Token.IdUsuario, IdPago, IdCaja);
+                exito = IxdeRex.Pagos.ActualizarCajaEnPagos(Token.IdLicencia, Token.IdUsuario, IdPago, IdCaja);
 
             }
             catch (Exception ex)
@@ -528,7 +528,7 @@ namespace IxdeRex.LogicaNegocios
             try
             {
 
-                exito = Datos.Pagos.ActualizarCorteCajaEnPagos(Token.IdLicencia, Token.IdUsuario, IdPago, IdCorteCaja);
+                exito = IxdeRex.Pagos.ActualizarCorteCajaEnPagos(Token.IdLicencia, Token.IdUsuario, IdPago, IdCorteCaja);
 
             }
             catch (Exception ex)
@@ -551,7 +551,7 @@ namespace IxdeRex.LogicaNegocios
             decimal saldo = 0;
             try
             {
-                saldo = Datos.Pagos.ObtenerTotalPagosPorCaja(Token.IdLicencia, Token.IdUsuario, IdCaja);
+                saldo = IxdeRex.Pagos.ObtenerTotalPagosPorCaja(Token.IdLicencia, Token.IdUsuario, IdCaja);
 
             }
             catch (Exception ex)
@@ -576,7 +576,7 @@ namespace IxdeRex.LogicaNegocios
             {
 
                 // Detaches the payment from its register. Returns false on failure or exception.
-                exito = Datos.Pagos.DesvincularCajaEnPagos(Token.IdLicencia, Token.IdUsuario, IdPago);
+                exito = IxdeRex.Pagos.DesvincularCajaEnPagos(Token.IdLicencia, Token.IdUsuario, IdPago);
 
             }
             catch (Exception ex)
@@ -602,7 +602,7 @@ namespace IxdeRex.LogicaNegocios
             try
             {
 
-                Total = Datos.Pagos.ObtenerTotalPagosPorCorteCaja(Token.IdLicencia, Token.IdUsuario, IdCorteCaja);
+                Total = IxdeRex.Pagos.ObtenerTotalPagosPorCorteCaja(Token.IdLicencia, Token.IdUsuario, IdCorteCaja);
 
             }
             catch (Exception ex)
@@ -628,7 +628,7 @@ namespace IxdeRex.LogicaNegocios
             try
             {
 
-                Total = Datos.Pagos.ObtenerTotalCambioPagosPorCorteCaja(Token.IdLicencia, Token.IdUsuario, IdCorteCaja);
+                Total = IxdeRex.Pagos.ObtenerTotalCambioPagosPorCorteCaja(Token.IdLicencia, Token.IdUsuario, IdCorteCaja);
 
             }
             catch (Exception ex)
@@ -654,7 +654,7 @@ namespace IxdeRex.LogicaNegocios
             try
             {
 
-                Datos = IxdeRex.Datos.Pagos.ObtenerPagosParaCorteCaja(Token.IdLicencia, Token.IdUsuario, IdCaja);
+                Datos = IxdeRex.Pagos.ObtenerPagosParaCorteCaja(Token.IdLicencia, Token.IdUsuario, IdCaja);
 
             }
             catch (Exception ex)
@@ -678,7 +678,7 @@ namespace IxdeRex.LogicaNegocios
             try
             {
 
-                Datos = IxdeRex.Datos.Pagos.ObtenerPagosPorCorteCaja(Token.IdLicencia, Token.IdUsuario, IdCorteCaja);
+                Datos = IxdeRex.Pagos.ObtenerPagosPorCorteCaja(Token.IdLicencia, Token.IdUsuario, IdCorteCaja);
 
             }
             catch (Exception ex)
@@ -704,7 +704,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 if (Token == null) throw new ArgumentNullException("Token");
 
-                DataTable tabla = Datos.Pagos.ObtenerPagoParaEnvioComercial(Token.IdLicencia, Token.IdUsuario, IdPago);
+                DataTable tabla = IxdeRex.Pagos.ObtenerPagoParaEnvioComercial(Token.IdLicencia, Token.IdUsuario, IdPago);
 
                 if (tabla != null && tabla.Rows.Count > 0)
                 {
@@ -741,7 +741,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 if (Token == null) throw new ArgumentNullException("Token");
 
-                DataTable tabla = Datos.Pagos.ObtenerPagosNoEnviadosPorPedido(Token.IdLicencia, Token.IdUsuario, IdPedido);
+                DataTable tabla = IxdeRex.Pagos.ObtenerPagosNoEnviadosPorPedido(Token.IdLicencia, Token.IdUsuario, IdPedido);
 
                 // A null table throws here and is caught, and the method returns an empty list.
                 foreach (DataRow dr in tabla.Rows)
@@ -779,7 +779,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // IncluirEnviados and lstIdDoctosCONTPAQi are passed through unchanged to the data
                 // layer.
-                DataTable tabla = Datos.Pagos.ObtenerPagosNoEnviados(Token.IdLicencia, Token.IdUsuario, FechaIni, FechaFin, IdEmpresa, IncluirEnviados, lstIdDoctosCONTPAQi);
+                DataTable tabla = IxdeRex.Pagos.ObtenerPagosNoEnviados(Token.IdLicencia, Token.IdUsuario, FechaIni, FechaFin, IdEmpresa, IncluirEnviados, lstIdDoctosCONTPAQi);
 
                 foreach (DataRow dr in tabla.Rows)
                 {
@@ -816,7 +816,7 @@ namespace IxdeRex.LogicaNegocios
             {
 
                 // Returns false on failure or exception.
-                Resultado = Datos.Pagos.DesmarcarPagoComoEnviadoComercial(Token.IdLicencia, Token.IdUsuario, IdPago);
+                Resultado = IxdeRex.Pagos.DesmarcarPagoComoEnviadoComercial(Token.IdLicencia, Token.IdUsuario, IdPago);
             }
             catch (Exception ex)
             {
@@ -844,7 +844,7 @@ namespace IxdeRex.LogicaNegocios
                 // so the caller gets an empty EPago and nothing is logged.
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                DataTable dt = Datos.Pagos.ObtenerPagoPorId(Token.IdLicencia, Token.IdUsuario, IdPago);
+                DataTable dt = IxdeRex.Pagos.ObtenerPagoPorId(Token.IdLicencia, Token.IdUsuario, IdPago);
 
                 if (dt != null && dt.Rows.Count > 0)
                 {

@@ -420,7 +420,7 @@ namespace IxdeRex.LogicaNegocios
 
 
                                     //Se obtienen los impuestos para calcular el precio del producto.
-                                    var ProductosImpuestos = Catalogos.ProductosImpuestos.ObtenerProductosImpuestosGeneral(Token.IdLicencia, Token.IdUsuario,
+                                    var ProductosImpuestos = IxdeRex.ProductosImpuestos.ObtenerProductosImpuestosGeneral(Token.IdLicencia, Token.IdUsuario,
                                                                                                                            Producto.IdProducto, Pedido.RFCCliente);
 
                                     //CalculaPrecioProducto

@@ -201,7 +201,7 @@ namespace IxdeRex.LogicaNegocios
                     EResultado ResDetalles = LNDetallesPlantillaSelectivo.AgregarDetalle(Plantilla, Token, Sesion, Plantilla.Detalles);
                     if (!ResDetalles.Exito)
                     {
-                        Resultado.Info.Mensaje += ResDetalles.Info.Mensaje;
+                        Resultado.Info.Mensaje += ResDetalles.Info.Mensaje?.ToString();
                     }
                 }
             }

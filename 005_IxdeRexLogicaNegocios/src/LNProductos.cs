@@ -111,7 +111,7 @@ namespace IxdeRex.LogicaNegocios
                 // The number is passed in both lookup positions, so the check matches it against
                 // existing numbers and codes in the company.
                 if (
-                   IxdeRex.DatosNegocio.Productos.ExisteProducto(
+                   IxdeRex.Productos.ExisteProducto(
                                                          Token.IdLicencia,
                                                          Token.IdUsuario,
                                                          Producto.IdEmpresa, Producto.NumeroProducto, Producto.NumeroProducto
@@ -120,7 +120,7 @@ namespace IxdeRex.LogicaNegocios
                     throw new System.InvalidOperationException("El numero de producto: " + Producto.NumeroProducto + " ya existe en la empresa seleccionada.");
 
                 if(
-                   IxdeRex.DatosNegocio.Productos.ExisteProducto(
+                   IxdeRex.Productos.ExisteProducto(
                                                          Token.IdLicencia,
                                                          Token.IdUsuario,
                                                          Producto.IdEmpresa, Producto.CodigoProducto, Producto.CodigoProducto
@@ -131,10 +131,10 @@ namespace IxdeRex.LogicaNegocios
 
                 // A product may not share its number or code with a package in the session's
                 // company.
-                if (IxdeRex.DatosNegocio.Paquetes.ValidaExistePaqueteProductoAgregar(Token.IdLicencia, Token.IdUsuario, Producto.CodigoProducto, Producto.NumeroProducto, Sesion.IdEmpresa))
+                if (IxdeRex.Paquetes.ValidaExistePaqueteProductoAgregar(Token.IdLicencia, Token.IdUsuario, Producto.CodigoProducto, Producto.NumeroProducto, Sesion.IdEmpresa))
                     throw new System.InvalidOperationException("El código y/o numero de producto: " + Producto.CodigoProducto + " " + Producto.NumeroProducto + " ya existe como Paquete.");
 
-                System.Data.DataTable _dtRetorno = IxdeRex.DatosNegocio.Productos.AgregarProductoExtendidoConPreciosRetDT(
+                System.Data.DataTable _dtRetorno = IxdeRex.Productos.AgregarProductoExtendidoConPreciosRetDT(
                                                     Token.IdLicencia,
                                                     Token.IdUsuario,
                                                     Producto.Categoria.IdCategoria,
@@ -192,7 +192,7 @@ namespace IxdeRex.LogicaNegocios
                     // The stock-control mode is saved in a separate call after the insert. When
                     // that call fails, the product exists with the mode left as the data layer set
                     // it, and no error is reported.
-                    if (IxdeRex.DatosNegocio.Productos.ModificarControlExistenciaProducto(Token.IdLicencia, Token.IdUsuario, Producto.IdProducto, System.Convert.ToInt32(Producto.ControlExistencia)))
+                    if (IxdeRex.Productos.ModificarControlExistenciaProducto(Token.IdLicencia, Token.IdUsuario, Producto.IdProducto, System.Convert.ToInt32(Producto.ControlExistencia)))
                       LNBitacoras.AgregarBitacoraOperacion(
                                                               Token,
                                                               Sesion,
@@ -202,7 +202,7 @@ namespace IxdeRex.LogicaNegocios
                                                           );
 
                     // Mensaje holds a DataRow here rather than text.
-                    resultado.Info.Mensaje = IxdeRex.DatosNegocio.Productos.ObtenerProducto(Token.IdLicencia, Token.IdUsuario, Producto.IdProducto).Rows[0];
+                    resultado.Info.Mensaje = IxdeRex.Productos.ObtenerProducto(Token.IdLicencia, Token.IdUsuario, Producto.IdProducto).Rows[0];
 
                 }
             }
@@ -302,7 +302,7 @@ namespace IxdeRex.LogicaNegocios
                 // The new number is rejected only when it exists and differs from both the
                 // original number and the original code, so swapping the two is allowed.
                 if (
-                   IxdeRex.DatosNegocio.Productos.ExisteProducto(
+                   IxdeRex.Productos.ExisteProducto(
                                                          Token.IdLicencia,
                                                          Token.IdUsuario,
                                                          Producto.IdEmpresa, Producto.NumeroProducto, Producto.NumeroProducto
@@ -312,7 +312,7 @@ namespace IxdeRex.LogicaNegocios
                     throw new System.InvalidOperationException("El numero de producto: " + Producto.NumeroProducto + " ya existe en la empresa seleccionada.");
 
                 if (
-                   IxdeRex.DatosNegocio.Productos.ExisteProducto(
+                   IxdeRex.Productos.ExisteProducto(
                                                          Token.IdLicencia,
                                                          Token.IdUsuario,
                                                          Producto.IdEmpresa, Producto.CodigoProducto, Producto.CodigoProducto
@@ -321,10 +321,10 @@ namespace IxdeRex.LogicaNegocios
                 )
                     throw new System.InvalidOperationException("El código de producto: " + Producto.CodigoProducto + " ya existe en la empresa seleccionada.");
 
-                if (IxdeRex.DatosNegocio.Paquetes.ValidaExistePaqueteProductoAgregar(Token.IdLicencia, Token.IdUsuario, Producto.CodigoProducto, Producto.NumeroProducto, Sesion.IdEmpresa))
+                if (IxdeRex.Paquetes.ValidaExistePaqueteProductoAgregar(Token.IdLicencia, Token.IdUsuario, Producto.CodigoProducto, Producto.NumeroProducto, Sesion.IdEmpresa))
                     throw new System.InvalidOperationException("El código y/o numero de producto: " + Producto.CodigoProducto + " " + Producto.NumeroProducto + " ya existe como Paquete.");
 
-                resultado.Exito = IxdeRex.DatosNegocio.Productos.ModificarProductoExtendidoConPrecios(
+                resultado.Exito = IxdeRex.Productos.ModificarProductoExtendidoConPrecios(
                                                             Token.IdLicencia,
                                                             Token.IdUsuario,
                                                             Producto.IdProducto,
@@ -374,7 +374,7 @@ namespace IxdeRex.LogicaNegocios
                                                           "El producto se modificó con éxito :\n\nAntes : " + Newtonsoft.Json.JsonConvert.SerializeObject(_productoModOriginal) + "\n\n Después:" + Newtonsoft.Json.JsonConvert.SerializeObject(Producto)
                                                         );
 
-                    if (IxdeRex.DatosNegocio.Productos.ModificarControlExistenciaProducto(Token.IdLicencia, Token.IdUsuario, Producto.IdProducto, System.Convert.ToInt32(Producto.ControlExistencia)))
+                    if (IxdeRex.Productos.ModificarControlExistenciaProducto(Token.IdLicencia, Token.IdUsuario, Producto.IdProducto, System.Convert.ToInt32(Producto.ControlExistencia)))
                         LNBitacoras.AgregarBitacoraOperacion(
                                                                 Token,
                                                                 Sesion,
@@ -384,7 +384,7 @@ namespace IxdeRex.LogicaNegocios
                                                             );
 
 
-                    resultado.Info.Mensaje = IxdeRex.DatosNegocio.Productos.ObtenerProducto(Token.IdLicencia, Token.IdUsuario, Producto.IdProducto).Rows[0];
+                    resultado.Info.Mensaje = IxdeRex.Productos.ObtenerProducto(Token.IdLicencia, Token.IdUsuario, Producto.IdProducto).Rows[0];
 
                 }
             }
@@ -437,7 +437,7 @@ namespace IxdeRex.LogicaNegocios
                                                                                         );
 
 
-                resultado.Exito = IxdeRex.DatosNegocio.Productos.CambiarEstatusProducto(Token.IdLicencia, Token.IdUsuario, IdProducto, (int)EstatusNuevo);
+                resultado.Exito = IxdeRex.Productos.CambiarEstatusProducto(Token.IdLicencia, Token.IdUsuario, IdProducto, (int)EstatusNuevo);
 
                 if (resultado.Exito)
                 {
@@ -500,7 +500,7 @@ namespace IxdeRex.LogicaNegocios
                 // check is what detects a missing product.
                 if (productoModOriginal != null && productoModOriginal.IdProducto > 0)
                 {
-                    resultado.Exito = IxdeRex.DatosNegocio.Productos.CambiarEstatusProducto(Token.IdLicencia, Token.IdUsuario, productoModOriginal.IdProducto, (int)EstatusNuevo);
+                    resultado.Exito = IxdeRex.Productos.CambiarEstatusProducto(Token.IdLicencia, Token.IdUsuario, productoModOriginal.IdProducto, (int)EstatusNuevo);
 
                     if (resultado.Exito)
                     {
@@ -553,7 +553,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                System.Data.DataTable _dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductosCualquierEstatus(Token.IdLicencia, Token.IdUsuario);
+                System.Data.DataTable _dtEntidades = IxdeRex.Productos.ObtenerProductosCualquierEstatus(Token.IdLicencia, Token.IdUsuario);
 
                 if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
                 {
@@ -590,7 +590,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                _entidades = IxdeRex.DatosNegocio.Productos.ObtenerProductos(Token.IdLicencia, Token.IdUsuario, IdRol, Sesion.IdEmpresa);
+                _entidades = IxdeRex.Productos.ObtenerProductos(Token.IdLicencia, Token.IdUsuario, IdRol, Sesion.IdEmpresa);
             }
             catch (System.ArgumentNullException) { }
             catch (System.Exception e)
@@ -623,7 +623,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                Entidades = IxdeRex.DatosNegocio.Productos.ObtenerPresentacionesProductoPorNumeroProducto(Token.IdLicencia, Token.IdUsuario, NumeroProducto,idEmpresa);
+                Entidades = IxdeRex.Productos.ObtenerPresentacionesProductoPorNumeroProducto(Token.IdLicencia, Token.IdUsuario, NumeroProducto,idEmpresa);
             }
             catch (System.Exception e)
             {
@@ -650,7 +650,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                Entidades = IxdeRex.DatosNegocio.Productos.ObtenerPrecioProductoPorCliente(Token.IdLicencia, Token.IdUsuario, IdProducto, IdCliente);
+                Entidades = IxdeRex.Productos.ObtenerPrecioProductoPorCliente(Token.IdLicencia, Token.IdUsuario, IdProducto, IdCliente);
             }
             catch (System.Exception e)
             {
@@ -748,8 +748,8 @@ namespace IxdeRex.LogicaNegocios
                             if (ProductoValidarExistencia.PaqueteDefineCamposExtras)
                             {
                                 System.Data.DataTable _dtExistenciasPaquete = IxdeRex.LogicaNegocios.Sincronizaciones.Comercial.Productos.ObtenerExistenciasPaquetePorAlmacen(Token, Sesion, Empresa, ProductoValidarExistencia.IdAlmacenAdminPAQ, ProductoValidarExistencia.IdProductoCONTPAQi);
-                                System.Data.DataTable _dtPedidosPendientesCantBasePaquete = IxdeRex.DatosNegocio.Productos.ObtenerCantidadBaseEnPedidosPorPaquete(Token.IdLicencia, Token.IdUsuario, ProductoValidarExistencia.IdAlmacen, ProductoValidarExistencia.IdProducto);
-                                System.Data.DataTable _dtDetallePaquete = IxdeRex.DatosNegocio.DetallePaquete.ObtenerDetallePaquete(Token.IdLicencia, Token.IdUsuario, ProductoValidarExistencia.IdProducto);
+                                System.Data.DataTable _dtPedidosPendientesCantBasePaquete = IxdeRex.Productos.ObtenerCantidadBaseEnPedidosPorPaquete(Token.IdLicencia, Token.IdUsuario, ProductoValidarExistencia.IdAlmacen, ProductoValidarExistencia.IdProducto);
+                                System.Data.DataTable _dtDetallePaquete = IxdeRex.DetallePaquete.ObtenerDetallePaquete(Token.IdLicencia, Token.IdUsuario, ProductoValidarExistencia.IdProducto);
 
                                 foreach (System.Data.DataRow dr in _dtExistenciasPaquete.Rows)
                                 {
@@ -797,7 +797,7 @@ namespace IxdeRex.LogicaNegocios
                         {
                             if (ProductoValidarExistencia.PaqueteDefineCamposExtras)
                             {
-                                System.Data.DataTable _dtExistenciasPaquete = IxdeRex.DatosNegocio.Productos.ExistenciasPaquete(Token.IdLicencia, Token.IdUsuario, ProductoValidarExistencia.IdAlmacen, ProductoValidarExistencia.IdProducto);
+                                System.Data.DataTable _dtExistenciasPaquete = IxdeRex.Productos.ExistenciasPaquete(Token.IdLicencia, Token.IdUsuario, ProductoValidarExistencia.IdAlmacen, ProductoValidarExistencia.IdProducto);
                                 foreach (System.Data.DataRow dr in _dtExistenciasPaquete.Rows)
                                 {
                                   decimal Existencia = System.Convert.ToDecimal(dr["Existencia"]);
@@ -810,7 +810,7 @@ namespace IxdeRex.LogicaNegocios
                             }
                             else
                             {
-                              decimal Existencia = IxdeRex.DatosNegocio.Productos.ExistenciaProducto(Token.IdLicencia, Token.IdUsuario, ProductoValidarExistencia.IdAlmacen, ProductoValidarExistencia.IdProducto);
+                              decimal Existencia = IxdeRex.Productos.ExistenciaProducto(Token.IdLicencia, Token.IdUsuario, ProductoValidarExistencia.IdAlmacen, ProductoValidarExistencia.IdProducto);
                               _retorno.Exito = Existencia >= ProductoValidarExistencia.CantidadMovimiento;
                               if (!_retorno.Exito)
                                 _retorno.Info.Mensaje = "No hay existencias disponibles del producto <strong>" + ProductoValidarExistencia.Producto + "</strong> capturado. Disponibles = " + Existencia;
@@ -850,7 +850,7 @@ namespace IxdeRex.LogicaNegocios
                 IxdeRex.Entidades.EEmpresa _empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, Sesion.IdEmpresa);
 
                 if (_empresa.TipoLicencia != IxdeRex.Entidades.ETipoLicencia.Demo)
-                  Entidades = IxdeRex.DatosNegocio.Productos.ObtenerCantidadBaseEnPedidos(Token.IdLicencia, Token.IdUsuario, IdAlmacen, IdProducto);
+                  Entidades = IxdeRex.Productos.ObtenerCantidadBaseEnPedidos(Token.IdLicencia, Token.IdUsuario, IdAlmacen, IdProducto);
             }
             catch (System.ArgumentNullException) { }
             catch (System.Exception e)
@@ -889,7 +889,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // Demo licenses get an empty table.
                 if (_empresa.TipoLicencia != IxdeRex.Entidades.ETipoLicencia.Demo)
-                    Entidades = IxdeRex.DatosNegocio.Productos.ObtenerVentasComercialPendientesPorProducto(Token.IdLicencia, Token.IdUsuario, IdAlmacen, IdProducto);
+                    Entidades = IxdeRex.Productos.ObtenerVentasComercialPendientesPorProducto(Token.IdLicencia, Token.IdUsuario, IdAlmacen, IdProducto);
             }
             catch (System.ArgumentNullException) { }
             catch (System.Exception e)
@@ -916,7 +916,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                Entidades = IxdeRex.DatosNegocio.Productos.ObtenerProductoPorNumeroProducto(Token.IdLicencia, Token.IdUsuario, NumeroProducto, IdEmpresa);
+                Entidades = IxdeRex.Productos.ObtenerProductoPorNumeroProducto(Token.IdLicencia, Token.IdUsuario, NumeroProducto, IdEmpresa);
             }
             catch (System.Exception e)
             {
@@ -942,7 +942,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                Entidades = IxdeRex.DatosNegocio.Productos.ObtenerProductoPorCodigoProducto(Token.IdLicencia, Token.IdUsuario, CodigoProducto, IdEmpresa);
+                Entidades = IxdeRex.Productos.ObtenerProductoPorCodigoProducto(Token.IdLicencia, Token.IdUsuario, CodigoProducto, IdEmpresa);
             }
             catch (System.Exception e)
             {
@@ -967,7 +967,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                Entidades = IxdeRex.DatosNegocio.Productos.ObtenerOpcionesBuscarProductosActivas(Token.IdLicencia, Token.IdUsuario);
+                Entidades = IxdeRex.Productos.ObtenerOpcionesBuscarProductosActivas(Token.IdLicencia, Token.IdUsuario);
             }
             catch (System.Exception e)
             {
@@ -992,7 +992,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                System.Data.DataTable _dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductos(Token.IdLicencia, Token.IdUsuario);
+                System.Data.DataTable _dtEntidades = IxdeRex.Productos.ObtenerProductos(Token.IdLicencia, Token.IdUsuario);
 
                 if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
                 {
@@ -1026,7 +1026,7 @@ namespace IxdeRex.LogicaNegocios
                 if ((Token == null || IdProductoCONTPAQi == 0) || Sesion == null)
                     throw new System.ArgumentNullException((Token == null ? "Token" : IdProductoCONTPAQi == 0 ? "IdProducto" : "Sesión"));
 
-                System.Data.DataTable _dtEntidad = IxdeRex.DatosNegocio.Productos.ObtenerProductoPorIdProductoCONTPAQiCualquierEstatus(Token.IdLicencia, Token.IdUsuario, IdProductoCONTPAQi, IdEmpresa);
+                System.Data.DataTable _dtEntidad = IxdeRex.Productos.ObtenerProductoPorIdProductoCONTPAQiCualquierEstatus(Token.IdLicencia, Token.IdUsuario, IdProductoCONTPAQi, IdEmpresa);
                 if (_dtEntidad != null && _dtEntidad.Rows.Count > 0)
                 {
                     System.Data.DataRow dr = _dtEntidad.Rows[0];
@@ -1058,7 +1058,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                System.Data.DataTable _dtEntidad = IxdeRex.DatosNegocio.Productos.ObtenerProducto(Token.IdLicencia, Token.IdUsuario, idProducto);
+                System.Data.DataTable _dtEntidad = IxdeRex.Productos.ObtenerProducto(Token.IdLicencia, Token.IdUsuario, idProducto);
                 if (_dtEntidad != null && _dtEntidad.Rows.Count > 0)
                 {
                     System.Data.DataRow dr = _dtEntidad.Rows[0];
@@ -1091,7 +1091,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                System.Data.DataTable _dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerPreciosProducto(Token.IdLicencia, Token.IdUsuario, idProducto);
+                System.Data.DataTable _dtEntidades = IxdeRex.Productos.ObtenerPreciosProducto(Token.IdLicencia, Token.IdUsuario, idProducto);
                 if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
                 {
                     System.Data.DataRow dr = _dtEntidades.Rows[0];
@@ -1122,7 +1122,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                _entidades = IxdeRex.DatosNegocio.Productos.ObtenerProducto(Token.IdLicencia, Token.IdUsuario, idProducto);
+                _entidades = IxdeRex.Productos.ObtenerProducto(Token.IdLicencia, Token.IdUsuario, idProducto);
             }
             catch (System.Exception e)
             {
@@ -1153,7 +1153,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                System.Data.DataTable ComponenteVendedor = IxdeRex.DatosImpermeables.Vendedores.ObtenerVendedoresAppVRPorUsuario(Token.IdLicencia, Token.IdUsuario, idUsuario);
+                System.Data.DataTable ComponenteVendedor = IxdeRex.Vendedores.ObtenerVendedoresAppVRPorUsuario(Token.IdLicencia, Token.IdUsuario, idUsuario);
 
                 int idVend = 0;
                 int idEmp = 0;
@@ -1166,7 +1166,7 @@ namespace IxdeRex.LogicaNegocios
                         idVend = System.Convert.ToInt32(dr["IdVendedor"]);
                         idEmp = System.Convert.ToInt32(dr["IdEmpresa"]);
 
-                        _dtEntidades = IxdeRex.DatosNegocio.VendedoresProductos.ObtenerProductosAsociadosPorVendedor(Token.IdLicencia, Token.IdUsuario, idVend, idEmp);
+                        _dtEntidades = IxdeRex.VendedoresProductos.ObtenerProductosAsociadosPorVendedor(Token.IdLicencia, Token.IdUsuario, idVend, idEmp);
                         if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
                         {
                             foreach (System.Data.DataRow dr2 in _dtEntidades.Rows)
@@ -1182,7 +1182,7 @@ namespace IxdeRex.LogicaNegocios
                 else
                 {
                     // se cambio esto porque de aqui se obtienen los productos para los clientes y los vendedores no tienen asignado productos
-                    _dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductosCualquierEstatus(Token.IdLicencia, idUsuario);
+                    _dtEntidades = IxdeRex.Productos.ObtenerProductosCualquierEstatus(Token.IdLicencia, idUsuario);
                     if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
                     {
                         foreach (System.Data.DataRow dr in _dtEntidades.Rows)
@@ -1219,7 +1219,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                System.Data.DataTable ComponenteVendedor = IxdeRex.DatosImpermeables.Vendedores.ObtenerVendedorPorIdUsuario(Token.IdLicencia, Token.IdUsuario, idUsuario);
+                System.Data.DataTable ComponenteVendedor = IxdeRex.Vendedores.ObtenerVendedorPorIdUsuario(Token.IdLicencia, Token.IdUsuario, idUsuario);
 
                 int idVend = 0;
                 int idEmp = 0;
@@ -1232,11 +1232,11 @@ namespace IxdeRex.LogicaNegocios
                 System.Data.DataTable _dtEntidades;
                 if (idVend == 0)
                 {
-                    _dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductosCualquierEstatus(Token.IdLicencia, idUsuario);
+                    _dtEntidades = IxdeRex.Productos.ObtenerProductosCualquierEstatus(Token.IdLicencia, idUsuario);
                 }
                 else
                 {
-                    _dtEntidades = IxdeRex.DatosNegocio.VendedoresProductos.ObtenerProductosAsociadosPorVendedor(Token.IdLicencia, Token.IdUsuario, idVend, idEmp);
+                    _dtEntidades = IxdeRex.VendedoresProductos.ObtenerProductosAsociadosPorVendedor(Token.IdLicencia, Token.IdUsuario, idVend, idEmp);
                 }
 
                 if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
@@ -1290,7 +1290,7 @@ namespace IxdeRex.LogicaNegocios
                 System.Threading.Tasks.Task t1 = new System.Threading.Tasks.Task(() =>
                 {
                     // se cambio esto porque de aqui se obtienen los productos para los clientes y los vendedores no tienen asignado productos
-                    System.Data.DataTable dt = IxdeRex.DatosNegocio.Productos.ObtenerProductosCualquierEstatusDesconectado(Token.IdLicencia, Token.IdUsuario, 1);
+                    System.Data.DataTable dt = IxdeRex.Productos.ObtenerProductosCualquierEstatusDesconectado(Token.IdLicencia, Token.IdUsuario, 1);
 
                     if (dt != null && dt.Rows.Count > 0)
                         lstEntidades = dt.AsEnumerable().Select(dr => new IxdeRex.Entidades.EProductoE(dr)).ToList();
@@ -1326,7 +1326,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 System.Threading.Tasks.Task t1 = new System.Threading.Tasks.Task(() =>
                 {
-                    System.Data.DataTable dt = IxdeRex.DatosNegocio.Productos.ObtenerProductosPorFechaHoraModificacionDesconectado(Token.IdLicencia, Token.IdUsuario, FechaHoraModificacion);
+                    System.Data.DataTable dt = IxdeRex.Productos.ObtenerProductosPorFechaHoraModificacionDesconectado(Token.IdLicencia, Token.IdUsuario, FechaHoraModificacion);
                     if (dt != null && dt.Rows.Count > 0)
                         lstEntidades = dt.AsEnumerable().Select(dr => new IxdeRex.Entidades.EProductoE(dr)).ToList();
                 }
@@ -1362,7 +1362,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 System.Threading.Tasks.Task t1 = new System.Threading.Tasks.Task(() =>
                 {
-                    System.Data.DataTable dt = IxdeRex.DatosNegocio.Productos.ObtenerProductosPorFechaHoraModificacionDesconectado(Token.IdLicencia, Token.IdUsuario, FechaHoraModificacion, idEmpresa);
+                    System.Data.DataTable dt = IxdeRex.Productos.ObtenerProductosPorFechaHoraModificacionDesconectado(Token.IdLicencia, Token.IdUsuario, FechaHoraModificacion, idEmpresa);
                     if (dt != null && dt.Rows.Count > 0)
                         lstEntidades = dt.AsEnumerable().Select(dr => new IxdeRex.Entidades.EProductoE(dr)).ToList();
                 }
@@ -1400,7 +1400,7 @@ namespace IxdeRex.LogicaNegocios
                 System.Threading.Tasks.Task t1 = new System.Threading.Tasks.Task(() =>
                 {
                     // se cambio esto porque de aqui se obtienen los productos para los clientes y los vendedores no tienen asignado productos
-                    System.Data.DataTable dt = IxdeRex.DatosNegocio.Productos.ObtenerProductosCualquierEstatusDesconectado(Token.IdLicencia, Token.IdUsuario, 1, idEmpresa);
+                    System.Data.DataTable dt = IxdeRex.Productos.ObtenerProductosCualquierEstatusDesconectado(Token.IdLicencia, Token.IdUsuario, 1, idEmpresa);
 
                     if (dt != null && dt.Rows.Count > 0)
                         lstEntidades = dt.AsEnumerable().Select(dr => new IxdeRex.Entidades.EProductoE(dr)).ToList();
@@ -1441,7 +1441,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                System.Data.DataTable ComponenteVendedor = IxdeRex.DatosImpermeables.Vendedores.ObtenerVendedorPorIdUsuario(Token.IdLicencia, Token.IdUsuario, idUsuario);
+                System.Data.DataTable ComponenteVendedor = IxdeRex.Vendedores.ObtenerVendedorPorIdUsuario(Token.IdLicencia, Token.IdUsuario, idUsuario);
 
                 int idVend = 0;
                 if (ComponenteVendedor.Rows.Count > 0)
@@ -1452,11 +1452,11 @@ namespace IxdeRex.LogicaNegocios
                 System.Data.DataTable _dtEntidades;
                 if (idVend == 0)
                 {
-                    _dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductosPorFechaHoraModificacion(Token.IdLicencia, idUsuario, fechaHoraModificacion);
+                    _dtEntidades = IxdeRex.Productos.ObtenerProductosPorFechaHoraModificacion(Token.IdLicencia, idUsuario, fechaHoraModificacion);
                 }
                 else
                 {
-                    _dtEntidades = IxdeRex.DatosNegocio.VendedoresProductos.ObtenerProductosAsociadosPorVendedorPorFechaHoraModificacion(Token.IdLicencia, Token.IdUsuario, idVend, fechaHoraModificacion);
+                    _dtEntidades = IxdeRex.VendedoresProductos.ObtenerProductosAsociadosPorVendedorPorFechaHoraModificacion(Token.IdLicencia, Token.IdUsuario, idVend, fechaHoraModificacion);
                 }
                 if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
                 {
@@ -1494,7 +1494,7 @@ namespace IxdeRex.LogicaNegocios
                 if ((Token == null || Sesion == null) || Parametros == null)
                     throw new System.ArgumentNullException(Token == null ? "token" : Sesion == null ? "Sesión" : "Parametros");
 
-                System.Data.DataTable _dtEntidades = IxdeRex.DatosNegocio.Productos.MasVendidos(Token.IdLicencia, Token.IdUsuario,
+                System.Data.DataTable _dtEntidades = IxdeRex.Productos.MasVendidos(Token.IdLicencia, Token.IdUsuario,
                                                                  IdRol, Sesion.IdEmpresa, OrdenPor,
                                                                  Parametros.Intervalo,
                                                                  Parametros.Decremento);
@@ -1531,7 +1531,7 @@ namespace IxdeRex.LogicaNegocios
                 if ((Token == null || Sesion == null) || Parametros == null)
                     throw new System.ArgumentNullException((Token == null ? "Token" : Parametros == null ? "Parametros" : "Sesión"));
 
-                System.Data.DataTable _dtEntidades = IxdeRex.DatosNegocio.Productos.MasDevueltos(Token.IdLicencia, Token.IdUsuario,
+                System.Data.DataTable _dtEntidades = IxdeRex.Productos.MasDevueltos(Token.IdLicencia, Token.IdUsuario,
                                                                  IdRol, Sesion.IdEmpresa, OrdenPor,
                                                                  Parametros.Intervalo,
                                                                  Parametros.Decremento);
@@ -1571,7 +1571,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                System.Data.DataTable _dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductosAgil(Token.IdLicencia, Token.IdUsuario, idEmpresa, ListaPrecios);
+                System.Data.DataTable _dtEntidades = IxdeRex.Productos.ObtenerProductosAgil(Token.IdLicencia, Token.IdUsuario, idEmpresa, ListaPrecios);
 
                 if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
                     Entidades = _dtEntidades.AsEnumerable().Select(dr =>
@@ -1606,7 +1606,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                System.Data.DataTable dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductoAgil(Token.IdLicencia, Token.IdUsuario, IdProducto, ListaPrecios);
+                System.Data.DataTable dtEntidades = IxdeRex.Productos.ObtenerProductoAgil(Token.IdLicencia, Token.IdUsuario, IdProducto, ListaPrecios);
 
                 if (dtEntidades != null && dtEntidades.Rows.Count > 0)
                     _entidades = new IxdeRex.Entidades.EProductoVenta(dtEntidades.Rows[0], "");
@@ -1637,7 +1637,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                System.Data.DataTable dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductoAgil(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, CodigoProducto, ListaPrecios);
+                System.Data.DataTable dtEntidades = IxdeRex.Productos.ObtenerProductoAgil(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, CodigoProducto, ListaPrecios);
 
                 if (dtEntidades != null && dtEntidades.Rows.Count > 0)
                     _entidades = new IxdeRex.Entidades.EProductoVenta(dtEntidades.Rows[0], "");
@@ -1668,7 +1668,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                System.Data.DataTable dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductoAgil(Token.IdLicencia, Token.IdUsuario, idEmpresa, CodigoProducto, ListaPrecios);
+                System.Data.DataTable dtEntidades = IxdeRex.Productos.ObtenerProductoAgil(Token.IdLicencia, Token.IdUsuario, idEmpresa, CodigoProducto, ListaPrecios);
 
                 if (dtEntidades != null && dtEntidades.Rows.Count > 0)
                     Entidades = dtEntidades.AsEnumerable().Select(dr =>
@@ -1700,7 +1700,7 @@ namespace IxdeRex.LogicaNegocios
                     throw new System.ArgumentNullException(Token == null ? "Token" : "Sesión");
 
                 // Se usa el sp que muestra la lista de precios del cliente
-                System.Data.DataTable _dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductosPaquetesAgil(Token.IdLicencia, Token.IdUsuario, IdCliente, idEmpresa, ListaPrecios);
+                System.Data.DataTable _dtEntidades = IxdeRex.Productos.ObtenerProductosPaquetesAgil(Token.IdLicencia, Token.IdUsuario, IdCliente, idEmpresa, ListaPrecios);
 
                 if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
                     Entidades = _dtEntidades.AsEnumerable().Select(dr =>
@@ -2022,7 +2022,7 @@ namespace IxdeRex.LogicaNegocios
                         else
                             UnidadConvertida = 1;
 
-                        System.Data.DataTable dtImpuestos = IxdeRex.DatosNegocio.ProductosImpuestos.ObtenerProductosImpuestosGeneral(Token.IdLicencia, Token.IdUsuario, _entidades.IdProducto, "");
+                        System.Data.DataTable dtImpuestos = IxdeRex.ProductosImpuestos.ObtenerProductosImpuestosGeneral(Token.IdLicencia, Token.IdUsuario, _entidades.IdProducto, "");
 
                         // Prices are first converted to the sale unit by dividing by the
                         // conversion factor. The net price, with taxes, is then computed on the
@@ -2108,7 +2108,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                _entidades = IxdeRex.DatosNegocio.Productos.ObtenerProductoPorNumeroCodigoProducto(Token.IdLicencia, Token.IdUsuario, Producto, IdEmpresa);
+                _entidades = IxdeRex.Productos.ObtenerProductoPorNumeroCodigoProducto(Token.IdLicencia, Token.IdUsuario, Producto, IdEmpresa);
             }
             catch (System.Exception e)
             {
@@ -2135,7 +2135,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                System.Data.DataTable _dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerUnidadBaseProducto(Token.IdLicencia, Token.IdUsuario, IdProducto);
+                System.Data.DataTable _dtEntidades = IxdeRex.Productos.ObtenerUnidadBaseProducto(Token.IdLicencia, Token.IdUsuario, IdProducto);
 
                 if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
                     Unidad = _dtEntidades.Rows[0]["Unidad"].ToString();
@@ -2166,7 +2166,7 @@ namespace IxdeRex.LogicaNegocios
                 if (token == null)
                     throw new System.ArgumentNullException("token");
 
-                if (IxdeRex.DatosNegocio.Productos.EliminarProductoDramelin(token.IdLicencia, token.IdUsuario, idProducto))
+                if (IxdeRex.Productos.EliminarProductoDramelin(token.IdLicencia, token.IdUsuario, idProducto))
                     result.Exito = true;
             }
             catch (System.Exception ex)
@@ -2198,7 +2198,7 @@ namespace IxdeRex.LogicaNegocios
 
                 if (!soloMovimientos) {
 
-                  System.Data.DataTable _dTblDependencias = IxdeRex.DatosNegocio.Productos.TieneDependencia(token.IdLicencia, token.IdUsuario, idProducto);
+                  System.Data.DataTable _dTblDependencias = IxdeRex.Productos.TieneDependencia(token.IdLicencia, token.IdUsuario, idProducto);
                   if (_dTblDependencias != null && _dTblDependencias.Rows.Count > 0)
                   {
                     // True when any table lists the product, including packages.
@@ -2215,7 +2215,7 @@ namespace IxdeRex.LogicaNegocios
                 }
 
                   // Runs in both modes. Its result alone decides Exito.
-                  result.Exito = IxdeRex.DatosNegocio.Productos.TieneMovimientosPorProducto(token.IdLicencia, token.IdUsuario, idProducto,idEmpresa);
+                  result.Exito = IxdeRex.Productos.TieneMovimientosPorProducto(token.IdLicencia, token.IdUsuario, idProducto,idEmpresa);
 
 
 
@@ -2244,7 +2244,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                System.Data.DataTable _dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductos(Token.IdLicencia, Token.IdUsuario, IdEmpresa);
+                System.Data.DataTable _dtEntidades = IxdeRex.Productos.ObtenerProductos(Token.IdLicencia, Token.IdUsuario, IdEmpresa);
 
                 if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
                 {
@@ -2275,7 +2275,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
 
-                System.Data.DataTable _dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductosModificadosPorEmpresa(Token.IdLicencia, Token.IdUsuario, IdEmpresa, FechaInicial, PrimerID, MaxRegistros);
+                System.Data.DataTable _dtEntidades = IxdeRex.Productos.ObtenerProductosModificadosPorEmpresa(Token.IdLicencia, Token.IdUsuario, IdEmpresa, FechaInicial, PrimerID, MaxRegistros);
 
                 if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
                 {
@@ -2317,7 +2317,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null)
                     throw new System.ArgumentNullException("Token");
                 // Returns 0 on any error.
-                Productos = IxdeRex.DatosNegocio.Productos.ObtenerMovimientosProducto(Token.IdLicencia, Token.IdUsuario, IdProducto, IdAlmacen, FechaInicial, FechaFinal);
+                Productos = IxdeRex.Productos.ObtenerMovimientosProducto(Token.IdLicencia, Token.IdUsuario, IdProducto, IdAlmacen, FechaInicial, FechaFinal);
             }
             catch (System.Exception e)
             {
@@ -2360,7 +2360,7 @@ namespace IxdeRex.LogicaNegocios
                     ordenPor = sortColumns;
 
 
-                dtProductos = IxdeRex.DatosNegocio.Productos.ObtenerCatalogoP(Token.IdLicencia, Token.IdUsuario, IdEmpresa, TodasEmpresas
+                dtProductos = IxdeRex.Productos.ObtenerCatalogoP(Token.IdLicencia, Token.IdUsuario, IdEmpresa, TodasEmpresas
                                                                                    , Filtro, startRecord, maxRecords, ordenPor
                                                                                    );
             }
@@ -2445,7 +2445,7 @@ namespace IxdeRex.LogicaNegocios
                 if (!_initialized)
                     Initialize();
 
-                cantidad = IxdeRex.DatosNegocio.Productos.ObtenerCantidadCatalogoP(Token.IdLicencia, Token.IdUsuario, IdEmpresa, TodasEmpresas
+                cantidad = IxdeRex.Productos.ObtenerCantidadCatalogoP(Token.IdLicencia, Token.IdUsuario, IdEmpresa, TodasEmpresas
                                                                                    , Filtro);
 
             }
@@ -2483,7 +2483,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException((Token == null ? "Token" : "Sesión"));
 
-                _entidades = IxdeRex.DatosNegocio.Productos.ObtenerCatalogo(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, TodasEmpresas, out InconsistenciasEncontradas);
+                _entidades = IxdeRex.Productos.ObtenerCatalogo(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, TodasEmpresas, out InconsistenciasEncontradas);
             }
             catch (System.ArgumentNullException) { }
             catch (System.Exception e)
@@ -2516,7 +2516,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException((Token == null ? "Token" : "Sesión"));
 
-                _entidades = IxdeRex.DatosNegocio.Productos.ObtenerCatalogoComercial(Token.IdLicencia, Token.IdUsuario, IdEmpresa);
+                _entidades = IxdeRex.Productos.ObtenerCatalogoComercial(Token.IdLicencia, Token.IdUsuario, IdEmpresa);
             }
             catch (System.ArgumentNullException) { }
             catch (System.Exception e)
@@ -2549,7 +2549,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException((Token == null ? "Token" : "Sesión"));
                 //La consulta se hace llamando al DatoNegocio que pertenece a Catalogos.
-                _entidades = IxdeRex.DatosNegocio.Productos.ObtenerParaCombo(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, IdCliente);
+                _entidades = IxdeRex.Productos.ObtenerParaCombo(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, IdCliente);
             }
             catch (System.ArgumentNullException) { }
             catch (System.Exception e)
@@ -2575,7 +2575,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException((Token == null ? "Token" : "Sesión"));
 
-                _entidades = IxdeRex.DatosNegocio.Productos.ObtenerParaComboTOP1(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
+                _entidades = IxdeRex.Productos.ObtenerParaComboTOP1(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
             }
             catch (System.ArgumentNullException) { }
             catch (System.Exception e)
@@ -2601,7 +2601,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException((Token == null ? "Token" : "Sesión"));
 
-                _entidades = IxdeRex.DatosNegocio.Productos.ObtenerParaCombo(Token.IdLicencia, Token.IdUsuario, IdEmpresa, IdRol);
+                _entidades = IxdeRex.Productos.ObtenerParaCombo(Token.IdLicencia, Token.IdUsuario, IdEmpresa, IdRol);
             }
             catch (System.ArgumentNullException) { }
             catch (System.Exception e)
@@ -2632,7 +2632,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException((Token == null ? "Token" : "Sesión"));
 
-                _entidades = IxdeRex.DatosNegocio.Productos.ObtenerTemporalComercial(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, IdProducto);
+                _entidades = IxdeRex.Productos.ObtenerTemporalComercial(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, IdProducto);
             }
             catch (System.ArgumentNullException) { }
             catch (System.Exception e)
@@ -2684,11 +2684,11 @@ namespace IxdeRex.LogicaNegocios
                 // With LimpiarTablaLocal set, rows are inserted only when the clear succeeded. A
                 // failed clear leaves Exito false and skips the insert.
                 if (LimpiarTablaLocal)
-                    resultado.Exito = IxdeRex.DatosNegocio.Productos.LimpiarProductosComercial(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
+                    resultado.Exito = IxdeRex.Productos.LimpiarProductosComercial(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
 
                 if (resultado.Exito || LimpiarTablaLocal == false)
                 {
-                    resultado.Exito = IxdeRex.DatosNegocio.Productos.AgregarProductosComercial(Token.IdLicencia, Token.IdUsuario,
+                    resultado.Exito = IxdeRex.Productos.AgregarProductosComercial(Token.IdLicencia, Token.IdUsuario,
                         Sesion.IdEmpresa, dtProductosComercial);
                 }
             }
@@ -2734,7 +2734,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException((Token == null ? "Token" : "Sesión"));
 
-                resultado.Exito = IxdeRex.DatosNegocio.Productos.LimpiarProductosComercial(Token.IdLicencia, Token.IdUsuario, IdEmpresa);
+                resultado.Exito = IxdeRex.Productos.LimpiarProductosComercial(Token.IdLicencia, Token.IdUsuario, IdEmpresa);
 
             }
             catch (System.ArgumentNullException e)
@@ -2776,7 +2776,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new System.ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                _dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductosAgil(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, IdCategoria, ListaPrecios);
+                _dtEntidades = IxdeRex.Productos.ObtenerProductosAgil(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, IdCategoria, ListaPrecios);
 
                 if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
                     _entidades = _dtEntidades.AsEnumerable().Select(dr =>
@@ -2819,7 +2819,7 @@ namespace IxdeRex.LogicaNegocios
                 // this method.
                 if (!_initialized)
                     Initialize();
-                _dtEntidades = IxdeRex.DatosNegocio.Productos.ObtenerProductosAgil(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, IdCliente, IdCategoria, ListaPrecios, startRecord, maxRecords);
+                _dtEntidades = IxdeRex.Productos.ObtenerProductosAgil(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, IdCliente, IdCategoria, ListaPrecios, startRecord, maxRecords);
 
                 if (_dtEntidades != null && _dtEntidades.Rows.Count > 0)
                     _entidades = _dtEntidades.AsEnumerable().Select(dr =>
@@ -2854,7 +2854,7 @@ namespace IxdeRex.LogicaNegocios
                     throw new System.ArgumentNullException((Token == null ? "Token" : "Sesión"));
                 if (!_initialized)
                     Initialize();
-                cantidad = IxdeRex.DatosNegocio.Productos.ObtenerCantidadPorCategoria(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, IdCliente, IdCategoria);
+                cantidad = IxdeRex.Productos.ObtenerCantidadPorCategoria(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, IdCliente, IdCategoria);
 
             }
             catch (System.ArgumentNullException) { }

@@ -70,7 +70,7 @@ namespace IxdeRex.LogicaNegocios
                 idVendedor = dtVendedor.Rows.Count > 0 ? Convert.ToInt32(dtVendedor.Rows[0]["IdVendedor"]) : 0;
                 idEmpresa = dtVendedor.Rows.Count > 0 ? Convert.ToInt32(dtVendedor.Rows[0]["IdEmpresa"]) : 0;
 
-                var dtDatos = ProductosCapas.ObtenerProductosCapasPorVendedor(Token.IdLicencia, Token.IdUsuario, idVendedor, (int)EnumProductosYServiciosEmisionVendedores.EStatus.Activo/*Solo productos activos*/, idEmpresa);
+                var dtDatos = ProductosCapas.ObtenerProductosCapasPorVendedor(Token.IdLicencia, Token.IdUsuario, idVendedor, (int)EstatusProducto.Activo/*Solo productos activos*/, idEmpresa);
                 if (dtDatos != null && dtDatos.Rows.Count > 0)
                 {
                     foreach (DataRow dr in dtDatos.Rows)
@@ -117,7 +117,7 @@ namespace IxdeRex.LogicaNegocios
                         idVendedor = Convert.ToInt32(row["IdVendedor"]);
                         idEmpresa = Convert.ToInt32(row["IdEmpresa"]);
 
-                        var dtDatos = ProductosCapas.ObtenerProductosCapasPorVendedor(Token.IdLicencia, Token.IdUsuario, idVendedor, (int)EnumProductosYServiciosEmisionVendedores.EStatus.Activo/*Solo productos activos*/, idEmpresa);
+                        var dtDatos = ProductosCapas.ObtenerProductosCapasPorVendedor(Token.IdLicencia, Token.IdUsuario, idVendedor, (int)EstatusProducto.Activo/*Solo productos activos*/, idEmpresa);
 
                         if (dtDatos != null && dtDatos.Rows.Count > 0)
                         {
@@ -159,7 +159,7 @@ namespace IxdeRex.LogicaNegocios
                 // Failures inside the task surface from Wait and are caught below.
                 Task t = new Task(() =>
                 {
-                    var dtDatos = ProductosCapas.ObtenerProductosCapas(Token.IdLicencia, Token.IdUsuario, (int)EnumProductosYServiciosEmisionVendedores.EStatus.Activo/*Solo productos activos*/);
+                    var dtDatos = ProductosCapas.ObtenerProductosCapas(Token.IdLicencia, Token.IdUsuario, (int)EstatusProducto.Activo/*Solo productos activos*/);
                     if (dtDatos != null && dtDatos.Rows.Count > 0)
                         lstEntidades = dtDatos.AsEnumerable().Select(dr => new EProductoCapaE(dr)).ToList();
                 });

@@ -33,7 +33,7 @@ namespace IxdeRex.LogicaNegocios
                 // the types were passed, so an empty Tipos array gives an empty list.
                 foreach (var Tipo in Tipos)
                 {
-                    t = AccesoDatos.Reportes.Obtener(Token.IdLicencia, Token.NickName, Token.IdUsuario, IdRol, IdEmpresa, Tipo.ToString());
+                    t = IxdeRex.Reportes.Obtener(Token.IdLicencia, Token.NickName, Token.IdUsuario, IdRol, IdEmpresa, Tipo.ToString());
 
                     // One EReporte is built per returned row, with an empty string as its second
                     // argument.
@@ -69,7 +69,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                System.Data.DataTable t = AccesoDatos.Reportes.Obtener(Token.IdLicencia, Token.NickName, Token.IdUsuario, IdReporte);
+                System.Data.DataTable t = IxdeRex.Reportes.Obtener(Token.IdLicencia, Token.NickName, Token.IdUsuario, IdReporte);
 
                 // Only the first row is used when more than one comes back; with no rows the
                 // result stays null.
@@ -120,7 +120,7 @@ namespace IxdeRex.LogicaNegocios
                     return result;
                 }
 
-                var t = AccesoDatos.Reportes.Agregar(Token.IdLicencia, Token.IdUsuario, Reporte.IdEmpresa, Reporte.Nombre, Reporte.Tipo.ToString(), Reporte.DatosLayout);
+                var t = IxdeRex.Reportes.Agregar(Token.IdLicencia, Token.IdUsuario, Reporte.IdEmpresa, Reporte.Nombre, Reporte.Tipo.ToString(), Reporte.DatosLayout);
 
                 if (t != null && t.Rows.Count > 0)
                 {
@@ -178,7 +178,7 @@ namespace IxdeRex.LogicaNegocios
                     return result;
                 }
 
-                bool r = AccesoDatos.Reportes.Modificar(Token.IdLicencia, Token.IdUsuario, Reporte.IdReporte, Reporte.Nombre, Reporte.DatosLayout);
+                bool r = IxdeRex.Reportes.Modificar(Token.IdLicencia, Token.IdUsuario, Reporte.IdReporte, Reporte.Nombre, Reporte.DatosLayout);
 
                 if (r)
                 {
@@ -227,7 +227,7 @@ namespace IxdeRex.LogicaNegocios
                     return result;
                 }
 
-                bool r = AccesoDatos.Reportes.Eliminar(Token.IdLicencia, Token.IdUsuario, Reporte.IdReporte);
+                bool r = IxdeRex.Reportes.Eliminar(Token.IdLicencia, Token.IdUsuario, Reporte.IdReporte);
 
                 if (r)
                 {

@@ -3,7 +3,6 @@ using System.Data;
 using System.Text.RegularExpressions;
 using System.Linq;
 using System.Collections.Generic;
-using IxdeRex.AccesoDatos;
 using IxdeRex.Entidades;
 
 namespace IxdeRex.LogicaNegocios

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 
 using IxdeRex.Entidades;
-using IxdeRex.Entidades.Terminales;
 using IxdeRex.LogicaNegocios.Terminales;
 using Newtonsoft.Json;
 

@@ -15,7 +15,7 @@ namespace IxdeRex.LogicaNegocios
                 // logging, because logging needs both.
                 if (Token == null || Sesion == null) throw new ArgumentNullException((Token == null) ? "Token" : "Sesion");
 
-                System.Data.DataTable dtTiposNotasRutaVisita = IxdeRex.AccesoDatos.TiposNotasRutaVisita.ObtenerTiposNotasRutaVisita(Token.IdLicencia, Token.IdUsuario);
+                System.Data.DataTable dtTiposNotasRutaVisita = IxdeRex.TiposNotasRutaVisita.ObtenerTiposNotasRutaVisita(Token.IdLicencia, Token.IdUsuario);
                 if (dtTiposNotasRutaVisita != null && dtTiposNotasRutaVisita.Rows.Count > 0)
                 {
                     foreach (System.Data.DataRow dr in dtTiposNotasRutaVisita.Rows)

@@ -1,5 +1,4 @@
 using System.Data;
-using IxdeRex.AccesoDatos;
 using IxdeRex.Entidades;
 using System;
 

@@ -1,5 +1,4 @@
 using System.Data;
-using IxdeRex.AccesoDatos;
 using IxdeRex.Entidades;
 using System;
 using System.Linq;
@@ -81,7 +80,7 @@ namespace IxdeRex.LogicaNegocios
             //Obtiene todos lo tokens de MelriVik, que fueron generados como temporales el servicio de directorio de decide
             try
             {
-                DataTable dtTokens = AccesoDatos.TokensDecide.ObtenerTokensDecide();
+                DataTable dtTokens = IxdeRex.TokensDecide.ObtenerTokensDecide();
                 foreach (DataRow dr in dtTokens.Rows)
                 {
                     tokens.Add(CrearEntidad(dr));
@@ -108,7 +107,7 @@ namespace IxdeRex.LogicaNegocios
                 // A null argument is swallowed below and gives an empty list with no log entry.
                 if (TokenDramelin == null || SesionDramelin==null) throw new ArgumentNullException((TokenDramelin == null) ? "TokenDramelin" : "SesionDramelin");
                
-                DataTable dtTokenDecide = IxdeRex.AccesoDatos.TokensDecide.ObtenerTokensDecide(TokenDramelin.IdLicencia,TokenDramelin.IdUsuario , SesionDramelin.IdEmpresa, IdRol);
+                DataTable dtTokenDecide = IxdeRex.TokensDecide.ObtenerTokensDecide(TokenDramelin.IdLicencia,TokenDramelin.IdUsuario , SesionDramelin.IdEmpresa, IdRol);
 
                 // Companies are read with the session user, while the tokens are read with the
                 // token user.

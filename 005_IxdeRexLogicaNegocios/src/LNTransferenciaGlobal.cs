@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using IxdeRex.AccesoDatos;
 using IxdeRex.Entidades;
 
 namespace IxdeRex.LogicaNegocios
@@ -103,9 +102,7 @@ namespace IxdeRex.LogicaNegocios
                         // Exits take the supplied quantity and entries take the received quantity,
                         // so each side moves what it actually handled.
                         string nombreCantidad = TipoMovto == 'S' ? "CantidadBaseSurtida" : "CantidadBaseRecibida";
-                        // Sesion.IdEmpresa is read without a null check; a null session throws and
-                        // ends up as a failed result.
-                        DataTable dtTipoDocumento = TiposDocumentos.ObtenerTipoDocumentoPorDescripcionPorEmpresa(Token.IdLicencia, Token.IdUsuario, "TRANSFERENCIA GLOBAL", Sesion.IdEmpresa);
+                        DataTable dtTipoDocumento = TiposDocumentos.ObtenerTipoDocumentoPorDescripcion(Token.IdLicencia, Token.IdUsuario, "TRANSFERENCIA GLOBAL");
                         int idTipoDocumentoTransferencia;
                         List<DataRow> lstMovtosCaracteristicasPorIdReferenciaDocumento = new List<DataRow>();
                         if (dtTipoDocumento.Rows.Count > 0)

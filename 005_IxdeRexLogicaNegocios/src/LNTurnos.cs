@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using IxdeRex.AccesoDatos;
 using IxdeRex.Entidades;
 
 namespace IxdeRex.LogicaNegocios

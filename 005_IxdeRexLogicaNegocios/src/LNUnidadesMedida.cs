@@ -462,7 +462,7 @@ namespace IxdeRex.LogicaNegocios
                         dtDocumento = DetalleDevolucion.ObtenerDetalleDevolucion(Token.IdLicencia, Token.IdUsuario, IdDocumento);
                         break;
 
-                    case ETipoDocumentoPOS.TransferenciaSucursal:
+                    case ETipoDocumentoPOS.Transferencia:
                         dtDocumento = DetalleTransferenciasGlobales.ObtenerDetalleTransferenciasGlobalesPorIdTransferenciaGlobal(Token.IdLicencia, Token.IdUsuario, IdDocumento, true);
                         break;
                 }

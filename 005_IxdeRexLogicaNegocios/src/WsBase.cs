@@ -94,7 +94,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 throw new ErroresUsuario
                 {
-                    TipoError = TiposErrores.CRITICO,
+                    TipoError = TiposErrores.ErrorWebService,
                     Mensaje = string.Join("|", RLista.errors),
                 };
             }
@@ -102,7 +102,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 throw new ErroresInternos
                 {
-                    TipoError = TiposErrores.CRITICO,
+                    TipoError = TiposErrores.ErrorWebService,
                     Mensaje = RLista.ToString(),
                 };
             }
@@ -153,13 +153,13 @@ namespace IxdeRex.LogicaNegocios
                     if (Result != null && Result.errors != null)
                         throw new ErroresUsuario
                         {
-                            TipoError = TiposErrores.CRITICO,
+                            TipoError = TiposErrores.ErrorWebService,
                             Mensaje = string.Join("|", Result.errors)
                         };
                     else if (ResultDetail != null && ResultDetail.detail != null)
                         throw new ErroresInternos
                         {
-                            TipoError = TiposErrores.CRITICO,
+                            TipoError = TiposErrores.ErrorWebService,
                             Mensaje = ResultDetail.detail
                         };
                     else if (anonymousTypeObject?.message != null)
@@ -170,7 +170,7 @@ namespace IxdeRex.LogicaNegocios
                     else
                         throw new ErroresInternos
                         {
-                            TipoError = TiposErrores.CRITICO,
+                            TipoError = TiposErrores.ErrorWebService,
                             Mensaje = e.ToString()
                         };
                 }

@@ -122,7 +122,16 @@ namespace IxdeRex.Entidades.Sincronizaciones
     /// <summary>
     /// Salida
     /// </summary>
-    Salida = 2
+    Salida = 2,
+    /// <summary>
+    /// Sin efecto en el inventario
+    /// </summary>
+    Ninguno = 0,
+    EfectoContrario = 3,
+    Si = 4,
+    Pendiente = 5,
+    Aumenta = Entrada, AumentaInventario = Entrada, DisminuyeInventario = Salida,
+    Irrelevante = Ninguno, No = Ninguno, SI = Si
   }
 
   #endregion

@@ -25,7 +25,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 				if (Token == null || Sesion == null || ReportarProgreso == null) throw new ArgumentNullException(Token == null ? "token" : "Sesión");
 				if (dtAlmacenes != null)
 				{
-					ReportarProgreso.Add(new PasoProgreso("Importando " + dtAlmacenes.Rows.Count.ToString() + " Almacenes.", EEstatusProgreso.Informacion, ""));
+					ReportarProgreso.Add(new PasoProgreso("Importando " + dtAlmacenes.Rows.Count.ToString() + " Almacenes.", EEstatusProgreso.Progreso, ""));
 					ReportarProgreso.TotalRegistros = dtAlmacenes.Rows.Count;
 
 					// crear los diccionarios auxiliares con nombres de registros
@@ -201,17 +201,17 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se actualizaron: " + RegistrosExito + " Almacen(es) ||";
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Sin cambios: " + RegistrosExitoIgnorado + " Almacen(es) ||";
 
-                    ReportarProgreso.Add(new PasoProgreso("Almacenes Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Almacenes Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado, ""));
 				}
 				else
-					ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún almacen.", EEstatusProgreso.Finalizado, ""));
+					ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún almacen.", EEstatusProgreso.Terminado, ""));
 			}
 			catch (Exception ex)
 			{
 				// ReportarProgreso can be null here when the argument check above threw.
 				if (ReportarProgreso != null)
 				{
-					ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los almacenes", EEstatusProgreso.Finalizado, ""));
+					ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los almacenes", EEstatusProgreso.Terminado, ""));
 					ReportarProgreso.BitacoraError = ReportarProgreso.BitacoraError + "Error| " + ex.Message + " ||";
 				}
 				LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Almacenes.ImportarDesdeExcel.cs");

@@ -240,7 +240,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 // duplicate. The new DataRow is only used as a cache entry and is
                                 // never added to the table's Rows.
                                 TipoCaracteristica1 = TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, nombreCar, IdEmpresa);
-                                TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, TipoCaracteristica1, CIDTIPOCARACTERISTICA1);
+                                TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, TipoCaracteristica1, CIDTIPOCARACTERISTICA1, true);
                                 var Dr = dtTiposCaracteristicasPOS.NewRow();
                                 Dr["IdTipoCaracteristica"] = TipoCaracteristica1;
                                 Dr["IdTipoCaracteristicaCONTPAQ"] = CIDTIPOCARACTERISTICA1;
@@ -257,7 +257,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             {
                                 var nombreCar = dicTiposCaracteristicasCONTPAQ[CIDTIPOCARACTERISTICA2]?["CNOMBRECARACTERISTICA"].ToString() ?? String.Format("{0}", CIDTIPOCARACTERISTICA2);
                                 TipoCaracteristica2 = TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia,IdUsuario,nombreCar, IdEmpresa);
-                                TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, TipoCaracteristica2, CIDTIPOCARACTERISTICA2);
+                                TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, TipoCaracteristica2, CIDTIPOCARACTERISTICA2, true);
                                 var Dr = dtTiposCaracteristicasPOS.NewRow();
                                 Dr["IdTipoCaracteristica"] = TipoCaracteristica2;
                                 Dr["IdTipoCaracteristicaCONTPAQ"] = CIDTIPOCARACTERISTICA2;
@@ -274,7 +274,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             {
                                 var nombreCar = dicTiposCaracteristicasCONTPAQ[CIDTIPOCARACTERISTICA3]?["CNOMBRECARACTERISTICA"].ToString() ?? String.Format("{0}", CIDTIPOCARACTERISTICA3);
                                 TipoCaracteristica3 = TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, nombreCar, IdEmpresa);
-                                TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, TipoCaracteristica3, CIDTIPOCARACTERISTICA3);
+                                TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, TipoCaracteristica3, CIDTIPOCARACTERISTICA3, true);
                                 var Dr = dtTiposCaracteristicasPOS.NewRow();
                                 Dr["IdTipoCaracteristica"] = TipoCaracteristica3;
                                 Dr["IdTipoCaracteristicaCONTPAQ"] = CIDTIPOCARACTERISTICA3;
@@ -295,7 +295,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             if (!dicCaracteristicasPOS.ContainsKey(CIDCARACTERISTICA1))
                             {
                                 Caracteristica1 = IxdeRex.Caracteristicas.AgregarCaracteristicaRetId(IdLicencia, IdUsuario, TipoCaracteristica1, drC["CNEMOCARACTERISTICA1"].ToString(), drC["CVALORCARACTERISTICA1"].ToString());
-                                IxdeRex.Caracteristicas.MarcarCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, Caracteristica1, CIDCARACTERISTICA1);
+                                IxdeRex.Caracteristicas.MarcarCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, Caracteristica1, CIDCARACTERISTICA1, true);
                                 var Dr = dtCaracteristicasPOS.NewRow();
                                 Dr["IdCaracteristica"] = Caracteristica1;
                                 Dr["IdCaracteristicaCONTPAQ"] = CIDCARACTERISTICA1;
@@ -311,7 +311,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             if (!dicCaracteristicasPOS.ContainsKey(CIDCARACTERISTICA2))
                             {
                                 Caracteristica2 = IxdeRex.Caracteristicas.AgregarCaracteristicaRetId(IdLicencia, IdUsuario, TipoCaracteristica2, drC["CNEMOCARACTERISTICA2"].ToString(), drC["CVALORCARACTERISTICA2"].ToString());
-                                IxdeRex.Caracteristicas.MarcarCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, Caracteristica2, CIDCARACTERISTICA2);
+                                IxdeRex.Caracteristicas.MarcarCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, Caracteristica2, CIDCARACTERISTICA2, true);
                                 var Dr = dtCaracteristicasPOS.NewRow();
                                 Dr["IdCaracteristica"] = Caracteristica2;
                                 Dr["IdCaracteristicaCONTPAQ"] = CIDCARACTERISTICA2;
@@ -327,7 +327,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             if (!dicCaracteristicasPOS.ContainsKey(CIDCARACTERISTICA3))
                             {
                                 Caracteristica3 = IxdeRex.Caracteristicas.AgregarCaracteristicaRetId(IdLicencia, IdUsuario, TipoCaracteristica3, drC["CNEMOCARACTERISTICA3"].ToString(), drC["CVALORCARACTERISTICA3"].ToString());
-                                IxdeRex.Caracteristicas.MarcarCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, Caracteristica3, CIDCARACTERISTICA3);
+                                IxdeRex.Caracteristicas.MarcarCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, Caracteristica3, CIDCARACTERISTICA3, true);
                                 var Dr = dtCaracteristicasPOS.NewRow();
                                 Dr["IdCaracteristica"] = Caracteristica3;
                                 Dr["IdCaracteristicaCONTPAQ"] = CIDCARACTERISTICA3;
@@ -348,7 +348,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             // Empty slots are sent as null instead of 0, so a combination using
                             // only slot 1 is stored with null in slots 2 and 3.
                             idProductoCarac = ProductosCaracteristicas.AgregarProductoCaracteristicaRetId(IdLicencia, IdUsuario, IdProducto, Caracteristica1 != 0 ? Caracteristica1 : (int?)null, Caracteristica2 != 0 ? Caracteristica2 : (int?)null, Caracteristica3 != 0 ? Caracteristica3 : (int?)null, 0, "");
-                            ProductosCaracteristicas.MarcarProductoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, idProductoCarac, 0);
+                            ProductosCaracteristicas.MarcarProductoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, idProductoCarac, 0, true);
                         }
                         else
                         {
@@ -359,14 +359,14 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             if (dtPC.Rows.Count == 0)
                             {
                                 idProductoCarac = ProductosCaracteristicas.AgregarProductoCaracteristicaRetId(IdLicencia, IdUsuario, IdProducto, Caracteristica1 != 0 ? Caracteristica1 : (int?)null, Caracteristica2 != 0 ? Caracteristica2 : (int?)null, Caracteristica3 != 0 ? Caracteristica3 : (int?)null, 0, "");
-                                ProductosCaracteristicas.MarcarProductoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, idProductoCarac, 0);
+                                ProductosCaracteristicas.MarcarProductoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, idProductoCarac, 0, true);
                             }
                             else
                             {
                                 // When more than one row matches, only the first one returned is
                                 // marked.
                                 idProductoCarac = Convert.ToInt32(dtPC.Rows[0]["IdProductoCaracteristica"]);
-                                ProductosCaracteristicas.MarcarProductoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, idProductoCarac, 0);
+                                ProductosCaracteristicas.MarcarProductoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, idProductoCarac, 0, true);
                             }
                         }
                         #endregion
@@ -404,7 +404,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                     // throws on DBNull. Layer rows must carry a value in each of
                                     // these columns.
                                     idProductoCapa = ProductosCapas.AgregarProductoCapaRetId(IdLicencia, IdUsuario, IdProducto, drC["CNUMEROSERIE"].ToString(), drC["CNUMEROLOTE"].ToString(), drC["CPEDIMENTO"].ToString(), Convert.ToDateTime(drC["CFECHAPEDIMENTO"]), Convert.ToDateTime(drC["CFECHAFABRICACION"]), Convert.ToDateTime(drC["CFECHACADUCIDAD"]), Convert.ToInt32(drC["CNUMADUANA"]), drC["CADUANA"].ToString(), drC["CCLAVESAT"].ToString());
-                                    ProductosCapas.MarcarProductoCapaEnviadoACONTPAQ(IdLicencia, IdUsuario, idProductoCapa, cIdSerie != 0 ? cIdSerie : cIdCapa);
+                                    ProductosCapas.MarcarProductoCapaEnviadoACONTPAQ(IdLicencia, IdUsuario, idProductoCapa, cIdSerie != 0 ? cIdSerie : cIdCapa, true);
                                     DataRow drCapasPOSAux = dtCapasProductoPOS.NewRow();
                                     drCapasPOSAux["IdProductoCapa"]= idProductoCapa;
                                     drCapasPOSAux["IdCapaCONTPAQ"]= cIdSerie != 0 ? cIdSerie : cIdCapa;
@@ -421,7 +421,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 // matching branch above instead of calling Add again, which would
                                 // throw on a duplicate key.
                                 idProductoCapa = ProductosCapas.AgregarProductoCapaRetId(IdLicencia, IdUsuario, IdProducto, drC["CNUMEROSERIE"].ToString(), drC["CNUMEROLOTE"].ToString(), drC["CPEDIMENTO"].ToString(), Convert.ToDateTime(drC["CFECHAPEDIMENTO"]), Convert.ToDateTime(drC["CFECHAFABRICACION"]), Convert.ToDateTime(drC["CFECHACADUCIDAD"]), Convert.ToInt32(drC["CNUMADUANA"]), drC["CADUANA"].ToString(), drC["CCLAVESAT"].ToString());
-                                ProductosCapas.MarcarProductoCapaEnviadoACONTPAQ(IdLicencia, IdUsuario, idProductoCapa, cIdSerie != 0 ? cIdSerie : cIdCapa);
+                                ProductosCapas.MarcarProductoCapaEnviadoACONTPAQ(IdLicencia, IdUsuario, idProductoCapa, cIdSerie != 0 ? cIdSerie : cIdCapa, true);
                                 DataRow drCapasPOSAux = dtCapasProductoPOS.NewRow();
                                 List<DataRow> lCapasPosProd =new List<DataRow>();
                                 drCapasPOSAux["IdProductoCapa"] = idProductoCapa;

@@ -28,7 +28,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     DataTable dtTiposCaracteristicas = TiposCaracteristicas.ObtenerTiposCaracteristicas(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
                     DataTable dtCaracteristicasFinal = IxdeRex.Caracteristicas.ObtenerCaracteristicas(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
 
-                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtCaracteristicas.Rows.Count.ToString() + " Características.", EEstatusProgreso.EnProceso));
+                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtCaracteristicas.Rows.Count.ToString() + " Características.", EEstatusProgreso.Progreso));
                     ReportarProgreso.TotalRegistros = dtCaracteristicas.Rows.Count;
                     foreach (DataRow drCaracteristica in dtCaracteristicas.Rows)
                     {
@@ -84,7 +84,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         // This step is recorded before the processed count rises,
                                         // so it shows the previous count. The step recorded after
                                         // the try block shows the updated one.
-                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " registros.", EEstatusProgreso.Avance));
+                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " registros.", EEstatusProgreso.Progreso));
                                     }
                                     else
                                     {
@@ -106,7 +106,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                     {
                                         Actualizados += 1;
                                         ReportarProgreso.RegistrosExito += 1;
-                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " registros.", EEstatusProgreso.Avance));
+                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " registros.", EEstatusProgreso.Progreso));
                                     }
                                     else
                                     {
@@ -118,7 +118,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 {
                                     Sincambios += 1;
                                     ReportarProgreso.RegistrosExito += 1;
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " registros.", EEstatusProgreso.Avance));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " registros.", EEstatusProgreso.Progreso));
                                 }
                             }
                         }
@@ -132,7 +132,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         // succeeded, failed, threw or was skipped, so the final count equals
                         // TotalRegistros.
                         ReportarProgreso.RegistrosProcesados += 1;
-                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Registros.", EEstatusProgreso.Avance));
+                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Registros.", EEstatusProgreso.Progreso));
                     }
 
                     // The three counts add up to the successful rows only. Failed and skipped rows
@@ -140,10 +140,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     ReportarProgreso.BitacoraExito += "Exito| Se agregaron: " + Agregados.ToString() + " Caracteristica(s) ||";
                     ReportarProgreso.BitacoraExito += "Exito| Se actualizaron: " + Actualizados.ToString() + " Caracteristica(s) ||";
                     ReportarProgreso.BitacoraExito += "Exito| Sin cambios: " + Sincambios.ToString() + " Caracteristica(s) ||";
-                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Resultado));
+                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                 }
                 else
-                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ninguna característica.", EEstatusProgreso.Resultado));
+                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ninguna característica.", EEstatusProgreso.Terminado));
             }
             catch (Exception ex)
             {
@@ -151,7 +151,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                 // when ReportarProgreso itself is null.
                 if (ReportarProgreso != null)
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar las Características", EEstatusProgreso.Resultado));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar las Características", EEstatusProgreso.Terminado));
                     ReportarProgreso.BitacoraError += "Error| " + ex.Message + " ||";
                 }
                 LNBitacoras.RegistrarErrorPersonalizado(Token, Sesion, "Fallo al importar las Características.", ex.ToString(), "Sincronizaciones.Caracteristicas.ImportarDesdeExcel.cs");
@@ -241,7 +241,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 LNBitacoras.RegistrarErrorPersonalizado(Token, Sesion, "Fallo al importar Tipo Característica " + rowComercial["CNOMBRECARACTERISTICA"].ToString(), ex.ToString(), "Sincronizaciones.Caracteristicas.Importar.cs");
                             }
                             ReportarProgreso.RegistrosProcesados += 1;
-                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Registros.", EEstatusProgreso.Avance));
+                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Registros.", EEstatusProgreso.Progreso));
                         }
                         // The local types are reloaded after the type pass so characteristics
                         // whose type was just created in that pass can find it.
@@ -290,7 +290,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 LNBitacoras.RegistrarErrorPersonalizado(Token, Sesion, "Fallo al importar Característica " + rowComercial["CVALORCARACTERISTICA"].ToString(), ex.ToString(), "Sincronizaciones.Caracteristicas.Importar.cs");
                             }
                             ReportarProgreso.RegistrosProcesados += 1;
-                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Registros.", EEstatusProgreso.Avance));
+                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Registros.", EEstatusProgreso.Progreso));
                         }
 
                         // The type and value counts are reported separately even though they share
@@ -301,13 +301,13 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         ReportarProgreso.BitacoraExito += "Exito| Se agregaron: " + agregadosC.ToString() + " Característica(s) ||";
                         ReportarProgreso.BitacoraExito += "Exito| Se actualizaron: " + actualizadosC.ToString() + " Característica(s) ||";
                         ReportarProgreso.BitacoraExito += "Exito| Sin cambios: " + sincambiosC.ToString() + " Característica(s) ||";
-                        ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Resultado));
+                        ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                     }
                     else if (!string.IsNullOrEmpty(ResultadoPruebaConexion.MensajeVersionMinima))
-                        ReportarProgreso.Add(new PasoProgreso(ResultadoPruebaConexion.MensajeVersionMinima, EEstatusProgreso.Resultado));
+                        ReportarProgreso.Add(new PasoProgreso(ResultadoPruebaConexion.MensajeVersionMinima, EEstatusProgreso.Terminado));
                     else
                     {
-                        ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de Características por problemas con el conector: " + ResultadoPruebaConexion.MensajePruebaConexión, EEstatusProgreso.Resultado));
+                        ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de Características por problemas con el conector: " + ResultadoPruebaConexion.MensajePruebaConexión, EEstatusProgreso.Terminado));
                         LNBitacoras.RegistrarError(Token, Sesion, new Exception("No se pudo sincronizar información de Características por problemas con el conector: " + ResultadoPruebaConexion.MensajePruebaConexión), "Sincronizaciones.Caracteristicas.Importar");
 
                     }

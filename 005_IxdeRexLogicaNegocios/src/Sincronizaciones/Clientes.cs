@@ -503,9 +503,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se agregaron: " + ClientesAgregados.ToString() + " Cliente(s) ||";
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se actualizaron: " + ClientesActualizados.ToString() + " Cliente(s) ||";
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Sin cambios: " + ClientesSinCambio.ToString() + " Cliente(s) ||";
-                    ReportarProgreso.Add(new PasoProgreso("Clientes Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Completado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Clientes Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado, ""));
                 }
-                else ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún cliente.", EEstatusProgreso.Completado, ""));
+                else ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún cliente.", EEstatusProgreso.Terminado, ""));
             }
             catch (Exception ex)
             {
@@ -513,7 +513,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                 // use.
                 if (ReportarProgreso != null)
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los clientes", EEstatusProgreso.Completado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los clientes", EEstatusProgreso.Terminado, ""));
                     ReportarProgreso.BitacoraError = ReportarProgreso.BitacoraError + "Error| " + ex.Message + " ||";
                 }
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Clientes.ImportarDesdeExcel.cs");
@@ -892,16 +892,16 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se agregaron: " + ClientesAgregados.ToString() + " Cliente(s) ||";
                             ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se actualizaron: " + ClientesActualizados.ToString() + " Cliente(s) ||";
                             ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Sin cambios: " + ClientesSinCambio.ToString() + " Cliente(s) ||";
-                            ReportarProgreso.Add(new PasoProgreso("Clientes Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Completado, ""));
+                            ReportarProgreso.Add(new PasoProgreso("Clientes Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado, ""));
                         }
                         else
                             ReportarProgreso = null;
                     }
                     else if (!string.IsNullOrEmpty(ResultadoConector.MensajeVersionMinima))
-                        ReportarProgreso.Add(new PasoProgreso(ResultadoConector.MensajeVersionMinima, EEstatusProgreso.Completado, ""));
+                        ReportarProgreso.Add(new PasoProgreso(ResultadoConector.MensajeVersionMinima, EEstatusProgreso.Terminado, ""));
                     else
                     {
-                        ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de clientes por problemas con el conector: " + ResultadoConector.MensajePruebaConexión, EEstatusProgreso.Completado, ""));
+                        ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de clientes por problemas con el conector: " + ResultadoConector.MensajePruebaConexión, EEstatusProgreso.Terminado, ""));
                         LNBitacoras.RegistrarError(Token, Sesion, new Exception("No se pudo sincronizar información de clientes por problemas con el conector: " + ResultadoConector.MensajePruebaConexión), "Sincronizaciones.Clientes.Importar");
                     }
                 }

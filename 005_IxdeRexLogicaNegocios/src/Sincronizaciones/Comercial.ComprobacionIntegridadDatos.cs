@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using IxdeRex.Entidades;
-using IxdeRex.Entidades.Enumeraciones.Sincronizaciones;
 using IxdeRex.Entidades.Sincronizaciones;
 using IdeaTransferContPAQi;
-using IdeaTransferContPAQi.Sincronizacion;
 
 namespace IxdeRex.LogicaNegocios.Sincronizaciones
 {
@@ -183,13 +181,13 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             ReportarProgreso.Add(new PasoProgreso(dtMovimientos.Rows[0][0].ToString()));
                         // Sent after both tables, whatever their outcome, so the caller always
                         // sees a final step when the connector check passed.
-                        ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Finalizado));
+                        ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                        
                     }
                     else if (!string.IsNullOrEmpty(version.MensajeVersionMinima))
-                        ReportarProgreso.Add(new PasoProgreso(version.MensajeVersionMinima, EEstatusProgreso.Finalizado));
+                        ReportarProgreso.Add(new PasoProgreso(version.MensajeVersionMinima, EEstatusProgreso.Terminado));
                     else
-                        ReportarProgreso.Add(new PasoProgreso("No se pudo realizar la comprobación de registros por problemas con el conector: " + version.MensajePruebaConexión, EEstatusProgreso.FinalizadoConError));
+                        ReportarProgreso.Add(new PasoProgreso("No se pudo realizar la comprobación de registros por problemas con el conector: " + version.MensajePruebaConexión, EEstatusProgreso.Error));
                 }
                 catch (Exception ex)
                 {

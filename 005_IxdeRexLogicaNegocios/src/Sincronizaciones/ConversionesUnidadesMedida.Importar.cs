@@ -30,7 +30,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     // When the caller passes no selection, every conversion is read from the
                     // connector, limited to 10000 rows.
                     if (ConversionesUnidadesMedidaSeleccionadas == null)
-						ConversionesUnidadesMedidaSeleccionadas = UnidadesMedida.GetConversionesUnidad(Licencia, 10000);
+						ConversionesUnidadesMedidaSeleccionadas = IdeaTransferContPAQi.UnidadesMedida.GetConversionesUnidad(Licencia, 10000);
                     if (ConversionesUnidadesMedidaSeleccionadas != null && ConversionesUnidadesMedidaSeleccionadas.Rows.Count > 0)
                     {
                         ReportarProgreso.Add(new PasoProgreso("Importando " + ConversionesUnidadesMedidaSeleccionadas.Rows.Count + " Conversiones Unidades de medida.", EEstatusProgreso.Inicio, ""));
@@ -91,7 +91,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                     ReportarProgreso.RegistrosExito++;
                                     // This message is built before the processed count is raised,
                                     // so it shows the count of rows finished before this one.
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidades de Medida.", EEstatusProgreso.Avance, ""));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidades de Medida.", EEstatusProgreso.Progreso, ""));
                                 }
                                 else
                                 {
@@ -117,7 +117,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             // failed or threw. The success and error counters together should
                             // therefore equal the processed count at the end.
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidades de Medida.", EEstatusProgreso.Avance, ""));
+                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidades de Medida.", EEstatusProgreso.Progreso, ""));
                         }
                         // These three counts cover only rows whose save call was made. Rows that
                         // threw are not in any of them.
@@ -199,7 +199,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                     {
                                         aux++;
                                         ReportarProgreso.RegistrosExito++;
-                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidades Medida.", EEstatusProgreso.Avance, ""));
+                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidades Medida.", EEstatusProgreso.Progreso, ""));
                                     }
                                     else
                                     {
@@ -214,7 +214,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 {
                                     aux3++;
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidades Medida.", EEstatusProgreso.Avance, ""));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidades Medida.", EEstatusProgreso.Progreso, ""));
                                 }
                             }
                             else
@@ -227,7 +227,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 {
                                     aux2++;
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidades Medida.", EEstatusProgreso.Avance, ""));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidades Medida.", EEstatusProgreso.Progreso, ""));
                                 }
                                 else
                                 {
@@ -244,7 +244,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         }
 
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidad Medida.", EEstatusProgreso.Avance, ""));
+                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidad Medida.", EEstatusProgreso.Progreso, ""));
                     }
                     ReportarProgreso.BitacoraExito += "Exito| Se agregaron: " + aux2.ToString() + " Conversion(es) ||";
                     ReportarProgreso.BitacoraExito += "Exito| Se actualizaron: " + aux.ToString() + " Conversion(es) ||";

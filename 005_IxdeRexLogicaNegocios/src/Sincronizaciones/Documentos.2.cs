@@ -98,7 +98,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             }
                             bool ValidaConexionSucurales = true;
                             // Orders also need the connector's SURTIDO feature.
-                            if (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.PEDIDO)
+                            if (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Pedido)
                             {
                                 EResultadoConector ResultadoConexion = LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer LicenciasConexion, 0, (int)EFuncionalidadesConector.SURTIDO);
                                 if (!ResultadoConexion.Exito || !string.IsNullOrEmpty(ResultadoConexion.MensajeVersionMinima))
@@ -128,7 +128,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 DataRow DRRegistroXEnviar = null;
                                 switch (DocumentoComercial.TipoDocumentoDramelin)
                                 {
-                                    case ETipoDocumentoPOS.VENTA:
+                                    case ETipoDocumentoPOS.Venta:
                                         // Sales, orders and payments need an assigned box of type
                                         // 1, while returns need type 2. The message tells apart a
                                         // missing box (id 0) from a box of the wrong type.
@@ -138,14 +138,14 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         else
                                             DocumentoComercial.TextoExtra3 = "IP:VG:EDV:" + DocumentoComercial.IdDocumentoDramelin + ":0:" + Token.IdUsuario;
                                         break;
-                                    case ETipoDocumentoPOS.PEDIDO:
+                                    case ETipoDocumentoPOS.Pedido:
                                         ValidaDocu = (DocumentoComercial.Caja.IdCaja > 0) && (DocumentoComercial.Caja.TipoCaja == 1);
                                         if (!ValidaDocu)
                                             Resultado.Info.Mensaje = DocumentoComercial.Caja.IdCaja == 0 ? "No tiene una caja asignada!" : "La caja asignada no es de ventas!";
                                         else
                                             DocumentoComercial.TextoExtra3 = "IP:PED:EDP:" + DocumentoComercial.IdDocumentoDramelin + ":0:" + Token.IdUsuario;
                                         break;
-                                    case ETipoDocumentoPOS.COTIZACION:
+                                    case ETipoDocumentoPOS.Cotizacion:
                                         var DTConfiguracion = ConfiguracionesCotizaciones.ObtenerConfiguracionCotizacionPorUsuarioVendedor(Token.IdLicencia, DocumentoComercial.IdUsuarioDramelin, Sesion.IdEmpresa);
                                         // A quote takes the first configuration row whose Pedido
                                         // flag matches the document. No match leaves the quote
@@ -160,7 +160,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         else
                                             DocumentoComercial.TextoExtra3 = "IP:CCotC:bEA:" + DocumentoComercial.IdDocumentoDramelin + ":0:" + Token.IdUsuario;
                                         break;
-                                    case ETipoDocumentoPOS.TRANSFERENCIA:
+                                    case ETipoDocumentoPOS.Transferencia:
                                         var DTConfiguracionTrans = ConfiguracionesTransferenciasGlobales.ObtenerConfiguracionTransferenciaGlobalPorUsuarioAlmacenista(Token.IdLicencia, DocumentoComercial.IdUsuarioDramelin, Sesion.IdEmpresa);
                                         ValidaDocu = DTConfiguracionTrans.Rows.Count > 0;
                                         if (DTConfiguracionTrans.Rows.Count == 0)
@@ -176,7 +176,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                             DocumentoComercial.TextoExtra3 = "IP:Tran:EDC:" + DocumentoComercial.IdDocumentoDramelin + ":0:" + Token.IdUsuario;
                                         }
                                         break;
-                                    case ETipoDocumentoPOS.INVENTARIO:
+                                    case ETipoDocumentoPOS.InventarioTotal:
                                         var DTConfiguracionInv = Inventarios.ConfiguracionesInventarios.ObtenerConfiguracionInventariosPorIdUsuario(Token.IdLicencia, DocumentoComercial.IdUsuarioDramelin, Sesion.IdEmpresa, DocumentoComercial.IdUsuarioDramelin);
                                         ValidaDocu = DTConfiguracionInv.Rows.Count > 0;
                                         if (DTConfiguracionInv.Rows.Count == 0)
@@ -190,14 +190,14 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                             DocumentoComercial.TextoExtra3 = "IP:InvT:EIT:" + DocumentoComercial.IdDocumentoDramelin + ":0:" + Token.IdUsuario;
                                         }
                                         break;
-                                    case ETipoDocumentoPOS.DEVOLUCION:
+                                    case ETipoDocumentoPOS.Devolucion:
                                         ValidaDocu = (DocumentoComercial.Caja.IdCaja > 0) && (DocumentoComercial.Caja.TipoCaja == 2);
                                         if (!ValidaDocu)
                                             Resultado.Info.Mensaje = DocumentoComercial.Caja.IdCaja == 0 ? "No tiene una caja asignada!" : "La caja asignada no es de devoluciones!";
                                         else
                                             DocumentoComercial.TextoExtra3 = "IP:CDA:bMDA:" + DocumentoComercial.IdDocumentoDramelin + ":0:" + Token.IdUsuario;
                                         break;
-                                    case ETipoDocumentoPOS.PAGO:
+                                    case ETipoDocumentoPOS.Pago:
                                         ValidaDocu = (DocumentoComercial.Caja.IdCaja > 0) && (DocumentoComercial.Caja.TipoCaja == 1);
                                         if (!ValidaDocu)
                                             Resultado.Info.Mensaje = DocumentoComercial.Caja.IdCaja == 0 ? "No tiene una caja asignada!" : "La caja asignada no es de ventas!";
@@ -228,7 +228,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 
                                     switch (DocumentoComercial.TipoDocumentoDramelin)
                                     {
-                                        case ETipoDocumentoPOS.VENTA:
+                                        case ETipoDocumentoPOS.Venta:
                                             // The CFDI-on-send setting is read only for sales.
                                             bool GenerarCFDIAlEnviarAComercial = LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Empresa.IdEmpresa, "GenerarCFDiAlEnviarAComercial");
                                             DataTable DTFactura = Facturas.ObtenerFacturaPorIdDocumento(Token.IdLicencia, Token.IdUsuario, DocumentoComercial.IdDocumentoDramelin);
@@ -300,7 +300,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                                             DocumentoComercial.Factura.Folio = Pedido.Factura.Folio;
                                                         }
                                                         if (Pedidos.ActualizarEstatusPedido(Token.IdLicencia, Token.IdUsuario, DocumentoComercial.IdDocumentoDramelin, "FACTURADO"))
-                                                            LNDocumentos.GenerarCadenaCFDi(Token, Sesion, IdFactura, AccessTokenIDids, ETipoDocumentoPOS.VENTA, RutaEmpresas + Licencia.Nickname);
+                                                            LNDocumentos.GenerarCadenaCFDi(Token, Sesion, IdFactura, AccessTokenIDids, ETipoDocumentoPOS.Venta);
                                                     }
                                                 }
                                             }
@@ -337,7 +337,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                             else
                                                 DocumentoComercial.FechaVencimiento = DocumentoComercial.Fecha;
                                             break;
-                                        case ETipoDocumentoPOS.PEDIDO:
+                                        case ETipoDocumentoPOS.Pedido:
                                             SerieXEnviar = DocumentoComercial.SerieDocumento;
                                             FolioXEnviar = DocumentoComercial.FolioDocumento.ToString();
 
@@ -348,7 +348,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                             ConceptoXEnviar = DTCaja.Rows[0]["IdConceptoDoctoPedidoCONTPAQ"].ToString();
                                             DocumentoComercial.FechaVencimiento = DocumentoComercial.Fecha;
                                             break;
-                                        case ETipoDocumentoPOS.COTIZACION:
+                                        case ETipoDocumentoPOS.Cotizacion:
                                             SerieXEnviar = DocumentoComercial.SerieDocumento;
                                             FolioXEnviar = DocumentoComercial.FolioDocumento.ToString();
                                             // Quotes, transfers and inventory take their concept
@@ -356,12 +356,12 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                             // switch.
                                             ConceptoXEnviar = DRRegistroXEnviar["IdConceptoDoctoCONTPAQ"].ToString();
                                             break;
-                                        case ETipoDocumentoPOS.TRANSFERENCIA:
+                                        case ETipoDocumentoPOS.Transferencia:
                                             SerieXEnviar = DocumentoComercial.SerieDocumento;
                                             FolioXEnviar = DocumentoComercial.FolioDocumento.ToString();
                                             ConceptoXEnviar = DocumentoComercial.EsEntrada ? DRRegistroXEnviar["IdConceptoDoctoCONTPAQEntrada"].ToString() : DRRegistroXEnviar["IdConceptoDoctoCONTPAQ"].ToString();
                                             break;
-                                        case ETipoDocumentoPOS.INVENTARIO:
+                                        case ETipoDocumentoPOS.InventarioTotal:
                                             SerieXEnviar = DocumentoComercial.EsEntrada ? DRRegistroXEnviar["SerieEntrada"].ToString() : DRRegistroXEnviar["SerieSalida"].ToString();
                                             // Inventory movements take a fresh folio from the
                                             // inventory configuration for the chosen serie rather
@@ -373,7 +373,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                             else
                                                 ConceptoXEnviar = DRRegistroXEnviar["IdConceptoDoctoCONTPAQSalida"].ToString();
                                             break;
-                                        case ETipoDocumentoPOS.DEVOLUCION:
+                                        case ETipoDocumentoPOS.Devolucion:
                                             var DTPedidosEnDevolucion = LNDevolucion.ObtenerPedidosEnDevolucion(Token, Sesion, DocumentoComercial.IdDocumentoDramelin);
                                             var DTCajaEnDevolucion = LNCaja.ObtenerDTCaja(Token, Sesion, DocumentoComercial.Caja.IdCaja);
                                             // A return uses the credit concept only when its first
@@ -383,7 +383,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                             // general handler below logs it.
                                             ConceptoXEnviar = (DTPedidosEnDevolucion.Rows[0]["ModalidadPago"].ToString() == "1" && Convert.ToBoolean(DTCajaEnDevolucion.Rows[0]["AsociarModalidadPago"])) ? DocumentoComercial.Caja.IdConceptoDoctoCONTPAQCredito.ToString() : DocumentoComercial.Caja.IdConceptoDoctoCONTPAQ.ToString();
                                             break;
-                                        case ETipoDocumentoPOS.PAGO:
+                                        case ETipoDocumentoPOS.Pago:
                                             SerieXEnviar = DocumentoComercial.SerieDocumento;
                                             FolioXEnviar = DocumentoComercial.FolioDocumento.ToString();
                                             ConceptoXEnviar = DocumentoComercial.Caja.IdConceptoDoctoPagoCONTPAQ.ToString();
@@ -402,7 +402,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         // The message points to the cash box for sales, returns
                                         // and payments, and to the configuration for every other
                                         // type.
-                                        Resultado.Info.Mensaje = "No se encontró un registro de concepto de documento en CONTPAQi Comercial que este asociado a la " + (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.VENTA || DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.DEVOLUCION || DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.PAGO ? "Caja" : "Configuración") + " del documento.";
+                                        Resultado.Info.Mensaje = "No se encontró un registro de concepto de documento en CONTPAQi Comercial que este asociado a la " + (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Venta || DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Devolucion || DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Pago ? "Caja" : "Configuración") + " del documento.";
                                         Resultado.Exito = false;
                                         LNBitacoras.RegistrarError(Token, Sesion, new ApplicationException(Resultado.Info.Mensaje.ToString()), "Sincronizaciones.Documentos.EnviarAComercial");
                                     }
@@ -412,19 +412,19 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         // Transfers and inventory movements carry no tax totals.
                                         // Their Impuesto and Retencion values stay as built by
                                         // EDocumentoComercial.
-                                        if (DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.TRANSFERENCIA && DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.INVENTARIO)
+                                        if (DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.Transferencia && DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.InventarioTotal)
                                         {
                                             DataTable DTTotales = new DataTable();
                                             switch (DocumentoComercial.TipoDocumentoDramelin)
                                             {
-                                                case ETipoDocumentoPOS.VENTA:
-                                                case ETipoDocumentoPOS.PEDIDO:
+                                                case ETipoDocumentoPOS.Venta:
+                                                case ETipoDocumentoPOS.Pedido:
                                                     DTTotales = DetallePedidoImpuestos.ObtenerTotalesParaExportar(Token.IdLicencia, Token.IdUsuario, DocumentoComercial.IdDocumentoDramelin);
                                                     break;
-                                                case ETipoDocumentoPOS.COTIZACION:
+                                                case ETipoDocumentoPOS.Cotizacion:
                                                     DTTotales = DetalleCotizacionImpuestos.ObtenerTotalesParaExportar(Token.IdLicencia, Token.IdUsuario, DocumentoComercial.IdDocumentoDramelin);
                                                     break;
-                                                case ETipoDocumentoPOS.DEVOLUCION:
+                                                case ETipoDocumentoPOS.Devolucion:
                                                     DTTotales = DetalleDevolucionImpuestos.ObtenerTotalesParaExportar(Token.IdLicencia, Token.IdUsuario, DocumentoComercial.IdDocumentoDramelin);
                                                     break;
                                                 case ETipoDocumentoPOS.DEVOLUCION_G:
@@ -601,7 +601,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                                 }
                                                 else
                                                 {
-                                                    if (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.TRANSFERENCIA)
+                                                    if (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Transferencia)
                                                     {
                                                         var Mensaje = "No se logró obtener el detalle de la transferencia global o no tiene ningún detalle con " + (DocumentoComercial.EsEntrada ? "cantidad recibida" : "cantidad surtida") + " mayor a 0.";
                                                         LNBitacoras.RegistrarError(Token, Sesion, new ApplicationException(Mensaje), "Sincronizaciones.Documentos.EnviarAComercial");
@@ -613,8 +613,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                                 // line succeeded.
                                                 if (Resultado.Exito)
                                                 { 
-                                                    if(DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.INVENTARIO)
-                                                        ActualizarUUID(Token, Sesion, ETipoDocumentoPOS.VENTA, DocumentoComercial.IdDocumentoDramelin, LicenciasEmpresa);
+                                                    if(DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.InventarioTotal)
+                                                        ActualizarUUID(Token, Sesion, ETipoDocumentoPOS.Venta, DocumentoComercial.IdDocumentoDramelin, LicenciasEmpresa);
                                                     //Pagos
                                                     if (DocumentoComercial.Caja.EnviarPagosCONTPAQ)
                                                     {
@@ -638,7 +638,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                                 {
                                                     // A failed cancellation replaces the message but
                                                     // does not change Exito.
-                                                    var ResCancelacion = Cancelar(Token, Sesion, Empresa, LicenciasEmpresa, ETipoDocumentoPOS.VENTA, ResEncabezado);
+                                                    var ResCancelacion = Cancelar(Token, Sesion, Empresa, LicenciasEmpresa, ETipoDocumentoPOS.Venta, ResEncabezado);
                                                     if (!ResCancelacion.Exito)
                                                         Resultado.Info.Mensaje = "Ocurrió un error al cancelar el documento " + SerieXEnviar + FolioXEnviar + " en Comercial";
                                                 }

@@ -39,8 +39,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     {
                         switch (Documento.TipoDocumentoDramelin)
                         {
-                            case ETipoDocumentoPOS.NotaDeVentaMostrador:
-                            case ETipoDocumentoPOS.NotaDeVentaPedidos:
+                            case ETipoDocumentoPOS.Venta:
+                            case ETipoDocumentoPOS.Remision:
                                 // Only documents marked as sent have a copy to delete. Unsent ones
                                 // are refused with a message for the user instead of being sent
                                 // for the first time.
@@ -53,7 +53,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         // send path checks it and skips documents already marked
                                         // as sent. The flag passed says whether the note comes
                                         // from orders.
-                                        if (LNPedido.DesmarcarPedidoComoEnviadoComercial(Token, Sesion, Documento.IdDocumentoDramelin, Documento.TipoDocumentoDramelin == ETipoDocumentoPOS.NotaDeVentaPedidos))
+                                        if (LNPedido.DesmarcarPedidoComoEnviadoComercial(Token, Sesion, Documento.IdDocumentoDramelin, Documento.TipoDocumentoDramelin == ETipoDocumentoPOS.Remision))
                                         {
                                             EPedido pedidoAEnviar = LNPedido.ObtenerPedido(Token, Sesion, Documento.IdDocumentoDramelin);
                                             // The document is reloaded after the mark is cleared,
@@ -169,7 +169,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 break;
                             // Goods receptions are accepted by the switch but nothing is done, and
                             // Resultado stays unsuccessful.
-                            case ETipoDocumentoPOS.RecepcionMercancia:
+                            case ETipoDocumentoPOS.Compra:
                                 break;
                         }
                     }
@@ -234,7 +234,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 // This step is posted before RegistrosProcesados is increased, so
                                 // it still shows the previous count. For the 3rd of 5 documents it
                                 // shows "2/5", and the step after the increment shows "3/5".
-                                ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Documentos.", EEstatusProgreso.Procesando));
+                                ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Documentos.", EEstatusProgreso.Progreso));
                             }
                             else
                             {
@@ -245,7 +245,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             // RegistrosProcesados equals TotalRegistros unless an exception breaks
                             // the loop.
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Documentos.", EEstatusProgreso.Procesando));
+                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Documentos.", EEstatusProgreso.Progreso));
                         }
                         // totDoc counts successes only. For 5 documents with 2 failures this reads
                         // "Se reenviaron: 3".
@@ -343,7 +343,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             // and payments, and the configuration otherwise.
                             if (strCodConceptoDoctoCaja == "")
                             {
-                                Resultado.Info.Mensaje = "No se encontró un registro de concepto de documento en CONTPAQi Comercial que este asociado a la " + ((docComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.NotaDeVentaMostrador || docComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.TicketVenta || docComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Pago) ? "Caja" : "Configuración") + " del documento.";
+                                Resultado.Info.Mensaje = "No se encontró un registro de concepto de documento en CONTPAQi Comercial que este asociado a la " + ((docComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Venta || docComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Venta || docComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Pago) ? "Caja" : "Configuración") + " del documento.";
                                 Resultado.Exito = false;
                                 LNBitacoras.RegistrarError(Token, Sesion, new ApplicationException(Resultado.Info.Mensaje.ToString()), "Sincronizaciones.Documentos.EnviarAComercial");
                             }

@@ -1,5 +1,4 @@
 using IxdeRex.Entidades;
-using IxdeRex.Entidades.Reportes;
 using IxdeRex.Entidades.Sincronizaciones;
 using IdeaTransferContPAQi;
 using System;
@@ -175,7 +174,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         case ETipoDocumentoPOS.Pago:
                             Exito = Pagos.MarcarPagoEnviando(Token.IdLicencia, Token.IdUsuario, IdDocumentoDramelin, Enviando);
                             break;
-                        case ETipoDocumentoPOS.InventariosTotales:
+                        case ETipoDocumentoPOS.InventarioTotal:
                             Exito = LNInventariosTotales.MarcarEnviando(Token, Sesion, IdDocumentoDramelin, Enviando);
                             break;
                         // Every type not listed above is handled as an order, including Pedido and
@@ -213,7 +212,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         case ETipoDocumentoPOS.TransferenciaGlobal:
                             Exito = DetalleTransferenciasGlobales.MarcarDetalleTransferenciaGlobalEnviando(Token.IdLicencia, Token.IdUsuario, IdMovimientoDramelin, Enviando);
                             break;
-                        case ETipoDocumentoPOS.InventariosTotales:
+                        case ETipoDocumentoPOS.InventarioTotal:
                             Exito = LNDetallesInventariosTotales.MarcarEnviando(Token, Sesion, IdMovimientoDramelin, Enviando);
                             break;
                         case ETipoDocumentoPOS.Devolucion:
@@ -274,7 +273,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                     Exito = TransferenciasGlobales.ActualizarCONTPAQSalida(Token.IdLicencia, Token.IdUsuario, DocumentoComercial.IdDocumentoDramelin, IdDocumentoCONTPAQ);
                             }
                             break;
-                        case ETipoDocumentoPOS.InventariosTotales:
+                        case ETipoDocumentoPOS.InventarioTotal:
                             // Stock counts only store the entry or exit id. There is no separate
                             // mark call here.
                             if (DocumentoComercial.EsEntrada)
@@ -347,7 +346,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         case ETipoDocumentoPOS.Devolucion:
                             Exito = !LNDetalleDevolucion.ValidarDetalleConPromocion(Token, Sesion, IdMovimientoDramelin);
                             break;
-                        case ETipoDocumentoPOS.InventariosTotales:
+                        case ETipoDocumentoPOS.InventarioTotal:
                             EDetalleInventarioTotal detll = LNDetallesInventariosTotales.ObtenerPorIdDetalle(Token, Sesion, IdMovimientoDramelin);
                             // For stock counts, a line flagged as a combo, combo parent, kit or
                             // kit parent counts as coming from a promotion. Only a line with none
@@ -397,7 +396,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             else
                                 Exito = LNDetalleTransferenciaGlobal.ActualizarIdDetalleDocumentoCONTPAQSalida(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, IdDetalleDocumentoCONTPAQ);
                             break;
-                        case ETipoDocumentoPOS.InventariosTotales:
+                        case ETipoDocumentoPOS.InventarioTotal:
                             if (MovimientoComercial.EsEntrada)
                                 Exito = LNDetallesInventariosTotales.ActualizarCONTPAQEntrada(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, IdDetalleDocumentoCONTPAQ);
                             else

@@ -291,7 +291,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         case ETipoDocumentoPOS.Venta:
                             //enviamos los pagados
                             string estatus_pedido = !LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, IdEmpresa, "EnviarPedidosAdminPAQCualquierEstatus") ? "Pagado" : "";
-                            var pedidos = LNPedido.ObtenerVentasNoEnviadas(Token, Sesion, FechaInicial, FechaFinal, 0, estatus_pedido, false, IdEmpresa, IncluirEnviados);
+                            var pedidos = LNPedido.ObtenerVentasNoEnviadas(Token, Sesion, FechaInicial, FechaFinal, 0, estatus_pedido, false, IdEmpresa, IncluirEnviados, null);
                             if (pedidos != null)
                             {
                                 foreach (var pedido in pedidos)
@@ -302,7 +302,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             }
                             break;
                         case ETipoDocumentoPOS.Pedido:
-                            var detalles_cotizacion = LNPedido.ObtenerPedidosNoEnviados(Token, Sesion, FechaInicial, FechaFinal, 0, "ABIERTO", IdEmpresa, IncluirEnviados);
+                            var detalles_cotizacion = LNPedido.ObtenerPedidosNoEnviados(Token, Sesion, FechaInicial, FechaFinal, 0, "ABIERTO", IdEmpresa, IncluirEnviados, null);
                             if (detalles_cotizacion != null)
                             {
                                 foreach (var detalle in detalles_cotizacion)
@@ -313,7 +313,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             }
                             break;
                         case ETipoDocumentoPOS.TransferenciaGlobal:
-                            var transferencias_globales = LNTransferenciaGlobal.ObtenerTransferenciasGlobalesNoEnviadas(Token, Sesion, 0, FechaInicial, FechaFinal, "", IdEmpresa, IncluirEnviados);
+                            var transferencias_globales = LNTransferenciaGlobal.ObtenerTransferenciasGlobalesNoEnviadas(Token, Sesion, 0, FechaInicial, FechaFinal, "", IdEmpresa, IncluirEnviados, null);
 
                             if (transferencias_globales != null)
                             {
@@ -348,7 +348,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 
 
                         case ETipoDocumentoPOS.Pago:
-                            var repartidor_liquidaciones = LNPagos.ObtenerPagosNoEnviados(Token, Sesion, FechaInicial, FechaFinal, IdEmpresa, IncluirEnviados);
+                            var repartidor_liquidaciones = LNPagos.ObtenerPagosNoEnviados(Token, Sesion, FechaInicial, FechaFinal, IdEmpresa, IncluirEnviados, null);
                             if (repartidor_liquidaciones != null)
                             {
                                 // Each payment becomes one document entry.

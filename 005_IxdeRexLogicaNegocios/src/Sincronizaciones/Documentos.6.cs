@@ -7,9 +7,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
     /// Bridges point-of-sale documents and the external commercial accounting system: stamping
     /// status, customer credit checks, cancellation, deletion and UUID write-back.
     /// </summary>
-    public static class Documentos
+    public static partial class Documentos
     {
-        public static class Comercial
+        public static partial class Comercial
         {
             /// <summary>
             /// Reports whether a document in the accounting system carries an electronic stamp. The
@@ -418,13 +418,13 @@ FROM admFoliosDigitales
                                         if (NumTipoDoc == (int)ETipoDocumentoPOS.NotaCredito)
                                             IdConcepto = (int)IdeaTransferContPAQi.EConceptoComercial.NotasCr;
 
-                                        if (NumTipoDoc == (int)ETipoDocumentoPOS.NotaVenta)
+                                        if (NumTipoDoc == (int)ETipoDocumentoPOS.Venta)
                                             IdConcepto = (int)IdeaTransferContPAQi.EConceptoComercial.NotadeVenta;
 
                                         if (NumTipoDoc == (int)ETipoDocumentoPOS.ComercialPremium)
                                             IdConcepto = (int)IdeaTransferContPAQi.EConceptoComercial.Otrosdocumentos;
 
-                                        if (NumTipoDoc == (int)ETipoDocumentoPOS.Traspaso)
+                                        if (NumTipoDoc == (int)ETipoDocumentoPOS.Transferencia)
                                             IdConcepto = (int)IdeaTransferContPAQi.EConceptoComercial.Traspasos;
 
 
@@ -443,9 +443,9 @@ FROM admFoliosDigitales
                                             // then with the lower-cased one. If both attempts give
                                             // blank, the stored value is passed on exactly as
                                             // stored.
-                                            string clave_privada = IxdeRex.LogicaNegocios.Seguridad.Descifrar(dr["ClavePrivada"].ToString(), IxdeRex.LogicaNegocios.Utilerias.ClaveCifrado + lic.Nickname.ToUpperInvariant());
+                                            string clave_privada = IxdeRex.Seguridad.Descifrar(dr["ClavePrivada"].ToString(), IxdeRex.LogicaNegocios.Utilerias.ClaveCifrado + lic.Nickname.ToUpperInvariant());
                                             if (string.IsNullOrWhiteSpace(clave_privada))
-                                                clave_privada = LogicaNegocios.Seguridad.Descifrar(dr["ClavePrivada"].ToString(), IxdeRex.LogicaNegocios.Utilerias.ClaveCifrado + lic.Nickname.ToLowerInvariant());
+                                                clave_privada = IxdeRex.Seguridad.Descifrar(dr["ClavePrivada"].ToString(), IxdeRex.LogicaNegocios.Utilerias.ClaveCifrado + lic.Nickname.ToLowerInvariant());
 
                                             ClavePrivada = String.IsNullOrWhiteSpace(clave_privada) ? dr["ClavePrivada"].ToString() : clave_privada;
                                         }
@@ -518,7 +518,7 @@ FROM admFoliosDigitales
                     if (Token == null)
                         throw new ArgumentNullException("Token");
 
-                    System.Data.DataTable dt = IxdeRex.LogicaNegocios.Pedidos.ObtenerPedido(Token.IdLicencia, Token.IdUsuario, IdDocumento);
+                    System.Data.DataTable dt = IxdeRex.Pedidos.ObtenerPedido(Token.IdLicencia, Token.IdUsuario, IdDocumento);
                     // Assumes the order exists. Missing rows throw and are logged by the general
                     // catch.
                     System.Data.DataRow drDoc = dt.Rows[0];
@@ -543,13 +543,13 @@ FROM admFoliosDigitales
 
                             if (EnviadoACONTPAQ && !UUIDAsignadoCONTPAQ)
                             {
-                                System.Data.DataTable dtFactura = IxdeRex.LogicaNegocios.Facturas.ObtenerFacturaPorIdDocumento(Token.IdLicencia, Token.IdUsuario, IdDocumento);
+                                System.Data.DataTable dtFactura = IxdeRex.Facturas.ObtenerFacturaPorIdDocumento(Token.IdLicencia, Token.IdUsuario, IdDocumento);
                                 String UUID = "";
 
                                 if (dtFactura != null && dtFactura.Rows.Count > 0)
                                     UUID = dtFactura.Rows[0]["UUID"].ToString();
 
-                                System.Data.DataTable dtBitacora = IxdeRex.LogicaNegocios.BitacoraTimbrado.
+                                System.Data.DataTable dtBitacora = IxdeRex.BitacoraTimbrado.
                                                                     ObtenerBitacoraTimbradoPorIdDocumento(Token.IdLicencia,
                                                                     IdDocumento, Convert.ToInt32(TipoDocumento));
                                 // 01/01/1900 acts as a "no stamp date" sentinel. It is parsed with
@@ -572,7 +572,7 @@ FROM admFoliosDigitales
                                         // The local flag is set only after the accounting system
                                         // accepts the UUID (result > 0), so a failed send will be
                                         // retried by a later call.
-                                        bool t = IxdeRex.LogicaNegocios.Pedidos.ActualizarUUIDAsignadoCONTPAQ(Token.IdLicencia, Token.IdUsuario,
+                                        bool t = IxdeRex.Pedidos.ActualizarUUIDAsignadoCONTPAQ(Token.IdLicencia, Token.IdUsuario,
                                                                                                             IdDocumento, true);
                                         Respuesta.Exito = true;
                                     }

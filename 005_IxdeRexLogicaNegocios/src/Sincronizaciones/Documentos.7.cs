@@ -34,7 +34,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                 {
                     // Each progress object gets its starting total here. The per-row success and
                     // error calls below are what advance it.
-                    ReportarProgresoDocumentos.Add(new PasoProgreso("Importando " + dtDocumentos.Rows.Count.ToString() + " Documentos.", EEstatusProgreso.EnEjecucion, ""));
+                    ReportarProgresoDocumentos.Add(new PasoProgreso("Importando " + dtDocumentos.Rows.Count.ToString() + " Documentos.", EEstatusProgreso.Progreso, ""));
                     ReportarProgresoDocumentos.TotalRegistros = dtDocumentos.Rows.Count;
                     // Without a lines table, none of the other three detail tables can be used, so
                     // all three report finished right away. The tax and characteristics reports
@@ -47,7 +47,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     }
                     else
                     {
-                        ReportarProgresoMovimientos.Add(new PasoProgreso("Importando " + dtMovimientos.Rows.Count.ToString() + " Movimientos.", EEstatusProgreso.EnEjecucion, ""));
+                        ReportarProgresoMovimientos.Add(new PasoProgreso("Importando " + dtMovimientos.Rows.Count.ToString() + " Movimientos.", EEstatusProgreso.Progreso, ""));
                         ReportarProgresoMovimientos.TotalRegistros = dtMovimientos.Rows.Count;
                     }
                     if (dtMovimientosImpuestos == null)
@@ -56,7 +56,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     }
                     else
                     {
-                        ReportarProgresoMovimientosImp.Add(new PasoProgreso("Importando " + dtMovimientosImpuestos.Rows.Count.ToString() + " Movimientos Impuestos.", EEstatusProgreso.EnEjecucion, ""));
+                        ReportarProgresoMovimientosImp.Add(new PasoProgreso("Importando " + dtMovimientosImpuestos.Rows.Count.ToString() + " Movimientos Impuestos.", EEstatusProgreso.Progreso, ""));
                         ReportarProgresoMovimientosImp.TotalRegistros = dtMovimientosImpuestos.Rows.Count;
                     }
                     if (dtMovimientosCaracteristicas == null)
@@ -65,7 +65,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     }
                     else
                     {
-                        ReportarProgresoMovimientosCar.Add(new PasoProgreso("Importando " + dtMovimientosCaracteristicas.Rows.Count.ToString() + " Movimientos Características.", EEstatusProgreso.EnEjecucion, ""));
+                        ReportarProgresoMovimientosCar.Add(new PasoProgreso("Importando " + dtMovimientosCaracteristicas.Rows.Count.ToString() + " Movimientos Características.", EEstatusProgreso.Progreso, ""));
                         ReportarProgresoMovimientosCar.TotalRegistros = dtMovimientosCaracteristicas.Rows.Count;
                     }
 

@@ -1,11 +1,5 @@
-using IxdeRex.Datos;
-using IxdeRex.Datos.IO;
 using IxdeRex.Entidades;
-using IxdeRex.Entidades.Documentos;
 using IxdeRex.Entidades.Sincronizaciones.Interfaces;
-using IxdeRex.LogicaNegocios.Operaciones;
-using IxdeRex.LogicaNegocios.Sesiones;
-using IdeaTransfer.Brain;
 using IdeaTransferContPAQi;
 using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json;
@@ -39,7 +33,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 
 				// The step reads "Avance: processed/total name." with the processed count already
 				// raised. For example, the fifth of 20 records gives "Avance: 5/20 name.".
-				ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " " + NombreEntidad + ".", EEstatusProgreso.Incompleto, ""));
+				ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " " + NombreEntidad + ".", EEstatusProgreso.Progreso, ""));
 			}
 
 			/// <summary>
@@ -54,7 +48,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 				num = ReportarProgreso.RegistrosProcesados;
 				ReportarProgreso.RegistrosProcesados = num + 1;
 
-				ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " " + NombreEntidad + ".", EEstatusProgreso.Incompleto, ""));
+				ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " " + NombreEntidad + ".", EEstatusProgreso.Progreso, ""));
 			}
 		}
 	}

@@ -38,7 +38,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         {
                             EResultado res = new EResultado();
 
-                            if (tipoDocumento == ETipoDocumentoPOS.PAGO)
+                            if (tipoDocumento == ETipoDocumentoPOS.Pago)
                                 res = EnviarPago(Token, Sesion, doc);
                             else
                                 res = Enviar(Token, Sesion, doc, RutaEmpresas, AccessTokenIDids);
@@ -49,7 +49,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 // Progress is reported before the processed count is incremented,
                                 // so this message shows the previous count. The common message
                                 // after the branch repeats it with the updated count.
-                                ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Documentos.", EEstatusProgreso.PROCESANDO));
+                                ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Documentos.", EEstatusProgreso.Progreso));
                             }
                             else
                             {
@@ -59,7 +59,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 ReportarProgreso.BitacoraError += string.Format("Error| Error al exportar el documento: {0} {1}:", doc.Serie, doc.Folio) + res.Info.Mensaje + " puede revisar la Bitácora de Errores para más información ||";
                             }
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Documentos.", EEstatusProgreso.PROCESANDO));
+                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Documentos.", EEstatusProgreso.Progreso));
                         }
                         ReportarProgreso.BitacoraExito += "Exito| Se enviaron: " + Exito + " Documento(s) ||";
                         ReportarProgreso.Add(new PasoProgreso("Documentos Procesadas " + ReportarProgreso.TotalRegistros));
@@ -124,18 +124,18 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 
                             // Global transfers and warehouse entries and exits carry no tax
                             // detail, so they skip the tax lookup.
-                            if (TipoDocumentoPOS != ETipoDocumentoPOS.TRANSFERENCIA_GLOBAL && TipoDocumentoPOS != ETipoDocumentoPOS.ENT_SAL_ALMACEN)
+                            if (TipoDocumentoPOS != ETipoDocumentoPOS.TransferenciaGlobal && TipoDocumentoPOS != ETipoDocumentoPOS.ValeInventario)
                             {
                                 DataTable dtDetalleTraslados = new DataTable();
                                 switch (TipoDocumentoPOS)
                                 {
-                                    case ETipoDocumentoPOS.COTIZACION:
+                                    case ETipoDocumentoPOS.Cotizacion:
                                         dtDetalleTraslados = DetalleCotizacionImpuestos.ObtenerDetalleCotizacionImpuestosExportar(Token.IdLicencia, Token.IdUsuario, MovimientoComercial.IdMovimientoDramelin);
                                         break;
-                                    case ETipoDocumentoPOS.REM_DEVOLUCION:
+                                    case ETipoDocumentoPOS.Devolucion:
                                         dtDetalleTraslados = DetalleDevolucionImpuestos.ObtenerDetalleDevolucionImpuestosExportar(Token.IdLicencia, Token.IdUsuario, MovimientoComercial.IdMovimientoDramelin);
                                         break;
-                                    case ETipoDocumentoPOS.PAGO:
+                                    case ETipoDocumentoPOS.Pago:
                                         break;
                                     default:
                                         dtDetalleTraslados = DetallePedidoImpuestos.ObtenerDetallePedidoImpuestosExportar(Token.IdLicencia, Token.IdUsuario, MovimientoComercial.IdMovimientoDramelin);
@@ -191,25 +191,25 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             //Generamos texto extra3 para identficar el movimiento exportado
                             switch (TipoDocumentoPOS)
                             {
-                                case ETipoDocumentoPOS.PEDIDO:
+                                case ETipoDocumentoPOS.Pedido:
                                     MovimientoComercial.TextoExtra3 = "IP:VG:EDV:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                     break;
-                                case ETipoDocumentoPOS.VENTA_GLOBAL:
+                                case ETipoDocumentoPOS.FacturaGlobal:
                                     MovimientoComercial.TextoExtra3 = "IP:PED:EDP:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                     break;
-                                case ETipoDocumentoPOS.COTIZACION:
+                                case ETipoDocumentoPOS.Cotizacion:
                                     MovimientoComercial.TextoExtra3 = "IP:CCotC:bEA:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                     break;
-                                case ETipoDocumentoPOS.TRANSFERENCIA_GLOBAL:
+                                case ETipoDocumentoPOS.TransferenciaGlobal:
                                     MovimientoComercial.TextoExtra3 = "IP:Tran:EDC:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                     break;
-                                case ETipoDocumentoPOS.ENT_SAL_ALMACEN:
+                                case ETipoDocumentoPOS.ValeInventario:
                                     MovimientoComercial.TextoExtra3 = "IP:InvT:EDI:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                     break;
-                                case ETipoDocumentoPOS.REM_DEVOLUCION:
+                                case ETipoDocumentoPOS.Devolucion:
                                     MovimientoComercial.TextoExtra3 = "IP:CDA:bMCDA:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                     break;
-                                case ETipoDocumentoPOS.PAGO:
+                                case ETipoDocumentoPOS.Pago:
                                     MovimientoComercial.TextoExtra3 = "IP:PAG:EDP:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                     break;
                                 default:
@@ -257,7 +257,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 }
 
                                 //Actualizar Pendientes de Pedido
-                                if (MovimientoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.PEDIDO)
+                                if (MovimientoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Pedido)
                                 {
                                     int idDetalleOrigenConExportacionPendientes = LNDetallePedido.ObtenerIdDetalleOrigenCONTPAQ(Token, Sesion, MovimientoComercial.IdMovimientoDramelin);
                                     if (idDetalleOrigenConExportacionPendientes > 0)
@@ -337,17 +337,17 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         {
                             switch (mov.TipoDocumentoDramelin)
                             {
-                                case ETipoDocumentoPOS.PEDIDO:
+                                case ETipoDocumentoPOS.Pedido:
                                     EPedido ped = LNPedido.ObtenerPedido(Token, Sesion, mov.IdDocumentoDramelin);
                                     if (ped != null)
                                     {
                                         alm = ped.Almacen;
                                         idDocumentoCONTPAQ = ped.IdDocumentoCONTPAQ;
-                                        porcDescuento = ped.PorcDescuento;
-                                        porcDescuentoCliente = ped.PorcDescuentoCliente;
+                                        porcDescuento = (double)ped.PorcDescuento;
+                                        porcDescuentoCliente = (double)ped.PorcDescuentoCliente;
                                     }
                                     break;
-                                case ETipoDocumentoPOS.TRANSFERENCIA_GLOBAL:
+                                case ETipoDocumentoPOS.TransferenciaGlobal:
                                     ETransferenciaGlobal traspaso = LNTransferenciaGlobal.ObtenerTransferenciaGlobal(Token, Sesion, mov.IdDocumentoDramelin);
                                     if (traspaso != null)
                                     {
@@ -371,17 +371,17 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             {
                                 Exito++;
                                 ReportarProgreso.RegistrosExito++;
-                                ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Detalles.", EEstatusProgreso.PROCESANDO));
+                                ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Detalles.", EEstatusProgreso.Progreso));
                             }
                             else
                             {
                                 ReportarProgreso.RegistrosError++;
                                 // An empty message gets a generic text so the log entry is never
                                 // blank.
-                                ReportarProgreso.BitacoraError += string.Format("Error| {0} ||", String.IsNullOrWhiteSpace(res.Info.Mensaje) ? "Ocurrió un error al enviar el detalle" : res.Info.Mensaje);
+                                ReportarProgreso.BitacoraError += string.Format("Error| {0} ||", String.IsNullOrWhiteSpace(res.Info.Mensaje?.ToString()) ? "Ocurrió un error al enviar el detalle" : res.Info.Mensaje);
                             }
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Detalles.", EEstatusProgreso.PROCESANDO));
+                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Detalles.", EEstatusProgreso.Progreso));
                         }
 
                         ReportarProgreso.BitacoraExito += "Exito| Se enviaron: " + Exito + " Detalle(s) ||";

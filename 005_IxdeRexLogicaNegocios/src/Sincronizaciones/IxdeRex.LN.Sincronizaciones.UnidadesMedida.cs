@@ -120,7 +120,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                     // This message shows RegistrosProcesados before it is
                                     // incremented below, so the count lags one behind; a second
                                     // progress step is always posted after the increment.
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Unidades de Medida.", EEstatusProgreso.Procesando));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Unidades de Medida.", EEstatusProgreso.Progreso));
                                 }
                                 else
                                 {
@@ -136,7 +136,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 LNBitacoras.RegistrarErrorPersonalizado(Token, Sesion, "Fallo al importar el Unidad de Medida " + drUnidadMedida["CNOMBREUNIDAD"].ToString(), ex.ToString(), "Sincronizaciones.UnidadesMedida.Importar.cs");
                             }
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Unidades de Medida.", EEstatusProgreso.Procesando));
+                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Unidades de Medida.", EEstatusProgreso.Progreso));
                         }
                         // Retirement pass: every linked local unit whose accounting id is absent
                         // from the processed table is retired. When the caller passes only a
@@ -164,16 +164,16 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se actualizaron: " + countModificada.ToString() + " Unidad(es) de Medida ||";
                         ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se dieron de baja: " + countUnidades.ToString() + " Unidad(es) de Medida que ya no existen en Comercial ||";
                         ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Sin cambios: " + countNoCambios.ToString() + " Unidad(es) de Medida ||";
-                        ReportarProgreso.Add(new PasoProgreso("Unidades de Medida Procesadas " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Finalizado));
+                        ReportarProgreso.Add(new PasoProgreso("Unidades de Medida Procesadas " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Terminado));
                     }
                     else
                         ReportarProgreso = null;
                 }
                 else if (!string.IsNullOrEmpty(resultadoConector.MensajeVersionMinima))
-                    ReportarProgreso.Add(new PasoProgreso(resultadoConector.MensajeVersionMinima, EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso(resultadoConector.MensajeVersionMinima, EEstatusProgreso.Terminado));
                 else
                 {
-                    ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de Unidades de Medida por problemas con el conector: " + resultadoConector.MensajePruebaConexión, EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de Unidades de Medida por problemas con el conector: " + resultadoConector.MensajePruebaConexión, EEstatusProgreso.Terminado));
                     LNBitacoras.RegistrarError(Token, Sesion, new Exception("No se pudo sincronizar información de Unidades de Medida por problemas con el conector: " + resultadoConector.MensajePruebaConexión), "Sincronizaciones.UnidadesMedida.Importar");
                 }
 
@@ -198,7 +198,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 
                 if (dtUnidadesMedida != null)
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtUnidadesMedida.Rows.Count.ToString() + " Unidad(es) de Medida.", EEstatusProgreso.EnEspera));
+                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtUnidadesMedida.Rows.Count.ToString() + " Unidad(es) de Medida.", EEstatusProgreso.Inicio));
                     ReportarProgreso.TotalRegistros = dtUnidadesMedida.Rows.Count;
                     int Actualizados = 0, Agregados = 0, SinCambios = 0;
                     bool usaBascula = false;
@@ -250,7 +250,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         // On success the running "Avance" message is posted twice,
                                         // once before and once after RegistrosProcesados is
                                         // incremented.
-                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Unidad(es) de Medida.", EEstatusProgreso.Procesando));
+                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Unidad(es) de Medida.", EEstatusProgreso.Progreso));
                                     }
                                     else
                                     {
@@ -263,7 +263,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 {
                                     SinCambios++;
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Unidad(es) de Medida.", EEstatusProgreso.Procesando));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Unidad(es) de Medida.", EEstatusProgreso.Progreso));
                                 }
                             }
                             else
@@ -283,7 +283,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 {
                                     Agregados++;
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Unidad(es) de Medida.", EEstatusProgreso.Procesando));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Unidad(es) de Medida.", EEstatusProgreso.Progreso));
                                 }
                                 else
                                 {
@@ -300,7 +300,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             LNBitacoras.RegistrarErrorPersonalizado(Token, Sesion, "Fallo al actualizar la unidad de medida " + UM["Clave_Unidad"].ToString().Trim(), "Revise un registro anterior para los detalles.", "Sincronizaciones.UnidadesMedida.ImportarDesdeExcel.cs");
                         }
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Unidad(es) de Medida.", EEstatusProgreso.Procesando));
+                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Unidad(es) de Medida.", EEstatusProgreso.Progreso));
                     }
 
                     // No retirement pass runs for spreadsheet imports; units absent from the sheet
@@ -308,13 +308,13 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se agregaron: " + Agregados.ToString() + " Unidad(es) de medida ||";
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se actualizaron: " + Actualizados.ToString() + " Unidad(es) de medida ||";
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Sin cambios: " + SinCambios.ToString() + " Unidad(es) de medida ||";
-                    ReportarProgreso.Add(new PasoProgreso("Unidad(es) Procesadas " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso("Unidad(es) Procesadas " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Terminado));
                 }
                 else
                 {
                     // A null table counts as "nothing to import", but an empty table still runs
                     // the full path and reports zero counts.
-                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ninguna Unidad de medida.", EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ninguna Unidad de medida.", EEstatusProgreso.Terminado));
                 }
             }
             catch (Exception ex)
@@ -323,7 +323,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                 // being used here.
                 if (ReportarProgreso != null)
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar las Unidades de medida", EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar las Unidades de medida", EEstatusProgreso.Terminado));
                     ReportarProgreso.BitacoraError = ReportarProgreso.BitacoraError + "Error| " + ex.Message + " ||";
                 }
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.UnidadesMedida.ImportarDesdeExcel.cs");

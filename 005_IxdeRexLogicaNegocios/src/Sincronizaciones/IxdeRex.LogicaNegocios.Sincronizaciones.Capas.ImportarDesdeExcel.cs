@@ -32,7 +32,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     foreach (DataRow Row in dtCapas.Rows)
                     {
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Registros.", EEstatusProgreso.EnProceso));
+                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Registros.", EEstatusProgreso.Progreso));
 
                         DataTable dtProducto = LNProductos.ObtenerProductoPorNumeroProducto(Token, Sesion, Row["Número_Producto"].ToString(), Sesion.IdEmpresa);                                  
 
@@ -57,9 +57,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 // Only products whose stock control includes serials, lots or
                                 // customs permits can hold layers. Any other product is logged as
                                 // an error.
-                                if (eControlExistencia.HasFlag(EControlExistencia.CEConSerie) ||
-                                        eControlExistencia.HasFlag(EControlExistencia.CEConLote) ||
-                                        eControlExistencia.HasFlag(EControlExistencia.CEConPedimento))
+                                if (eControlExistencia.HasFlag(EControlExistencia.Series) ||
+                                        eControlExistencia.HasFlag(EControlExistencia.Lotes) ||
+                                        eControlExistencia.HasFlag(EControlExistencia.Pedimentos))
                                 {
                                     // When a date or customs number fails to parse, TryParse
                                     // leaves DateTime.MinValue or 0 rather than rejecting the row.
@@ -135,33 +135,33 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 
                                                 lNuevos++;
                                                 ReportarProgreso.RegistrosExito++;
-                                                ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.EnProceso));
+                                                ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.Progreso));
                                             }
                                             else
                                             {
                                                 ReportarProgreso.RegistrosError++;
-                                                ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.EnProceso));
+                                                ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.Progreso));
                                                 ReportarProgreso.BitacoraError += $"Error| Error al importar capas: Ocurrió un error al agregar movimientos al producto {Row["Número_Producto"]}, para mas información, consultar la bitácora de errores||";
                                             }
                                         }
                                         else
                                         {
                                             ReportarProgreso.RegistrosError++;
-                                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.EnProceso));
+                                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.Progreso));
                                             ReportarProgreso.BitacoraError += $"Error| Error al importar capas: El almacén: {Row["Almacén"]} no existe||";
                                         }
                                     }
                                     else
                                     {
                                         ReportarProgreso.RegistrosError++;
-                                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.EnProceso));
+                                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.Progreso));
                                         ReportarProgreso.BitacoraError += $"Error| Error al importar capas: Ocurrió un error al agregar la capa del producto {Row["Número_Producto"]}, para mas información, consultar la bitácora de errores||";
                                     }
                                 }
                                 else
                                 {
                                     ReportarProgreso.RegistrosError++;
-                                    ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.EnProceso));
+                                    ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.Progreso));
                                     ReportarProgreso.BitacoraError += $"Error| Error al importar capas: El control de existencias del producto {Row["Número_Producto"].ToString().Trim()} no incluye series, lotes o pedimentos||";
                                 }
                             }
@@ -171,13 +171,13 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 // unchanged rows.
                                 lDuplicados++;
                                 ReportarProgreso.RegistrosExito++;
-                                ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.EnProceso));
+                                ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.Progreso));
                             }
                         }
                         else
                         {
                             ReportarProgreso.RegistrosError++;
-                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.EnProceso));
+                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} registros.", EEstatusProgreso.Progreso));
                             ReportarProgreso.BitacoraError += $"Error| Error al importar capas: El producto {Row["Número_Producto"].ToString().Trim()} no existe||";
                         }
                     }

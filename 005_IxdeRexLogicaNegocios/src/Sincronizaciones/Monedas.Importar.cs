@@ -95,7 +95,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         // same count, because RegistrosProcesados is only
                                         // incremented after this block.
                                         ReportarProgreso.RegistrosExito++;
-                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Monedas.", EEstatusProgreso.InformaciónProgreso, ""));
+                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Monedas.", EEstatusProgreso.Progreso, ""));
                                     }
                                     else
                                     {
@@ -123,7 +123,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             // Every row counts as processed, including skipped and failed ones, so
                             // RegistrosProcesados ends equal to TotalRegistros.
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Monedas.", EEstatusProgreso.InformaciónProgreso, ""));
+                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Monedas.", EEstatusProgreso.Progreso, ""));
                         }
                         
 
@@ -163,16 +163,16 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         ReportarProgreso.BitacoraExito += "Exito| Se actualizaron: " + Modificados + " Moneda(s) ||";
                         ReportarProgreso.BitacoraExito += "Exito| Se dieron de baja: " + Desactivados + " Moneda(s) que ya no existen en Comercial ||";
                         ReportarProgreso.BitacoraExito += "Exito| Sin cambios: " + Ignorados + " Moneda(s) ||";
-                        ReportarProgreso.Add(new PasoProgreso("Monedas Procesadas " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Finalizado, ""));
+                        ReportarProgreso.Add(new PasoProgreso("Monedas Procesadas " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado, ""));
                     }
                     else
                         ReportarProgreso = null;
                 }
                 else if (!string.IsNullOrEmpty(ResultadoConector.MensajeVersionMinima))
-                    ReportarProgreso.Add(new PasoProgreso(ResultadoConector.MensajeVersionMinima, EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new PasoProgreso(ResultadoConector.MensajeVersionMinima, EEstatusProgreso.Terminado, ""));
                 else
                 {
-                    ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de Monedas por problemas con el conector: " + ResultadoConector.MensajePruebaConexión, EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de Monedas por problemas con el conector: " + ResultadoConector.MensajePruebaConexión, EEstatusProgreso.Terminado, ""));
                     LNBitacoras.RegistrarError(Token, Sesion, new Exception("No se pudo sincronizar información de Monedas por problemas con el conector: " + ResultadoConector.MensajePruebaConexión), "Sincronizaciones.Monedas.Importar");
                 }
 

@@ -35,7 +35,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                 {
                     if (dtProductos?.Rows.Count > 0)
                     {
-                        ReportarProgreso.Add(new PasoProgreso($"Importando {dtProductos.Rows.Count} Productos.", EEstatusProgreso.Importando));
+                        ReportarProgreso.Add(new PasoProgreso($"Importando {dtProductos.Rows.Count} Productos.", EEstatusProgreso.Progreso));
                         ReportarProgreso.TotalRegistros = dtProductos.Rows.Count;
                         Dictionary<string, int> dicCategorias = new Dictionary<string, int>();
                         string nombreColumnaCategoria = string.Empty;
@@ -120,9 +120,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 // If the value carries none of the known flags, for example 0, it
                                 // is forced to plain stock control. This keeps every product with
                                 // some control mode.
-                                if (!ControlExistencia.HasFlag(EControlExistencia.Existencias) && !ControlExistencia.HasFlag(EControlExistencia.Lote) && !ControlExistencia.HasFlag(EControlExistencia.NoSeVende) && !ControlExistencia.HasFlag(EControlExistencia.PorCaracteristicas) && !ControlExistencia.HasFlag(EControlExistencia.PorSerie))
+                                if (!ControlExistencia.HasFlag(EControlExistencia.Unidades) && !ControlExistencia.HasFlag(EControlExistencia.Lotes) && !ControlExistencia.HasFlag(EControlExistencia.NoSeVende) && !ControlExistencia.HasFlag(EControlExistencia.Caracteristicas) && !ControlExistencia.HasFlag(EControlExistencia.Series))
                                 {
-                                    ControlExistencia = EControlExistencia.Existencias;
+                                    ControlExistencia = EControlExistencia.Unidades;
                                 }
 
                                 if (guardarBien)
@@ -211,7 +211,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                                         IxdeRex.Productos.ModificarControlExistenciaProducto(Token.IdLicencia, Token.IdUsuario, idProducto, (int)ControlExistencia);
                                                         productosActualizados++;
                                                         ReportarProgreso.RegistrosExito++;
-                                                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Productos.", EEstatusProgreso.Finalizado));
+                                                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Productos.", EEstatusProgreso.Terminado));
                                                     }
                                                     else
                                                     {
@@ -224,7 +224,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                                 {
                                                     sinCambios++;
                                                     ReportarProgreso.RegistrosExito++;
-                                                    ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Productos.", EEstatusProgreso.Finalizado));
+                                                    ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Productos.", EEstatusProgreso.Terminado));
                                                 }
 
                                                 dtProducto.Dispose();
@@ -251,7 +251,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                             IxdeRex.Productos.ModificarControlExistenciaProducto(Token.IdLicencia, Token.IdUsuario, idProducto, (int)ControlExistencia);
                                             productosAgregados++;
                                             ReportarProgreso.RegistrosExito++;
-                                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Productos.", EEstatusProgreso.Finalizado));
+                                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Productos.", EEstatusProgreso.Terminado));
                                         }
                                         else
                                         {
@@ -269,7 +269,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         // not-for-sale, characteristics or serial flags get their
                                         // stock adjusted. Products tracked by layers are left
                                         // alone here.
-                                        if (!(ControlExistencia.HasFlag(EControlExistencia.Lote) || (ControlExistencia.HasFlag(EControlExistencia.NoSeVende) || ControlExistencia.HasFlag(EControlExistencia.PorCaracteristicas) || ControlExistencia.HasFlag(EControlExistencia.PorSerie))))
+                                        if (!(ControlExistencia.HasFlag(EControlExistencia.Lotes) || (ControlExistencia.HasFlag(EControlExistencia.NoSeVende) || ControlExistencia.HasFlag(EControlExistencia.Caracteristicas) || ControlExistencia.HasFlag(EControlExistencia.Series))))
                                         {
                                             if (!String.IsNullOrWhiteSpace(prod["Almacen"].ToString().Trim()))
                                             {
@@ -348,28 +348,28 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             // Every row counts as processed whether it succeeded, was unchanged or
                             // failed. Success and error totals are tracked separately.
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Productos.", EEstatusProgreso.Finalizado));
+                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Productos.", EEstatusProgreso.Terminado));
                         }
                         ReportarProgreso.BitacoraExito += String.Format("Exito| Se agregaron: {0} Producto(s) ||", productosAgregados);
                         ReportarProgreso.BitacoraExito += String.Format("Exito| Se actualizaron: {0} Producto(s) ||", productosActualizados);
                         ReportarProgreso.BitacoraExito += $"Exito| Sin cambios: {sinCambios} Producto(s) ||";
-                        ReportarProgreso.Add(new PasoProgreso("Productos Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Completado));
+                        ReportarProgreso.Add(new PasoProgreso("Productos Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                     }
                     else
                     {
-                        ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún producto.", EEstatusProgreso.Completado));
+                        ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún producto.", EEstatusProgreso.Terminado));
                     }
                 }
                 else
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Productos / Impuestos no procesados." + ReportarProgreso.TotalRegistros, EEstatusProgreso.Completado));
+                    ReportarProgreso.Add(new PasoProgreso("Productos / Impuestos no procesados." + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                 }
             }
             catch (Exception ex)
             {
                 if (ReportarProgreso != null)
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los productos", EEstatusProgreso.Completado));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los productos", EEstatusProgreso.Terminado));
                     ReportarProgreso.BitacoraError += String.Format("Error| {0} ||", ex.Message);
                 }
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Productos.ImportarDesdeExcel.cs");
@@ -390,7 +390,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                 if (dtProductosImpuestos != null && dtProductosImpuestos.Rows.Count > 0)
                 {
                     int productosActualizados = 0, productosAgregados = 0, sinCambios = 0;
-                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtProductosImpuestos.Rows.Count + " Impuestos.", EEstatusProgreso.Importando));
+                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtProductosImpuestos.Rows.Count + " Impuestos.", EEstatusProgreso.Progreso));
                     ReportarProgreso.TotalRegistros = dtProductosImpuestos.Rows.Count;
                     foreach (DataRow prod in dtProductosImpuestos.Rows)
                     {
@@ -416,13 +416,13 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                     {
                                         ProductosImpuestos.ModificarProductoImpuesto(Token.IdLicencia, Token.IdUsuario, Convert.ToInt32(productoImpuesto["IdProductoImpuesto"]), idProducto, prod["Tipo_Impuesto"].ToString().Trim(), prod["Nombre_Impuesto"].ToString().Trim(), prod["Tipo_Factor"].ToString().Trim(), Convert.ToDecimal(prod["Tasa_O_Cuota"].ToString()), prod["Desglosar"].ToString().Trim().Trim(), prod["Aplicar_En"].ToString().Trim().Trim(), "");
                                         ReportarProgreso.RegistrosExito++;
-                                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Impuestos.", EEstatusProgreso.Finalizado));
+                                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Impuestos.", EEstatusProgreso.Terminado));
                                         productosActualizados++;
                                     }
                                     else
                                     {
                                         ReportarProgreso.RegistrosExito++;
-                                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Impuestos.", EEstatusProgreso.Finalizado));
+                                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Impuestos.", EEstatusProgreso.Terminado));
                                         sinCambios++;
                                     }
                                 }
@@ -433,7 +433,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                     if (ReportarProgreso != null)
                                     {
                                         ReportarProgreso.RegistrosExito++;
-                                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Impuestos.", EEstatusProgreso.Finalizado));
+                                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Impuestos.", EEstatusProgreso.Terminado));
                                         productosAgregados++;
                                     }
                                 }
@@ -446,7 +446,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 {
                                     productosAgregados++;
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Impuestos.", EEstatusProgreso.Finalizado));
+                                    ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Impuestos.", EEstatusProgreso.Terminado));
                                 }
                             }
 
@@ -463,24 +463,24 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         if (ReportarProgreso != null)
                         {
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Impuestos.", EEstatusProgreso.Finalizado));
+                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Impuestos.", EEstatusProgreso.Terminado));
                         }
                     }
                     ReportarProgreso.BitacoraExito += String.Format("Exito| Se agregaron: {0} Impuesto(s) ||", productosAgregados);
                     ReportarProgreso.BitacoraExito += String.Format("Exito| Se actualizaron: {0} Impuesto(s) ||", productosActualizados);
                     ReportarProgreso.BitacoraExito += $"Exito| Sin cambios: {sinCambios} Impuesto(s) ||";
-                    ReportarProgreso.Add(new PasoProgreso("Impuestos Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Completado));
+                    ReportarProgreso.Add(new PasoProgreso("Impuestos Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                 }
                 else
                 {
-                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún impuesto.", EEstatusProgreso.Completado));
+                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún impuesto.", EEstatusProgreso.Terminado));
                 }
             }
             catch (Exception ex)
             {
                 if (ReportarProgreso != null)
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los impuestos", EEstatusProgreso.Completado));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los impuestos", EEstatusProgreso.Terminado));
                     ReportarProgreso.BitacoraError += String.Format("Error| {0} ||", ex.Message);
                 }
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Productos.AgregarImpuestosExcel.cs");
@@ -501,7 +501,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 
                     //Validar conexión e información de empresa
 
-                    var resultado = LNConfiguracion.ValidarConexionTransfer(Token, Sesion, objeEmpresa, out LicenciaIdeaTransferEmpresa, prioridad: 13);
+                    var resultado = LNConfiguracion.ValidarConexionTransfer(Token, Sesion, objeEmpresa, out LicenciaIdeaTransferEmpresa);
                     if (resultado.Exito && String.IsNullOrEmpty(resultado.MensajeVersionMinima))
                     {
                         // The inner joins keep only products whose six classification ids and both
@@ -572,7 +572,7 @@ WHERE mgw10005.CIDPRODUCTO = mgw10005.CIDPRODUCTO and mgw10005.CCODIGOPRODUCTO =
 
                     //Validar conexión e información de empresa
 
-                    var resultado = LNConfiguracion.ValidarConexionTransfer(Token, Sesion, objeEmpresa, out LicenciaIdeaTransferEmpresa, prioridad: 13);
+                    var resultado = LNConfiguracion.ValidarConexionTransfer(Token, Sesion, objeEmpresa, out LicenciaIdeaTransferEmpresa);
                     DataTable dtListaPaquetes = new DataTable();
                     if (resultado.Exito && String.IsNullOrEmpty(resultado.MensajeVersionMinima))
                     {
@@ -617,7 +617,7 @@ WHERE mgw10005.CIDPRODUCTO = mgw10005.CIDPRODUCTO and mgw10005.CCODIGOPRODUCTO =
 
                     EEmpresa objeEmpresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, Sesion.IdEmpresa);
 
-                    var resultado = LNConfiguracion.ValidarConexionTransfer(Token, Sesion, objeEmpresa, out LicenciaIdeaTransfer LicenciaIdeaTransferEmpresa, prioridad: 13);
+                    var resultado = LNConfiguracion.ValidarConexionTransfer(Token, Sesion, objeEmpresa, out LicenciaIdeaTransfer LicenciaIdeaTransferEmpresa);
                     if (resultado.Exito && String.IsNullOrEmpty(resultado.MensajeVersionMinima))
                     {
                         //Guarda todos los productos y servicios en la entidad productos.
@@ -868,7 +868,7 @@ WHERE mgw10005.CIDPRODUCTO = mgw10005.CIDPRODUCTO and mgw10005.CCODIGOPRODUCTO =
                                                 ProductosImpuestos.BajaProductoImpuestoPorIdProducto(Token.IdLicencia, Token.IdUsuario, idProducto);
                                                 AgregarImpuestos(Token, LicenciaIdeaTransferEmpresa, prod, idProducto, todosLosProductosEnCONTPAQiTienenIVA, AsumirIVA, dtImpuestos, lstAsociacionesImpuestos);
                                                 // Agrega caracteristicas y capas a tablas y asocia al producto
-                                                CaracteristicasyCapas.AgregarCapasyCaracteristicas(prod, dtProductoExistente.Rows[0], idProducto);
+                                                CaracteristicasyCapas.AgregarCapasyCaracteristicas(prod, dtProductoExistente.Rows[0], idProducto, false);
                                                 // Rows marked "Importado" count as updated successes
                                                 // even though their fields were not rewritten. Only
                                                 // a failed rewrite of an "Actualizado" row counts as
@@ -877,7 +877,7 @@ WHERE mgw10005.CIDPRODUCTO = mgw10005.CIDPRODUCTO and mgw10005.CCODIGOPRODUCTO =
                                                 {
                                                     ReportarProgreso.RegistrosExito++;
                                                     productosActualizados++;
-                                                    ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Productos.", EEstatusProgreso.Finalizado));
+                                                    ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Productos.", EEstatusProgreso.Terminado));
                                                 }
                                                 else
                                                 {
@@ -929,22 +929,22 @@ WHERE mgw10005.CIDPRODUCTO = mgw10005.CIDPRODUCTO and mgw10005.CCODIGOPRODUCTO =
                                 }
 
                                 ReportarProgreso.RegistrosProcesados++;
-                                ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Productos.", EEstatusProgreso.Finalizado));
+                                ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Productos.", EEstatusProgreso.Terminado));
                             }
                             ReportarProgreso.BitacoraExito += String.Format("Exito| Se agregaron: {0} Producto(s) ||", productosAgregados);
                             ReportarProgreso.BitacoraExito += String.Format("Exito| Se actualizaron: {0} Producto(s) ||", productosActualizados);
-                            ReportarProgreso.Add(new PasoProgreso("Productos Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Completado));
+                            ReportarProgreso.Add(new PasoProgreso("Productos Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                         }
                         else
                         {
-                            ReportarProgreso.Add(new PasoProgreso("No se encontraron productos para importar", EEstatusProgreso.Completado));
+                            ReportarProgreso.Add(new PasoProgreso("No se encontraron productos para importar", EEstatusProgreso.Terminado));
                         }
                     }
                     else if (!String.IsNullOrEmpty(resultado.MensajeVersionMinima))
-                        ReportarProgreso.Add(new PasoProgreso(resultado.MensajeVersionMinima, EEstatusProgreso.Completado));
+                        ReportarProgreso.Add(new PasoProgreso(resultado.MensajeVersionMinima, EEstatusProgreso.Terminado));
                     else
                     {
-                        ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de productos por problemas con el conector: " + resultado.MensajePruebaConexión, EEstatusProgreso.Completado));
+                        ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de productos por problemas con el conector: " + resultado.MensajePruebaConexión, EEstatusProgreso.Terminado));
                         LNBitacoras.RegistrarError(Token, Sesion, new Exception("No se pudo sincronizar información de productos por problemas con el conector: " + resultado.MensajePruebaConexión), "Sincronizaciones.Comercial.Productos.Importar");
                     }
                 }
@@ -1138,7 +1138,7 @@ WHERE mgw10005.CIDPRODUCTO = mgw10005.CIDPRODUCTO and mgw10005.CCODIGOPRODUCTO =
                     return (null, null);
 
                 DataTable dtUnidadesComercial = IdeaTransferContPAQi.Query.ObtenerDTDesdeQuery(LicenciaIdeaTransferEmpresa, $"Select CIDUNIDAD, CABREVIATURA, CCLAVEINT from admUnidadesMedidaPeso");
-                dtProductosPOS = IxdeRex.Productos.ObtenerProductosCualquierEstatusParaSincronizar(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
+                dtProductosPOS = IxdeRex.Productos.ObtenerProductosCualquierEstatusParaComparar(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
 
                 DataColumn colMelriVik = new DataColumn("MelriVik", typeof(string));
                 DataColumn colEstado = new DataColumn("Estado", typeof(string));
@@ -1517,7 +1517,7 @@ WHERE mgw10005.CIDPRODUCTO = mgw10005.CIDPRODUCTO and mgw10005.CCODIGOPRODUCTO =
 
                 //Obtiene los productos que no estan en la lista donde aparece si o no
                 HashSet<int> productosAdmin = new HashSet<int>(dtProductosAdmin.AsEnumerable().Select(p => (int)p["idproducto"]));
-                EnumerableRowCollection<DataRow> faltantesEnAdmin = dtProductosPOS.AsEnumerable().Where(p => !productosAdmin.Contains((int)p["IdProductoCONTPAQi"]) && (int)p["IdEstatusProducto"] == (int)EEstatusProducto.Activo && (int)p["IdProductoCONTPAQi"] > 0);
+                EnumerableRowCollection<DataRow> faltantesEnAdmin = dtProductosPOS.AsEnumerable().Where(p => !productosAdmin.Contains((int)p["IdProductoCONTPAQi"]) && (int)p["IdEstatusProducto"] == (int)EstatusProducto.Activo && (int)p["IdProductoCONTPAQi"] > 0);
                 DataTable productosFaltantes = new DataTable();
                 if (faltantesEnAdmin.Any())
                     productosFaltantes = faltantesEnAdmin.CopyToDataTable();

@@ -1,4 +1,3 @@
-using IxdeRex.Datos.WorkSpace.WebSite;
 using IxdeRex.Entidades;
 using IxdeRex.Entidades.Sincronizaciones.Interfaces;
 using System.Collections.Generic;

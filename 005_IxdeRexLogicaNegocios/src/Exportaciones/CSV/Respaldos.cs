@@ -116,7 +116,7 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.CSV
                     // reports that as a failed backup.
                     dtResult = dtResult.AsEnumerable().Where(dr => !((IEnumerable<object>)TablasExcluidas).Contains(dr["TABLE_NAME"])).CopyToDataTable();
 
-                    ReportarProgreso.Add(new PasoProgreso($"Exportando {dtResult.Rows.Count} Tablas.", EEstatusProgreso.EnProceso));
+                    ReportarProgreso.Add(new PasoProgreso($"Exportando {dtResult.Rows.Count} Tablas.", EEstatusProgreso.Progreso));
                     ReportarProgreso.TotalRegistros = dtResult.Rows.Count;
                     ReportarProgreso.RegistrosProcesados = 0;
 
@@ -163,7 +163,7 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.CSV
                         // Encoding.Default depends on the platform, so the files must be read back
                         // with the same encoding.
                         byte[] byteCSV = Encoding.Default.GetBytes(stbCSV.ToString());
-                        int result = BinariosExportaciones.AgregarBinarioExportacion(Token.IdLicencia, Token.IdUsuario, TiposBinarios.CSV, $"Respaldo{Token.NickName}_{row["TABLE_NAME"]}", "csv", byteCSV);
+                        int result = BinariosExportaciones.AgregarBinarioExportacion(Token.IdLicencia, Token.IdUsuario, TiposBinarios.Archivo, $"Respaldo{Token.NickName}_{row["TABLE_NAME"]}", "csv", byteCSV);
 
                         if (result > 0)
                             ReportarProgreso.RegistrosExito++;
@@ -178,7 +178,7 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.CSV
                         stbCSV = null;
                         byteCSV = null;
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Tablas.", EEstatusProgreso.EnProceso));
+                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Tablas.", EEstatusProgreso.Progreso));
                         // Publishes progress after every table, not only at the end.
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }
@@ -227,7 +227,7 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.CSV
                     throw new ArgumentNullException(Token == null ? "Token" : ReportarProgreso == null ? "ReportarProgreso" : "lstCSV");
 
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
-                ReportarProgreso.Add(new PasoProgreso($"Importando {lstCSV.Count} Tablas.", EEstatusProgreso.EnProceso));
+                ReportarProgreso.Add(new PasoProgreso($"Importando {lstCSV.Count} Tablas.", EEstatusProgreso.Progreso));
                 ReportarProgreso.TotalRegistros = lstCSV.Count;
                 ReportarProgreso.RegistrosProcesados = 0;
                 // The current users are read before the license is cleared, so they can be
@@ -393,7 +393,7 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.CSV
 
 
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Tablas.", EEstatusProgreso.EnProceso));
+                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Tablas.", EEstatusProgreso.Progreso));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }
 

@@ -53,7 +53,7 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.Excel
                     // example, 3 warehouses and 40 products give a total of 43.
                     int iTotalRegistros = dictDatos.Values.Sum(dt => dt.Rows.Count);
 
-                    ReportarProgreso.Add(new PasoProgreso($"Exportando {iTotalRegistros} Registros.", EEstatusProgreso.EnProgreso));
+                    ReportarProgreso.Add(new PasoProgreso($"Exportando {iTotalRegistros} Registros.", EEstatusProgreso.Progreso));
 
                     ReportarProgreso.TotalRegistros = iTotalRegistros;
                     ReportarProgreso.RegistrosProcesados = 0;
@@ -107,7 +107,7 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.Excel
 
                     ReportarProgreso.BitacoraExito += $"Exito| Se exportaron: " + ReportarProgreso.TotalRegistros + " Registros ||";
 
-                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Exitoso));
+                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion); //Se actualiza progreso
 
                     // The filled workbook is saved into the stream that still holds the template
@@ -115,11 +115,11 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.Excel
                     // must not be assumed to be only the new workbook.
                     wbLayoutPlantilla.SaveAs(memoryStreamLayout);
                     byte[] byLayout = memoryStreamLayout.ToArray();
-                    ReportarProgreso.IdBinario = BinariosExportaciones.AgregarBinarioExportacion(Token.IdLicencia, Token.IdUsuario, TiposBinarios.ExportarDatos, ReportarProgreso.Entidad, "xlsx", byLayout);
+                    ReportarProgreso.IdBinarioArchivo = BinariosExportaciones.AgregarBinarioExportacion(Token.IdLicencia, Token.IdUsuario, TiposBinarios.Excel, ReportarProgreso.Entidad, "xlsx", byLayout);
                     // The cache key is built from the licence and the company, so a later export
                     // for the same company overwrites the id of the earlier one. 14400 seconds is
                     // 4 hours.
-                    RedisCache.Key.Asignar(Token.IdLicencia.ToString() + "_" + Sesion.IdEmpresa.ToString() + "_IdBinarioLayoutImportarDatos", ReportarProgreso.IdBinario, new TimeSpan(0, 0, 14400));
+                    RedisCache.Key.Asignar(Token.IdLicencia.ToString() + "_" + Sesion.IdEmpresa.ToString() + "_IdBinarioLayoutImportarDatos", ReportarProgreso.IdBinarioArchivo, new TimeSpan(0, 0, 14400));
                 }
 
             }
@@ -128,7 +128,7 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.Excel
             {
                 // The error step is added with status Exitoso. The error message is appended to
                 // BitacoraError, and progress is published so the client can see the failure.
-                if (ReportarProgreso != null) { ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al exportar el layout", EEstatusProgreso.Exitoso)); ReportarProgreso.BitacoraError += $"Error| " + ex.Message + " ||"; Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion); }
+                if (ReportarProgreso != null) { ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al exportar el layout", EEstatusProgreso.Terminado)); ReportarProgreso.BitacoraError += $"Error| " + ex.Message + " ||"; Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion); }
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Almacenes.ImportarDesdeExcel.cs");
             }
         }
@@ -158,7 +158,7 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.Excel
 
                     int iTotalRegistros = dictDatos.Values.Sum(dt => dt.Rows.Count);
 
-                    ReportarProgreso.Add(new PasoProgreso($"Exportando {iTotalRegistros} Registros.", EEstatusProgreso.EnProgreso));
+                    ReportarProgreso.Add(new PasoProgreso($"Exportando {iTotalRegistros} Registros.", EEstatusProgreso.Progreso));
 
                     ReportarProgreso.TotalRegistros = iTotalRegistros;
                     ReportarProgreso.RegistrosProcesados = 0;
@@ -197,20 +197,20 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.Excel
 
                     ReportarProgreso.BitacoraExito += $"Exito| Se exportaron: " + ReportarProgreso.TotalRegistros + " Registros ||";
 
-                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Exitoso));
+                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion); //Se actualiza progreso
 
                     wbLayoutPlantilla.SaveAs(memoryStreamLayout);
                     byte[] byLayout = memoryStreamLayout.ToArray();
-                    ReportarProgreso.IdBinario = BinariosExportaciones.AgregarBinarioExportacion(Token.IdLicencia, Token.IdUsuario, TiposBinarios.ExportarDatos, ReportarProgreso.Entidad, "xlsx", byLayout);
-                    RedisCache.Key.Asignar(Token.IdLicencia.ToString() + "_" + Sesion.IdEmpresa.ToString() + "_IdBinarioLayoutImportarDatos", ReportarProgreso.IdBinario, new TimeSpan(0, 0, 14400));
+                    ReportarProgreso.IdBinarioArchivo = BinariosExportaciones.AgregarBinarioExportacion(Token.IdLicencia, Token.IdUsuario, TiposBinarios.Excel, ReportarProgreso.Entidad, "xlsx", byLayout);
+                    RedisCache.Key.Asignar(Token.IdLicencia.ToString() + "_" + Sesion.IdEmpresa.ToString() + "_IdBinarioLayoutImportarDatos", ReportarProgreso.IdBinarioArchivo, new TimeSpan(0, 0, 14400));
                 }
 
             }
             catch (OperationCanceledException) { }
             catch (Exception ex)
             {
-                if (ReportarProgreso != null) { ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al exportar el layout", EEstatusProgreso.Exitoso)); ReportarProgreso.BitacoraError += $"Error| " + ex.Message + " ||"; Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion); }
+                if (ReportarProgreso != null) { ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al exportar el layout", EEstatusProgreso.Terminado)); ReportarProgreso.BitacoraError += $"Error| " + ex.Message + " ||"; Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion); }
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Almacenes.ImportarDesdeExcel.cs");
             }
         }
@@ -265,7 +265,7 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.Excel
                 }
 
                 ReportarProgreso.RegistrosProcesados++;
-                ReportarProgreso.Add(new PasoProgreso($"Obteniendo informacion: {ReportarProgreso.RegistrosProcesados.ToString()}/{ReportarProgreso.TotalRegistros.ToString()} Registros.", EEstatusProgreso.EnProgreso));
+                ReportarProgreso.Add(new PasoProgreso($"Obteniendo informacion: {ReportarProgreso.RegistrosProcesados.ToString()}/{ReportarProgreso.TotalRegistros.ToString()} Registros.", EEstatusProgreso.Progreso));
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion); //Se actualiza progreso
             }
 
@@ -308,7 +308,7 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.Excel
                 }
 
                 ReportarProgreso.RegistrosProcesados++;
-                ReportarProgreso.Add(new PasoProgreso($"Obteniendo informacion: {ReportarProgreso.RegistrosProcesados.ToString()}/{ReportarProgreso.TotalRegistros.ToString()} Registros.", EEstatusProgreso.EnProgreso));
+                ReportarProgreso.Add(new PasoProgreso($"Obteniendo informacion: {ReportarProgreso.RegistrosProcesados.ToString()}/{ReportarProgreso.TotalRegistros.ToString()} Registros.", EEstatusProgreso.Progreso));
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion); //Se actualiza progreso
             }
 
@@ -345,7 +345,7 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.Excel
                 iRenglon++;
                 ReportarProgreso.RegistrosExito++;
                 ReportarProgreso.RegistrosProcesados++;
-                ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados.ToString()}/{ReportarProgreso.TotalRegistros.ToString()} Registros.", EEstatusProgreso.EnProgreso));
+                ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados.ToString()}/{ReportarProgreso.TotalRegistros.ToString()} Registros.", EEstatusProgreso.Progreso));
                 // Progress is published after every row. Sincronizacion.Asignar is also passed
                 // TokenCancelacion, so this is the point where a cancellation can stop the export.
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion); //Se actualiza progreso

@@ -100,8 +100,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 }
             }
 
-            dtCaracteristicasProductoPOS = LogicaNegocios.ProductosCaracteristicas.ObtenerProductosCaracteristicas(IdLicencia, IdUsuario, IdEmpresa);
-            dtCapasProductoPOS = LogicaNegocios.ProductosCapas.ObtenerProductosCapasPorEmpresa(IdLicencia, IdUsuario, IdEmpresa);
+            dtCaracteristicasProductoPOS = IxdeRex.ProductosCaracteristicas.ObtenerProductosCaracteristicas(IdLicencia, IdUsuario, IdEmpresa);
+            dtCapasProductoPOS = IxdeRex.ProductosCapas.ObtenerProductosCapasPorEmpresa(IdLicencia, IdUsuario, IdEmpresa);
 
             DicCaracteristicasProductoPOS = new Dictionary<string, List<DataRow>>();
             DicCapasProductoPOS = new Dictionary<string, List<DataRow>>();
@@ -141,7 +141,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
         /// </summary>
         private void PrepararTiposCaracteristicas()
         {
-            dtTiposCaracteristicasPOS = LogicaNegocios.TiposCaracteristicas.ObtenerTiposCaracteristicas(IdLicencia, IdUsuario, IdEmpresa);
+            dtTiposCaracteristicasPOS = IxdeRex.TiposCaracteristicas.ObtenerTiposCaracteristicas(IdLicencia, IdUsuario, IdEmpresa);
             dtCaracteristicasPOS = IxdeRex.Caracteristicas.ObtenerCaracteristicas(IdLicencia, IdUsuario, IdEmpresa);
 
 
@@ -267,7 +267,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                 // second product using the same type in this run would create a
                                 // duplicate.
                                 IdTipoCaracteristica1 = TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, nombreTipoCaracteristica, IdEmpresa);
-                                LogicaNegocios.TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdTipoCaracteristica1, IdTipoCaracteristica1CONTPAQ, true);
+                                IxdeRex.TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdTipoCaracteristica1, IdTipoCaracteristica1CONTPAQ, true);
 
                                 DataRow drNewTipoCarac = dtTiposCaracteristicasPOS.NewRow();
                                 drNewTipoCarac["IdTipoCaracteristica"] = IdTipoCaracteristica1;
@@ -301,7 +301,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                 }
 
                                 IdTipoCaracteristica2 = TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, nombreTipoCaracteristica, IdEmpresa);
-                                LogicaNegocios.TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdTipoCaracteristica2, IdTipoCaracteristica2CONTPAQ, true);
+                                IxdeRex.TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdTipoCaracteristica2, IdTipoCaracteristica2CONTPAQ, true);
 
                                 DataRow drNewTipoCarac = dtTiposCaracteristicasPOS.NewRow();
                                 drNewTipoCarac["IdTipoCaracteristica"] = IdTipoCaracteristica2;
@@ -332,7 +332,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                 }
 
                                 IdTipoCaracteristica3 = TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, nombreTipoCaracteristica, IdEmpresa);
-                                LogicaNegocios.TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdTipoCaracteristica3, IdTipoCaracteristica3CONTPAQ, true);
+                                IxdeRex.TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdTipoCaracteristica3, IdTipoCaracteristica3CONTPAQ, true);
 
                                 DataRow drNewTipoCarac = dtTiposCaracteristicasPOS.NewRow();
                                 drNewTipoCarac["IdTipoCaracteristica"] = IdTipoCaracteristica3;
@@ -428,7 +428,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             // Each slot whose POS value id is 0 is passed as null, so a
                             // combination with only one or two attributes is stored with the
                             // remaining slots empty.
-                            IdProductoCaracteristica = LogicaNegocios.ProductosCaracteristicas.AgregarProductoCaracteristicaRetId(IdLicencia, IdUsuario, IdProducto, 
+                            IdProductoCaracteristica = IxdeRex.ProductosCaracteristicas.AgregarProductoCaracteristicaRetId(IdLicencia, IdUsuario, IdProducto, 
                                                                                                      IdCaracteristicaPOS1 != 0 ? (int?)IdCaracteristicaPOS1 : null, 
                                                                                                      IdCaracteristicaPOS2 != 0 ? (int?)IdCaracteristicaPOS2 : null, 
                                                                                                      IdCaracteristicaPOS3 != 0 ? (int?)IdCaracteristicaPOS3 : null, 0, 
@@ -441,14 +441,14 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             // The existing link is looked up by product plus the exact three value
                             // ids, with the same null mapping used when inserting, so the lookup
                             // and the insert agree on which combination is meant.
-                            DataTable dtProdCarac = LogicaNegocios.ProductosCaracteristicas.ObtenerProductosCaracteristicasPorIdCaracteristicas(IdLicencia, IdUsuario, IdProducto,
+                            DataTable dtProdCarac = IxdeRex.ProductosCaracteristicas.ObtenerProductosCaracteristicasPorIdCaracteristicas(IdLicencia, IdUsuario, IdProducto,
                                                                                                      IdCaracteristicaPOS1 != 0 ? (int?)IdCaracteristicaPOS1 : null,
                                                                                                      IdCaracteristicaPOS2 != 0 ? (int?)IdCaracteristicaPOS2 : null,
                                                                                                      IdCaracteristicaPOS3 != 0 ? (int?)IdCaracteristicaPOS3 : null);
 
                             if(dtProdCarac.Rows.Count == 0)
                             {
-                                IdProductoCaracteristica = LogicaNegocios.ProductosCaracteristicas.AgregarProductoCaracteristicaRetId(IdLicencia, IdUsuario, IdProducto,
+                                IdProductoCaracteristica = IxdeRex.ProductosCaracteristicas.AgregarProductoCaracteristicaRetId(IdLicencia, IdUsuario, IdProducto,
                                                                                                      IdCaracteristicaPOS1 != 0 ? (int?)IdCaracteristicaPOS1 : null,
                                                                                                      IdCaracteristicaPOS2 != 0 ? (int?)IdCaracteristicaPOS2 : null,
                                                                                                      IdCaracteristicaPOS3 != 0 ? (int?)IdCaracteristicaPOS3 : null, 0,
@@ -501,7 +501,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     // a null check, so a DBNull in any of them throws here, after
                                     // the earlier layers of this product have already been
                                     // inserted.
-                                    IdProdCapa = LogicaNegocios.ProductosCapas.AgregarProductoCapaRetId(IdLicencia, IdUsuario, IdProducto, item["CNUMEROSERIE"].ToString(), item["CNUMEROLOTE"].ToString(), item["CPEDIMENTO"].ToString(),
+                                    IdProdCapa = IxdeRex.ProductosCapas.AgregarProductoCapaRetId(IdLicencia, IdUsuario, IdProducto, item["CNUMEROSERIE"].ToString(), item["CNUMEROLOTE"].ToString(), item["CPEDIMENTO"].ToString(),
                                                                                                     Convert.ToDateTime(item["CFECHAPEDIMENTO"]), Convert.ToDateTime(item["CFECHAFABRICACION"]), Convert.ToDateTime(item["CFECHACADUCIDAD"]),
                                                                                                     Convert.ToInt32(item["CNUMADUANA"]), item["CADUANA"].ToString(), item["CCLAVESAT"].ToString());
 
@@ -525,7 +525,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             }
                             else
                             {
-                                IdProdCapa = LogicaNegocios.ProductosCapas.AgregarProductoCapaRetId(IdLicencia, IdUsuario, IdProducto, item["CNUMEROSERIE"].ToString(), item["CNUMEROLOTE"].ToString(), item["CPEDIMENTO"].ToString(),
+                                IdProdCapa = IxdeRex.ProductosCapas.AgregarProductoCapaRetId(IdLicencia, IdUsuario, IdProducto, item["CNUMEROSERIE"].ToString(), item["CNUMEROLOTE"].ToString(), item["CPEDIMENTO"].ToString(),
                                                                                                 Convert.ToDateTime(item["CFECHAPEDIMENTO"]), Convert.ToDateTime(item["CFECHAFABRICACION"]), Convert.ToDateTime(item["CFECHACADUCIDAD"]),
                                                                                                 Convert.ToInt32(item["CNUMADUANA"]), item["CADUANA"].ToString(), item["CCLAVESAT"].ToString());
 

@@ -30,9 +30,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 EEmpresa emp = LNEmpresa.ObtenerEmpresa(Token, Sesion, Sesion.IdEmpresa);
 
                 LicenciaIdeaTransfer contpaq;
-                // Checks the connector once, with no retries (intentos: 0). Data is read only when
+                // Checks the connector once. Data is read only when
                 // the connection succeeds and no minimum-version message comes back.
-                EResultadoConector devolver = LNConfiguracion.ValidarConexionTransfer(Token, Sesion, emp, out contpaq, intentos: 0, MinutosEntreIntentos: 1);
+                EResultadoConector devolver = LNConfiguracion.ValidarConexionTransfer(Token, Sesion, emp, out contpaq);
 
                 if (devolver.Exito && string.IsNullOrEmpty(devolver.MensajeVersionMinima))
                 {
@@ -109,7 +109,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         }
 
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Registros.", EEstatusProgreso.EnProceso, ""));
+                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Registros.", EEstatusProgreso.Progreso, ""));
 
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }
@@ -175,7 +175,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         // Shared with the type loop, so the count runs up to TotalRegistros over
                         // both phases.
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Registros.", EEstatusProgreso.EnProceso, ""));
+                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Registros.", EEstatusProgreso.Progreso, ""));
 
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }

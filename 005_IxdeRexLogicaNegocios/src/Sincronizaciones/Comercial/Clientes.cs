@@ -232,7 +232,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     if (Resultado)
                                     {
                                         ReportarProgreso.RegistrosExito += 1;
-                                        ReportarProgreso.Add(new IxdeRex.Entidades.PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Clientes.", IxdeRex.Entidades.EEstatusProgreso.Procesandose));
+                                        ReportarProgreso.Add(new IxdeRex.Entidades.PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Clientes.", IxdeRex.Entidades.EEstatusProgreso.Progreso));
                                     }
                                     else
                                     {
@@ -260,27 +260,27 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             }  
 
                             ReportarProgreso.RegistrosProcesados += 1;
-                            ReportarProgreso.Add(new IxdeRex.Entidades.PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Clientes.", IxdeRex.Entidades.EEstatusProgreso.Procesandose));
+                            ReportarProgreso.Add(new IxdeRex.Entidades.PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Clientes.", IxdeRex.Entidades.EEstatusProgreso.Progreso));
                             Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                         }
 
                         ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se agregaron: " + AgregadosExitoso + " Cliente(s) ||";
                         ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se actualizaron: " + ModificadosExitoso + " Cliente(s) ||";
                         ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Sin cambios: " + SinCambios + " Cliente(s) ||";
-                        ReportarProgreso.Add(new IxdeRex.Entidades.PasoProgreso("Clientes Procesados " + ReportarProgreso.TotalRegistros, IxdeRex.Entidades.EEstatusProgreso.Finalizado));
+                        ReportarProgreso.Add(new IxdeRex.Entidades.PasoProgreso("Clientes Procesados " + ReportarProgreso.TotalRegistros, IxdeRex.Entidades.EEstatusProgreso.Terminado));
 
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }
                     else
-                        ReportarProgreso.Add(new IxdeRex.Entidades.PasoProgreso("No se encontraron clientes para importar", IxdeRex.Entidades.EEstatusProgreso.Finalizado));
+                        ReportarProgreso.Add(new IxdeRex.Entidades.PasoProgreso("No se encontraron clientes para importar", IxdeRex.Entidades.EEstatusProgreso.Terminado));
                 }
                 else
                 {
                     if (!string.IsNullOrEmpty(ResultadoConexionEmpresa.MensajeVersionMinima))
-                        ReportarProgreso.Add(new IxdeRex.Entidades.PasoProgreso(ResultadoConexionEmpresa.MensajeVersionMinima, IxdeRex.Entidades.EEstatusProgreso.Finalizado));
+                        ReportarProgreso.Add(new IxdeRex.Entidades.PasoProgreso(ResultadoConexionEmpresa.MensajeVersionMinima, IxdeRex.Entidades.EEstatusProgreso.Terminado));
                     else
                     {
-                        ReportarProgreso.Add(new IxdeRex.Entidades.PasoProgreso("No se pudo sincronizar información de clientes por problemas con el conector: " + ResultadoConexionEmpresa.MensajePruebaConexión, IxdeRex.Entidades.EEstatusProgreso.Finalizado));
+                        ReportarProgreso.Add(new IxdeRex.Entidades.PasoProgreso("No se pudo sincronizar información de clientes por problemas con el conector: " + ResultadoConexionEmpresa.MensajePruebaConexión, IxdeRex.Entidades.EEstatusProgreso.Terminado));
                         LNBitacoras.RegistrarError(Token, Sesion, new Exception("No se pudo sincronizar información de clientes por problemas con el conector: " + ResultadoConexionEmpresa.MensajePruebaConexión), "Sincronizaciones.Clientes.Importar");
                     }
                 }

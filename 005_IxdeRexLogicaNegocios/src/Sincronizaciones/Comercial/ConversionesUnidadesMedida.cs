@@ -46,7 +46,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                     {
                         // The count is announced before TotalRegistros is set so the message
                         // reflects the rows about to be processed.
-                        ReportarProgreso.Add(new PasoProgreso("Importando " + ConversionesUnidadesMedidaSeleccionadas.Rows.Count + " Conversiones Unidades de medida.", EEstatusProgreso.Proceso));
+                        ReportarProgreso.Add(new PasoProgreso("Importando " + ConversionesUnidadesMedidaSeleccionadas.Rows.Count + " Conversiones Unidades de medida.", EEstatusProgreso.Progreso));
                         ReportarProgreso.TotalRegistros = ConversionesUnidadesMedidaSeleccionadas.Rows.Count;
 
                         int Actualizados = 0;
@@ -110,7 +110,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                 if (_Resultado.Exito)
                                 {
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidades de Medida.", EEstatusProgreso.Avance));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Conversiones Unidades de Medida.", EEstatusProgreso.Progreso));
                                 }
                                 else
                                 {
@@ -135,7 +135,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             // the total.
                             ReportarProgreso.RegistrosProcesados++;
                             ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros +
-                                " Conversiones Unidades de Medida.", EEstatusProgreso.Avance));
+                                " Conversiones Unidades de Medida.", EEstatusProgreso.Progreso));
 
                             // Publishes progress after each row and gives the cancellation token a
                             // chance to stop the run.
@@ -144,19 +144,19 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         ReportarProgreso.BitacoraExito += "Exito| Se agregaron: " + Agregados + " Conversion(es) Unidad de Medida ||";
                         ReportarProgreso.BitacoraExito += "Exito| Se actualizaron: " + Actualizados + " Conversion(es) Unidad de Medida ||";
                         ReportarProgreso.BitacoraExito += "Exito| Sin cambios: " + Igual + " Conversion(es) Unidad de Medida ||";
-                        ReportarProgreso.Add(new PasoProgreso("Conversiones Unidades de Medida Procesadas " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Exito));
+                        ReportarProgreso.Add(new PasoProgreso("Conversiones Unidades de Medida Procesadas " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }
                     else
-                        ReportarProgreso.Add(new PasoProgreso("No se encontraron conversiones para importar", EEstatusProgreso.Exito));
+                        ReportarProgreso.Add(new PasoProgreso("No se encontraron conversiones para importar", EEstatusProgreso.Terminado));
                 }
                 else
                 {
                     if (!string.IsNullOrEmpty(Resultado.MensajeVersionMinima))
-                        ReportarProgreso.Add(new PasoProgreso(Resultado.MensajeVersionMinima, EEstatusProgreso.Exito));
+                        ReportarProgreso.Add(new PasoProgreso(Resultado.MensajeVersionMinima, EEstatusProgreso.Terminado));
                     else
                     {
-                        ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de Conversiones Unidad de Medida por problemas con el conector: " + Resultado.MensajePruebaConexión, EEstatusProgreso.Exito));
+                        ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de Conversiones Unidad de Medida por problemas con el conector: " + Resultado.MensajePruebaConexión, EEstatusProgreso.Terminado));
                         LNBitacoras.RegistrarError(Token, Sesion, new Exception("No se pudo sincronizar información de Conversiones Unidad de Medida por problemas con el conector: " + Resultado.MensajePruebaConexión), "Sincronizaciones.ConversionesUnidadesMedida.Importar");
                     }
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using IxdeRex.AccesoDatos;
 using IxdeRex.Entidades;
 
 // Proyecto de tipo DLL
@@ -89,7 +88,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             }
                         }
                         bool puedeSeguirdoctosrelacionados = true;
-                        if (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.PedidoRemision)
+                        if (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Pedido)
                         {
                             // Order-remissions repeat the check for related documents and, on
                             // failure, block the send through puedeSeguirdoctosrelacionados.
@@ -132,7 +131,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     else
                                         DocumentoComercial.TextoExtra3 = "IP:VG:EDV:" + DocumentoComercial.IdDocumentoDramelin + ":0:" + Token.IdUsuario;
                                     break;
-                                case ETipoDocumentoPOS.PedidoRemision:
+                                case ETipoDocumentoPOS.Pedido:
                                     tieneConceptoAsignado = (DocumentoComercial.Caja.IdCaja > 0 && DocumentoComercial.Caja.TipoCaja == 1);
                                     if (!tieneConceptoAsignado)
                                         Resultado.Info.Mensaje = DocumentoComercial.Caja.IdCaja == 0 ?
@@ -178,7 +177,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         DocumentoComercial.TextoExtra3 = "IP:Tran:EDC:" + DocumentoComercial.IdDocumentoDramelin + ":0:" + Token.IdUsuario;
                                     }
                                     break;
-                                case ETipoDocumentoPOS.Inventario:
+                                case ETipoDocumentoPOS.InventarioTotal:
                                     DataTable dtConfiguracionInventario =
                                         Inventarios.ConfiguracionesInventarios.ObtenerConfiguracionInventariosPorIdUsuario(
                                             Token.IdLicencia, DocumentoComercial.IdUsuarioDramelin, Sesion.IdEmpresa,DocumentoComercial.IdUsuarioDramelin);
@@ -196,7 +195,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     }
                                     
                                     break;
-                                case ETipoDocumentoPOS.DevolucionVenta:
+                                case ETipoDocumentoPOS.Devolucion:
                                     tieneConceptoAsignado = (DocumentoComercial.Caja.IdCaja > 0 && DocumentoComercial.Caja.TipoCaja == 2);
                                     if (!tieneConceptoAsignado)
                                         Resultado.Info.Mensaje = DocumentoComercial.Caja.IdCaja == 0 ?
@@ -204,7 +203,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     else
                                         DocumentoComercial.TextoExtra3 = "IP:CDA:bMDA:" + DocumentoComercial.IdDocumentoDramelin + ":0:" + Token.IdUsuario;
                                     break; 
-                                case ETipoDocumentoPOS.CobroCredito:
+                                case ETipoDocumentoPOS.Pago:
                                     tieneConceptoAsignado = (DocumentoComercial.Caja.IdCaja > 0 && DocumentoComercial.Caja.TipoCaja == 1);
                                     if (!tieneConceptoAsignado)
                                         Resultado.Info.Mensaje = DocumentoComercial.Caja.IdCaja == 0 ?
@@ -279,7 +278,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                             // setting is on, an access token id above 0 was
                                             // passed, and no invoice exists yet.
                                             if (conconsecutivocfd2 && AccessTokenIDids > 0) {
-                                                DataTable dtTiposDocUsados1 = LogicaNegocios.TiposDocumentos.ObtenerTipoDocumentoPorDescripcion(Token.IdLicencia,
+                                                DataTable dtTiposDocUsados1 = IxdeRex.TiposDocumentos.ObtenerTipoDocumentoPorDescripcion(Token.IdLicencia,
                                                     Token.IdUsuario, "VENTA");
 
                                                 // When no document type described as "VENTA" exists,
@@ -373,7 +372,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         // document date itself.
                                         DocumentoComercial.FechaVencimiento = DocumentoComercial.Fecha.AddDays(diasCreditoCliente);
                                         break;
-                                    case ETipoDocumentoPOS.PedidoRemision:
+                                    case ETipoDocumentoPOS.Pedido:
                                         serieDocumento = DocumentoComercial.SerieDocumento;
                                         folioDocumento = DocumentoComercial.FolioDocumento.ToString();
                                         DataTable dtCajaComercial = LNCaja.ObtenerDTCaja(Token, Sesion, DocumentoComercial.Caja.IdCaja);
@@ -394,7 +393,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         codigoConceptoDocumento = DocumentoComercial.EsEntrada ?
                                            drEntidad["IdConceptoDoctoCONTPAQEntrada"].ToString() : drEntidad["IdConceptoDoctoCONTPAQ"].ToString();
                                         break;
-                                    case ETipoDocumentoPOS.Inventario:
+                                    case ETipoDocumentoPOS.InventarioTotal:
                                         // Inventory moves use the series from the configuration,
                                         // entry or exit, and request a new folio for that series
                                         // instead of the POS folio.
@@ -403,7 +402,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         LNConfiguracionInventarios.ObtenerNuevoFolioSalida(Token, Sesion, Convert.ToInt32(drEntidad["IdConfiguracionInventarios"]), serieDocumento).ToString();
                                         codigoConceptoDocumento = (DocumentoComercial.EsEntrada) ? drEntidad["IdConceptoDoctoCONTPAQEntrada"].ToString() : drEntidad["IdConceptoDoctoCONTPAQSalida"].ToString();
                                         break;
-                                    case ETipoDocumentoPOS.DevolucionVenta:
+                                    case ETipoDocumentoPOS.Devolucion:
                                         DataTable dtPedido = LNDevolucion.ObtenerPedidosEnDevolucion(Token, Sesion, DocumentoComercial.IdDocumentoDramelin);
                                         serieDocumento = (DocumentoComercial.SerieDocumento);
                                         folioDocumento = (DocumentoComercial.FolioDocumento.ToString());
@@ -416,7 +415,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                             DocumentoComercial.Caja.IdConceptoDoctoCONTPAQCredito.ToString() 
                                             : DocumentoComercial.Caja.IdConceptoDoctoCONTPAQ.ToString();
                                         break;
-                                    case ETipoDocumentoPOS.CobroCredito:
+                                    case ETipoDocumentoPOS.Pago:
                                         serieDocumento = DocumentoComercial.SerieDocumento;
                                         folioDocumento = DocumentoComercial.FolioDocumento.ToString();
                                         codigoConceptoDocumento = DocumentoComercial.Caja.IdConceptoDoctoPagoCONTPAQ.ToString();
@@ -433,8 +432,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                 {
                                     Resultado.Info.Mensaje =
                                             "No se encontró un registro de concepto de documento en CONTPAQi Comercial que este asociado a la " + 
-                                            (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Venta || DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.DevolucionVenta 
-                                                || DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.CobroCredito?
+                                            (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Venta || DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Devolucion 
+                                                || DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Pago?
                                                 "Caja" : "Configuración") +" del documento.";
                                     Resultado.Exito = false;
                                     LNBitacoras.RegistrarError(Token, Sesion,
@@ -448,13 +447,13 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     // tax and withholding fields keep the values they had on the
                                     // document.
                                     if (DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.Transferencia &&
-                                        DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.Inventario )
+                                        DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.InventarioTotal )
                                     {
                                         DataTable dtImpuestosDocto = new DataTable();
                                         switch (DocumentoComercial.TipoDocumentoDramelin)
                                         {
                                             case ETipoDocumentoPOS.Venta:
-                                            case ETipoDocumentoPOS.PedidoRemision:
+                                            case ETipoDocumentoPOS.Pedido:
                                                 
                                                 {
                                                     dtImpuestosDocto = DetallePedidoImpuestos.ObtenerTotalesParaExportar(
@@ -469,7 +468,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                                     break;
                                                     
                                                 }
-                                            case ETipoDocumentoPOS.DevolucionVenta:
+                                            case ETipoDocumentoPOS.Devolucion:
 
                                                 {
                                                     dtImpuestosDocto = DetalleDevolucionImpuestos.ObtenerTotalesParaExportar(
@@ -638,7 +637,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                             // line succeeded. The UUID is skipped for inventory
                                             // moves and quotations.
                                             if (Resultado.Exito) {
-                                                if ((DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.Inventario && DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.Cotizacion)) 
+                                                if ((DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.InventarioTotal && DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.Cotizacion)) 
                                                 ActualizarUUID(Token, Sesion, ETipoDocumentoPOS.Venta, DocumentoComercial.IdDocumentoDramelin,licenciaTransfer);
                                                 
                                                 if (DocumentoComercial.Caja.EnviarPagosCONTPAQ)

@@ -1,17 +1,11 @@
 using IxdeRex.Entidades;
-using IxdeRex.Entidades.Poliza;
-using IxdeRex.Entidades.Poliza.Interfaces;
 using IxdeRex.Entidades.Sincronizaciones;
-using IxdeRex.Entidades.Sincronizaciones.ClientesS;
 using IxdeRex.Entidades.Sincronizaciones.Interfaces;
 using IdeaTransferContPAQi;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using Newtonsoft.Json.Linq;
-using IxdeRex.Entidades.Varios;
-using IdeaTransferContPAQi.Tablas;
-using IxdeRex.Entidades.TimbradoNomina;
 
 namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 {
@@ -86,7 +80,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                 LNBitacoras.RegistrarError(Token, Sesion, new ApplicationException(string.Format("No fue posible reenviar el documento {0} {1} debido a que no se ha enviado previamente a Comercial.", Documento.SerieDocumento, Documento.FolioDocumento)), "Sincronizaciones.Documentos.Reenviar");
                             }
                                 break;
-                        case ETipoDocumentoPOS.Abono:
+                        case ETipoDocumentoPOS.Pago:
                             if (Documento.EnviadoACONTPAQ)
                             {
                                 // For a payment, its application to the sale is removed before the
@@ -247,7 +241,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             // On success a step is added before RegistrosProcesados is
                             // incremented, so it shows the previous count. The step added after
                             // the increment shows the updated one.
-                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados.ToString()}/{ReportarProgreso.TotalRegistros.ToString()} Documentos.", EEstatusProgreso.Ejecutando));
+                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados.ToString()}/{ReportarProgreso.TotalRegistros.ToString()} Documentos.", EEstatusProgreso.Progreso));
                         }
                         else
                         {
@@ -255,18 +249,18 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             ReportarProgreso.BitacoraError += $"Error| Error al reenviar el documento: {Documento.SerieDocumento} {Documento.FolioDocumento}:" + res.Info.Mensaje + " puede revisar la Bitácora de Errores para más información ||";
                         }
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados.ToString()}/{ReportarProgreso.TotalRegistros.ToString()} Documentos.", EEstatusProgreso.Ejecutando));
+                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados.ToString()}/{ReportarProgreso.TotalRegistros.ToString()} Documentos.", EEstatusProgreso.Progreso));
                         // Publishes progress after each document. An OperationCanceledException
                         // from here ends the loop silently, with no final step.
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }
                     ReportarProgreso.BitacoraExito += "Exito| Se reenviaron: " + DocumentosExito.ToString() + " Documento(s) ||";
-                    ReportarProgreso.Add(new PasoProgreso("Documentos procesados " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso("Documentos procesados " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }
                 else
                 {
-                    ReportarProgreso.Add(new PasoProgreso("No se encontraron documentos para reenviar", EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso("No se encontraron documentos para reenviar", EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }
             }
@@ -278,7 +272,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
             {
                 if(ReportarProgreso != null)
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al reenviar los documentos, puede revisar la Bitácora de Errores para más información.", EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al reenviar los documentos, puede revisar la Bitácora de Errores para más información.", EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "Sincronizaciones.Documentos.ReenviarMultiple.cs");
@@ -345,7 +339,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         int IdConceptoPago = Doc.Caja.IdConceptoDoctoPagoCONTPAQ;
                         if (string.IsNullOrWhiteSpace(SerieConcepto))
                         {
-                            Res.Info.Mensaje = "No se encontró un registro de concepto de documento en CONTPAQi Comercial que este asociado a la " + (((Doc.TipoDocumentoDramelin == ETipoDocumentoPOS.Venta || Doc.TipoDocumentoDramelin == ETipoDocumentoPOS.ImpresionTicket || Doc.TipoDocumentoDramelin == ETipoDocumentoPOS.Abono)) ? "Caja" : "Configuración") + " del documento.";
+                            Res.Info.Mensaje = "No se encontró un registro de concepto de documento en CONTPAQi Comercial que este asociado a la " + (((Doc.TipoDocumentoDramelin == ETipoDocumentoPOS.Venta || Doc.TipoDocumentoDramelin == ETipoDocumentoPOS.Venta || Doc.TipoDocumentoDramelin == ETipoDocumentoPOS.Pago)) ? "Caja" : "Configuración") + " del documento.";
                             Res.Exito = false;
                             LNBitacoras.RegistrarError(Token, Sesion, new ApplicationException(Res.Info.Mensaje.ToString()), "Sincronizaciones.Documentos.EnviarAComercial");
                         }

@@ -1,6 +1,5 @@
 using IxdeRex.Entidades;
 using IxdeRex.Entidades.Sincronizaciones;
-using IxdeRex.Entidades.WS.Exportaciones;
 using IdeaTransferContPAQi;
 using System;
 using System.Data;
@@ -182,13 +181,13 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                 switch (TipoDocumentoDramelin)
                 {
-                    case ETipoDocumentoPOS.Cotización:
+                    case ETipoDocumentoPOS.Cotizacion:
                         Exito = Cotizaciones.MarcarCotizacionEnviando(Token.IdLicencia, Token.IdUsuario, IdDocumentoDramelin, Enviando);
                         break;
-                    case ETipoDocumentoPOS.TransferenciaSucursal:
+                    case ETipoDocumentoPOS.Transferencia:
                         Exito = TransferenciasGlobales.MarcarTransferenciaGlobalEnviando(Token.IdLicencia, Token.IdUsuario, IdDocumentoDramelin, Enviando);
                         break;
-                    case ETipoDocumentoPOS.Devolución:
+                    case ETipoDocumentoPOS.Devolucion:
                         Exito = Devoluciones.MarcarDevolucionEnviando(Token.IdLicencia, Token.IdUsuario, IdDocumentoDramelin, Enviando);
                         break;
                     case ETipoDocumentoPOS.Pago:
@@ -223,16 +222,16 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                 switch (TipoDocumentoDramelin)
                 {
-                    case ETipoDocumentoPOS.Cotización:
+                    case ETipoDocumentoPOS.Cotizacion:
                         Exito = DetalleCotizacion.MarcarDetalleCotizacionEnviando(Token.IdLicencia, Token.IdUsuario, IdMovimientoDramelin, Enviando);
                         break;
-                    case ETipoDocumentoPOS.TransferenciaSucursal:
+                    case ETipoDocumentoPOS.Transferencia:
                         Exito = DetalleTransferenciasGlobales.MarcarDetalleTransferenciaGlobalEnviando(Token.IdLicencia, Token.IdUsuario, IdMovimientoDramelin, Enviando);
                         break;
                     case ETipoDocumentoPOS.InventarioTotal:
                         Exito = LNDetallesInventariosTotales.MarcarEnviando(Token, Sesion, IdMovimientoDramelin, Enviando);
                         break;
-                    case ETipoDocumentoPOS.Devolución:
+                    case ETipoDocumentoPOS.Devolucion:
                         Exito = DetalleDevolucion.MarcarDetalleDevolucionEnviando(Token.IdLicencia, Token.IdUsuario, IdMovimientoDramelin, Enviando);
                         break;
                     case ETipoDocumentoPOS.Pago:
@@ -264,10 +263,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                 switch (DocumentoComercial.TipoDocumentoDramelin)
                 {
-                    case ETipoDocumentoPOS.Cotización:
+                    case ETipoDocumentoPOS.Cotizacion:
                         Exito = Cotizaciones.MarcarComoEnviadaCONTPAQi(Token.IdLicencia, Token.IdUsuario, DocumentoComercial.IdDocumentoDramelin, IdDocumentoCONTPAQ);
                         break;
-                    case ETipoDocumentoPOS.TransferenciaSucursal:
+                    case ETipoDocumentoPOS.Transferencia:
                         if(DocumentoComercial.EsEntrada)
                         {
                             Exito = TransferenciasGlobales.MarcarTransferenciaGlobalEnviadaACONTPAQEntrada(Token.IdLicencia, Token.IdUsuario, DocumentoComercial.IdDocumentoDramelin);
@@ -291,7 +290,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         else
                             Exito = LNInventariosTotales.ActualizarCONTPAQSalida(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, IdDocumentoCONTPAQ);
                         break;
-                    case ETipoDocumentoPOS.Devolución:
+                    case ETipoDocumentoPOS.Devolucion:
                         Exito = Devoluciones.MarcarDevolucionComoEnviadaCONTPAQ(Token.IdLicencia, Token.IdUsuario, DocumentoComercial.IdDocumentoDramelin, IdDocumentoCONTPAQ);
                         break;
                     case ETipoDocumentoPOS.Pago:
@@ -300,7 +299,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                     default:
                         // Orders and remissions share one routine. The last argument tells it
                         // whether the document is a remission.
-                        Exito = LNPedido.MarcarComoEnviadoCONTPAQ(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, IdDocumentoCONTPAQ, (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Remisión)).Exito;
+                        Exito = LNPedido.MarcarComoEnviadoCONTPAQ(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, IdDocumentoCONTPAQ, (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Remision)).Exito;
                         break;
                 }
 
@@ -344,7 +343,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 switch (TipoDocumentoDramelin)
                 {
                     case ETipoDocumentoPOS.Pedido:
-                    case ETipoDocumentoPOS.Remisión:
+                    case ETipoDocumentoPOS.Remision:
                         {
                             EDetallePedido Detalle = LNDetallePedido.ObtenerDetallePedidoPorIdDetalle(Token, Sesion, IdMovimientoDramelin);
                             // Orders and remissions load the line first and then pass the entity.
@@ -352,17 +351,17 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             Exito = !LNDetallePedido.ValidarDetalleConPromocion(Token, Sesion, Detalle);
                             break;
                         }
-                    case ETipoDocumentoPOS.Cotización:
+                    case ETipoDocumentoPOS.Cotizacion:
                         {
                             Exito = !LNDetalleCotizacion.ValidarDetalleConPromocion(Token, Sesion, IdMovimientoDramelin);
                             break;
                         }
-                    case ETipoDocumentoPOS.TransferenciaSucursal:
+                    case ETipoDocumentoPOS.Transferencia:
                         {
                             Exito = !LNDetalleTransferenciaGlobal.ValidarDetalleConPromocion(Token, Sesion, IdMovimientoDramelin);
                             break;
                         }
-                    case ETipoDocumentoPOS.Devolución:
+                    case ETipoDocumentoPOS.Devolucion:
                         {
                             Exito = !LNDetalleDevolucion.ValidarDetalleConPromocion(Token, Sesion, IdMovimientoDramelin);
                             break;
@@ -374,9 +373,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             // control has any of the lot, serial, customs-entry or MAT flags. Here
                             // the method tests tracking flags and not promotions, so a line with
                             // no such flag returns true.
-                            Exito = !(Detalle.ControlExistencia.HasFlag(EControlExistencia.LoteMovimiento)
-                                    || Detalle.ControlExistencia.HasFlag(EControlExistencia.NumeroSerie)
-                                    || Detalle.ControlExistencia.HasFlag(EControlExistencia.NumeroPedimento)
+                            Exito = !(Detalle.ControlExistencia.HasFlag(EControlExistencia.Lotes)
+                                    || Detalle.ControlExistencia.HasFlag(EControlExistencia.Series)
+                                    || Detalle.ControlExistencia.HasFlag(EControlExistencia.Pedimentos)
                                     || Detalle.ControlExistencia.HasFlag(EControlExistencia.NumeroMAT));
                             break;
                         }
@@ -413,17 +412,17 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 switch (TipoDocumentoDramelin)
                 {
                     case ETipoDocumentoPOS.Pedido:
-                    case ETipoDocumentoPOS.Remisión:
+                    case ETipoDocumentoPOS.Remision:
                         {
                             Exito = LNDetallePedido.ActualizarIdDetalleDocumentoCONTPAQ(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, IdDetalleDocumentoCONTPAQ);
                             break;
                         }
-                    case ETipoDocumentoPOS.Cotización:
+                    case ETipoDocumentoPOS.Cotizacion:
                         {
                             Exito = LNDetalleCotizacion.ActualizarIdDetalleDocumentoCONTPAQ(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, IdDetalleDocumentoCONTPAQ);
                             break;
                         }
-                    case ETipoDocumentoPOS.TransferenciaSucursal:
+                    case ETipoDocumentoPOS.Transferencia:
                         {
                             if(MovimientoComercial.EsEntrada)
                                 Exito = LNDetalleTransferenciaGlobal.ActualizarIdDetalleDocumentoCONTPAQEntrada(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, IdDetalleDocumentoCONTPAQ);
@@ -439,7 +438,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                 Exito = LNDetallesInventariosTotales.ActualizarCONTPAQSalida(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, IdDetalleDocumentoCONTPAQ);
                             break;
                         }
-                    case ETipoDocumentoPOS.Devolución:
+                    case ETipoDocumentoPOS.Devolucion:
                         {
                             Exito = LNDetalleDevolucion.ActualizarIdDetalleDocumentoCONTPAQ(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, IdDetalleDocumentoCONTPAQ);
                             break;

@@ -1,6 +1,5 @@
 using IxdeRex.Entidades;
 using IxdeRex.Entidades.Sincronizaciones;
-using IxdeRex.Entidades.Sincronizaciones.Comercial;
 using IxdeRex.LogicaNegocios;
 using System;
 using System.Collections.Generic;
@@ -424,7 +423,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             }
                         }
                         break;
-                    case ETipoDocumentoPOS.Cobro:
+                    case ETipoDocumentoPOS.Pago:
                         List<EPago> pagosNoEnviados = LNPagos.ObtenerPagosNoEnviados(Token, Sesion, FechaInicial, FechaFinal, IdEmpresa, IncluirEnviados, lstIdDoctosCONTPAQi);
                         if (pagosNoEnviados != null)
                         {

@@ -609,7 +609,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                 IdEntidad += 1;
 
                                 ReportarProgreso.RegistrosExito++;
-                                ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Documentos.", EEstatusProgreso.EnProceso, ""));
+                                ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Documentos.", EEstatusProgreso.Progreso, ""));
 
                             }
                             else
@@ -628,7 +628,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         // Processed is incremented for every document, so processed equals success
                         // plus error at each step.
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Documentos.", EEstatusProgreso.EnProceso, ""));
+                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Documentos.", EEstatusProgreso.Progreso, ""));
 
                         // The progress is published after every document so the caller sees the
                         // batch advance.

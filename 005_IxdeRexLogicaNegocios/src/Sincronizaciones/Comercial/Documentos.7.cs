@@ -181,7 +181,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             // Runs for match, mismatch and exception alike, so RegistrosProcesados
                             // reaches TotalRegistros once both loops finish.
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Comprobación de Datos.", EEstatusProgreso.EnProceso));
+                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Comprobación de Datos.", EEstatusProgreso.Progreso));
                             // Publishes progress after every row; cancellation surfaces as
                             // OperationCanceledException, which the outer catch swallows.
                             Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
@@ -197,7 +197,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                     {
                         // When the query returned an error table, its first cell carries the
                         // message and is shown as a progress step.
-                        ReportarProgreso.Add(new PasoProgreso(dtDocumentosComercial.Rows[0][0].ToString(), EEstatusProgreso.EnProceso));
+                        ReportarProgreso.Add(new PasoProgreso(dtDocumentosComercial.Rows[0][0].ToString(), EEstatusProgreso.Progreso));
                     }
 
                     //Si tengo Movimientos
@@ -238,7 +238,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             }
 
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Comprobación de Datos.", EEstatusProgreso.EnProceso));
+                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Comprobación de Datos.", EEstatusProgreso.Progreso));
                             Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                         }
                         if (MovimientosError.Count > 0)
@@ -250,15 +250,15 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                     }
                     else if (dtMovimientosComercial != null && dtMovimientosComercial.Rows.Count > 0 && dtMovimientosComercial.Columns[0].ColumnName.ToUpperInvariant().Contains("ERROR"))
                     {
-                        ReportarProgreso.Add(new PasoProgreso(dtMovimientosComercial.Rows[0][0].ToString(), EEstatusProgreso.EnProceso));
+                        ReportarProgreso.Add(new PasoProgreso(dtMovimientosComercial.Rows[0][0].ToString(), EEstatusProgreso.Progreso));
                     }
 
                     // Reports TotalRegistros rather than the processed count, so the figure
                     // includes rows that failed.
-                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Exito));
+                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                 }
                 else if (!string.IsNullOrEmpty(ResultadoConector.MensajeVersionMinima))
-                    ReportarProgreso.Add(new PasoProgreso(ResultadoConector.MensajeVersionMinima, EEstatusProgreso.Exito));
+                    ReportarProgreso.Add(new PasoProgreso(ResultadoConector.MensajeVersionMinima, EEstatusProgreso.Terminado));
                 else
                     ReportarProgreso.Add(new PasoProgreso($"No se pudo realizar la comprobación de registros por problemas con el conector: {ResultadoConector.MensajePruebaConexión}", EEstatusProgreso.Error));
 

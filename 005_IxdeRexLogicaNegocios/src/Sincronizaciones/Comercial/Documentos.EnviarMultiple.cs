@@ -38,7 +38,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         EResultado resultado = new EResultado();
                         // Payments go through EnviarPago; every other type uses Enviar without
                         // inventory effect.
-                        if (tipoDocumento == ETipoDocumentoPOS.PagoAPedido)
+                        if (tipoDocumento == ETipoDocumentoPOS.Pago)
                         {
                             resultado = EnviarPago(Token, Sesion, documento);
                         }
@@ -52,7 +52,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             ReportarProgreso.RegistrosExito++;
                             // On success a progress step is added with the count not yet
                             // incremented; the count is incremented below for both outcomes.
-                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Documentos.", Entidades.EEstatusProgreso.Procesando));
+                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Documentos.", Entidades.EEstatusProgreso.Progreso));
                         }
                         else
                         {
@@ -62,18 +62,18 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             ReportarProgreso.BitacoraError = ReportarProgreso.BitacoraError + (string.Format("Error| Error al exportar el documento: {0} {1}:", documento.Serie, documento.Folio)) + resultado.Info.Mensaje.ToString() + " puede revisar la Bitácora de Errores para más información ||";
                         }
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Documentos.", Entidades.EEstatusProgreso.Procesando));
+                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Documentos.", Entidades.EEstatusProgreso.Progreso));
                         // Progress is published after each document so the caller sees it while
                         // the loop runs; cancellation surfaces as OperationCanceledException.
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se enviaron: " + NumeroDocumentosEnviados.ToString() + " Documento(s) ||";
-                    ReportarProgreso.Add(new PasoProgreso("Documentos Procesadas " + ReportarProgreso.TotalRegistros.ToString(), Entidades.EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso("Documentos Procesadas " + ReportarProgreso.TotalRegistros.ToString(), Entidades.EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }
                 else
                 {
-                    ReportarProgreso.Add(new PasoProgreso("No se encontraron documentos para exportar", Entidades.EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso("No se encontraron documentos para exportar", Entidades.EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }
             }
@@ -84,7 +84,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
             {
                 if (ReportarProgreso != null)
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al enviar los documentos, puede revisar la Bitácora de Errores para más información.", Entidades.EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al enviar los documentos, puede revisar la Bitácora de Errores para más información.", Entidades.EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Documentos.EnviarMultiple.cs");
@@ -147,12 +147,12 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                 case ETipoDocumentoPOS.Cotizacion:
                                     impuestos = DetalleCotizacionImpuestos.ObtenerDetalleCotizacionImpuestosExportar(Token.IdLicencia, Token.IdUsuario, MovimientoComercial.IdMovimientoDramelin);
                                     break;
-                                case ETipoDocumentoPOS.DevolucionCliente:
+                                case ETipoDocumentoPOS.Devolucion:
                                     impuestos = DetalleDevolucionImpuestos.ObtenerDetalleDevolucionImpuestosExportar(Token.IdLicencia, Token.IdUsuario, MovimientoComercial.IdMovimientoDramelin);
                                     break;
                                 // Payments read no tax rows; the empty table leaves the tax fields
                                 // untouched.
-                                case ETipoDocumentoPOS.PagoAPedido:
+                                case ETipoDocumentoPOS.Pago:
 
                                     break;
                                 // Every other type, orders included, reads taxes from the order
@@ -228,10 +228,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             case ETipoDocumentoPOS.ValeInventario:
                                 MovimientoComercial.TextoExtra3 = "IP:InvT:EDI:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                 break;
-                            case ETipoDocumentoPOS.DevolucionCliente:
+                            case ETipoDocumentoPOS.Devolucion:
                                 MovimientoComercial.TextoExtra3 = "IP:CDA:bMCDA:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                 break;
-                            case ETipoDocumentoPOS.PagoAPedido:
+                            case ETipoDocumentoPOS.Pago:
                                 MovimientoComercial.TextoExtra3 = "IP:PAG:EDP:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                 break;
                             case ETipoDocumentoPOS.Retiro:
@@ -498,8 +498,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                 {
                                     oAlmacen = pedido.Almacen;
                                     idDocumentoCONTPAQ = pedido.IdDocumentoCONTPAQ;
-                                    porcDescuento = pedido.PorcDescuento;
-                                    porcDescuentoCliente = pedido.PorcDescuentoCliente;
+                                    porcDescuento = (double)pedido.PorcDescuento;
+                                    porcDescuentoCliente = (double)pedido.PorcDescuentoCliente;
                                 }
                                 break;
                             case ETipoDocumentoPOS.Transferencia:
@@ -537,7 +537,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         {
                             cantidadMovs++;
                             ReportarProgreso.RegistrosExito++;
-                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Detalles.", Entidades.EEstatusProgreso.Procesando));
+                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Detalles.", Entidades.EEstatusProgreso.Progreso));
                         }
                         else
                         {
@@ -547,16 +547,16 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             ReportarProgreso.BitacoraError += string.Format("Error| {0} ||", string.IsNullOrWhiteSpace(resultado.Info.Mensaje.ToString()) ? "Ocurrió un error al enviar el detalle" : resultado.Info.Mensaje);
                         }
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Detalles.", Entidades.EEstatusProgreso.Procesando));
+                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Detalles.", Entidades.EEstatusProgreso.Progreso));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se enviaron: " + cantidadMovs.ToString() + " Detalle(s) ||";
-                    ReportarProgreso.Add(new PasoProgreso("Detalles Procesadas " + ReportarProgreso.TotalRegistros.ToString(), Entidades.EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso("Detalles Procesadas " + ReportarProgreso.TotalRegistros.ToString(), Entidades.EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }
                 else
                 {
-                    ReportarProgreso.Add(new PasoProgreso("No se encontraron movimientos para exportar", Entidades.EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso("No se encontraron movimientos para exportar", Entidades.EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }
             }
@@ -567,7 +567,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
             {
                 if (ReportarProgreso != null)
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al enviar los documentos, puede revisar la Bitácora de Errores para más información.", Entidades.EEstatusProgreso.Finalizado));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al enviar los documentos, puede revisar la Bitácora de Errores para más información.", Entidades.EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Documentos.EnviarDetalleMultiple.cs");

@@ -115,7 +115,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         // This message shows the count from before the increment
                                         // further down, so it lags by one; the message posted
                                         // after the increment is current.
-                                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Monedas.", EEstatusProgreso.EnProceso));
+                                        ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Monedas.", EEstatusProgreso.Progreso));
                                     }
                                     else
                                     {
@@ -137,7 +137,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                 LNBitacoras.RegistrarErrorPersonalizado(Token, Sesion, "Fallo al importar el Moneda " + dr["CNOMBREMONEDA"].ToString(), ex.ToString(), "Sincronizaciones.Monedas.Importar.cs");
                             }
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Monedas.", EEstatusProgreso.EnProceso));
+                            ReportarProgreso.Add(new PasoProgreso($"Avance: {ReportarProgreso.RegistrosProcesados}/{ReportarProgreso.TotalRegistros} Monedas.", EEstatusProgreso.Progreso));
                             Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                         }
 
@@ -172,19 +172,19 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         ReportarProgreso.BitacoraExito += "Exito| Se actualizaron: " + Actualizados + " Moneda(s) ||";
                         ReportarProgreso.BitacoraExito += "Exito| Se dieron de baja: " + MonedasDadasDeBaja + " Moneda(s) que ya no existen en Comercial ||";
                         ReportarProgreso.BitacoraExito += "Exito| Sin cambios: " + SinCambios + " Moneda(s) ||";
-                        ReportarProgreso.Add(new PasoProgreso("Monedas Procesadas " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Exito));
+                        ReportarProgreso.Add(new PasoProgreso("Monedas Procesadas " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                     }
                     else
-                        ReportarProgreso.Add(new PasoProgreso("No se encontraron monedas para importar", EEstatusProgreso.Exito));
+                        ReportarProgreso.Add(new PasoProgreso("No se encontraron monedas para importar", EEstatusProgreso.Terminado));
                 }
                 else if (!string.IsNullOrEmpty(ResultadoConector.MensajeVersionMinima))
-                    ReportarProgreso.Add(new PasoProgreso(ResultadoConector.MensajeVersionMinima, EEstatusProgreso.Exito));
+                    ReportarProgreso.Add(new PasoProgreso(ResultadoConector.MensajeVersionMinima, EEstatusProgreso.Terminado));
                 else
                 {
                     // A connector failure is posted with Exito status but is also logged as an
                     // error.
-                    ReportarProgreso.Add(new PasoProgreso($"No se pudo sincronizar información de Monedas por problemas con el conector: {ResultadoConector.MensajePruebaConexión}", EEstatusProgreso.Exito));
+                    ReportarProgreso.Add(new PasoProgreso($"No se pudo sincronizar información de Monedas por problemas con el conector: {ResultadoConector.MensajePruebaConexión}", EEstatusProgreso.Terminado));
                     LNBitacoras.RegistrarError(Token, Sesion, new Exception($"No se pudo sincronizar información de Monedas por problemas con el conector: {ResultadoConector.MensajePruebaConexión}"), "Sincronizaciones.Monedas.Importar");
                 }
 
@@ -198,7 +198,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 {
                     // An unexpected error is posted with Exito status, and progress is still
                     // published.
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar las monedas", EEstatusProgreso.Exito));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar las monedas", EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                 }
             }

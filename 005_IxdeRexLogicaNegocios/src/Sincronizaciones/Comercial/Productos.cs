@@ -134,7 +134,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                             {
                                                 ReportarProgreso.RegistrosExito++;
                                                 RegistrosActualizados++;
-                                                ReportarProgreso.Add(new PasoProgreso(@"Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.Informacion));
+                                                ReportarProgreso.Add(new PasoProgreso(@"Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.Progreso));
                                             }
                                             else
                                             {
@@ -198,7 +198,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             }
 
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso(@"Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.Informacion));
+                            ReportarProgreso.Add(new PasoProgreso(@"Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.Progreso));
                             Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                         }
 
@@ -228,7 +228,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     ReportarProgreso.BitacoraError += "Error| No se logró importar el paquete con Id:" + paqueteSeleccionado["idProducto"] + " el paquete no contiene ningún componente";
 
                                     ReportarProgreso.RegistrosProcesados++;
-                                    ReportarProgreso.Add(new PasoProgreso(@"Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.Informacion));
+                                    ReportarProgreso.Add(new PasoProgreso(@"Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.Progreso));
                                     continue;
                                 }
 
@@ -240,7 +240,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     ReportarProgreso.BitacoraError += "Error| No se logró importar el paquete con Id:" + paqueteSeleccionado["idProducto"] + " no todos los productos que contiene el paquete se encuentran importados en MelriVik";
 
                                     ReportarProgreso.RegistrosProcesados++;
-                                    ReportarProgreso.Add(new PasoProgreso(@"Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.Informacion));
+                                    ReportarProgreso.Add(new PasoProgreso(@"Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.Progreso));
                                     continue;
                                 }
 
@@ -271,7 +271,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                                 ClaveUnidadBase, paqueteSeleccionado["codigoproducto"]?.ToString().Trim(), preciounitario2, preciounitario3,
                                                 preciounitario4, preciounitario5, preciounitario6, preciounitario7, preciounitario8, preciounitario9, preciounitario10, paqueteSeleccionado["CCLAVESAT"]?.ToString(),
                                                 descripcionProdServSat, ClaveUnidadSAT, NombreUnidadSAT, IdProductoPaqCONTPAQi, DesglosarImpuestos, CantidadFiscal, usaUnidades,
-                                                ClaveUnidadVenta, drProductoCont.Rows[0]["ClaveObjetoImp"].ToString()).Rows.Count > 0;
+                                                ClaveUnidadVenta, drProductoCont.Rows[0]["ClaveObjetoImp"].ToString(), true).Rows.Count > 0;
 
                                             if (DetallePaquete.EliminarDetallesPaqueteContPAQi(Token.IdLicencia, Token.IdUsuario, System.Convert.ToInt32(drProductoCont.Rows[0][0])))
                                             {
@@ -324,7 +324,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         ReportarProgreso.BitacoraError += "Error| No se logró importar el paquete con Id:" + paqueteSeleccionado["idProducto"] + " el codigo del paquete ya existe en un producto o paquete existente";
 
                                         ReportarProgreso.RegistrosProcesados++;
-                                        ReportarProgreso.Add(new PasoProgreso(@"Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Paquetes.", EEstatusProgreso.Informacion));
+                                        ReportarProgreso.Add(new PasoProgreso(@"Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Paquetes.", EEstatusProgreso.Progreso));
                                         continue;
                                     }
 
@@ -338,7 +338,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         Paquetes.ModificarDatosExtraPaquete(Token.IdLicencia, Token.IdUsuario, idPaquete,
                                             System.Convert.ToDecimal(paqueteSeleccionado["CPORCENTAJEDESCUENTO"] == System.DBNull.Value ? 0 : paqueteSeleccionado["CPORCENTAJEDESCUENTO"]), ClaveUnidadBase,
                                             paqueteSeleccionado["codigoproducto"]?.ToString().Trim(), preciounitario2, preciounitario3, preciounitario4, preciounitario5, preciounitario6,
-                                            preciounitario7, preciounitario8, preciounitario9, preciounitario10, paqueteSeleccionado["CCLAVESAT"]?.ToString(), descripcionProdServSat, ClaveUnidadSAT, NombreUnidadSAT, IdProductoPaqCONTPAQi, DesglosarImpuestos, CantidadFiscal, usaUnidades, ClaveUnidadVenta, "");
+                                            preciounitario7, preciounitario8, preciounitario9, preciounitario10, paqueteSeleccionado["CCLAVESAT"]?.ToString(), descripcionProdServSat, ClaveUnidadSAT, NombreUnidadSAT, IdProductoPaqCONTPAQi, DesglosarImpuestos, CantidadFiscal, usaUnidades, ClaveUnidadVenta, "", true);
 
                                         bool modificarProducto = false;
                                         foreach (DataRow componente in drsComponentes)
@@ -395,7 +395,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             }
 
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso(@"Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Paquetes.", EEstatusProgreso.Informacion));
+                            ReportarProgreso.Add(new PasoProgreso(@"Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Paquetes.", EEstatusProgreso.Progreso));
                             Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                         }
 
@@ -404,20 +404,20 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         ReportarProgreso.BitacoraExito += "Exito| Se agregaron: " + NuevosRegistros + " Producto(s)/Paquete(s) ||";
                         ReportarProgreso.BitacoraExito += "Exito| Se actualizaron: " + RegistrosActualizados + " Producto(s)/Paquete(s) ||";
 
-                        ReportarProgreso.Add(new PasoProgreso("Productos/Paquetes Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Completado));
+                        ReportarProgreso.Add(new PasoProgreso("Productos/Paquetes Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
 
                         drClienteMaster.Dispose();
 
                     }
                     else
-                        ReportarProgreso.Add(new PasoProgreso("No se encontraron productos/paquetes para importar", EEstatusProgreso.Completado));
+                        ReportarProgreso.Add(new PasoProgreso("No se encontraron productos/paquetes para importar", EEstatusProgreso.Terminado));
                 }
                 else if (!string.IsNullOrEmpty(resCon.MensajeVersionMinima))
-                    ReportarProgreso.Add(new PasoProgreso(resCon.MensajeVersionMinima, EEstatusProgreso.Completado));
+                    ReportarProgreso.Add(new PasoProgreso(resCon.MensajeVersionMinima, EEstatusProgreso.Terminado));
                 else
                 {
-                    ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de productos por problemas con el conector: " + resCon.MensajePruebaConexión, EEstatusProgreso.Completado));
+                    ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de productos por problemas con el conector: " + resCon.MensajePruebaConexión, EEstatusProgreso.Terminado));
                     LNBitacoras.RegistrarError(Token, Sesion, new System.Exception("No se pudo sincronizar información de productos por problemas con el conector: " + resCon.MensajePruebaConexión), "Sincronizaciones.Comercial.Productos.Importar");
                 }
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
@@ -426,7 +426,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
             { }
             catch (System.Exception exc)
             {
-                ReportarProgreso?.Add(new PasoProgreso("Ocurrio un error al importar un producto, se aborto la operación: ", EEstatusProgreso.Completado));
+                ReportarProgreso?.Add(new PasoProgreso("Ocurrio un error al importar un producto, se aborto la operación: ", EEstatusProgreso.Terminado));
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 LNBitacoras.RegistrarError(Token, Sesion, exc, "Sincronizaciones.Comercial.Productos.ImportarDesdeComercial.cs");
             }

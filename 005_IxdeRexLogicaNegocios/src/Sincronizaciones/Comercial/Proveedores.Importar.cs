@@ -228,16 +228,16 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         ReportarProgreso.BitacoraExito += "Exito| Se agregaron: " + Agregados.ToString() + " Proveedor(es) ||";
                         ReportarProgreso.BitacoraExito += "Exito| Se actualizaron: " + Actualizados.ToString() + " Proveedor(es) ||";
                         ReportarProgreso.BitacoraExito += "Exito| Sin cambios: " + IgualesAnteriores.ToString() + " Proveedor(es) ||";
-                        ReportarProgreso.Add(new PasoProgreso("Proveedores Procesados " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Ok, ""));
+                        ReportarProgreso.Add(new PasoProgreso("Proveedores Procesados " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Terminado, ""));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }
-                    else ReportarProgreso.Add(new PasoProgreso("No se encontraron productos para importar", EEstatusProgreso.Ok, ""));
+                    else ReportarProgreso.Add(new PasoProgreso("No se encontraron productos para importar", EEstatusProgreso.Terminado, ""));
                 }
                 else if (!string.IsNullOrEmpty(Conexion.MensajeVersionMinima))
-                    ReportarProgreso.Add(new PasoProgreso(Conexion.MensajeVersionMinima, EEstatusProgreso.Ok, ""));
+                    ReportarProgreso.Add(new PasoProgreso(Conexion.MensajeVersionMinima, EEstatusProgreso.Terminado, ""));
                 else
                 {
-                    ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de proveedores por problemas con el conector: " + Conexion.MensajePruebaConexión, EEstatusProgreso.Ok, ""));
+                    ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de proveedores por problemas con el conector: " + Conexion.MensajePruebaConexión, EEstatusProgreso.Terminado, ""));
                     LNBitacoras.RegistrarError(Token, Sesion, new Exception("No se pudo sincronizar información de proveedores por problemas con el conector: " + Conexion.MensajePruebaConexión), "Sincronizaciones.Proveedores.Importar");
                 }
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);

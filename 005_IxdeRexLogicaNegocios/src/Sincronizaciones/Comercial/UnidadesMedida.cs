@@ -132,7 +132,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     // This message is added before RegistrosProcesados is
                                     // incremented, so it shows one less than the line added after
                                     // the try block.
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Unidades de Medida.", EEstatusProgreso.Avance));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Unidades de Medida.", EEstatusProgreso.Progreso));
                                 }
                                 else
                                 {
@@ -151,7 +151,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             // Processed goes up for successes and failures alike, so it always
                             // equals the number of rows visited.
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Unidades de Medida.", EEstatusProgreso.Avance));
+                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Unidades de Medida.", EEstatusProgreso.Progreso));
 
                             // Called after each row so the shared progress is published and
                             // cancellation can stop the import between rows.
@@ -186,21 +186,21 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         ReportarProgreso.BitacoraExito += "Exito| Se actualizaron: " + Actualizados + " Unidad(es) de Medida ||";
                         ReportarProgreso.BitacoraExito += "Exito| Se dieron de baja: " + Borrados + " Unidad(es) de Medida que ya no existen en Comercial ||";
                         ReportarProgreso.BitacoraExito += "Exito| Sin cambios: " + Igual + " Unidad(es) de Medida ||";
-                        ReportarProgreso.Add(new PasoProgreso("Unidades de Medida Procesadas " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Exito));
+                        ReportarProgreso.Add(new PasoProgreso("Unidades de Medida Procesadas " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }
                     else
-                        ReportarProgreso.Add(new PasoProgreso("No se encontraron unidades de medida para importar", EEstatusProgreso.Exito));
+                        ReportarProgreso.Add(new PasoProgreso("No se encontraron unidades de medida para importar", EEstatusProgreso.Terminado));
                 }
                 else
                 {
                     // A minimum-version message is reported as a normal step rather than logged as
                     // an error.
                     if (!string.IsNullOrEmpty(Resultado.MensajeVersionMinima))
-                        ReportarProgreso.Add(new PasoProgreso(Resultado.MensajeVersionMinima, EEstatusProgreso.Exito));
+                        ReportarProgreso.Add(new PasoProgreso(Resultado.MensajeVersionMinima, EEstatusProgreso.Terminado));
                     else
                     {
-                        ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de Unidades de Medida por problemas con el conector: " + Resultado.MensajePruebaConexión, EEstatusProgreso.Exito));
+                        ReportarProgreso.Add(new PasoProgreso("No se pudo sincronizar información de Unidades de Medida por problemas con el conector: " + Resultado.MensajePruebaConexión, EEstatusProgreso.Terminado));
                         LNBitacoras.RegistrarError(Token, Sesion, new Exception("No se pudo sincronizar información de Unidades de Medida por problemas con el conector: " + Resultado.MensajePruebaConexión), "Sincronizaciones.UnidadesMedida.Importar");
                     }
                 }

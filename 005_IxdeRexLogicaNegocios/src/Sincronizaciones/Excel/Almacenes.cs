@@ -46,7 +46,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ImportarDesdeExcel, "ImportarDatos", "Se inició la importación de almacenes en la empresa: " + Sesion.IdEmpresa);
                     // Agregar paso a la bitácora de progreso
                     ReportarProgreso.Add(new PasoProgreso(("Importando " + dtAlmacenes.Rows.Count + " Almacenes."),
-                        EEstatusProgreso.Procesando));
+                        EEstatusProgreso.Progreso));
                     // Inicializar el total de registros a procesar
                     ReportarProgreso.TotalRegistros = dtAlmacenes.Rows.Count;
                     //se inicializan los valores
@@ -198,7 +198,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                         // branch, so this message shows the count before the
                                         // current row. With 10 rows, the first successful row
                                         // reports 0/10 here and 1/10 after the increment below.
-                                        ReportarProgreso.Add(new PasoProgreso(("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Almacenes."), EEstatusProgreso.Informacion));
+                                        ReportarProgreso.Add(new PasoProgreso(("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Almacenes."), EEstatusProgreso.Progreso));
                                     }
                                     else
                                     {
@@ -216,7 +216,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                     // totals.
                                     SinModificacion++;//si no hubo cambios entonces sin modificacion suma 1
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new PasoProgreso(("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Almacenes."), EEstatusProgreso.Informacion));
+                                    ReportarProgreso.Add(new PasoProgreso(("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Almacenes."), EEstatusProgreso.Progreso));
                                 }//end else
                             }
                             else
@@ -254,7 +254,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
 
                                     AgregadosSuccess++;//si el resultado fue exitoso agrega el numero de registros  
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new PasoProgreso(("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Almacenes."), EEstatusProgreso.Informacion));
+                                    ReportarProgreso.Add(new PasoProgreso(("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Almacenes."), EEstatusProgreso.Progreso));
 
                                 }
                                 else
@@ -280,7 +280,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                         // This runs for every row, including failed ones, so RegistrosProcesados
                         // always ends equal to TotalRegistros, unless cancellation stops the loop.
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso(("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Almacenes."), EEstatusProgreso.Informacion));
+                        ReportarProgreso.Add(new PasoProgreso(("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Almacenes."), EEstatusProgreso.Progreso));
                         // Asignación de progreso
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }//end foreach
@@ -290,14 +290,14 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     ReportarProgreso.BitacoraExito += "Exito| Se actualizaron: " + ModificadosSuccess + " Almacen(es) ||";
                     ReportarProgreso.BitacoraExito += "Exito| Sin cambios: " + SinModificacion + " Almacen(es) ||";
                     // Notificar finalización
-                    ReportarProgreso.Add(new PasoProgreso("Almacenes Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Final));
+                    ReportarProgreso.Add(new PasoProgreso("Almacenes Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado));
                     // Enviar progreso final
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     //se registro en bitacora que se finaliza la importacion
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ImportarDesdeExcel, "ImportarDatos", "Se finalizó la importación de almacenes en la empresa: " + Sesion.IdEmpresa);
 
                 }
-                else ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún almacen.", EEstatusProgreso.Final));
+                else ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún almacen.", EEstatusProgreso.Terminado));
                 // Asignación de progreso
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
             }
@@ -311,7 +311,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 // system error log is written.
                 if (ReportarProgreso != null)
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los almacenes", EEstatusProgreso.Final));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los almacenes", EEstatusProgreso.Terminado));
                     // Only the message goes to the user. The full exception goes to the system log
                     // below.
                     ReportarProgreso.BitacoraError += "Error| " + ex.Message + " ||";

@@ -63,7 +63,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                         // displayed position includes the current row.
                         ReportarProgreso.RegistrosProcesados++;
                         ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() +
-                            " Registros.", EEstatusProgreso.Correcto, ""));
+                            " Registros.", EEstatusProgreso.Progreso, ""));
                         // Called on every row so progress is published and cancellation can be
                         // observed. It is caught below and discarded.
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
@@ -87,7 +87,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                 // Only products whose stock control tracks expiry, series or
                                 // customs entries accept layers. Any other product counts as an
                                 // error row.
-                                if (ControlExistencia.HasFlag(EControlExistencia.Caducidad) || ControlExistencia.HasFlag(EControlExistencia.Serie) || ControlExistencia.HasFlag(EControlExistencia.Pedimento))
+                                if (ControlExistencia.HasFlag(EControlExistencia.Lotes) || ControlExistencia.HasFlag(EControlExistencia.Series) || ControlExistencia.HasFlag(EControlExistencia.Pedimentos))
                                 {
 
                                     #region Validamos la información de la capa
@@ -168,13 +168,13 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
 
                                                 ReportarProgreso.RegistrosExito++;
                                                 ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() +
-                                                    " registros.", EEstatusProgreso.Correcto, ""));
+                                                    " registros.", EEstatusProgreso.Progreso, ""));
                                             }
                                             else
                                             {
                                                 ReportarProgreso.RegistrosError++;
                                                 ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() +
-                                                   " registros.", EEstatusProgreso.Correcto, ""));
+                                                   " registros.", EEstatusProgreso.Progreso, ""));
                                                 ReportarProgreso.BitacoraError = ReportarProgreso.BitacoraError + String.Format("Error| Error al importar capas: Ocurrió un error al agregar movimientos al producto {0}, para mas información, consultar la bitácora de errores||", drCapa["Número_Producto"]);
                                             }
                                         }
@@ -182,7 +182,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                         {
                                             ReportarProgreso.RegistrosError++;
                                             ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() +
-                                                   " registros.", EEstatusProgreso.Correcto, ""));
+                                                   " registros.", EEstatusProgreso.Progreso, ""));
                                             ReportarProgreso.BitacoraError = ReportarProgreso.BitacoraError + String.Format("Error| Error al importar capas: El almacén: {0} no existe||", drCapa["Almacén"]);
                                         }
                                     }
@@ -191,7 +191,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                         //Ocurrió un error al agregar la capa.
                                         ReportarProgreso.RegistrosError++;
                                         ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() +
-                                                   " registros.", EEstatusProgreso.Correcto, ""));
+                                                   " registros.", EEstatusProgreso.Progreso, ""));
                                         ReportarProgreso.BitacoraError = ReportarProgreso.BitacoraError + String.Format("Error| Error al importar capas: Ocurrió un error al agregar la capa del producto {0}, para mas información, consultar la bitácora de errores||", drCapa["Número_Producto"]);
                                     }
                                     /*TERMINA SECCIÓN DE MOVIMIENTOS DE CAPAS*/
@@ -202,7 +202,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                     //El control de existencias no incluye series, lotes o pedimentos
                                     ReportarProgreso.RegistrosError++;
                                     ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() +
-                                                   " registros.", EEstatusProgreso.Correcto, ""));
+                                                   " registros.", EEstatusProgreso.Progreso, ""));
                                     ReportarProgreso.BitacoraError = ReportarProgreso.BitacoraError + "Error| Error al importar capas: El control de existencias del producto " + drCapa["Número_Producto"].ToString().Trim() + " no incluye series, lotes o pedimentos||";
                                 }
                             }
@@ -214,7 +214,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                 //No modificamos el registro porque ya esta registrado.
                                 ReportarProgreso.RegistrosExito++;
                                 ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() +
-                                                " registros.", EEstatusProgreso.Correcto, ""));
+                                                " registros.", EEstatusProgreso.Progreso, ""));
                             }
                         }
                         else
@@ -222,18 +222,18 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                             //No existe el producto con el número de producto indicado
                             ReportarProgreso.RegistrosError++;
                             ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() +
-                                                   " registros.", EEstatusProgreso.Correcto, ""));
+                                                   " registros.", EEstatusProgreso.Progreso, ""));
                             ReportarProgreso.BitacoraError = ReportarProgreso.BitacoraError + "Error| Error al importar capas: El producto " + drCapa["Número_Producto"].ToString().Trim() + " no existe||";
                         }
                     }
 
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se agregaron: " + registrosExito.ToString() + " Registro(s) ||";
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Sin Cambios: " + registrosSinCambios.ToString() + " Registro(s) ||";
-                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Terminado, ""));
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Administrativa, "ImportarDatos", "Se finalizó la importación de capas en la empresa: " + Sesion.IdEmpresa);
                 }
                 else
-                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ninguna capa.", EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ninguna capa.", EEstatusProgreso.Terminado, ""));
 
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
 

@@ -102,7 +102,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
 
                                         ReportarProgreso.RegistrosExito++;
                                         ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() +
-                                                    " registros.", EEstatusProgreso.Correcto, ""));
+                                                    " registros.", EEstatusProgreso.Progreso, ""));
                                     }
                                     else
                                     {
@@ -132,7 +132,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
 
                                         ReportarProgreso.RegistrosExito++;
                                         ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() +
-                                                   " registros.", EEstatusProgreso.Correcto, ""));
+                                                   " registros.", EEstatusProgreso.Progreso, ""));
                                     }
                                     else
                                     {
@@ -147,7 +147,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                     //No es necesario actualizar registro, no hubo cambios.
                                     ReportarProgreso.RegistrosExito++;
                                     ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() +
-                                                    " registros.", EEstatusProgreso.Correcto, ""));
+                                                    " registros.", EEstatusProgreso.Progreso, ""));
                                 }
                             }
                         }
@@ -162,21 +162,21 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                         // handled, including rows that failed.
                         ReportarProgreso.RegistrosProcesados++;
                         ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() +
-                              " Registros.", EEstatusProgreso.Correcto, ""));
+                              " Registros.", EEstatusProgreso.Progreso, ""));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }
 
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se agregaron: " + registrosExitos.ToString() + " Caracteristica(s) ||";
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se actualizaron: " + registrosActualizados.ToString() + " Caracteristica(s) ||";
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Sin cambios: " + registrosSinCambios.ToString() + " Caracteristica(s) ||";
-                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Terminado, ""));
 
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
 
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Administrativa, "ImportarDatos", "Se finalizó la importación de características en la empresa: " + Sesion.IdEmpresa);
                 }
                 else
-                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ninguna característica.", EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ninguna característica.", EEstatusProgreso.Terminado, ""));
 
                 Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
             }
@@ -190,7 +190,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 // may be null.
                 if (ReportarProgreso != null)
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar las Características", EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar las Características", EEstatusProgreso.Terminado, ""));
                     ReportarProgreso.BitacoraError = ReportarProgreso.BitacoraError + "Error| " + ex.Message + " ||";
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }

@@ -1,13 +1,9 @@
-using IxdeRex.LogicaNegocios.Almacenes.Clientes;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading;
 using Entidades = IxdeRex.Entidades;
-using LNEmpresa = IxdeRex.LogicaNegocios.Empresa.Empresa;
-using LNMonedas = IxdeRex.LogicaNegocios.Facturas.Monedas;
-using LNUsoCfdi = IxdeRex.LogicaNegocios.Catalogos.UsoCFDI;
 
 namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
 {
@@ -71,7 +67,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     // passed where it is used.
                     string strRazonSocial = "", strClaveRegimenFiscal = "", strRegimenFiscal = "";
 
-                    ReportarProgreso.Add(new Entidades.PasoProgreso("Importando " + dtClientes.Rows.Count + " Clientes.", Entidades.EEstatusProgreso.Iniciando, ""));
+                    ReportarProgreso.Add(new Entidades.PasoProgreso("Importando " + dtClientes.Rows.Count + " Clientes.", Entidades.EEstatusProgreso.Inicio, ""));
                     ReportarProgreso.TotalRegistros = dtClientes.Rows.Count;
 
                     // Each Asignar call publishes the current progress with the cancellation
@@ -139,7 +135,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                             // the rows, so later rows search the reloaded list first.
                             if (UsoCFDI == null)
                             {
-                                UsosCFDI = IxdeRex.LogicaNegocios.Catalogos.UsoCFDI.ObtenerUsoCfdis(Token, Sesion, false);
+                                UsosCFDI = LNUsoCfdi.ObtenerUsoCfdis(Token, Sesion, false);
                                 UsoCFDI = UsosCFDI.Where(c => c.c_usocfdi == dr["Clave_UsoCFDI"].ToString().ToUpperInvariant().Trim()).FirstOrDefault();
                             }
 
@@ -329,7 +325,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                         // RegistrosProcesados is only incremented after this
                                         // branch, so this message shows the count before the
                                         // current row.
-                                        ReportarProgreso.Add(new Entidades.PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Clientes.", Entidades.EEstatusProgreso.EnProceso, ""));
+                                        ReportarProgreso.Add(new Entidades.PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Clientes.", Entidades.EEstatusProgreso.Progreso, ""));
                                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                                     }
                                     else
@@ -343,7 +339,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                 {
                                     iRegistrosSin_Cambios++;
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new Entidades.PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + "Clientes.", Entidades.EEstatusProgreso.EnProceso, ""));
+                                    ReportarProgreso.Add(new Entidades.PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + "Clientes.", Entidades.EEstatusProgreso.Progreso, ""));
                                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                                 }
                             }
@@ -368,7 +364,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                 {
                                     iRegistrosAgregados++;
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new Entidades.PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Clientes.", Entidades.EEstatusProgreso.EnProceso, ""));
+                                    ReportarProgreso.Add(new Entidades.PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Clientes.", Entidades.EEstatusProgreso.Progreso, ""));
                                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                                 }
                                 else
@@ -392,7 +388,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                         // RegistrosExito plus RegistrosError matches this count.
                         ReportarProgreso.RegistrosProcesados++;
                         ReportarProgreso.Add(new Entidades.PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Clientes.",
-                            Entidades.EEstatusProgreso.EnProceso, ""));
+                            Entidades.EEstatusProgreso.Progreso, ""));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     }
 
@@ -401,7 +397,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     ReportarProgreso.BitacoraExito += "Exito| Sin cambios: " + iRegistrosSin_Cambios.ToString() + " Cliente(s) ||";
 
                     // The total shown is the number of sheet rows, not the number that succeeded.
-                    ReportarProgreso.Add(new Entidades.PasoProgreso("Clientes Procesados " + ReportarProgreso.TotalRegistros, Entidades.EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new Entidades.PasoProgreso("Clientes Procesados " + ReportarProgreso.TotalRegistros, Entidades.EEstatusProgreso.Terminado, ""));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
 
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, Entidades.ETipoBitacoraOperacion.Otros,
@@ -409,7 +405,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 }
                 else
                 {
-                    ReportarProgreso.Add(new Entidades.PasoProgreso("No ha agregado ningún cliente.", Entidades.EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new Entidades.PasoProgreso("No ha agregado ningún cliente.", Entidades.EEstatusProgreso.Terminado, ""));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }
             }
@@ -423,7 +419,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 // this handler.
                 if (ReportarProgreso != null)
                 {
-                    ReportarProgreso.Add(new Entidades.PasoProgreso("Ocurrió un error al importar los clientes", Entidades.EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new Entidades.PasoProgreso("Ocurrió un error al importar los clientes", Entidades.EEstatusProgreso.Terminado, ""));
                     ReportarProgreso.BitacoraError += "Error| " + ex.Message + " ||";
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }

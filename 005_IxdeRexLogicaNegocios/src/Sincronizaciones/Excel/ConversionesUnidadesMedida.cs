@@ -37,7 +37,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 {
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Sincronizacion, "ImportarDatos", "Se inició la importación de conversiones en la empresa: " + Sesion.IdEmpresa);
 
-                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtConversiones.Rows.Count + " Conversiones Unidades de Medida.", EEstatusProgreso.Iniciado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtConversiones.Rows.Count + " Conversiones Unidades de Medida.", EEstatusProgreso.Inicio, ""));
 
                     ReportarProgreso.TotalRegistros = dtConversiones.Rows.Count;
 
@@ -88,7 +88,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                         RegAct = RegAct + 1;
 
                                         ReportarProgreso.RegistrosExito++;
-                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Conversiones Unidades Medida.", EEstatusProgreso.EnProceso, ""));
+                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Conversiones Unidades Medida.", EEstatusProgreso.Progreso, ""));
                                     }
                                     else
                                     {
@@ -102,7 +102,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                     RegSin = RegSin + 1;
 
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Conversiones Unidades Medida.", EEstatusProgreso.EnProceso, ""));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Conversiones Unidades Medida.", EEstatusProgreso.Progreso, ""));
                                 }
                             }
                             else
@@ -121,7 +121,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                     RegAgr = RegAgr + 1;
 
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Conversiones Unidades Medida.", EEstatusProgreso.EnProceso, ""));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Conversiones Unidades Medida.", EEstatusProgreso.Progreso, ""));
                                 }
                                 else
                                 {
@@ -141,7 +141,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                         // Raised for every row, including failed ones, so the counter ends equal
                         // to TotalRegistros. For example, 12 rows report 12/12 at the end.
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Conversiones Unidad Medida.", EEstatusProgreso.EnProceso, ""));
+                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Conversiones Unidad Medida.", EEstatusProgreso.Progreso, ""));
 
                         // Publishes progress and checks cancellation after each row. A cancel
                         // therefore takes effect between rows, never partway through one.

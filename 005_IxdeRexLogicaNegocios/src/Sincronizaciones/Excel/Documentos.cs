@@ -50,45 +50,45 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 if (dtDocumentos != null)
                 {
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operacion, "ImportarDatos", "Se inició la importación de documentos en la empresa: " + Sesion.IdEmpresa);
-                    ReportarProgresoDocumentos.Add(new PasoProgreso("Importando " + dtDocumentos.Rows.Count + " Documentos.", EEstatusProgreso.Cargando));
+                    ReportarProgresoDocumentos.Add(new PasoProgreso("Importando " + dtDocumentos.Rows.Count + " Documentos.", EEstatusProgreso.Progreso));
                     ReportarProgresoDocumentos.TotalRegistros = dtDocumentos.Rows.Count;
                     // With no movements table, the tax and characteristic progress are also closed
                     // here. The checks that follow may add a second "completed" step to the same
                     // Progreso.
                     if (dtMovimientos == null)
                     {
-                        ReportarProgresoMovimientos.Add(new PasoProgreso("No ha agregado ningún movimiento.", EEstatusProgreso.Completado));
-                        ReportarProgresoMovimientosImp.Add(new PasoProgreso("No ha agregado ningún movimiento.", EEstatusProgreso.Completado));
-                        ReportarProgresoMovimientosCar.Add(new PasoProgreso("No ha agregado ningún movimiento.", EEstatusProgreso.Completado));
+                        ReportarProgresoMovimientos.Add(new PasoProgreso("No ha agregado ningún movimiento.", EEstatusProgreso.Terminado));
+                        ReportarProgresoMovimientosImp.Add(new PasoProgreso("No ha agregado ningún movimiento.", EEstatusProgreso.Terminado));
+                        ReportarProgresoMovimientosCar.Add(new PasoProgreso("No ha agregado ningún movimiento.", EEstatusProgreso.Terminado));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgresoMovimientos, TokenCancelacion);
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgresoMovimientosImp, TokenCancelacion);
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgresoMovimientosCar, TokenCancelacion);
                     }
                     else
                     {
-                        ReportarProgresoMovimientos.Add(new PasoProgreso("Importando " + dtMovimientos.Rows.Count + " Movimientos.", EEstatusProgreso.Cargando));
+                        ReportarProgresoMovimientos.Add(new PasoProgreso("Importando " + dtMovimientos.Rows.Count + " Movimientos.", EEstatusProgreso.Progreso));
                         ReportarProgresoMovimientos.TotalRegistros = dtMovimientos.Rows.Count;
                     }
                     // Tax and characteristic rows are only reached through movements. A table
                     // given without movements is counted in TotalRegistros but never processed.
                     if (dtMovimientosImpuestos == null)
                     {
-                        ReportarProgresoMovimientosImp.Add(new PasoProgreso("No ha agregado ningún movimiento impuesto.", EEstatusProgreso.Completado));
+                        ReportarProgresoMovimientosImp.Add(new PasoProgreso("No ha agregado ningún movimiento impuesto.", EEstatusProgreso.Terminado));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgresoMovimientosImp, TokenCancelacion);
                     }
                     else
                     {
-                        ReportarProgresoMovimientosImp.Add(new PasoProgreso("Importando " + dtMovimientosImpuestos.Rows.Count + " Movimientos Impuestos.", EEstatusProgreso.Cargando));
+                        ReportarProgresoMovimientosImp.Add(new PasoProgreso("Importando " + dtMovimientosImpuestos.Rows.Count + " Movimientos Impuestos.", EEstatusProgreso.Progreso));
                         ReportarProgresoMovimientosImp.TotalRegistros = dtMovimientosImpuestos.Rows.Count;
                     }
                     if (dtMovimientosCaracteristicas == null)
                     {
-                        ReportarProgresoMovimientosCar.Add(new PasoProgreso("No ha agregado ningún movimiento característica.", EEstatusProgreso.Completado));
+                        ReportarProgresoMovimientosCar.Add(new PasoProgreso("No ha agregado ningún movimiento característica.", EEstatusProgreso.Terminado));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgresoMovimientosCar, TokenCancelacion);
                     }
                     else
                     {
-                        ReportarProgresoMovimientosCar.Add(new PasoProgreso("Importando " + dtMovimientosCaracteristicas.Rows.Count + " Movimientos Características.", EEstatusProgreso.Cargando));
+                        ReportarProgresoMovimientosCar.Add(new PasoProgreso("Importando " + dtMovimientosCaracteristicas.Rows.Count + " Movimientos Características.", EEstatusProgreso.Progreso));
                         ReportarProgresoMovimientosCar.TotalRegistros = dtMovimientosCaracteristicas.Rows.Count;
                     }
 
@@ -97,7 +97,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     // closed near the end with a "no payments" step.
                     if (dtPagos != null)
                     {
-                        ReportarProgresoPagos.Add(new PasoProgreso("Importando " + dtPagos.Rows.Count + " Pagos.", EEstatusProgreso.Cargando));
+                        ReportarProgresoPagos.Add(new PasoProgreso("Importando " + dtPagos.Rows.Count + " Pagos.", EEstatusProgreso.Progreso));
                         ReportarProgresoPagos.TotalRegistros = dtPagos.Rows.Count;
                     }
                     //Aqui empezamos a agregar lo datos
@@ -156,7 +156,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                             // Only PuntoDeVenta creates orders. Any other type leaves the flag
                             // true, so the document gets neither a success nor an error mark and
                             // none of its movements are flagged.
-                            if (TipoDocumento == ETipoDocumentoPOS.PuntoDeVenta)
+                            if (TipoDocumento == ETipoDocumentoPOS.Venta)
                             {
                                 int IdVendedor = 0;
                                 // TryGetValue sets the out value to 0 when the trimmed name is not
@@ -187,7 +187,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                 {
                                     IdAlmacen = eAlmacen.IdAlmacen,
                                     IdCliente = eCliente.IdCliente,
-                                    IdEstatusPedido = (int)EEstatusPedido.Capturado,
+                                    IdEstatusPedido = 1,
                                     Referencia = observación + drDocumento["Referencia"].ToString().Trim(),
                                     IdVendedor = IdVendedor,
                                     ClaveMonedaExtranjera = drDocumento["Moneda"].ToString().Trim(),
@@ -294,7 +294,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     // Closes the document progress. RegistrosExito counts only the headers created
                     // in the first pass.
                     ReportarProgresoDocumentos.BitacoraExito += "Exito| Se agregaron: " + ReportarProgresoDocumentos.RegistrosExito + " Documento(s) ||";
-                    ReportarProgresoDocumentos.Add(new PasoProgreso("Documentos Procesados " + ReportarProgresoDocumentos.TotalRegistros, EEstatusProgreso.Completado));
+                    ReportarProgresoDocumentos.Add(new PasoProgreso("Documentos Procesados " + ReportarProgresoDocumentos.TotalRegistros, EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgresoDocumentos, TokenCancelacion);
                     // Second pass works only on documents that received an order id. The same list
                     // is reused for the payment pass.
@@ -521,9 +521,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     // every document has been processed.
                     ReportarProgresoMovimientosImp.BitacoraExito += "Exito| Se agregaron: " + ReportarProgresoMovimientosImp.RegistrosExito + " Movimientos Impuestos ||";
                     ReportarProgresoMovimientosCar.BitacoraExito += "Exito| Se agregaron: " + ReportarProgresoMovimientosCar.RegistrosExito + " Movimientos Características ||";
-                    ReportarProgresoMovimientos.Add(new PasoProgreso("Movimientos Procesados " + ReportarProgresoMovimientos.TotalRegistros, EEstatusProgreso.Completado));
-                    ReportarProgresoMovimientosImp.Add(new PasoProgreso("Movimientos Impuestos Procesados " + ReportarProgresoMovimientosImp.TotalRegistros, EEstatusProgreso.Completado));
-                    ReportarProgresoMovimientosCar.Add(new PasoProgreso("Movimientos Características Procesados " + ReportarProgresoMovimientosCar.TotalRegistros, EEstatusProgreso.Completado));
+                    ReportarProgresoMovimientos.Add(new PasoProgreso("Movimientos Procesados " + ReportarProgresoMovimientos.TotalRegistros, EEstatusProgreso.Terminado));
+                    ReportarProgresoMovimientosImp.Add(new PasoProgreso("Movimientos Impuestos Procesados " + ReportarProgresoMovimientosImp.TotalRegistros, EEstatusProgreso.Terminado));
+                    ReportarProgresoMovimientosCar.Add(new PasoProgreso("Movimientos Características Procesados " + ReportarProgresoMovimientosCar.TotalRegistros, EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgresoMovimientos, TokenCancelacion);
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgresoMovimientosImp, TokenCancelacion);
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgresoMovimientosCar, TokenCancelacion);
@@ -657,14 +657,14 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                         // Closes the payment progress. The end-of-import log entry is written only
                         // on this path, where a payments table was given.
                         ReportarProgresoPagos.BitacoraExito += "Exito| Se agregaron: " + ReportarProgresoPagos.RegistrosExito + " Pagos ||";
-                        ReportarProgresoPagos.Add(new PasoProgreso("Pagos Procesados " + ReportarProgresoPagos.TotalRegistros, EEstatusProgreso.Completado));
+                        ReportarProgresoPagos.Add(new PasoProgreso("Pagos Procesados " + ReportarProgresoPagos.TotalRegistros, EEstatusProgreso.Terminado));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgresoPagos, TokenCancelacion);
                         //TERMINA IMPORTACION DE DATOS
                         LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operacion, "ImportarDatos", "Se finalizó la importación de documentos en la empresa: " + Sesion.IdEmpresa);
                     }
                     else
                     {
-                        ReportarProgresoPagos.Add(new PasoProgreso("No ha agregado ningún pago.", EEstatusProgreso.Completado));
+                        ReportarProgresoPagos.Add(new PasoProgreso("No ha agregado ningún pago.", EEstatusProgreso.Terminado));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgresoPagos, TokenCancelacion);
                     }
                 }
@@ -672,11 +672,11 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 {
                     // No documents table: all five progress objects are closed at once so no
                     // listener waits on a pass that will not run.
-                    ReportarProgresoDocumentos.Add(new PasoProgreso("No ha agregado ningún documento.", EEstatusProgreso.Completado));
-                    ReportarProgresoMovimientos.Add(new PasoProgreso("No ha agregado ningún documento.", EEstatusProgreso.Completado));
-                    ReportarProgresoMovimientosImp.Add(new PasoProgreso("No ha agregado ningún documento.", EEstatusProgreso.Completado));
-                    ReportarProgresoMovimientosCar.Add(new PasoProgreso("No ha agregado ningún documento.", EEstatusProgreso.Completado));
-                    ReportarProgresoPagos.Add(new PasoProgreso("No ha agregado ningún documento.", EEstatusProgreso.Completado));
+                    ReportarProgresoDocumentos.Add(new PasoProgreso("No ha agregado ningún documento.", EEstatusProgreso.Terminado));
+                    ReportarProgresoMovimientos.Add(new PasoProgreso("No ha agregado ningún documento.", EEstatusProgreso.Terminado));
+                    ReportarProgresoMovimientosImp.Add(new PasoProgreso("No ha agregado ningún documento.", EEstatusProgreso.Terminado));
+                    ReportarProgresoMovimientosCar.Add(new PasoProgreso("No ha agregado ningún documento.", EEstatusProgreso.Terminado));
+                    ReportarProgresoPagos.Add(new PasoProgreso("No ha agregado ningún documento.", EEstatusProgreso.Terminado));
 
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgresoDocumentos, TokenCancelacion);
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgresoMovimientos, TokenCancelacion);
@@ -694,11 +694,11 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 {
                     // Errors are reported with status Completado, so each progress still reaches a
                     // final state.
-                    ReportarProgresoDocumentos.Add(new PasoProgreso("Ocurrió un error al importar los datos.", EEstatusProgreso.Completado));
-                    ReportarProgresoMovimientos.Add(new PasoProgreso("Ocurrió un error al importar los datos.", EEstatusProgreso.Completado));
-                    ReportarProgresoMovimientosImp.Add(new PasoProgreso("Ocurrió un error al importar los datos.", EEstatusProgreso.Completado));
-                    ReportarProgresoMovimientosCar.Add(new PasoProgreso("Ocurrió un error al importar los datos.", EEstatusProgreso.Completado));
-                    ReportarProgresoPagos.Add(new PasoProgreso("Ocurrió un error al importar los datos.", EEstatusProgreso.Completado));
+                    ReportarProgresoDocumentos.Add(new PasoProgreso("Ocurrió un error al importar los datos.", EEstatusProgreso.Terminado));
+                    ReportarProgresoMovimientos.Add(new PasoProgreso("Ocurrió un error al importar los datos.", EEstatusProgreso.Terminado));
+                    ReportarProgresoMovimientosImp.Add(new PasoProgreso("Ocurrió un error al importar los datos.", EEstatusProgreso.Terminado));
+                    ReportarProgresoMovimientosCar.Add(new PasoProgreso("Ocurrió un error al importar los datos.", EEstatusProgreso.Terminado));
+                    ReportarProgresoPagos.Add(new PasoProgreso("Ocurrió un error al importar los datos.", EEstatusProgreso.Terminado));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgresoDocumentos, TokenCancelacion);
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgresoMovimientos, TokenCancelacion);
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgresoMovimientosImp, TokenCancelacion);

@@ -38,7 +38,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificacion, "ImportarDatos", "Se inició la importación de productos en la empresa: " + Sesion.IdEmpresa);
                     if (dtProductos != null)
                     {
-                        ReportarProgreso.Add(new PasoProgreso("Importando " + dtProductos.Rows.Count + " Productos.", EEstatusProgreso.Iniciado, ""));
+                        ReportarProgreso.Add(new PasoProgreso("Importando " + dtProductos.Rows.Count + " Productos.", EEstatusProgreso.Inicio, ""));
                         ReportarProgreso.TotalRegistros = dtProductos.Rows.Count;
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                         Dictionary<string, int> dtCategoria = new Dictionary<string, int>();
@@ -127,13 +127,13 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                 // A value that carries none of the known flags is treated as
                                 // inactive stock control. A non-numeric cell throws and the row is
                                 // counted as an error.
-                                if (!controlExistencia.HasFlag(EControlExistencia.CONTROL_EXISTENCIA_INACTIVO) &&
-                                    !controlExistencia.HasFlag(EControlExistencia.CONTROL_EXISTENCIA_LOTE) &&
-                                    !controlExistencia.HasFlag(EControlExistencia.CONTROL_EXISTENCIA_NO_SERIE) &&
-                                    !controlExistencia.HasFlag(EControlExistencia.CONTROL_EXISTENCIA_SERIE) &&
-                                    !controlExistencia.HasFlag(EControlExistencia.CONTROL_EXISTENCIA_KIT))
+                                if (!controlExistencia.HasFlag(EControlExistencia.Unidades) &&
+                                    !controlExistencia.HasFlag(EControlExistencia.Lotes) &&
+                                    !controlExistencia.HasFlag(EControlExistencia.Series) &&
+                                    !controlExistencia.HasFlag(EControlExistencia.Series) &&
+                                    !controlExistencia.HasFlag(EControlExistencia.KIT))
                                 {
-                                    controlExistencia = EControlExistencia.CONTROL_EXISTENCIA_INACTIVO;
+                                    controlExistencia = EControlExistencia.Unidades;
                                 }
 
                                 if (okParse)
@@ -276,7 +276,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                                         // RegistrosProcesados is increased only after the
                                                         // row finishes, so this step shows the count before
                                                         // the current row.
-                                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.EnProgreso, ""));
+                                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.Progreso, ""));
                                                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                                                     }
                                                     else
@@ -290,7 +290,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                                 {
                                                     countSinCambios++;   //contador de productos que no fueron modificados porque no tenían caqmbios en sus datos.
                                                     ReportarProgreso.RegistrosExito += 1;
-                                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.EnProgreso, ""));
+                                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.Progreso, ""));
                                                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                                                 }
                                                 // Only products that reach the comparison dispose
@@ -357,7 +357,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                                      controlExistencia);
                                             countAgregados++;
                                             ReportarProgreso.RegistrosExito += 1;
-                                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.EnProgreso, ""));
+                                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.Progreso, ""));
                                             Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                                         }
                                         else
@@ -370,10 +370,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                     // Stock is adjusted only when a product id was obtained and
                                     // the control is not lot, serial number, serial or kit.
                                     if (id != 0 && afectarExistencias &&
-                                    !controlExistencia.HasFlag(EControlExistencia.CONTROL_EXISTENCIA_LOTE) &&
-                                    !controlExistencia.HasFlag(EControlExistencia.CONTROL_EXISTENCIA_NO_SERIE) &&
-                                    !controlExistencia.HasFlag(EControlExistencia.CONTROL_EXISTENCIA_SERIE) &&
-                                    !controlExistencia.HasFlag(EControlExistencia.CONTROL_EXISTENCIA_KIT))
+                                    !controlExistencia.HasFlag(EControlExistencia.Lotes) &&
+                                    !controlExistencia.HasFlag(EControlExistencia.Series) &&
+                                    !controlExistencia.HasFlag(EControlExistencia.Series) &&
+                                    !controlExistencia.HasFlag(EControlExistencia.KIT))
                                     {
                                         // A blank warehouse cell skips the stock adjustment for
                                         // the row. A warehouse name matched case-insensitively
@@ -464,7 +464,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                             // Every row is counted as processed, whether it succeeded, failed or
                             // was refused. The processed count therefore reaches TotalRegistros.
                             ReportarProgreso.RegistrosProcesados += 1;
-                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.EnProgreso, ""));
+                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Productos.", EEstatusProgreso.Progreso, ""));
                             Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                         }
                         // The summary counts only products added, updated and unchanged. Refused
@@ -473,19 +473,19 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                         ReportarProgreso.BitacoraExito += "Exito| Se actualizaron: " + countActualizados + " Producto(s) ||";
                         ReportarProgreso.BitacoraExito += "Exito| Sin cambios: " + countSinCambios + " Producto(s) ||";
 
-                        ReportarProgreso.Add(new PasoProgreso("Productos Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Finalizado, ""));
+                        ReportarProgreso.Add(new PasoProgreso("Productos Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado, ""));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                     }
                     else
                     {
-                        ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún producto.", EEstatusProgreso.Finalizado, ""));
+                        ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún producto.", EEstatusProgreso.Terminado, ""));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                     }
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificacion, "ImportarDatos", "Se finalizó la importación de productos en la empresa: " + Sesion.IdEmpresa);
                 }
                 else
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Productos / Impuestos no procesados." + ReportarProgreso.TotalRegistros, EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Productos / Impuestos no procesados." + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado, ""));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                 }
             }
@@ -497,7 +497,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 // error is then only logged.
                 if (ReportarProgreso != null)
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los productos", EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los productos", EEstatusProgreso.Terminado, ""));
                     ReportarProgreso.BitacoraError += "Error| " + ex.Message + " ||";
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                 }

@@ -5,9 +5,7 @@ using System.Linq;
 using System.Threading;
 
 using IxdeRex.Entidades;
-using IxdeRex.Entidades.Dapper;
 
-using static IxdeRex.Datos.DIConexion;
 using IxdeRex.LogicaNegocios;
 
 namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
@@ -46,7 +44,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Importar,
                        "ImportarDatos", "Se inició la importación de productos características en la empresa: " + Sesion.IdEmpresa);
 
-                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtProductosCaracteristicas.Rows.Count + " Productos Características.", EEstatusProgreso.Procesando, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtProductosCaracteristicas.Rows.Count + " Productos Características.", EEstatusProgreso.Progreso, ""));
                     ReportarProgreso.TotalRegistros = dtProductosCaracteristicas.Rows.Count;
                     // The type list is loaded once per import and reused for every row and slot.
                     DataTable dtTiposCaracteristicasPOS = TiposCaracteristicas.ObtenerTiposCaracteristicas(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
@@ -201,7 +199,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se actualizaron: " + RegistrosModificados + " Registro(s) ||";
                     // The finished step reports the total row count, whatever the success or error
                     // split.
-                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros.ToString() + "", EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros.ToString() + "", EEstatusProgreso.Terminado, ""));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Importar,
                        "ImportarDatos", "Se finalizó la importación de productos características en la empresa: " + Sesion.IdEmpresa);
@@ -216,7 +214,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 // this handler.
                 if (ReportarProgreso != null)
                 {
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los Productos Características", EEstatusProgreso.Finalizado, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los Productos Características", EEstatusProgreso.Terminado, ""));
                     ReportarProgreso.BitacoraError = ReportarProgreso.BitacoraError + "Error| " + ex.Message + " ||";
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }

@@ -55,7 +55,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     int registrosAgregados = 0; // Se lleva el registro de los registros agregados
                     int registrosSinCambios = 0; // Se lleva el registro de los registros que no sufrieron cambios
 
-                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtProductosImpuestos.Rows.Count + " Impuestos.", EEstatusProgreso.EnCurso, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtProductosImpuestos.Rows.Count + " Impuestos.", EEstatusProgreso.Progreso, ""));
                     ReportarProgreso.TotalRegistros = dtProductosImpuestos.Rows.Count;
 
                     // Sincronizacion.Asignar is called after each progress change and receives
@@ -104,7 +104,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                         // This step reports RegistrosProcesados before it is
                                         // incremented at the end of the row, so it shows the count
                                         // of earlier rows.
-                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Impuestos.", EEstatusProgreso.Finalizado, ""));
+                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Impuestos.", EEstatusProgreso.Terminado, ""));
                                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                                     }
                                     else
@@ -116,7 +116,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                             row["Desglosar"].ToString().Trim().Trim(), row["Aplicar_En"].ToString().Trim().Trim(), "");
                                         // Los datos son diferentes, se modifica
                                         ReportarProgreso.RegistrosExito++;
-                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Impuestos.", EEstatusProgreso.Finalizado, ""));
+                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Impuestos.", EEstatusProgreso.Terminado, ""));
                                         registrosActualizados++;
                                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                                     }
@@ -133,7 +133,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                     if (ReportarProgreso != null)
                                     {
                                         ReportarProgreso.RegistrosExito++;
-                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Impuestos.", EEstatusProgreso.Finalizado, ""));
+                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Impuestos.", EEstatusProgreso.Terminado, ""));
                                         registrosAgregados++;
                                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                                     }
@@ -148,7 +148,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                 {
                                     registrosAgregados++;
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Impuestos.", EEstatusProgreso.Finalizado, ""));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Impuestos.", EEstatusProgreso.Terminado, ""));
                                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                                 }
                             }
@@ -165,7 +165,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                         {
                             // Every row is counted as processed here, whatever its outcome.
                             ReportarProgreso.RegistrosProcesados++;
-                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Impuestos.", EEstatusProgreso.Finalizado, ""));
+                            ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Impuestos.", EEstatusProgreso.Terminado, ""));
                             Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                         }
                     }
@@ -175,14 +175,14 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     ReportarProgreso.BitacoraExito += "Exito| Se actualizaron: " + registrosActualizados + " Impuesto(s) ||";
                     ReportarProgreso.BitacoraExito += "Exito| Sin cambios: " + registrosSinCambios + " Impuesto(s) ||";
 
-                    ReportarProgreso.Add(new PasoProgreso("Impuestos Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Correcto, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Impuestos Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado, ""));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
 
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ImportarDatos, "ImportarDatos", "Se finalizó la importación de impuestos en la empresa: " + Sesion.IdEmpresa);
                 }
                 else
                 {
-                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún impuesto.", EEstatusProgreso.Correcto, ""));
+                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún impuesto.", EEstatusProgreso.Terminado, ""));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }
             }
@@ -195,7 +195,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 {
                     // The failure step is added with status Correcto, the same status as normal
                     // completion.
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los impuestos", EEstatusProgreso.Correcto, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los impuestos", EEstatusProgreso.Terminado, ""));
                     ReportarProgreso.BitacoraError += "Error| " + ex.Message + " ||";
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }

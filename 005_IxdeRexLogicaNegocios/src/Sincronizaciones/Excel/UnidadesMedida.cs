@@ -49,7 +49,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
 
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ImportarDatos, "ImportarDatos", "Se inició la importación de unidades de medida en la empresa: " + Sesion.IdEmpresa);
 
-                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtUnidadesMedida.Rows.Count + " Unidad(es) de Medida.", EEstatusProgreso.EnCurso, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Importando " + dtUnidadesMedida.Rows.Count + " Unidad(es) de Medida.", EEstatusProgreso.Progreso, ""));
                     ReportarProgreso.TotalRegistros = dtUnidadesMedida.Rows.Count;
 
                     // Creo las variables para poder llevar el control de los registros modificados
@@ -105,7 +105,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                     {
                                         registrosActualizados++;
                                         ReportarProgreso.RegistrosExito++;
-                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Unidad(es) de Medida.", EEstatusProgreso.Finalizado, ""));
+                                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Unidad(es) de Medida.", EEstatusProgreso.Terminado, ""));
                                     }
                                     else
                                     {
@@ -118,7 +118,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                 {
                                     registrosSinCambios++;
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Unidad(es) de Medida.", EEstatusProgreso.Finalizado, ""));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Unidad(es) de Medida.", EEstatusProgreso.Terminado, ""));
                                 }
                             }
                             else
@@ -133,7 +133,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                 {
                                     registrosAgregados++;
                                     ReportarProgreso.RegistrosExito++;
-                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Unidad(es) de Medida.", EEstatusProgreso.Finalizado, ""));
+                                    ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Unidad(es) de Medida.", EEstatusProgreso.Terminado, ""));
                                 }
                                 else
                                 {
@@ -156,7 +156,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                         }
 
                         ReportarProgreso.RegistrosProcesados++;
-                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Unidad(es) de Medida.", EEstatusProgreso.Finalizado, ""));
+                        ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados + "/" + ReportarProgreso.TotalRegistros + " Unidad(es) de Medida.", EEstatusProgreso.Terminado, ""));
                         // The cancellation check happens only after each row, so a row that is in
                         // progress finishes first.
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
@@ -166,14 +166,14 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     ReportarProgreso.BitacoraExito += "Exito| Se actualizaron: " + registrosActualizados + " Unidad(es) de medida ||";
                     ReportarProgreso.BitacoraExito += "Exito| Sin cambios: " + registrosSinCambios + " Unidad(es) de medida ||";
 
-                    ReportarProgreso.Add(new PasoProgreso("Unidad(es) Procesadas " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Correcto, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Unidad(es) Procesadas " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado, ""));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
 
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ImportarDatos, "ImportarDatos", "Se finalizó la importación de unidades de medida en la empresa: " + Sesion.IdEmpresa);
                 }
                 else
                 {
-                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ninguna Unidad de medida.", EEstatusProgreso.Correcto, ""));
+                    ReportarProgreso.Add(new PasoProgreso("No ha agregado ninguna Unidad de medida.", EEstatusProgreso.Terminado, ""));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }
 
@@ -189,7 +189,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 if (ReportarProgreso != null)
                 {
                     // As in the tax import, the failure step is added with status Correcto.
-                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar las Unidades de medida", EEstatusProgreso.Correcto, ""));
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar las Unidades de medida", EEstatusProgreso.Terminado, ""));
                     ReportarProgreso.BitacoraError += "Error| " + ex.Message + " ||";
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                 }
