@@ -119,7 +119,7 @@ namespace MelriVik.UtileriasDevExpress.Entidades
             // Valida si esta configurado el transfer para llenar datos tanto de Dias de credito y Fecha de vencimiento
             if (LNConfiguracion.ValidarConexionTransfer(Token, Sesion, DataSource.Empresa, out LicenciaIdeaTransfer licenciaContPAQ, 0, 0).Exito)
             {
-                (int diasVigenciaCredito, string mensajeCredito) = Documentos.ValidaCreditoCliente(Token, Sesion, DataSource.Cliente.IdCliente, licenciaContPAQ, DataSource.Documento.ImporteTotal);
+                (int diasVigenciaCredito, string mensajeCredito) = IxdeRex.LogicaNegocios.Sincronizaciones.Comercial.Documentos.ValidaCreditoCliente(Token, Sesion, DataSource.Cliente.IdCliente, licenciaContPAQ, DataSource.Documento.ImporteTotal);
                 DataSource.Cliente.MensajeCredito = mensajeCredito;
                 DataSource.Cliente.DiasCredito = diasVigenciaCredito;
                 // Expiry date is only set when the message starts with "1" and has at least two

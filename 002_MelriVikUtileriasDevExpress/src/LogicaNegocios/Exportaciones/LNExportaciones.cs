@@ -455,7 +455,7 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios.Exportaciones
                     Sincronizaciones.Sincronizacion.Asignar(Token, Sesion, ReportarProgreso,
                         TokenCancelacion);
 
-                    bytes = wb.SaveDocument(DocumentFormat.Xlsx);
+                    bytes = wb.SaveDocument(DevExpress.Spreadsheet.DocumentFormat.Xlsx);
                     ReportarProgreso.RegistrosProcesados++;
                     break;
                 default:
