@@ -165,7 +165,11 @@ namespace IxdeRex.LogicaNegocios
 
         #region Datos
 
-        public static IEnumerable<IEnumerable<T>> ToChunks<T>(IEnumerable<T> Elementos, int Tamanio)
+        /// <summary>
+        /// Splits a sequence into consecutive lists of Tamanio items, in order; the last list holds
+        /// the rest.
+        /// </summary>
+        public static IEnumerable<IEnumerable<T>> ToChunks<T>(this IEnumerable<T> Elementos, int Tamanio)
         {
             List<T> Lote = new List<T>(Tamanio);
             foreach (T Elemento in Elementos)

@@ -40,24 +40,5 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios
                 paraDevolver = LNReportes.DescifrarReferencia((control as XRBarCode).Text);
             return paraDevolver;
         }
-        /// <summary>
-        /// Splits a sequence into consecutive lists of Tamano items, in order; the last list holds
-        /// the rest. For example 45,000 rows in lists of 20,000 give 20,000, 20,000 and 5,000.
-        /// </summary>
-        public static IEnumerable<IEnumerable<T>> ToChunks<T>(this IEnumerable<T> Elementos, int Tamano)
-        {
-            List<T> Bloque = new List<T>();
-            foreach (T Elemento in Elementos)
-            {
-                Bloque.Add(Elemento);
-                if (Bloque.Count == Tamano)
-                {
-                    yield return Bloque;
-                    Bloque = new List<T>();
-                }
-            }
-            if (Bloque.Count > 0)
-                yield return Bloque;
-        }
     }
 }
