@@ -35,7 +35,7 @@ namespace MelriVik.UtileriasDevExpress
             // labels keep their design-time text.
             if (Token != null && Sesion != null)
             {
-                lblRazonSocial.DataBindings.Add("Text", null, "Empresa.Razonsocial");
+                lblRazonSocial.DataBindings.Add("Text", null, "Empresa.RazonSocial");
                 lblEmpresa.DataBindings.Add("Text", null, "Empresa.Nombre");
                 lblRFC.DataBindings.Add("Text", null, "Empresa.Rfc");
                 lblCaja.DataBindings.Add("Text", null, "Caja.Nombre");

@@ -18,7 +18,7 @@ namespace MelriVik.UtileriasDevExpress
             // print as they are.
             if ((Token != null) && (Sesion != null))
             {
-                lblRazonSocial.DataBindings.Add("Text", null, "Empresa.Razonsocial");
+                lblRazonSocial.DataBindings.Add("Text", null, "Empresa.RazonSocial");
                 lblEmpresa.DataBindings.Add("Text", null, "Empresa.Nombre");
                 lblRFC.DataBindings.Add("Text", null, "Empresa.Rfc");
                 lblAlmacen.DataBindings.Add("Text", null, "Almacen.Almacen");

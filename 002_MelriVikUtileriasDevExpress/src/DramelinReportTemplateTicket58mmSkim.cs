@@ -57,7 +57,7 @@ namespace MelriVik.UtileriasDevExpress
             // CREAMOS EL BINDING ENTRE EL REPORTE Y LA CLASE QUE CONTIENE LAS PROPIEDADES PARA SU LLENADO
             if (Token != null && Sesion != null)
             {
-                lblRazonSocial.DataBindings.Add("Text", null, "Empresa.Razonsocial");
+                lblRazonSocial.DataBindings.Add("Text", null, "Empresa.RazonSocial");
                 lblEmpresa.DataBindings.Add("Text", null, "Empresa.Nombre");
                 lblRFC.DataBindings.Add("Text", null, "Empresa.Rfc");
                 lblCaja.DataBindings.Add("Text", null, "Caja.Nombre");

@@ -22,7 +22,7 @@ namespace MelriVik.UtileriasDevExpress
 
             if (Token != null && Sesion != null)
             {
-                lblRazonSocial.DataBindings.Add("Text", null, "Empresa.Razonsocial");
+                lblRazonSocial.DataBindings.Add("Text", null, "Empresa.RazonSocial");
                 lblEmpresa.DataBindings.Add("Text", null, "Empresa.Nombre");
                 lblRFC.DataBindings.Add("Text", null, "Empresa.Rfc");
 

@@ -82,7 +82,7 @@ namespace MelriVik.UtileriasDevExpress
             // are non-null; otherwise the labels print their design-time placeholder texts.
             if (Token != null & Sesion != null)
             {
-                lblRazonSocial.DataBindings.Add("Text", null, "Empresa.Razonsocial");
+                lblRazonSocial.DataBindings.Add("Text", null, "Empresa.RazonSocial");
 
                 lblEmpresa.DataBindings.Add("Text", null, "Empresa.Nombre");
 

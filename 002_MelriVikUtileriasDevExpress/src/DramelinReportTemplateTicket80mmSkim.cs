@@ -57,7 +57,7 @@ namespace MelriVik.UtileriasDevExpress {
             // Bindings are added only when both Token and Sesion are present. Otherwise the labels
             // keep their placeholder texts and the detail band stays visible.
             if (Token != null && Sesion != null) {
-                lblRazonSocial.DataBindings.Add("Text", null, "Empresa.Razonsocial");
+                lblRazonSocial.DataBindings.Add("Text", null, "Empresa.RazonSocial");
                 lblEmpresa.DataBindings.Add("Text", null, "Empresa.Nombre");
                 lblRFC.DataBindings.Add("Text", null, "Empresa.Rfc");
                 lblCaja.DataBindings.Add("Text", null, "Caja.Nombre");

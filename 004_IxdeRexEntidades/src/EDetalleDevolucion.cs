@@ -91,9 +91,9 @@ namespace IxdeRex.Entidades
             this.NumeroDecimales = !Utilerias.ValidaColumna(dr, "NumeroDecimales", false) ? 0 : Convert.ToInt32(dr["NumeroDecimales"]);
             this.NumeroDecimalesEmpresa = !Utilerias.ValidaColumna(dr, "NumeroDecimalesEmpresa", false) ? 0 : Convert.ToInt32(dr["NumeroDecimalesEmpresa"]);
 
-            this.RazonDevolucion.IdRazonDevolucion = !Utilerias.ValidaColumna(dr, "IdRazonDevolucion]", false) ? 0 : Convert.ToInt32(dr["IdRazonDevolucion]"]);
-            this.RazonDevolucion.Clave = !Utilerias.ValidaColumna(dr, "ClaveRazonDevolucion]", false) ? "" : dr["ClaveRazonDevolucion]"].ToString();
-            this.RazonDevolucion.Descripcion = !Utilerias.ValidaColumna(dr, "DescripcionRazonDevolucion]", false) ? "" : dr["DescripcionRazonDevolucion]"].ToString();
+            this.RazonDevolucion.IdRazonDevolucion = !Utilerias.ValidaColumna(dr, "IdRazonDevolucion", false) ? 0 : Convert.ToInt32(dr["IdRazonDevolucion"]);
+            this.RazonDevolucion.Clave = !Utilerias.ValidaColumna(dr, "ClaveRazonDevolucion", false) ? "" : dr["ClaveRazonDevolucion"].ToString();
+            this.RazonDevolucion.Descripcion = !Utilerias.ValidaColumna(dr, "DescripcionRazonDevolucion", false) ? "" : dr["DescripcionRazonDevolucion"].ToString();
             // The warehouse tax percentages are read from the same row as the line, so they stay 0
             // unless the query returns them alongside it.
             this.Almacen.IdAlmacen = !Utilerias.ValidaColumna(dr, "IdAlmacen", false) ? 0 : Convert.ToInt32(dr["IdAlmacen"]);

@@ -144,13 +144,13 @@ namespace IxdeRex.Entidades
                 Usuario = !Utilerias.ValidaColumna(dr, "UsuarioEnviaCONTPAQ") ? "" : dr["UsuarioEnviaCONTPAQ"].ToString(),
             };
             // 1 Jan 1900 is the "no date" value used throughout these records.
-            FechaHoraEnviadoACONTPAQ = !Utilerias.ValidaColumna(dr, "FechaHoraCambio") ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraCambio"]);
+            FechaHoraEnviadoACONTPAQ = !Utilerias.ValidaColumna(dr, "FechaHoraEnviadoACONTPAQ") ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraEnviadoACONTPAQ"]);
             UsuarioAlta = new EUsuario
             {
                 IdUsuario = !Utilerias.ValidaColumna(dr, "IdUsuarioAlta") ? 0 : Convert.ToInt32(dr["IdUsuarioAlta"]),
                 Usuario = !Utilerias.ValidaColumna(dr, "UsuarioAlta") ? "" : dr["UsuarioAlta"].ToString(),
             };
-            FechaHoraAlta = !Utilerias.ValidaColumna(dr, "FechaHoraCambio") ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraCambio"]);
+            FechaHoraAlta = !Utilerias.ValidaColumna(dr, "FechaHoraAlta") ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraAlta"]);
             UsuarioCambio = new EUsuario
             {
                 IdUsuario = !Utilerias.ValidaColumna(dr, "IdUsuarioCambio") ? 0 : Convert.ToInt32(dr["IdUsuarioCambio"]),

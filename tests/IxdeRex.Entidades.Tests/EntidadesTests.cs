@@ -65,6 +65,28 @@ namespace IxdeRex.Entidades.Tests
 
             Assert.Equal(esperada, new EPedido(dr).ModalidadPago);
         }
+
+        // The columns are named as their sibling readers of the same queries name them
+        // (clDetalleDevolucion in 003, clProductoCaracteristica).
+        [Fact]
+        public void DetalleDevolucionYVariante_LeenCadaColumnaPorSuNombre()
+        {
+            DataRow devolucion = Fila(
+                ("IdRazonDevolucion", typeof(int), 3),
+                ("ClaveRazonDevolucion", typeof(string), "DEF"),
+                ("DescripcionRazonDevolucion", typeof(string), "Defectuoso"));
+            DataRow variante = Fila(
+                ("FechaHoraAlta", typeof(DateTime), new DateTime(2024, 1, 5)),
+                ("FechaHoraCambio", typeof(DateTime), new DateTime(2024, 3, 9)),
+                ("FechaHoraEnviadoACONTPAQ", typeof(DateTime), new DateTime(2024, 2, 7)));
+
+            ERazonDevolucion razon = new EDetalleDevolucion(devolucion).RazonDevolucion;
+            Assert.Equal((3, "DEF", "Defectuoso"), (razon.IdRazonDevolucion, razon.Clave, razon.Descripcion));
+            EProductoCaracteristica v = new EProductoCaracteristica(variante);
+            EProductoCaracteristicaE e = new EProductoCaracteristicaE(variante);
+            Assert.Equal((new DateTime(2024, 1, 5), new DateTime(2024, 2, 7), new DateTime(2024, 3, 9)), (v.FechaHoraAlta, v.FechaHoraEnviadoACONTPAQ.Value, v.FechaHoraCambio));
+            Assert.Equal((new DateTime(2024, 1, 5), new DateTime(2024, 2, 7), new DateTime(2024, 3, 9)), (e.FechaHoraAlta, e.FechaHoraEnviadoACONTPAQ.Value, e.FechaHoraCambio));
+        }
     }
 
     public class ProgresoTests

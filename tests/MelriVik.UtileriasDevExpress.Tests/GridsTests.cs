@@ -80,6 +80,17 @@ namespace MelriVik.UtileriasDevExpress.Tests
         }
 
         [Fact]
+        public void GridBootstrap_SustituyeSusResumenesDeGrupoPorLosConfigurados()
+        {
+            var grid = new BootstrapGridView();
+            grid.GroupSummary.AddRange(new[] { new ASPxSummaryItem { FieldName = "Cantidad" } });
+
+            grid.AsignarSettings(Configuracion(@"{""Striped"":true}", "[]"));
+
+            Assert.Equal(1, grid.GroupSummary.Cast<ASPxSummaryItem>().Single(S => S.FieldName == "Cantidad").Index);
+        }
+
+        [Fact]
         public void GridAspx_SustituyeSusTotalesPorLosConfigurados()
         {
             var grid = new ASPxGridView();

@@ -104,6 +104,39 @@ namespace MelriVik.UtileriasDevExpress.Tests
             Assert.All(Bandas(reporte).Where(B => B.DataMember != null), B => Assert.Same(origen, B.DataSource));
         }
 
+        // The engine follows a binding's data member property by property from its data source, by
+        // the properties' names (a list stands for its items).
+        [Theory]
+        [InlineData(typeof(DramelinReportTemplateTicket80mm), 1)]
+        [InlineData(typeof(DramelinReportTemplateTicket58mm), 1)]
+        [InlineData(typeof(DramelinReportTemplateTicket58mmSkim), 6)]
+        [InlineData(typeof(DramelinReportTemplateTicket80mmSkim), 6)]
+        [InlineData(typeof(DramelinReportTemplateTicket58mmInvSelectivo), 7)]
+        [InlineData(typeof(DramelinReportTemplateTicket80mmInvSelectivo), 7)]
+        public void PlantillaConSesion_CadaEnlaceNombraUnaPropiedadDeSuOrigen(Type Plantilla, int Tipo)
+        {
+            var reporte = (DramelinXtraReport)Activator.CreateInstance(Plantilla, new EToken(7, 5, 3, "cajero1"), new ESesion { IdSesion = 900, IdEmpresa = 3 }, Solicitud(Tipo));
+            var origen = (Type)((ObjectDataSource)reporte.DataSource).DataSource;
+
+            var enlaces = Controles(reporte).SelectMany(C => C.DataBindings).Select(B => B.DataMember).ToList();
+
+            Assert.NotEmpty(enlaces);
+            Assert.All(enlaces, Ruta => Assert.True(Ruta.Split('.').Aggregate(origen, Propiedad) != null, Ruta));
+        }
+
+        /// <summary>The type of the property of that exact name, on the items when Tipo is a list; null when there is none.</summary>
+        static Type Propiedad(Type Tipo, string Nombre)
+        {
+            var Lista = Tipo == null || Tipo == typeof(string) ? null
+                : new[] { Tipo }.Concat(Tipo.GetInterfaces()).FirstOrDefault(I => I.IsGenericType && I.GetGenericTypeDefinition() == typeof(IEnumerable<>));
+            Tipo = Lista?.GetGenericArguments()[0] ?? Tipo;
+            return Tipo == null ? null : new[] { Tipo }.Concat(Tipo.GetInterfaces()).Select(T => T.GetProperty(Nombre)).FirstOrDefault(P => P != null)?.PropertyType;
+        }
+
+        static IEnumerable<XRControl> Controles(XRControl Control) =>
+            (Control is XtraReportBase Reporte ? Reporte.Bands.Cast<XRControl>() : Enumerable.Empty<XRControl>()).Concat(Control.Controls)
+                .SelectMany(C => new[] { C }.Concat(Controles(C)));
+
         static IEnumerable<XtraReportBase> Bandas(XRControl Control) =>
             (Control is XtraReportBase Reporte ? Reporte.Bands.Cast<XRControl>() : Enumerable.Empty<XRControl>()).Concat(Control.Controls)
                 .SelectMany(C => (C is XtraReportBase Banda ? new[] { Banda } : new XtraReportBase[0]).Concat(Bandas(C)));

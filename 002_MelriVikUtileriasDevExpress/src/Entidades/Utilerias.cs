@@ -169,7 +169,7 @@ namespace MelriVik.UtileriasDevExpress.Entidades
                 ASPxSummaryItemCollection temp = new ASPxSummaryItemCollection(BootstrapGridView);
                 // The same cast to ASPxSummaryItem applies here, and every item must convert.
                 temp.AddRange(ConfiguracionGrid.GroupSummary.Select(T => (DevExpress.Web.ASPxSummaryItem)T));
-                BootstrapGridView.GroupSummary.AddRange(temp);
+                BootstrapGridView.GroupSummary.Assign(temp);
             }
 
             // Marks the grid as configured with the attribute value "SI". Anything that checks for

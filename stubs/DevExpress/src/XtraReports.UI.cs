@@ -219,7 +219,7 @@ namespace DevExpress.XtraReports.UI
 
         internal string PropertyName { get; set; }
         internal object DataSource { get; set; }
-        internal string DataMember { get; set; }
+        public string DataMember { get; internal set; }
         internal string FormatString { get; set; }
     }
 
