@@ -228,8 +228,8 @@ namespace IxdeRex.LogicaNegocios
                                 // DataTable. This is enough to make later rows of the same product
                                 // see it as existing.
                                 DataRow dataRow = dtCapasProductoPOS.NewRow();
-                                dataRow["IdProductoCapa"] = IdSerie != 0 ? IdSerie : IdCapa;
-                                dataRow["IdCapaCONTPAQ"] = IdCapaCONPAQi;
+                                dataRow["IdProductoCapa"] = IdCapaCONPAQi;
+                                dataRow["IdCapaCONTPAQ"] = IdSerie != 0 ? IdSerie : IdCapa;
                                 dr1.Add(dataRow);
                             }
                         }
@@ -242,8 +242,8 @@ namespace IxdeRex.LogicaNegocios
                             ProductosCapas.MarcarProductoCapaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdCapaCONPAQi, IdSerie != 0 ? IdSerie : IdCapa,  true);
                             DataRow dataRow = dtCapasProductoPOS.NewRow();
                             List<DataRow> list = new List<DataRow>();
-                            dataRow["IdProductoCapa"] = IdSerie != 0 ? IdSerie : IdCapa;
-                            dataRow["IdCapaCONTPAQ"] = IdCapaCONPAQi;
+                            dataRow["IdProductoCapa"] = IdCapaCONPAQi;
+                            dataRow["IdCapaCONTPAQ"] = IdSerie != 0 ? IdSerie : IdCapa;
                             list.Add(dataRow);
                             dicCapasProductoPOS.Add(IdProducto.ToString(), list);
                         }
@@ -304,7 +304,7 @@ namespace IxdeRex.LogicaNegocios
                             // converts to null, the numeric parent id is used as text.
                             string descTipoCaracteristica1 = dicTiposCaracteristicasCONTPAQ[IdCaracteristicaPadre1]?["CNOMBRECARACTERISTICA"].ToString() ?? $"{IdCaracteristicaPadre1}";
                             IdTipoCaracteristica1 = IxdeRex.TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, descTipoCaracteristica1, IdEmpresa);
-                            TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdCaracteristicaPadre1, IdCaracteristicaPadre1, true);
+                            TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdTipoCaracteristica1, IdCaracteristicaPadre1, true);
                             DataRow dataRow = dtTiposCaracteristicasPOS.NewRow();
                             dataRow["IdTipoCaracteristica"] = IdTipoCaracteristica1;
                             dataRow["IdTipoCaracteristicaCONTPAQ"] = IdCaracteristicaPadre1;
@@ -325,7 +325,7 @@ namespace IxdeRex.LogicaNegocios
                         {
                             string descTipoCaracteristica1 = dicTiposCaracteristicasCONTPAQ[IdCaracteristicaPadre2]?["CNOMBRECARACTERISTICA"].ToString() ?? $"{IdCaracteristicaPadre2}";
                             IdTipoCaracteristica2 = IxdeRex.TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, descTipoCaracteristica1, IdEmpresa);
-                            TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdCaracteristicaPadre1, IdCaracteristicaPadre1, true);
+                            TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdTipoCaracteristica2, IdCaracteristicaPadre2, true);
                             DataRow dataRow = dtTiposCaracteristicasPOS.NewRow();
                             dataRow["IdTipoCaracteristica"] = IdTipoCaracteristica2;
                             dataRow["IdTipoCaracteristicaCONTPAQ"] = IdCaracteristicaPadre2;
@@ -345,7 +345,7 @@ namespace IxdeRex.LogicaNegocios
                         {
                             string descTipoCaracteristica3 = dicTiposCaracteristicasCONTPAQ[IdCaracteristicaPadre3]?["CNOMBRECARACTERISTICA"].ToString() ?? $"{IdCaracteristicaPadre3}";
                             IdTipoCaracteristica3 = IxdeRex.TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, descTipoCaracteristica3, IdEmpresa);
-                            TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdCaracteristicaPadre3, IdCaracteristicaPadre1, true);
+                            TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, IdTipoCaracteristica3, IdCaracteristicaPadre3, true);
                             DataRow dataRow = dtTiposCaracteristicasPOS.NewRow();
                             dataRow["IdTipoCaracteristica"] = IdTipoCaracteristica3;
                             dataRow["IdTipoCaracteristicaCONTPAQ"] = IdCaracteristicaPadre3;

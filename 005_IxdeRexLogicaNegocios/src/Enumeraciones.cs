@@ -12,11 +12,11 @@ namespace IxdeRex.LogicaNegocios
     }
 
     /// <summary>
-    /// Status of a user (IdStatusUsuario); sign-in accepts 1 and 3 only.
+    /// Status of a user (IdStatusUsuario), Eliminado as Usuarios.BajaUsuario sets it; sign-in accepts 1 and 3 only.
     /// </summary>
     public enum EEstatusUsuario
     {
-        Eliminado = 2
+        Eliminado = 4
     }
 
     /// <summary>

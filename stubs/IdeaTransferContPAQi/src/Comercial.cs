@@ -1,8 +1,9 @@
 // Part of the replacement of the IdeaTransferContPAQi connector client (see LicenciaIdeaTransfer.cs):
 // a plain stand-in for the calls that in reality drive CONTPAQi Comercial itself (documents, payments,
 // stock, layers and characteristics, the connector's own catalogue views and version). Comercial is
-// not here, so each answers the way the callers read a connector failure: 0 for an id, a table named
-// "Error". Only GetUnidadesMedidaPeso reads the company database (through Query).
+// not here, so each answers the way the callers read a connector failure: 0 for an id, -1 for a
+// result code whose 0 means done, a table named "Error". Only GetUnidadesMedidaPeso reads the
+// company database (through Query).
 using System;
 using System.Data;
 
@@ -75,19 +76,19 @@ namespace IdeaTransferContPAQi
 
         public static int AgregaPago(LicenciaIdeaTransfer Licencia, int Folio, int IdMoneda, double TipoCambio, double Total, string CodigoConcepto, string Serie, DateTime Fecha,
             string CodigoCliente, string Referencia, string MetodoPago, string TextoExtra1, string TextoExtra2, string TextoExtra3, string Observaciones, int IdSucursalCliente,
-            int IdSucursalDocumento, int TiempoEspera) => 0;
+            int IdSucursalDocumento, int TiempoEspera) => -1;
 
         public static int SaldaDocumento(LicenciaIdeaTransfer Licencia, string BaseDatos, string CodigoConceptoAbonar, string SerieAbonar, int FolioAbonar, string CodigoConceptoPago,
-            string SeriePago, int FolioPago, double Importe, int IdMoneda, DateTime Fecha, int TiempoEspera) => 0;
+            string SeriePago, int FolioPago, double Importe, int IdMoneda, DateTime Fecha, int TiempoEspera) => -1;
 
         public static int BorrarAsociacion(LicenciaIdeaTransfer Licencia, string BaseDatos, string CodigoConceptoDocumento, string SerieDocumento, int FolioDocumento,
-            string CodigoConceptoPago, string SeriePago, int FolioPago, int TiempoEspera = 60000) => 0;
+            string CodigoConceptoPago, string SeriePago, int FolioPago, int TiempoEspera = 60000) => -1;
 
-        public static int CancelarDocumento(LicenciaIdeaTransfer Licencia, int IdDocumento, int Motivo, string ClavePrivada, int TiempoEspera) => 0;
+        public static int CancelarDocumento(LicenciaIdeaTransfer Licencia, int IdDocumento, int Motivo, string ClavePrivada, int TiempoEspera) => -1;
 
         public static DataTable DameIdTipoTipoDocumentos(LicenciaIdeaTransfer Licencia, string Codigo, string Nombre, string IdConceptoDocumento, int TiempoEspera) => SinComercial.Tabla();
 
-        public static int EliminaDocumento(LicenciaIdeaTransfer Licencia, int IdDocumento, int TiempoEspera = 60000) => 0;
+        public static int EliminaDocumento(LicenciaIdeaTransfer Licencia, int IdDocumento, int TiempoEspera = 60000) => -1;
 
         public static int InsertaUUID(LicenciaIdeaTransfer Licencia, int IdDocumento, string UUID, DateTime FechaEmision, int TiempoEspera = 60000) => 0;
     }

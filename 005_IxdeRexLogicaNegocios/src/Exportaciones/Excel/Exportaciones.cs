@@ -126,7 +126,7 @@ namespace IxdeRex.LogicaNegocios.Exportaciones.Excel
             catch (OperationCanceledException) { }
             catch (Exception ex)
             {
-                // The error step is added with status Exitoso. The error message is appended to
+                // The error step is added with status Terminado. The error message is appended to
                 // BitacoraError, and progress is published so the client can see the failure.
                 if (ReportarProgreso != null) { ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al exportar el layout", EEstatusProgreso.Terminado)); ReportarProgreso.BitacoraError += $"Error| " + ex.Message + " ||"; Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion); }
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Almacenes.ImportarDesdeExcel.cs");
