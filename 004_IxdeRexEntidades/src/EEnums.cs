@@ -26,10 +26,7 @@ namespace IxdeRex.Entidades
   {
     NINGUNO = 0,
     CREDITO = 1,
-    CONTADO = 2,
-    Credito = CREDITO,
-    PPD = CREDITO,
-    Parcial = CREDITO
+    CONTADO = 2
   }
 
   /// <summary>
@@ -85,23 +82,20 @@ namespace IxdeRex.Entidades
     FinPeriodoConvivenciaFormato = 1 << 21,
     UsuarioOPContraseñaIncorrecta = 1 << 22,
     ClaveConexionInvalida = 1 << 23,
-    DatosLicenciaInvalidos = 1 << 24,
+    DatosLicenciaInvalidos = 1 << 24
   }
 
   public enum EDocumentoTimbrable
   {
     Desconocido,
     Timbrable,
-    NoTimbrable,
-    Si = Timbrable,
-    No = NoTimbrable
+    NoTimbrable
   }
 
   public enum ETipoCorteCaja
   {
     Venta=1,
-    Devolucion=2,
-    Normal = Venta
+    Devolucion=2
   }
 
   public enum ETipoSkim
@@ -122,8 +116,7 @@ namespace IxdeRex.Entidades
     Pago = 5,
     InventarioSelectivo = 6,
     PlantillaInventarioSelectivo = 7, 
-    InventarioTotal = 8,
-    VENTA = Venta
+    InventarioTotal = 8
   }
 
   /// <summary>
@@ -227,8 +220,7 @@ namespace IxdeRex.Entidades
     Baja = 2,
     Normal = 3,
     Alta = 4,
-    MasAlta = 5,
-    MEDIA = Normal
+    MasAlta = 5
   }
 
   public enum EEstatusNotificacion
@@ -283,8 +275,7 @@ namespace IxdeRex.Entidades
     /// <summary>
     /// Revisión que será necesaria más adelante.
     /// </summary>
-    RevisarProximamente = 11,
-    ENVIO_COMERCIAL = EnviarAComercial
+    RevisarProximamente = 11
   }
 
   public enum EEntidadNotificacion
@@ -302,8 +293,7 @@ namespace IxdeRex.Entidades
     Conceptos = 11,
     DOCUMENTO = 12,
     ProductosDuplicados = 13,
-    VendedorCaja = 14,
-    Venta = Ventas
+    VendedorCaja = 14
   }
 
   public enum ETipoNotificacion
@@ -312,8 +302,7 @@ namespace IxdeRex.Entidades
     Modal = 2,
     Listado = 3,
     Banner = 4,
-    ERROR_DOCUMENTOS = 5,
-    Informativa = Notificacion
+    ERROR_DOCUMENTOS = 5
   }
 
   [Serializable]
@@ -323,13 +312,7 @@ namespace IxdeRex.Entidades
     Error = 1,
     Token_Invalido = 2,
     ADVERTENCIA = 3,
-    Informativo = 4,
-    Correcta = Correcto, EsCorrecto = Correcto, EXITO = Correcto, Exito = Correcto, Exitoso = Correcto, OK = Correcto, Ok = Correcto,
-    Guardado = Correcto, Normal = Correcto, Activo = Correcto, Nuevo = Correcto, Modificado = Correcto,
-    ERROR = Error, Erroneo = Error, ErrorGeneral = Error, ErrorControlado = Error, Excepcion = Error, Fallo = Error, HayError = Error,
-    Inactivo = Error, Incompleta = Error, Incorrecta = Error, Inconsistente = Error, Invalido = Error, NoEncontrado = Error, SinInformacionODatos = Error,
-    Alerta = ADVERTENCIA, MensajeAdvertencia = ADVERTENCIA,
-    RespuestaConInformacion = Informativo
+    Informativo = 4
   }
 
   public enum ETipoBitacoraOperacion
@@ -338,16 +321,7 @@ namespace IxdeRex.Entidades
     Acceso = 1,
     Operación = 2,
     Medición = 3,
-    Informacion = 4,
-    BitacoraOperacionInformacional = Informacion,
-    Operacion = Operación, OPERACIONLOCAL = Operación, Otros = Operación, Datos = Operación,
-    Add = Operación, Agregar = Operación, AgregarRegistro = Operación, Agregado = Operación, Alta = Operación, ALTA = Operación, Insercion = Operación,
-    ACTUALIZAR = Operación, Actualizacion = Operación, Cambio = Operación, CambioValorTabla = Operación, Edicion = Operación,
-    Modificacion = Operación, ModificacionPersonalizada = Operación, Modificar = Operación, AltaModificacion = Operación,
-    Eliminacion = Operación, Eliminación = Operación, Eliminar = Operación,
-    Importar = Operación, ImportarDatos = Operación, ImportarDesdeExcel = Operación, Inventarios = Operación, ClonacionEmpresas = Operación,
-    Sincronizacion = Operación, EnviarAComercial = Operación, ENVIAR_A_COMERCIAL = Operación, Sincronizador_enviado_documento_a_Comercial = Operación, SE = Operación,
-    Administrativa = Operación, UsuariosAdmon = Operación, Autorizacion = Operación, Solicitud = Operación, SolicitudTimbrado = Operación, Impresion = Operación
+    Informacion = 4
   }
 
   public enum EEstatusBitacoraSW
@@ -402,8 +376,7 @@ namespace IxdeRex.Entidades
     POS = 0,
     DOF = 1,
     BANXICO = 2,
-    GOOGLE = 3,
-    Google = GOOGLE
+    GOOGLE = 3
   }
 
   /// <summary>
@@ -417,9 +390,7 @@ namespace IxdeRex.Entidades
     StandAlone = 1,
     Sync = 2,
     VR = 4,
-    Demo = 8,
-    Comercial = Sync, COMERCIAL = Sync, Premium = Sync, TSP = Sync,
-    Lite = StandAlone, Estandar = StandAlone
+    Demo = 8
   }
   
 }

@@ -105,7 +105,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     var Empresa = LNEmpresa.Obtener(Token, Sesion, Sesion.IdEmpresa, true);
                     /*valida si la licencia sigue siendo comercial*/
-                    if (Empresa.TipoLicencia == ETipoLicencia.Comercial && Agregar(Token, Sesion, "ProductosComercial", true))
+                    if (Empresa.TipoLicencia == ETipoLicencia.Sync && Agregar(Token, Sesion, "ProductosComercial", true))
                     {
                         // The refresh runs in the background and this method returns without
                         // waiting.

@@ -324,7 +324,7 @@ namespace IxdeRex.LogicaNegocios
                     // The operations log is written only after the data layer confirms success.
                     // The message uses the warehouse name (Almacen.Almacen) and the numeric user
                     // id.
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.SE, "LNInventarios.AplicarSaldoCeroAlmacen", "El usuario :" + Token.IdUsuario.ToString() + " aplicó saldo cero en al almacén:" + Almacen.Almacen);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.AplicarSaldoCeroAlmacen", "El usuario :" + Token.IdUsuario.ToString() + " aplicó saldo cero en al almacén:" + Almacen.Almacen);
                 }
                 else
                 {
@@ -373,7 +373,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     Resultado.Exito = true;
                     // Logged only after the data layer confirms the deletion.
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.SE, "LNAlmacenes.EliminarAlmacen", "El usuario :" + Token.IdUsuario.ToString() + " Eliminó el almacen:" + Almacen.Almacen);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNAlmacenes.EliminarAlmacen", "El usuario :" + Token.IdUsuario.ToString() + " Eliminó el almacen:" + Almacen.Almacen);
                 }
                 else
                 {

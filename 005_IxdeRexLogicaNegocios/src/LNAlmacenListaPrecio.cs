@@ -68,7 +68,7 @@ namespace IxdeRex.LogicaNegocios
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNAlmacenListaPrecio.Agregar");
-                resultado.Info.Estado = ERP.EstadoEntidad.Excepcion;
+                resultado.Info.Estado = ERP.EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al agregar el registro. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -118,7 +118,7 @@ namespace IxdeRex.LogicaNegocios
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNAlmacenListaPrecio.Agregar");
-                resultado.Info.Estado = ERP.EstadoEntidad.Excepcion;
+                resultado.Info.Estado = ERP.EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al modificar el registro. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -158,7 +158,7 @@ namespace IxdeRex.LogicaNegocios
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNAlmacenListaPrecio.Agregar");
-                resultado.Info.Estado = ERP.EstadoEntidad.Excepcion;
+                resultado.Info.Estado = ERP.EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al eliminar el registro. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -197,7 +197,7 @@ namespace IxdeRex.LogicaNegocios
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNAlmacenListaPrecio.Agregar");
-                resultado.Info.Estado = ERP.EstadoEntidad.Excepcion;
+                resultado.Info.Estado = ERP.EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al eliminar el registro. Consulte la bitácora de errores para más detalles.";
             }
 

@@ -141,25 +141,25 @@ namespace IxdeRex.LogicaNegocios
                 if (eObjResult.Exito)
                 {
                     eObjResult.Info.Mensaje = "Éxito";
-                    eObjResult.Info.Estado = EstadoEntidad.Activo;
+                    eObjResult.Info.Estado = EstadoEntidad.Correcto;
                 }
             }
             catch (ArgumentNullException ex)
             {
                 // ArgumentNullException and InvalidOperationException are reported back to the
                 // caller without being logged; only other exceptions reach the error log.
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 eObjResult.Info.Mensaje = ex.Message;
             }
             catch (System.InvalidOperationException ex)
             {
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 eObjResult.Info.Mensaje = ex.Message;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosConfiguracionTicket.RegistrarBinario");
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 eObjResult.Info.Mensaje = "Ocurrió un error al registrar el binario. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -216,17 +216,17 @@ namespace IxdeRex.LogicaNegocios
                 if (eObjResult.Exito)
                 {
                     eObjResult.Info.Mensaje = "Éxito";
-                    eObjResult.Info.Estado = EstadoEntidad.Activo;
+                    eObjResult.Info.Estado = EstadoEntidad.Correcto;
                 }
             }
             catch (ArgumentNullException ex)
             {
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 eObjResult.Info.Mensaje = ex.Message;
             }
             catch (System.InvalidOperationException ex)
             {
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 eObjResult.Info.Mensaje = ex.Message;
             }
             catch (Exception ex)
@@ -234,7 +234,7 @@ namespace IxdeRex.LogicaNegocios
                 // The log identifier and user message are the same as for registration, so update
                 // failures appear under the RegistrarBinario name.
                 LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosConfiguracionTicket.RegistrarBinario");
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 eObjResult.Info.Mensaje = "Ocurrió un error al registrar el binario. Consulte la bitácora de errores para más detalles.";
             }
 

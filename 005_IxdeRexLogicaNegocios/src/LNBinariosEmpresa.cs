@@ -137,17 +137,17 @@ namespace IxdeRex.LogicaNegocios
                 if (eObjResult.Exito)
                 {
                     eObjResult.Info.Mensaje = "Éxito";
-                    eObjResult.Info.Estado = EstadoEntidad.Activo;
+                    eObjResult.Info.Estado = EstadoEntidad.Correcto;
                 }
             }
             catch (ArgumentNullException ex)
             {
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 eObjResult.Info.Mensaje = ex.Message;
             }
             catch (System.InvalidOperationException ex)
             {
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 eObjResult.Info.Mensaje = ex.Message;
             }
             catch (Exception ex)
@@ -155,7 +155,7 @@ namespace IxdeRex.LogicaNegocios
                 // Only exceptions other than ArgumentNullException and InvalidOperationException
                 // are logged; the caller gets a generic message.
                 LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosEmpresa.RegistrarBinarioEmpresa");
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 eObjResult.Info.Mensaje = "Ocurrió un error al registrar el binario. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -218,23 +218,23 @@ namespace IxdeRex.LogicaNegocios
                 if (eObjResult.Exito)
                 {
                     eObjResult.Info.Mensaje = "Éxito";
-                    eObjResult.Info.Estado = EstadoEntidad.Activo;
+                    eObjResult.Info.Estado = EstadoEntidad.Correcto;
                 }
             }
             catch (ArgumentNullException ex)
             {
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 eObjResult.Info.Mensaje = ex.Message;
             }
             catch (System.InvalidOperationException ex)
             {
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 eObjResult.Info.Mensaje = ex.Message;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: ex, Componente: "LNBinariosEmpresa.ActualizarBinarioEmpresa");
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 eObjResult.Info.Mensaje = "Ocurrió un error al Actualizar el binario. Consulte la bitácora de errores para más detalles.";
             }
 

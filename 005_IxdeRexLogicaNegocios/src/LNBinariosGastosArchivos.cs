@@ -89,7 +89,7 @@ namespace IxdeRex.LogicaNegocios
                 if (ver)
                 {
                     eObjResult.Exito = true;
-                    eObjResult.Info.Estado = EstadoEntidad.Activo;
+                    eObjResult.Info.Estado = EstadoEntidad.Correcto;
                     // On success Mensaje carries the file name rather than "Éxito", so callers
                     // reading Mensaje get the name back.
                     eObjResult.Info.Mensaje = archivo;
@@ -97,14 +97,14 @@ namespace IxdeRex.LogicaNegocios
                 else
                 {
                     eObjResult.Exito = false;
-                    eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                    eObjResult.Info.Estado = EstadoEntidad.Error;
                     eObjResult.Info.Mensaje = "Error al agregar el binario del gasto";
                 }
             }
             catch (Exception AuxEx)
             {
                 eObjResult.Exito = false;
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 // The raw exception message is returned to the caller as well as logged.
                 eObjResult.Info.Mensaje = AuxEx.Message;
                 // The log identifier names the modify method, so add failures are recorded under
@@ -127,21 +127,21 @@ namespace IxdeRex.LogicaNegocios
                 if (ver)
                 {
                     eObjResult.Exito = true;
-                    eObjResult.Info.Estado = EstadoEntidad.Activo;
+                    eObjResult.Info.Estado = EstadoEntidad.Correcto;
                     // On success Mensaje holds the file name, matching the add method.
                     eObjResult.Info.Mensaje = archivo;
                 }
                 else
                 {
                     eObjResult.Exito = false;
-                    eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                    eObjResult.Info.Estado = EstadoEntidad.Error;
                     eObjResult.Info.Mensaje = "Error al modificar el binario del gasto";
                 }
             }
             catch (Exception AuxEx)
             {
                 eObjResult.Exito = false;
-                eObjResult.Info.Estado = EstadoEntidad.Inactivo;
+                eObjResult.Info.Estado = EstadoEntidad.Error;
                 eObjResult.Info.Mensaje = AuxEx.Message;
                 LNBitacoras.RegistrarError(Token: Token, Sesion: Sesion, ex: AuxEx, Componente: "LNBinariosGastosArchivos.ModificarBinarioGastosArchivos");
             }

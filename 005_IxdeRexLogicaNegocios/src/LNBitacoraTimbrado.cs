@@ -457,7 +457,7 @@ namespace IxdeRex.LogicaNegocios
                     BitacoraTimbrado.IdBitacoraTimbrado = Convert.ToInt32(dtResultado.Rows[0]["IdBitacoraTimbrado"]);
 
                     //Registrar Bitácora de operaciones
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Solicitud, "LNBitacoraTimbrado.Agregar",
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNBitacoraTimbrado.Agregar",
                         "El usuario :" + Token.IdUsuario + " agregó la bitácora timbrado:" + BitacoraTimbrado.NombreXML + "\n\n" +
                         JsonConvert.SerializeObject(BitacoraTimbrado));
 
@@ -470,18 +470,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.Agregar");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al agregar la bitácora timbrado. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -516,18 +516,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoSellado");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como sellado.";
             }
 
@@ -603,18 +603,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoSellado");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como sellado.";
             }
 
@@ -650,18 +650,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoTimbrado");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como Timbrado.";
             }
 
@@ -695,18 +695,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoPDFGenerado");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como PDFGenerado.";
             }
 
@@ -740,18 +740,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoUUIDAsignado");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como UUIDAsignado.";
             }
 
@@ -787,18 +787,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoXmlTimbrado");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como XmlTimbrado.";
             }
 
@@ -831,18 +831,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoEnvioCorreoSolicitado");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como EnvioCorreoSolicitado.";
             }
 
@@ -877,18 +877,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoCorreoEnviado");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como CorreoEnviado.";
             }
 
@@ -922,18 +922,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoCancelacionSolicitada");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como CancelacionSolicitada.";
             }
 
@@ -967,18 +967,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoCancelado");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como Cancelado.";
             }
 
@@ -1013,18 +1013,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoXMLGenerado");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como XML Generado.";
             }
 
@@ -1056,18 +1056,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoXMLNoGeneradoParaDelphi");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como XML No Generado.";
             }
 
@@ -1098,18 +1098,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoPDFNoGeneradoParaDelphi");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como PDF No Generado.";
             }
 
@@ -1140,18 +1140,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.MarcarComoPDFNoGeneradoParaDelphi");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al marcar el registro como PDF No Generado.";
             }
 
@@ -1187,18 +1187,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.ActualizarTextoXml");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al Actualizar el texto XML.";
             }
 
@@ -1229,18 +1229,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.ActualizarTextoXml");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al Actualizar el texto XML.";
             }
 
@@ -1271,18 +1271,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.ActualizarTextoXml");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al Actualizar el texto XML.";
             }
 
@@ -1313,18 +1313,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.ActualizarAddenda");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al Actualizar la Addenda.";
             }
 
@@ -1357,18 +1357,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.ActualizarMensaje");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al Actualizar la Mensaje.";
             }
 
@@ -1400,18 +1400,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.ActualizarProceso");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al Actualizar el Proceso.";
             }
 
@@ -1443,18 +1443,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.ActualizarFechaHoraConsultaEstatus");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al Actualizar la FechaHoraConsultaEstatus.";
             }
 
@@ -1491,18 +1491,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.Reprocesar");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al Reprocesar.";
             }
 
@@ -1626,18 +1626,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.EnvioCorreoManual");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al enviar el correo.";
             }
 
@@ -1805,7 +1805,7 @@ namespace IxdeRex.LogicaNegocios
                             // The extra synchronisation applies only to companies with a Comercial
                             // licence whose order was already sent to CONTPAQ. Every other company
                             // stops after the invoice update.
-                            if (EmpresaTemp.TipoLicencia == ETipoLicencia.Comercial)
+                            if (EmpresaTemp.TipoLicencia == ETipoLicencia.Sync)
                             {
                                 //Obtener pedido
                                 var PedidoTemp = LNPedido.ObtenerPedido(Token, Sesion, BitacoraTimbrado.IdDocumento);
@@ -2513,18 +2513,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ArgEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = ArgEx.Message;
             }
             catch (InvalidOperationException IOEx)
             {
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = IOEx.Message;
             }
             catch (Exception Ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNBitacoraTimbrado.ActualizarEstatusProcesado");
-                ResultadoEntrada.Info.Estado = EstadoEntidad.Alerta;
+                ResultadoEntrada.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 ResultadoEntrada.Info.Mensaje = "Ocurrió un error al actualizar el EstadoProcesado del registro..";
             }
 

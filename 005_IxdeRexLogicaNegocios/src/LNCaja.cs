@@ -428,7 +428,7 @@ namespace IxdeRex.LogicaNegocios
                     // The invoice series is kept only for a TSP licence without global invoicing
                     // and with a non-blank invoice series. In every other case the plain Serie or
                     // SerieCredito columns are used.
-                    if (empresa != null && empresa.TipoLicencia == ETipoLicencia.TSP && !empresa.FacturacionGlobal && !string.IsNullOrWhiteSpace(regresa))
+                    if (empresa != null && empresa.TipoLicencia == ETipoLicencia.Sync && !empresa.FacturacionGlobal && !string.IsNullOrWhiteSpace(regresa))
                     {
                         regresa = Credito ? dt.Rows[0]["SerieFacturaCredito"].ToString() : dt.Rows[0]["SerieFactura"].ToString();
                     }
@@ -463,7 +463,7 @@ namespace IxdeRex.LogicaNegocios
 
                     // Unlike ObtenerSerieCaja, this tests the caller's Serie, not the register's
                     // invoice series column.
-                    if (empresa != null && empresa.TipoLicencia == ETipoLicencia.TSP && !empresa.FacturacionGlobal && !string.IsNullOrWhiteSpace(Serie))
+                    if (empresa != null && empresa.TipoLicencia == ETipoLicencia.Sync && !empresa.FacturacionGlobal && !string.IsNullOrWhiteSpace(Serie))
                     {
                         regresa = Credito ?
                              Cajas.ObtenerNuevoFolioCreditoCajaTimbradoParaCONTPAQi(Token.IdLicencia, Token.IdUsuario, IdCaja, Serie, dt.Rows[0]["IdConceptoDoctoTimbradoCONTPAQCredito"] == DBNull.Value ? 0 : Convert.ToInt32(dt.Rows[0]["IdConceptoDoctoTimbradoCONTPAQCredito"]))

@@ -242,7 +242,7 @@ namespace IxdeRex.LogicaNegocios
                     // and the caller both see it.
                     TipoCaracteristica.IdTipoCaracteristica = idInsertado;
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Insercion,
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                                                                 "LNCaracteristicas.AgregarTipocaracteristica", 
                                                                 "El tipo característica se agregó con éxito :\n\n" + JsonConvert.SerializeObject(TipoCaracteristica));
                 }
@@ -320,7 +320,7 @@ namespace IxdeRex.LogicaNegocios
                 if (blnModificado)
                 {
                     Resultado.Exito = true;
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Insercion,
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                             "LNCaracteristicas.ModificarTipocaracteristica", 
                             "El tipo característica se modificó con éxito :\n\nAntes : " + JsonConvert.SerializeObject(entOriginal) + "\n\n Después:" + JsonConvert.SerializeObject(TipoCaracteristica));
                 }
@@ -397,7 +397,7 @@ namespace IxdeRex.LogicaNegocios
                     // for the audit log.
                     Caracteristica.IdCaracteristica = idInsertado;
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Insercion,
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                                                                 "LNCaracteristicas.AgregarCaracteristica", 
                                                                 "La característica se agregó con éxito :\n\n" + JsonConvert.SerializeObject(Caracteristica));
                 }
@@ -475,7 +475,7 @@ namespace IxdeRex.LogicaNegocios
                 if (blnModificado)
                 {
                     Resultado.Exito = true;
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Insercion,
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                                 "LNCaracteristicas.ModificarCaracteristica", 
                                 "La característica se modificó con éxito :\n\nAntes : " + JsonConvert.SerializeObject(entOriginal) + "\n\n Después:" + JsonConvert.SerializeObject(Caracteristica));
                 }
@@ -533,7 +533,7 @@ namespace IxdeRex.LogicaNegocios
                 // outcomes are written to the audit log.
                 if (blnBajaTipoCaracteristica)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Insercion,
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                         "LNCaracteristicas.BajaTipoCaracteristica", 
                         "El tipo característica se dio de baja con éxito :\n\n" + JsonConvert.SerializeObject(TipoCaracteristica));
 
@@ -546,7 +546,7 @@ namespace IxdeRex.LogicaNegocios
                     if (blnBajaCaracteristica)
                     {
                         Resultado.Exito = true;
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Insercion,
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                             "LNCaracteristicas.BajaTipoCaracteristica", 
                             "Se dieron de baja todas las características del tipo característica: " + TipoCaracteristica.TipoCaracteristica + " debido a que este se dio de baja.");
                     }
@@ -555,7 +555,7 @@ namespace IxdeRex.LogicaNegocios
                         Resultado.Info.Mensaje = "El tipo característica: " + TipoCaracteristica.TipoCaracteristica + " se dio de baja con éxito, pero ocurrió un error al dar de baja" +
                                                         " sus características asociadas, revise la bitácora de errores para másinformación.";
 
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Insercion,
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                             "LNCaracteristicas.BajaTipoCaracteristica", 
                             "El tipo característica: " + TipoCaracteristica.TipoCaracteristica + " se dio de baja con éxito, pero ocurrió un error al dar de baja" +
                                                         " sus características asociadas, revise la bitácora de errores para másinformación.");
@@ -611,7 +611,7 @@ namespace IxdeRex.LogicaNegocios
                 if (blnBajaCaracteristica)
                 {
                     Resultado.Exito = true;
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Insercion,
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                         "LNCaracteristicas.BajaCaracteristica", 
                         "La característica se dio de baja con éxito :\n\n" + JsonConvert.SerializeObject(Caracteristica));
                 }
@@ -921,7 +921,7 @@ namespace IxdeRex.LogicaNegocios
                 // The returned id is stored on the caller's entity, whatever its value.
                 ProductoCaracteristica.IdProductoCaracteristica = id;
 
-                LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Insercion,
+                LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                                                                 "LNCaracteristicas.EliminarProductoCaracteristica",
                                                                 string.Format("La característica con Id {0} se agregó con éxito", id));
             }
@@ -967,7 +967,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     Resultado.Exito = true;
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token,  Sesion, ETipoBitacoraOperacion.Insercion,
+                    LNBitacoras.AgregarBitacoraOperacion(Token,  Sesion, ETipoBitacoraOperacion.Operación,
                                                                 "LNCaracteristicas.EliminarProductoCaracteristica",
                                                                 string.Format("La característica con Id {0} se eliminó con éxito", idProductoCaracteristica));
                 }

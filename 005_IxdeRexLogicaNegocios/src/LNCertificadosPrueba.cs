@@ -242,7 +242,7 @@ namespace IxdeRex.LogicaNegocios
                     LNBitacoras.AgregarBitacoraOperacion(
                 Token,
                 Sesion,
-                ETipoBitacoraOperacion.Agregar,
+                ETipoBitacoraOperacion.Operación,
                 "LNCertificadosPrueba.Agregar",
                 "El usuario :" + Token.IdUsuario.ToString()
                 + " agregó el certificado de prueba:" + Certificado.Nombre
@@ -256,20 +256,20 @@ namespace IxdeRex.LogicaNegocios
                 // Null-argument and invalid-operation errors return their own message to the
                 // caller and are not logged. Every other exception is logged and replaced by a
                 // fixed message.
-                resultado.Info.Estado = EstadoEntidad.Erroneo;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = error.Message;
                 resultado.Exito = false;
             }
             catch (InvalidOperationException error)
             {
-                resultado.Info.Estado = EstadoEntidad.Erroneo;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = error.Message;
                 resultado.Exito = false;
             }
             catch (Exception error)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, error, "LNCertificadosPrueba.Agregar");
-                resultado.Info.Estado = EstadoEntidad.Erroneo;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Exito = false;
                 resultado.Info.Mensaje = "Ocurrió un error al agregar el certificado de prueba.";
             }
@@ -331,7 +331,7 @@ namespace IxdeRex.LogicaNegocios
                     LNBitacoras.AgregarBitacoraOperacion(
                         Token,
                         Sesion,
-                        ETipoBitacoraOperacion.Agregar,
+                        ETipoBitacoraOperacion.Operación,
                         "LNCertificadosPrueba.Modificar",
                         "El usuario :" + Token.IdUsuario.ToString()
                         + " modificó el certificado de prueba:" + Certificado.Nombre
@@ -344,20 +344,20 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException error)
             {
-                resultado.Info.Estado = EstadoEntidad.Erroneo;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = error.Message;
                 resultado.Exito = false;
             }
             catch (InvalidOperationException error)
             {
-                resultado.Info.Estado = EstadoEntidad.Erroneo;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = error.Message;
                 resultado.Exito = false;
             }
             catch (Exception error)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, error, "LNCertificadosPrueba.Modificar");
-                resultado.Info.Estado = EstadoEntidad.Erroneo;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Exito = false;
                 resultado.Info.Mensaje = "Ocurrió un error al modificar el certificado de prueba.";
             }
@@ -394,13 +394,13 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException error)
             {
-                resultado.Info.Estado = EstadoEntidad.Erroneo;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = error.Message;
                 resultado.Exito = false;
             }
             catch (InvalidOperationException error)
             {
-                resultado.Info.Estado = EstadoEntidad.Erroneo;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = error.Message;
                 resultado.Exito = false;
             }
@@ -409,7 +409,7 @@ namespace IxdeRex.LogicaNegocios
                 // Only unexpected exceptions are logged here. Null-argument and invalid-operation
                 // errors just pass their own message back.
                 LNBitacoras.RegistrarError(Token, Sesion, error, "LNCertificadosPrueba.Baja");
-                resultado.Info.Estado = EstadoEntidad.Erroneo;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al  dar la baja el certificado de prueba.";
                 resultado.Exito = false;
             }

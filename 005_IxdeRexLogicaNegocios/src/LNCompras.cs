@@ -65,7 +65,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The audit entry is written only when the header and every line succeed.
                 if (Resultado)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion,  ETipoBitacoraOperacion.Modificacion, "LNCompras.ActualizarPorcDescuento", "se actualizo el descuento de la cotización: " +  idCompra.ToString() + " a : " +  PorcDescuento.ToString());
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion,  ETipoBitacoraOperacion.Operación, "LNCompras.ActualizarPorcDescuento", "se actualizo el descuento de la cotización: " +  idCompra.ToString() + " a : " +  PorcDescuento.ToString());
             }
             catch (ArgumentNullException) { }
             catch (Exception ex)

@@ -26,7 +26,7 @@ namespace IxdeRex.LogicaNegocios
                 if (dt != null && dt.Rows.Count > 0)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.Exitoso;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     // The licence's "Concurrencias" column is the limit of sessions allowed at
                     // once.
                     result.Info.Mensaje = Convert.ToInt32(dt.Rows[0]["Concurrencias"]);
@@ -63,7 +63,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 int concurrencias = Concurrencias.ObtenerSesionesConcurrentesActuales(Token.IdLicencia, Token.IdUsuario);
                 result.Exito = true;
-                result.Info.Estado = EstadoEntidad.Exitoso;
+                result.Info.Estado = EstadoEntidad.Correcto;
                 // Zero current sessions is still a success, so callers must test Exito to tell it
                 // apart from an error.
                 result.Info.Mensaje = Convert.ToInt32(concurrencias);
@@ -120,7 +120,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Resultado == 0)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.Exitoso;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     // On success Mensaje is the integer 0, which is the same value used for
                     // failure, so read Exito instead.
                     result.Info.Mensaje = Resultado;
@@ -162,7 +162,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Resultado)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.Exitoso;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     // Mensaje holds a bool true on success but an int 0 on failure, so callers
                     // should not cast it to one fixed type.
                     result.Info.Mensaje = Resultado;
@@ -201,7 +201,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Resultado)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.Exitoso;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     result.Info.Mensaje = Resultado;
                 }
                 else
@@ -237,7 +237,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Resultado)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.Exitoso;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     result.Info.Mensaje = Resultado;
                 }
                 else
@@ -275,7 +275,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Resultado)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.Exitoso;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     result.Info.Mensaje = Resultado;
                 }
                 else
@@ -312,7 +312,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Resultado)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.Exitoso;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     result.Info.Mensaje = Resultado;
                 }
                 else
@@ -348,7 +348,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Resultado)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.Exitoso;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     result.Info.Mensaje = Resultado;
                 }
                 else
@@ -386,7 +386,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Resultado)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.Exitoso;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     result.Info.Mensaje = Resultado;
                 }
                 else
@@ -424,7 +424,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Resultado)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.Exitoso;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     result.Info.Mensaje = Resultado;
                 }
                 else

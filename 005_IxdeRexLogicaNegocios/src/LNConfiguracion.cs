@@ -48,7 +48,7 @@ namespace IxdeRex.LogicaNegocios
                 // Comercial banner is asked for even with the connection off, or when the stored
                 // license differs from the one passed in. Any other case skips the probe and the
                 // failure counter.
-                if ((Empresa.TipoLicencia == ETipoLicencia.Comercial && Empresa.ConexionCONTPAQi) || (Empresa.TipoLicencia == ETipoLicencia.Comercial && Banner) || Empresa.LicenciaTransfer != LicenciaIdeaTransfer.Licencia)
+                if ((Empresa.TipoLicencia == ETipoLicencia.Sync && Empresa.ConexionCONTPAQi) || (Empresa.TipoLicencia == ETipoLicencia.Sync && Banner) || Empresa.LicenciaTransfer != LicenciaIdeaTransfer.Licencia)
                 {
                     if (string.IsNullOrWhiteSpace(LicenciaIdeaTransfer.Licencia))
                         Respuesta.MensajePruebaConexión = "Aún no se configura una licencia para Idea Sync.";
@@ -136,13 +136,13 @@ namespace IxdeRex.LogicaNegocios
                     }
                 }
                 else
-                    if(Empresa.TipoLicencia == ETipoLicencia.Comercial)
+                    if(Empresa.TipoLicencia == ETipoLicencia.Sync)
                         Respuesta.MensajePruebaConexión = "La empresa " + Empresa.Nombre + " tiene deshabilitada la conexión con Comercial.";
 
                 // The on/off switch applies only to banner requests for Comercial companies. Three
                 // or more failures in a row (more than 2) disable the connection in storage and in
                 // the Empresa passed in. A clean success with no failures turns it back on.
-                if(Empresa.TipoLicencia == ETipoLicencia.Comercial && Banner)
+                if(Empresa.TipoLicencia == ETipoLicencia.Sync && Banner)
                 {
                     IntentoEmpresa IE = ObtenerIntentosEmpresa(Token, Empresa);
                     // Once past the limit, the disable message replaces the probe message, even if

@@ -43,7 +43,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNConfuguracionCFDs.ObtenerUltimoFolioConfiguracionCFDs");
                 retorno = 0;
-                resultado.Info.Estado = EstadoEntidad.ERROR;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al  buscar el último folio configuración CFD.";
             }
             return retorno;
@@ -405,13 +405,13 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ex)
             {
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = ex.Message;
                 retorno.Exito = false;
             }
             catch (InvalidOperationException ex)
             {
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = ex.Message;
                 retorno.Exito = false;
             }
@@ -420,7 +420,7 @@ namespace IxdeRex.LogicaNegocios
                 // Unexpected errors are logged and replaced by a generic message, so internal
                 // exception text does not reach the caller.
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNConfuguracionCFDs.AgregarConfiguracionCFDs");
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Exito = false;
                 retorno.Info.Mensaje = "Ocurrió un error al agregar la configuración CFD.";
             }
@@ -464,20 +464,20 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ex)
             {
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = ex.Message;
                 retorno.Exito = false;
             }
             catch (InvalidOperationException ex)
             {
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = ex.Message;
                 retorno.Exito = false;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNConfuguracionCFDs.ModificarConfiguracionCFD");
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Exito = false;
                 retorno.Info.Mensaje = "Ocurrió un error al modificar la configuración CFD.";
             }
@@ -517,20 +517,20 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ex)
             {
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = ex.Message;
                 retorno.Exito = false;
             }
             catch (InvalidOperationException ex)
             {
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = ex.Message;
                 retorno.Exito = false;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNConfuguracionCFDs.ActualizarBinariosConfiguracionCFD");
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = "Ocurrió un error al actualizar el binario de la configuración CFD.";
                 retorno.Exito = false;
             }
@@ -573,20 +573,20 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ex)
             {
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = ex.Message;
                 retorno.Exito = false;
             }
             catch (InvalidOperationException ex)
             {
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = ex.Message;
                 retorno.Exito = false;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNConfuguracionCFDs.ActualizarBinarioConfiguracionCFDPorTipoBinario");
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = "Ocurrió un error al actualizar  la configuración del binario por tipo.";
                 retorno.Exito = false;
             }
@@ -621,20 +621,20 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ex)
             {
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = ex.Message;
                 retorno.Exito = false;
             }
             catch (InvalidOperationException ex)
             {
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = ex.Message;
                 retorno.Exito = false;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNConfuguracionCFDs.ExisteConfiguracionCFD");
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = "Ocurrió un error al  buscar la configuración CFD.";
                 retorno.Exito = false;
             }
@@ -674,13 +674,13 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ex)
             {
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = ex.Message;
                 retorno.Exito = false;
             }
             catch (InvalidOperationException ex)
             {
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = ex.Message;
                 retorno.Exito = false;
             }
@@ -689,7 +689,7 @@ namespace IxdeRex.LogicaNegocios
                 // The log source label keeps the spelling used by the other write methods, so
                 // searches in the log must use that same label.
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNConfuguracionCFDs.BajaConfiguracionCFD");
-                retorno.Info.Estado = EstadoEntidad.ERROR;
+                retorno.Info.Estado = EstadoEntidad.Error;
                 retorno.Info.Mensaje = "Ocurrió un error al  dar la baja de la configuración CFD.";
                 retorno.Exito = false;
             }

@@ -324,7 +324,7 @@ namespace IxdeRex.LogicaNegocios
 
                     // The audit text uses the masked serialization so the final-count password is
                     // kept out of the operation log.
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Inventarios, "LNInventarios.Configuracion.Agregar", $"El usuario :{Token.IdUsuario} agregó la configuración de inventarios:\n\n{SerializarSinContrasena(Configuracion)}");
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.Configuracion.Agregar", $"El usuario :{Token.IdUsuario} agregó la configuración de inventarios:\n\n{SerializarSinContrasena(Configuracion)}");
                 }
                 else
                 {
@@ -438,7 +438,7 @@ namespace IxdeRex.LogicaNegocios
 
                     // Both the stored version and the new one are logged, each with its password
                     // masked, so the entry shows what changed.
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Inventarios, "LNInventarios.Configuracion.Modificar", $"El usuario :{Token.IdUsuario} modificó la configuración de inventarios:\n\n Antes:\n\n{SerializarSinContrasena(ConfiguracionIni)}\n\n Despues:\n\n{SerializarSinContrasena(Configuracion)}");
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.Configuracion.Modificar", $"El usuario :{Token.IdUsuario} modificó la configuración de inventarios:\n\n Antes:\n\n{SerializarSinContrasena(ConfiguracionIni)}\n\n Despues:\n\n{SerializarSinContrasena(Configuracion)}");
                 }
                 else
                 {

@@ -138,7 +138,7 @@ namespace IxdeRex.LogicaNegocios
 
                     // Credentials are stripped before logging; the entry records Alta whether the
                     // record was new or updated.
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Alta, "LNConfiguracionTerminales.Actualizar", "El usuario :" + Token.IdUsuario.ToString() + " agregó la configuración de Terminal:\r\n" + SerializarParaBitacora(Configuracion));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNConfiguracionTerminales.Actualizar", "El usuario :" + Token.IdUsuario.ToString() + " agregó la configuración de Terminal:\r\n" + SerializarParaBitacora(Configuracion));
                 }
                 else
                 {
@@ -186,7 +186,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     Resultado.Exito = true;
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Alta, "LNConfiguracionTerminales.Eliminar", "El usuario :" + Token.IdUsuario.ToString() + " eliminó la configuración de Terminal:\r\n" + IdConfiguracionTerminal.ToString());
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNConfiguracionTerminales.Eliminar", "El usuario :" + Token.IdUsuario.ToString() + " eliminó la configuración de Terminal:\r\n" + IdConfiguracionTerminal.ToString());
                 }
                 else
                 {
@@ -224,7 +224,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     Resultado.Exito = true;
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Alta, "LNConfiguracionTerminales.Activar", "El usuario :" + Token.IdUsuario.ToString() + " activó la configuración de Terminal:\r\n" + IdConfiguracionTerminal.ToString());
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNConfiguracionTerminales.Activar", "El usuario :" + Token.IdUsuario.ToString() + " activó la configuración de Terminal:\r\n" + IdConfiguracionTerminal.ToString());
                 }
                 else
                 {

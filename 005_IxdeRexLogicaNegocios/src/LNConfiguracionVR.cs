@@ -80,7 +80,7 @@ namespace IxdeRex.LogicaNegocios
                         (Token.IdLicencia, Token.IdUsuario, entidad.IdConfigAppVR, entidad.IdCaja, entidad.Impresora))
                     {
                         resultado.Exito = true;
-                        resultado.Info.Estado = EstadoEntidad.Normal;
+                        resultado.Info.Estado = EstadoEntidad.Correcto;
                         resultado.Info.Mensaje = "La caja e impresora de actualizarón con éxito";
                     }
                     else

@@ -78,7 +78,7 @@ namespace IxdeRex.LogicaNegocios
                     Entidad.UsuarioCambio.Usuario = Fila["UsuarioCambio"].ToString();
                     Entidad.FechaHoraCambio = Convert.ToDateTime(Fila["FechaHoraCambio"]);
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Cambio, "LNConversionesUnidadesMedida.Agregar",
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNConversionesUnidadesMedida.Agregar",
                         "La conversión de unidad de medida se agregó con éxito :\n\n" + JsonConvert.SerializeObject(Entidad));
 
                     // On success Mensaje holds the entity itself, not text.
@@ -160,7 +160,7 @@ namespace IxdeRex.LogicaNegocios
                 Resultado.Exito = ConversionesUnidadesMedida.ModificarConversionUnidadMedida(Token.IdLicencia, Token.IdUsuario, Entidad.IdConversionUnidadMedida, Entidad.FactorConversion, Entidad.IdConversionCONTPAQ);
                 if (Resultado.Exito)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Cambio, "LNConversionesUnidadesMedida.Modificar",
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNConversionesUnidadesMedida.Modificar",
                         "La conversión de unidad de medida se modificó con éxito :\n\nAntes : " + JsonConvert.SerializeObject(ConversioUnidadMedidaAnterior) + "\n\n Después:" + JsonConvert.SerializeObject(Entidad));
 
                     Resultado.Info.Mensaje = Entidad;
@@ -205,7 +205,7 @@ namespace IxdeRex.LogicaNegocios
                 Resultado.Exito = ConversionesUnidadesMedida.BajaConversionUnidadMedida(Token.IdLicencia, Token.IdUsuario, IdConversionUnidadMedida);
                 if (Resultado.Exito)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Cambio, "LNUnidadesMedida.Baja",
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNUnidadesMedida.Baja",
                         "Se dio de baja con éxito la conversión con las unidades de medida: " + ConversioUnidadMedidaAnterior.UnidadMedida1.ClaveUnidad
                         + " y:" + ConversioUnidadMedidaAnterior.UnidadMedida2.ClaveUnidad);
                 }

@@ -552,7 +552,7 @@ namespace IxdeRex.LogicaNegocios
         /// <param name="reImpresion">Indica si la impresión es una reimpresión</param>
         /// <returns>Corte de caja con el IdCorteCaja proporcionado.</returns>
         public static (bool resultado, ECorteCaja corteCaja) Imprimir(EToken Token, ESesion Sesion,
-            ETipoCorteCaja TipoCorte = ETipoCorteCaja.Normal, int IdCorteCaja = default,
+            ETipoCorteCaja TipoCorte = ETipoCorteCaja.Venta, int IdCorteCaja = default,
             bool IncluirDetalles = false, bool IncluirDetallesPagos = false, bool reImpresion = false)
         {
             bool resultado = true;
@@ -572,7 +572,7 @@ namespace IxdeRex.LogicaNegocios
 
                 if (rowEncabezado != null)
                 {
-                    if (TipoCorte == ETipoCorteCaja.Normal)
+                    if (TipoCorte == ETipoCorteCaja.Venta)
                     {
                         DataTable dtEfectivoCorte = null;
                         DataTable dtEfectivoVCorte = null;
@@ -591,7 +591,7 @@ namespace IxdeRex.LogicaNegocios
                         CorteCaja.IdEmpresa = Convert.ToInt32(rowEncabezado["IdEmpresa"]);
                         CorteCaja.IncluirDetalles = IncluirDetalles;
                         CorteCaja.IncluirDetallePagos = IncluirDetallesPagos;
-                        CorteCaja.TipoCorteCaja = ETipoCorteCaja.Normal;
+                        CorteCaja.TipoCorteCaja = ETipoCorteCaja.Venta;
                         CorteCaja.Reimpresion = reImpresion;
                         CorteCaja.FechaCorte = Convert.ToDateTime(rowEncabezado["FechaCorte"]);
                         CorteCaja.UsuarioRealizaCorte.Usuario = rowEncabezado["UsuarioRealizaCorte"].ToString();
@@ -818,7 +818,7 @@ namespace IxdeRex.LogicaNegocios
                             CorteCaja.Cambio = Convert.ToDecimal(rowEncabezado["Cambio"] == DBNull.Value ? 0 : rowEncabezado["Cambio"]);
 
                             //Agregar Bitácora
-                            LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, Impresion, "CortesCaja.aspx.cs.ImprimirCorte",
+                            LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, Operación, "CortesCaja.aspx.cs.ImprimirCorte",
                                 string.Format("El usuario: {0} {1} el corte de la caja: {2}. Fecha y hora del corte: {3}.",
                                 UsuarioActual.Usuario, reImpresion ? "reimprimió" : "generó", CorteCaja.Caja.Nombre, CorteCaja.FechaCorte));                            
                         }

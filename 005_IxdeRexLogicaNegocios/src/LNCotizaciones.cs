@@ -145,7 +145,7 @@ namespace IxdeRex.LogicaNegocios
                     }
                 }
                 if (lRet)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operacion, "LNCotizaciones.ActualizarPorcDescuento", "se actualizo el descuento de la cotización: " + idCotizacion.ToString() + " a : " + PorcDescuento.ToString());
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNCotizaciones.ActualizarPorcDescuento", "se actualizo el descuento de la cotización: " + idCotizacion.ToString() + " a : " + PorcDescuento.ToString());
             }
             catch (Exception ex)
             {
@@ -265,7 +265,7 @@ namespace IxdeRex.LogicaNegocios
                     {
                         bool validarCredito = LNConfiguracionesEmpresas.ObtenerValorConfiguracion(Token, Sesion, Sesion.IdEmpresa, "ValidarCreditoClienteEnCONTPAQi");
                         string resOK_error = "1";
-                        if (validarCredito && ModalidadPago == ModalidadPago.Credito && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, EmpresaAlmacen, out LicenciaIdeaTransfer itemLicencia).Exito)
+                        if (validarCredito && ModalidadPago == ModalidadPago.CREDITO && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, EmpresaAlmacen, out LicenciaIdeaTransfer itemLicencia).Exito)
                         {
                             (int, string) retValCredit = Sincronizaciones.Comercial.Documentos.ValidaCreditoCliente(Token, Sesion, Cotizacion.Cliente.IdCliente, itemLicencia, Cotizacion.ImporteTotal);
                             resOK_error = retValCredit.Item2;
@@ -318,7 +318,7 @@ namespace IxdeRex.LogicaNegocios
                             // The credit series is used only when the till associates payment mode
                             // and this payment is on credit. Both the series and its folio are
                             // then read with the same flag, so they stay paired.
-                            var asociarModalidadPago = Convert.ToBoolean(dtSerieCaja.Rows[0]["AsociarModalidadPago"]) && ModalidadPago == ModalidadPago.Credito;
+                            var asociarModalidadPago = Convert.ToBoolean(dtSerieCaja.Rows[0]["AsociarModalidadPago"]) && ModalidadPago == ModalidadPago.CREDITO;
                             Serie = LNCaja.ObtenerSerieCaja(Token, Sesion, Convert.ToInt32(dtSerieCaja.Rows[0]["IdCaja"]), asociarModalidadPago);
                             folio = LNCaja.ObtenerFolioCaja(Token, Sesion, Convert.ToInt32(dtSerieCaja.Rows[0]["IdCaja"]), Serie, asociarModalidadPago);
                         }
@@ -414,7 +414,7 @@ namespace IxdeRex.LogicaNegocios
                     if (resOK > 0)
                     {
                         resultado.Exito = true;
-                        resultado.Info.Estado = EstadoEntidad.OK;
+                        resultado.Info.Estado = EstadoEntidad.Correcto;
                         resultado.Info.Mensaje = resOK.ToString();
                     }
                     else

@@ -111,7 +111,7 @@ namespace IxdeRex.LogicaNegocios
                     {
                         // The whole line is serialized into the operation log, so the log entry
                         // records every field the caller sent.
-                        LNBitacoras.AgregarBitacoraOperacion(token, Sesion, ETipoBitacoraOperacion.Modificar, "LNDetalleCompra.AgregarDetalleCompra", $"El detalle de la compra: {DetalleNuevo.IdCompra} se agregó correctamente.\n\n {JsonConvert.SerializeObject(DetalleNuevo)}");
+                        LNBitacoras.AgregarBitacoraOperacion(token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetalleCompra.AgregarDetalleCompra", $"El detalle de la compra: {DetalleNuevo.IdCompra} se agregó correctamente.\n\n {JsonConvert.SerializeObject(DetalleNuevo)}");
                         Resultado.Exito = true;
                         Resultado.Info.Estado = EstadoEntidad.Correcto;
                         // On success Mensaje carries the new line id as text rather than a

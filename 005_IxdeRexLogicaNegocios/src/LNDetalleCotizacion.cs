@@ -109,7 +109,7 @@ namespace IxdeRex.LogicaNegocios
                     // possibly empty, is returned and logged.
                     if (ResultadoIdDetalle > 0)
                     {
-                        LNBitacoras.AgregarBitacoraOperacion(token, Sesion, ETipoBitacoraOperacion.Modificar, "LNDetalleCotizacion.AgregarDetalleCotizacion", $"El detalle de la cotización: {DetalleNuevo.IdCotizacion} se agregó correctamente.\n\n {JsonConvert.SerializeObject(DetalleNuevo)}");
+                        LNBitacoras.AgregarBitacoraOperacion(token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetalleCotizacion.AgregarDetalleCotizacion", $"El detalle de la cotización: {DetalleNuevo.IdCotizacion} se agregó correctamente.\n\n {JsonConvert.SerializeObject(DetalleNuevo)}");
                         Resultado.Exito = true;
                         Resultado.Info.Estado = EstadoEntidad.Correcto;
                         // Writes the new id back into the caller's object before the id is
@@ -315,7 +315,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
                 Resultado = DetalleCotizacion.ActualizarIdDetalleDocumentoCONTPAQ(Token.IdLicencia,Token.IdUsuario,IdDetalleCotizacion,IdDetalleDocumentoCONTPAQ);
                 if (Resultado)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificar, "LNDetalleCotizacion.ActualizarIdDetalleDocumentoCONTPAQ", $"El detalle : {IdDetalleCotizacion} se ligó al IdDetalleDocumento de Comercial: {IdDetalleDocumentoCONTPAQ} correctamente.\n\n");
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetalleCotizacion.ActualizarIdDetalleDocumentoCONTPAQ", $"El detalle : {IdDetalleCotizacion} se ligó al IdDetalleDocumento de Comercial: {IdDetalleDocumentoCONTPAQ} correctamente.\n\n");
             }
             catch (ArgumentNullException) { }
             catch (Exception Ex)

@@ -76,10 +76,10 @@ namespace IxdeRex.LogicaNegocios
 					// A positive id is the only sign that the insert succeeded.
 					if (IdDetalleDevolucion > 0)
 					{
-						LNBitacoras.AgregarBitacoraOperacion(token, Sesion, ETipoBitacoraOperacion.Agregado, "LNDetalleDevolucion.AgregarDetalleDevolucion", "El detalle de la devolución: " + DetalleNuevo.IdDevolucion.ToString() + " se agregó correctamente.\n\n " + JsonConvert.SerializeObject(DetalleNuevo));
+						LNBitacoras.AgregarBitacoraOperacion(token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetalleDevolucion.AgregarDetalleDevolucion", "El detalle de la devolución: " + DetalleNuevo.IdDevolucion.ToString() + " se agregó correctamente.\n\n " + JsonConvert.SerializeObject(DetalleNuevo));
 
 						ResultadoRegreso.Exito = true;
-						ResultadoRegreso.Info.Estado = EstadoEntidad.Exito;
+						ResultadoRegreso.Info.Estado = EstadoEntidad.Correcto;
 						// Callers read the new id back from Mensaje as a string, so this must stay
 						// a plain integer. The same id is also written back onto the caller's
 						// DetalleNuevo.
@@ -186,7 +186,7 @@ namespace IxdeRex.LogicaNegocios
 
 				Exito = DetalleDevolucion.ActualizarIdDetalleDocumentoCONTPAQDev(Token.IdLicencia, Token.IdUsuario, IdDetalleDevolucion, IdDetalleDocumentoCONTPAQ);
 
-				if (Exito) LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Agregado, "LNDetalleDevolucion.ActualizarIdDetalleDocumentoCONTPAQ", "El detalle : " + IdDetalleDevolucion.ToString() + " se ligó al IdDetalleDocumento de Comercial: " + IdDetalleDocumentoCONTPAQ.ToString() + " correctamente.\n\n");
+				if (Exito) LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetalleDevolucion.ActualizarIdDetalleDocumentoCONTPAQ", "El detalle : " + IdDetalleDevolucion.ToString() + " se ligó al IdDetalleDocumento de Comercial: " + IdDetalleDocumentoCONTPAQ.ToString() + " correctamente.\n\n");
 			}
 			catch (ArgumentNullException) { }
 			catch (Exception ex)

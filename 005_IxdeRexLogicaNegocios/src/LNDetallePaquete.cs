@@ -70,10 +70,10 @@ namespace IxdeRex.LogicaNegocios
 					
 					if (IdDetallePaquete > 0)
 					{
-						LNBitacoras.AgregarBitacoraOperacion(token, Sesion, ETipoBitacoraOperacion.Agregado, "LNDetallePaquete.AgregarDetallePaquete", "El detalle del paquete: " + DetalleNuevo.IdPaquete.ToString() + " se agregó correctamente.\n\n " + JsonConvert.SerializeObject(DetalleNuevo));
+						LNBitacoras.AgregarBitacoraOperacion(token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallePaquete.AgregarDetallePaquete", "El detalle del paquete: " + DetalleNuevo.IdPaquete.ToString() + " se agregó correctamente.\n\n " + JsonConvert.SerializeObject(DetalleNuevo));
 
 						ResultadoRegreso.Exito = true;
-						ResultadoRegreso.Info.Estado = EstadoEntidad.Exito;
+						ResultadoRegreso.Info.Estado = EstadoEntidad.Correcto;
 						ResultadoRegreso.Info.Mensaje = IdDetallePaquete.ToString();
                         // The caller's DetalleNuevo gets the new id, as does Info.Mensaje.
                         DetalleNuevo.IdDetallePaquete = IdDetallePaquete;

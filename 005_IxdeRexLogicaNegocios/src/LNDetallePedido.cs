@@ -262,7 +262,7 @@ namespace IxdeRex.LogicaNegocios
                     // Info.Mensaje, so an id of 57 gives "57".
                     if (Resultado_Int > 0)
                     {
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ALTA, "LNDetallePedido.AgregarDetallePedido",
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallePedido.AgregarDetallePedido",
                             "El detalle del pedido: " + DetalleNuevo.IdPedido.ToString() + " se agregó correctamente.\n\n " + JsonConvert.SerializeObject(DetalleNuevo));
 
                         Resultado.Exito = true;
@@ -385,7 +385,7 @@ namespace IxdeRex.LogicaNegocios
                         // The log entry is written on a background task so the response is not
                         // held up by logging. Any exception thrown inside that task is not
                         // observed by this method.
-                        Task.Run(() => LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ALTA, "LNDetallePedido.AgregarDetallePedido",
+                        Task.Run(() => LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallePedido.AgregarDetallePedido",
                             "El detalle del pedido: " + DetalleNuevo.IdPedido.ToString() + " se agregó correctamente.\n\n " + JsonConvert.SerializeObject(DetalleNuevo)));
                     }
                     else
@@ -441,7 +441,7 @@ namespace IxdeRex.LogicaNegocios
                 // The log text includes Resultado, which is always True at this point, followed by
                 // the order's series and folio.
                 if (Resultado)
-                    Task.Run(() => LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ALTA, "LNDetallePedido.Actualizar",
+                    Task.Run(() => LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallePedido.Actualizar",
                         "El detalle : " + Resultado.ToString() + " , del pedido: " + Pedido.Serie + Pedido.Folio.ToString() + " se modificó correctamente.\n\n" + (DetalleActualizado?.ToString() != null ? JsonConvert.SerializeObject(DetalleActualizado) : "")));
 
             }
@@ -513,7 +513,7 @@ namespace IxdeRex.LogicaNegocios
                     // that is what EDetallePedido receives.
                     EDetallePedido Detalle = new EDetallePedido(ObtenerDTDetallePedido(Token, Sesion, idPedido)?.AsEnumerable()?.FirstOrDefault(D => Convert.ToInt32(D["IdDetallePedido"]) == idDetallePedido));
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ALTA, "LNDetallePedido.ModificarDetallePedido",
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallePedido.ModificarDetallePedido",
                         "El detalle : " + Resultado.ToString() + " , del pedido: " + idPedido.ToString() + " se modificó correctamente.\n\n" + (Detalle != null ? JsonConvert.SerializeObject(Detalle) : ""));
                 }
             }
@@ -582,7 +582,7 @@ namespace IxdeRex.LogicaNegocios
 
                 if (Resultado)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ALTA, "LNDetallePedido.EliminarDetallePedido",
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallePedido.EliminarDetallePedido",
                         "El detalle : " + IdDetallePedido.ToString() + " , del pedido: " + IdPedido.ToString() + " se eliminó correctamente.\n\n" + (Detalle != null ? JsonConvert.SerializeObject(Detalle) : ""));
                 }
             }
@@ -624,7 +624,7 @@ namespace IxdeRex.LogicaNegocios
                         if(prmDTResultadoDetalles!=null) Pedido.Detalle = prmDTResultadoDetalles.AsEnumerable().Select(dr => new EDetallePedidoAgil(dr)).ToList();
                     }
 
-                    Task.Run(() => LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ALTA, "LNDetallePedido.EliminarDetallePedido",
+                    Task.Run(() => LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallePedido.EliminarDetallePedido",
                         "El detalle : " + IdDetallePedido.ToString() + " , del pedido: " + Pedido.IdPedido.ToString() + " se eliminó correctamente.\n\n" + (Pedido?.Detalle?.Count>0? JsonConvert.SerializeObject(Pedido.Detalle.FirstOrDefault(D => D.IdDetallePedido == IdDetallePedido)):"")));
                 }
                
@@ -655,7 +655,7 @@ namespace IxdeRex.LogicaNegocios
                 Resultado = DetallePedido.ActualizarIdDetalleDocumentoCONTPAQ(Token.IdLicencia, Token.IdUsuario, IdDetallePedido, IdDetalleDocumentoCONTPAQ);
 
                 if (Resultado)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ALTA, "LNDetallePedido.ActualizarIdDetalleDocumentoCONTPAQ",
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallePedido.ActualizarIdDetalleDocumentoCONTPAQ",
                         "El detalle : " + IdDetallePedido.ToString() + " se ligó al IdDetalleDocumento de Comercial: " + IdDetalleDocumentoCONTPAQ.ToString() + " correctamente.\n\n");
             }
             catch (ArgumentNullException)
@@ -851,7 +851,7 @@ namespace IxdeRex.LogicaNegocios
 
                     if (_Cambiado == true)
                     {
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ALTA, "LNDetallePedido.AgregarMovtosDetallesPaquetesDesconectado", "El movimiento detalle del pedido: " + idPedido.ToString() + " se agregó correctamente.");
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallePedido.AgregarMovtosDetallesPaquetesDesconectado", "El movimiento detalle del pedido: " + idPedido.ToString() + " se agregó correctamente.");
 
                         Resultado.Exito = true;
                         Resultado.Info.Estado = EstadoEntidad.Correcto;

@@ -60,27 +60,27 @@ namespace IxdeRex.LogicaNegocios
                     if (IdDetallePedido > 0)
                     {
                         res.Exito = true;
-                        res.Info.Estado = EstadoEntidad.Correcta;
+                        res.Info.Estado = EstadoEntidad.Correcto;
                         res.Info.Mensaje = IdDetallePedido.ToString();
                     }
                     else
                     {
                         res.Exito = false;
-                        res.Info.Estado = EstadoEntidad.Incorrecta;
+                        res.Info.Estado = EstadoEntidad.Error;
                         res.Info.Mensaje = SError;
                     }
                 }
                 else
                 {
                     res.Exito = false;
-                    res.Info.Estado = EstadoEntidad.Incorrecta;
+                    res.Info.Estado = EstadoEntidad.Error;
                     res.Info.Mensaje = SError;
                 }
             }
             catch (Exception ex)
             {
                 res.Exito = false;
-                res.Info.Estado = EstadoEntidad.Incorrecta;
+                res.Info.Estado = EstadoEntidad.Error;
                 res.Info.Mensaje = ex.Message;
                 LNBitacoras.RegistrarError(token, Sesion, ex, "LNDetallePedidoImpuesto.cs");
             }
@@ -127,7 +127,7 @@ namespace IxdeRex.LogicaNegocios
 
                 //Agrego Bitácora
                 if (resultado)
-                    LNBitacoras.AgregarBitacoraOperacion(token, Sesion, ETipoBitacoraOperacion.Eliminación, "LNDetallePedidoImpuesto.EliminarDetallePedidoImpuesto", "El impuesto del detalle : " + IdDetallePedido.ToString() + " , del pedido: " + IdPedido.ToString() + " se eliminó correctamente.\n\n" + (DetallePedidoImpuesto == null ? null : DetallePedidoImpuesto.ToString()));
+                    LNBitacoras.AgregarBitacoraOperacion(token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallePedidoImpuesto.EliminarDetallePedidoImpuesto", "El impuesto del detalle : " + IdDetallePedido.ToString() + " , del pedido: " + IdPedido.ToString() + " se eliminó correctamente.\n\n" + (DetallePedidoImpuesto == null ? null : DetallePedidoImpuesto.ToString()));
             }
             catch (Exception ex)
             {

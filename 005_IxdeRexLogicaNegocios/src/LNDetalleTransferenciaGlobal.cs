@@ -129,7 +129,7 @@ namespace IxdeRex.LogicaNegocios
                 actualizado = DetalleTransferenciasGlobales.ActualizarCONTPAQEntrada(Token.IdLicencia, Token.IdUsuario, IdDetalleTransferencia, IdDetalleDocumentoCONTPAQ);
 
                 if (actualizado)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Eliminación, "LNDetalleTransferenciaGlobal.ActualizarIdDetalleDocumentoCONTPAQEntrada",
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetalleTransferenciaGlobal.ActualizarIdDetalleDocumentoCONTPAQEntrada",
                                                             "El detalle de entrada: " + IdDetalleTransferencia.ToString() + " se ligó al IdDetalleDocumento de Comercial: " + IdDetalleDocumentoCONTPAQ.ToString() + " correctamente.\n\n");
             }
             catch (ArgumentNullException) { }
@@ -156,7 +156,7 @@ namespace IxdeRex.LogicaNegocios
                 actualizado = DetalleTransferenciasGlobales.ActualizarCONTPAQSalida(Token.IdLicencia, Token.IdUsuario, IdDetalleTransferencia, IdDetalleDocumentoCONTPAQ);
 
                 if (actualizado)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Eliminación, "LNDetalleTransferenciaGlobal.ActualizarIdDetalleDocumentoCONTPAQSalida",
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetalleTransferenciaGlobal.ActualizarIdDetalleDocumentoCONTPAQSalida",
                                                             "El detalle salida: " + IdDetalleTransferencia.ToString() + " se ligó al IdDetalleDocumento de Comercial: " + IdDetalleDocumentoCONTPAQ.ToString() + " correctamente.\n\n");
             }
             catch (ArgumentNullException) { }

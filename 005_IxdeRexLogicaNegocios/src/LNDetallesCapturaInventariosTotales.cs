@@ -59,7 +59,7 @@ namespace IxdeRex.LogicaNegocios
 					R.Exito = true;
 					// The log entry is written only after the insert returned a row, so a failed
 					// insert leaves no trace there.
-					LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Agregar, "LNInventarios.LNDetallesCapturaInventariosTotales.AgregarDetalle", "El usuario :" + Token.IdUsuario.ToString() + " agregó el detalle del inventarios Total:\n\n" + JsonConvert.SerializeObject(Detalle));
+					LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.LNDetallesCapturaInventariosTotales.AgregarDetalle", "El usuario :" + Token.IdUsuario.ToString() + " agregó el detalle del inventarios Total:\n\n" + JsonConvert.SerializeObject(Detalle));
 				}
 				else
 				{
@@ -122,7 +122,7 @@ namespace IxdeRex.LogicaNegocios
 					// unlike the numbering in Obtener.
 					Inventario.DetallesCaptura = DT.AsEnumerable().Select(dr => new EDetalleCapturaInventarioTotal(dr,0)).ToList();
 
-					LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Eliminar, "LNDetallesCapturaInventariosTotales.EliminarDetalle", "El usuario :" + Token.IdUsuario.ToString() + " eliminó el detalle del inventario Total:\n\n" + IdDetalleCapturaInventarioTotal.ToString());
+					LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallesCapturaInventariosTotales.EliminarDetalle", "El usuario :" + Token.IdUsuario.ToString() + " eliminó el detalle del inventario Total:\n\n" + IdDetalleCapturaInventarioTotal.ToString());
 				}
 			}
 			catch (ArgumentNullException) { }
@@ -173,7 +173,7 @@ namespace IxdeRex.LogicaNegocios
 						R.Exito = true;
 						// The local list is cleared only after the database confirms the clear.
 						Inventario.DetallesCaptura.Clear();
-						LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Agregar, "LNDetallesCapturaInventariosTotales.LimpiarDetalles", "El usuario :" + Token.IdUsuario.ToString() + " limpio los detalles de plantilla:\n\n" + Inventario.Nombre);
+						LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallesCapturaInventariosTotales.LimpiarDetalles", "El usuario :" + Token.IdUsuario.ToString() + " limpio los detalles de plantilla:\n\n" + Inventario.Nombre);
 					}
 				}
 				else

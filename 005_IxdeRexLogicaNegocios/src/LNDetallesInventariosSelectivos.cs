@@ -90,7 +90,7 @@ namespace IxdeRex.LogicaNegocios
 
                     // The audit entry embeds the whole line as JSON, so prices and quantities at
                     // the time of adding are kept in the log.
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Autorizacion,
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                                                             "LNInventarios.DetallesInventarioSelectivo.AgregarDetalle",
                                                             "El usuario :" + Token.IdUsuario.ToString() + " agregó el detalle del inventarios selectivo:\n\n" + JsonConvert.SerializeObject(Detalle)
                                                                 );
@@ -107,12 +107,12 @@ namespace IxdeRex.LogicaNegocios
             {
                 // Missing-argument errors are shown to the caller as the message and are not
                 // written to the error log.
-                Resultado.Info.Estado = EstadoEntidad.Incompleta;
+                Resultado.Info.Estado = EstadoEntidad.Error;
                 Resultado.Info.Mensaje = ANE.Message;
             }
             catch (InvalidOperationException InvENE)
             {
-                Resultado.Info.Estado = EstadoEntidad.Incompleta;
+                Resultado.Info.Estado = EstadoEntidad.Error;
                 Resultado.Info.Mensaje = InvENE.Message;
             }
             catch (Exception ex)
@@ -121,7 +121,7 @@ namespace IxdeRex.LogicaNegocios
                 // Unexpected errors are logged with this origin name, and the caller gets a
                 // generic message that points to the error log.
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNInventarios.DetallesInventarioSelectivo.AgregarDetalle");
-                Resultado.Info.Estado = EstadoEntidad.Incompleta;
+                Resultado.Info.Estado = EstadoEntidad.Error;
                 Resultado.Info.Mensaje = "Ocurrió un error al agregar el detalle al inventario selectivo. Consulte la bitácora de errores para más detalles.";
 
             }
@@ -172,7 +172,7 @@ namespace IxdeRex.LogicaNegocios
                     // The rows returned after deleting replace the whole in-memory list. This
                     // keeps it in step with the store instead of removing the line locally.
                     Inventario.Detalles = dtResultado.AsEnumerable().Select(dr => new EDetalleInventarioSelectivo(dr)).ToList();
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Autorizacion,
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                                                             "LNInventarios.DetallesInventarioSelectivo.Eliminar",
                                                             "El usuario :" + Token.IdUsuario.ToString() + " eliminó el detalle del inventario selectivo:\n\n" + IdDetalleInventarioSelectivo.ToString()
                                                                 );
@@ -233,7 +233,7 @@ namespace IxdeRex.LogicaNegocios
                         // clear leaves memory matching the store.
                         Inventario.Detalles.Clear();
 
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Autorizacion,
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                                                                 "LNInventarios.DetallesInventarioSelectivo.LimpiarDetalles",
                                                                 "El usuario :" + Token.IdUsuario.ToString() + " limpio los detalles de plantilla:\n\n" + Inventario.Nombre
                                                                     );

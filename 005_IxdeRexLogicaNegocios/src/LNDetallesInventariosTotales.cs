@@ -50,7 +50,7 @@ namespace IxdeRex.LogicaNegocios
                     resultado.Exito = true;
                     // The audit entry serializes the whole line after the id is set, so the log
                     // shows the stored key.
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificacion, "LNInventarios.DetallesInventarioTotal.AgregarDetalle", $"El usuario :{Token.IdUsuario.ToString()} agregó el detalle del inventarios Total:\n\n{JsonConvert.SerializeObject(Detalle)}");
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.DetallesInventarioTotal.AgregarDetalle", $"El usuario :{Token.IdUsuario.ToString()} agregó el detalle del inventarios Total:\n\n{JsonConvert.SerializeObject(Detalle)}");
                 }
                 else
                 {
@@ -62,12 +62,12 @@ namespace IxdeRex.LogicaNegocios
             {
                 // A null argument is reported with the argument's name in the message. It is not
                 // written to the error log.
-                resultado.Info.Estado = EstadoEntidad.NoEncontrado;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ane.Message;
             }
             catch (InvalidOperationException ioe)
             {
-                resultado.Info.Estado = EstadoEntidad.NoEncontrado;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ioe.Message;
             }
             catch (Exception ex)
@@ -75,7 +75,7 @@ namespace IxdeRex.LogicaNegocios
                 // Unexpected errors are logged with full detail, and the caller only sees a
                 // general message that points to the error log.
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNInventarios.DetallesInventarioTotal.AgregarDetalle");
-                resultado.Info.Estado = EstadoEntidad.NoEncontrado;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al agregar el detalle al inventario Total. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -111,7 +111,7 @@ namespace IxdeRex.LogicaNegocios
                     // list. If no rows come back, Exito stays false and the local list is left
                     // unchanged, even when the removed line was the last one.
                     Inventario.Detalles = dtDetalles.AsEnumerable().Select(dr => new EDetalleInventarioTotal(dr)).ToList();
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificacion, "LNDetallesCapturaInventariosTotales.EliminarDetalle", $"El usuario :{Token.IdUsuario.ToString()} eliminó el detalle del inventario Total:\n\n{IdDetalleInventarioTotal.ToString()}");
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallesCapturaInventariosTotales.EliminarDetalle", $"El usuario :{Token.IdUsuario.ToString()} eliminó el detalle del inventario Total:\n\n{IdDetalleInventarioTotal.ToString()}");
                 }
             }
             catch (ArgumentNullException)
@@ -155,7 +155,7 @@ namespace IxdeRex.LogicaNegocios
                         // The local list is emptied only after the database confirms the clear, so
                         // memory and storage stay in step.
                         Inventario.Detalles.Clear();
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificacion, "LNInventarios.DetallesInventarioTotal.LimpiarDetalles", $"El usuario :{Token.IdUsuario.ToString()} limpio los detalles de plantilla:\n\n{Inventario.Nombre}");
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.DetallesInventarioTotal.LimpiarDetalles", $"El usuario :{Token.IdUsuario.ToString()} limpio los detalles de plantilla:\n\n{Inventario.Nombre}");
                     }
                 }
                 else resultado.Exito = true;

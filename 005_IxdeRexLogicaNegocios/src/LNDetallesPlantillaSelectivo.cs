@@ -97,7 +97,7 @@ namespace IxdeRex.LogicaNegocios
                     // add Plantilla.Detalles mirrors the stored lines, not the list that was
                     // passed in.
                     Plantilla.Detalles = dt.AsEnumerable().Select(dr => new EDetallePlantillaSelectivo(dr)).ToList();
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Edicion, "LNInventarios.DetallesPlantillaSelectivo.AgregarDetalle", "El usuario :" + Token.IdUsuario.ToString() + " agregó los detalles de plantilla:\n\n" + JsonConvert.SerializeObject(Detalles));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.DetallesPlantillaSelectivo.AgregarDetalle", "El usuario :" + Token.IdUsuario.ToString() + " agregó los detalles de plantilla:\n\n" + JsonConvert.SerializeObject(Detalles));
                 }
                 else
                 {
@@ -143,7 +143,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     res.Exito = true;
                     Plantilla.Detalles = dt.AsEnumerable().Select(dr => new EDetallePlantillaSelectivo(dr)).ToList();
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Edicion, "LNInventarios.DetallesPlantillaSelectivo.Eliminar", "El usuario :" + Token.IdUsuario.ToString() + " eliminó el detalle de plantilla:\n\n" + IdDetallePlantillaInventarioSelectivo.ToString());
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.DetallesPlantillaSelectivo.Eliminar", "El usuario :" + Token.IdUsuario.ToString() + " eliminó el detalle de plantilla:\n\n" + IdDetallePlantillaInventarioSelectivo.ToString());
                 }
             }
             catch (ArgumentNullException) { }
@@ -185,7 +185,7 @@ namespace IxdeRex.LogicaNegocios
                         // Cleared in place instead of replaced, so other references to the same
                         // list also see it empty.
                         Plantilla.Detalles.Clear();
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Edicion, "LNInventarios.DetallesPlantillaSelectivo.LimpiarDetalles", "El usuario :" + Token.IdUsuario.ToString() + " limpio los detalles de plantilla:\n\n" + Plantilla.Nombre);
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.DetallesPlantillaSelectivo.LimpiarDetalles", "El usuario :" + Token.IdUsuario.ToString() + " limpio los detalles de plantilla:\n\n" + Plantilla.Nombre);
                     }
                 }
                 else

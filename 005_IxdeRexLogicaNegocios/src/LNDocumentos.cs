@@ -252,7 +252,7 @@ namespace IxdeRex.LogicaNegocios
                 switch (Tipo)
                 {
                     case ETipoDocumentoPOS.Configuracion:
-                        Timbrable = EDocumentoTimbrable.No;
+                        Timbrable = EDocumentoTimbrable.NoTimbrable;
                         break;
                     case ETipoDocumentoPOS.Remision:
                         DataTable dtPedido = Pedidos.ObtenerPedido(token.IdLicencia, token.IdUsuario, IdDocumento);
@@ -260,39 +260,39 @@ namespace IxdeRex.LogicaNegocios
                         // null, and that exception ends up logged with Desconocido returned.
                         if (dtPedido != null & dtPedido.Rows.Count > 0)
                         {
-                            Timbrable = dtPedido?.Rows[0]["EstatusPedido"]?.ToString() != "CANCELADO" ? EDocumentoTimbrable.Si : EDocumentoTimbrable.No;
+                            Timbrable = dtPedido?.Rows[0]["EstatusPedido"]?.ToString() != "CANCELADO" ? EDocumentoTimbrable.Timbrable : EDocumentoTimbrable.NoTimbrable;
                         }
                         break;
                     case ETipoDocumentoPOS.NotaCredito:
                         DataTable dtNotaCredito = NotasCredito.ObtenerNotaCredito(token.IdLicencia, token.IdUsuario, IdDocumento);
                         if (dtNotaCredito != null & dtNotaCredito.Rows.Count > 0)
                         {
-                            Timbrable = dtNotaCredito?.Rows[0]["EstatusNotaCredito"]?.ToString() == "ACTIVA" ? EDocumentoTimbrable.Si : EDocumentoTimbrable.No;
+                            Timbrable = dtNotaCredito?.Rows[0]["EstatusNotaCredito"]?.ToString() == "ACTIVA" ? EDocumentoTimbrable.Timbrable : EDocumentoTimbrable.NoTimbrable;
                         }
                         break;
                     case ETipoDocumentoPOS.ReciboHonorario:
                         DataTable dtReciboHonorarios = Pedidos.ObtenerPedidoRecibosHonorarios(token.IdLicencia, token.IdUsuario, IdDocumento);
                         if (dtReciboHonorarios != null & dtReciboHonorarios.Rows.Count > 0)
                         {
-                            Timbrable = dtReciboHonorarios?.Rows[0]["EstatusPedido"]?.ToString() != "CANCELADO" ? EDocumentoTimbrable.Si : EDocumentoTimbrable.No;
+                            Timbrable = dtReciboHonorarios?.Rows[0]["EstatusPedido"]?.ToString() != "CANCELADO" ? EDocumentoTimbrable.Timbrable : EDocumentoTimbrable.NoTimbrable;
                         }
                         break;
                     case ETipoDocumentoPOS.REP:
                         DataTable dtRecepcionPago = RecepcionesPagos.ObtenerRecepcionPago(token.IdLicencia, token.IdUsuario, IdDocumento);
                         if (dtRecepcionPago != null & dtRecepcionPago.Rows.Count > 0)
                         {
-                            Timbrable = dtRecepcionPago?.Rows[0]["EstatusPago"]?.ToString() != "CANCELADO" ? EDocumentoTimbrable.Si : EDocumentoTimbrable.No;
+                            Timbrable = dtRecepcionPago?.Rows[0]["EstatusPago"]?.ToString() != "CANCELADO" ? EDocumentoTimbrable.Timbrable : EDocumentoTimbrable.NoTimbrable;
                         }
                         break;
                     case ETipoDocumentoPOS.FacturaGlobal:
                         DataRow drFactura = Facturas.ObtenerFactura(token.IdLicencia, token.IdUsuario, IdDocumento).AsEnumerable().FirstOrDefault();
                         if (drFactura != null)
                         {
-                            Timbrable = !Convert.ToBoolean(drFactura?["Baja"] ?? true) ? EDocumentoTimbrable.Si : EDocumentoTimbrable.No;
+                            Timbrable = !Convert.ToBoolean(drFactura?["Baja"] ?? true) ? EDocumentoTimbrable.Timbrable : EDocumentoTimbrable.NoTimbrable;
                         }
                         break;
                     default:
-                        Timbrable = EDocumentoTimbrable.Si;
+                        Timbrable = EDocumentoTimbrable.Timbrable;
                         break;
                 }
             }
@@ -363,7 +363,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // Quotations and Configuración bypass the stampable check. Every other type must
                 // report Si, which also means Desconocido blocks generation.
-                if ((LNDocumentos.EsTimbrable(Token, Sesion, tipoDocumento, idDocumento) == EDocumentoTimbrable.Si || tipoDocumento == ETipoDocumentoPOS.Cotizacion)  || tipoDocumento == ETipoDocumentoPOS.Configuracion)
+                if ((LNDocumentos.EsTimbrable(Token, Sesion, tipoDocumento, idDocumento) == EDocumentoTimbrable.Timbrable || tipoDocumento == ETipoDocumentoPOS.Cotizacion)  || tipoDocumento == ETipoDocumentoPOS.Configuracion)
                 {
 
                     if (dtDocumentoGenerado.Rows.Count > 0)
@@ -1090,7 +1090,7 @@ namespace IxdeRex.LogicaNegocios
             try
             {
                 if (Token == null || Sesion == null || BitacoraTimbrado == null) throw new ArgumentNullException(Token == null ? "Token" : BitacoraTimbrado == null ? "BitacoraTimbrado" : "Sesión");
-                EBitacoraOperacion objBit = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.SolicitudTimbrado, "LNDocumentos.SolicitarCancelacionCFDiAnteElSAT", "Se solicito la cancelación del documento " + BitacoraTimbrado.Serie + BitacoraTimbrado.Folio + " de la empresa " + Utilerias.getBetween(BitacoraTimbrado.RutaFormatoRTM, "Facturacion\\", "\\Formatos") + " " + BitacoraTimbrado.RFCEmisor);
+                EBitacoraOperacion objBit = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDocumentos.SolicitarCancelacionCFDiAnteElSAT", "Se solicito la cancelación del documento " + BitacoraTimbrado.Serie + BitacoraTimbrado.Folio + " de la empresa " + Utilerias.getBetween(BitacoraTimbrado.RutaFormatoRTM, "Facturacion\\", "\\Formatos") + " " + BitacoraTimbrado.RFCEmisor);
                 EDocumento objDoc = ObtenerDocumento(Token, Sesion, BitacoraTimbrado.IdDocumento, BitacoraTimbrado.TipoDocumento);
 
                 System.Xml.XmlDocument docCancel = LNXML.FirmarXmlSolicitudCancelacion(Token, Sesion, BitacoraTimbrado, objDoc.ClaveMotivoCancelacion, objDoc.FolioSustitucion);
@@ -1138,7 +1138,7 @@ namespace IxdeRex.LogicaNegocios
             try
             {
                 if (Token == null || Sesion == null || BitacoraTimbrado == null) throw new ArgumentNullException(Token == null ? "Token" : BitacoraTimbrado == null ? "BitacoraTimbrado" : "Sesión");
-                EBitacoraOperacion objBit = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.SolicitudTimbrado, "LNDocumentos.SolicitarCancelacionCFDiAnteElSAT", "Se solicito la cancelación del documento " + BitacoraTimbrado.Serie + BitacoraTimbrado.Folio + " de la empresa " + Utilerias.getBetween(BitacoraTimbrado.RutaFormatoRTM, "Facturacion\\", "\\Formatos") + " " + BitacoraTimbrado.RFCEmisor);
+                EBitacoraOperacion objBit = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDocumentos.SolicitarCancelacionCFDiAnteElSAT", "Se solicito la cancelación del documento " + BitacoraTimbrado.Serie + BitacoraTimbrado.Folio + " de la empresa " + Utilerias.getBetween(BitacoraTimbrado.RutaFormatoRTM, "Facturacion\\", "\\Formatos") + " " + BitacoraTimbrado.RFCEmisor);
                 EDocumento objDoc = ObtenerDocumento(Token, Sesion, BitacoraTimbrado.IdDocumento, BitacoraTimbrado.TipoDocumento);
 
                 System.Xml.XmlDocument docCancel = LNXML.FirmarXmlSolicitudCancelacion(Token, Sesion, BitacoraTimbrado, objDoc.ClaveMotivoCancelacion, objDoc.FolioSustitucion);
@@ -1318,18 +1318,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ex)
             {
-                resultado.Info.Estado = EstadoEntidad.SinInformacionODatos;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
             }
             catch (InvalidOperationException ex)
             {
-                resultado.Info.Estado = EstadoEntidad.SinInformacionODatos;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNDocumentos.ActualizarDocumentoExtra");
-                resultado.Info.Estado = EstadoEntidad.SinInformacionODatos;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al actualizar el Documento Extra. Consulte la bitácora de errores para más detalles.";
             }
             return resultado;
@@ -1377,18 +1377,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ex)
             {
-                resultado.Info.Estado = EstadoEntidad.SinInformacionODatos;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
             }
             catch (InvalidOperationException ex)
             {
-                resultado.Info.Estado = EstadoEntidad.SinInformacionODatos;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNDocumentos.ActualizarDetalleDocumentoExtra");
-                resultado.Info.Estado = EstadoEntidad.SinInformacionODatos;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al actualizar el Detalle Documento Extra. Consulte la bitácora de errores para más detalles.";
             }
             return resultado;

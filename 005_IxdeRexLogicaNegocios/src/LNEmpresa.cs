@@ -413,7 +413,7 @@ namespace IxdeRex.LogicaNegocios
                     // not a human-readable message.
                     info.Info.Mensaje = idEmpresa.ToString();
                     // The audit entry embeds the full entity serialized as JSON.
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.UsuariosAdmon, "LNEmpresa.AgregarEmpresa", "El usuario :" + Token.IdUsuario + " agregó la empresa:" + Empresa.Nombre + "\n\n"
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNEmpresa.AgregarEmpresa", "El usuario :" + Token.IdUsuario + " agregó la empresa:" + Empresa.Nombre + "\n\n"
                         + JsonConvert.SerializeObject(Empresa));
                 }
                 else
@@ -515,7 +515,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     info.Exito = true;
                     // The audit entry holds both the stored and the submitted entity as JSON.
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.UsuariosAdmon, "LNEmpresa.ModificarEmpresa", "El usuario :" + Token.IdUsuario + " modificó la empresa:" + Empresa.Nombre + "\n\nantes: " + JsonConvert.SerializeObject(EmpresaAntes) + "\n\n Después:" + JsonConvert.SerializeObject(Empresa));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNEmpresa.ModificarEmpresa", "El usuario :" + Token.IdUsuario + " modificó la empresa:" + Empresa.Nombre + "\n\nantes: " + JsonConvert.SerializeObject(EmpresaAntes) + "\n\n Después:" + JsonConvert.SerializeObject(Empresa));
                 }
                 else
                 {
@@ -574,7 +574,7 @@ namespace IxdeRex.LogicaNegocios
                 if (r)
                 {
                     info.Exito = true;
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.UsuariosAdmon, "LNEmpresa.ModificarConexionCONTPAQ", "El usuario :" + Token.IdUsuario + " modificó la empresa:" + Empresa.Nombre + "\n\nantes: " + JsonConvert.SerializeObject(EmpresaAntes) + "\n\n Después:" + JsonConvert.SerializeObject(Empresa));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNEmpresa.ModificarConexionCONTPAQ", "El usuario :" + Token.IdUsuario + " modificó la empresa:" + Empresa.Nombre + "\n\nantes: " + JsonConvert.SerializeObject(EmpresaAntes) + "\n\n Después:" + JsonConvert.SerializeObject(Empresa));
                 }
                 else
                 {
@@ -642,7 +642,7 @@ namespace IxdeRex.LogicaNegocios
                         {
                             EUsuario Usuario = LNUsuario.ObtenerUsuarioPorId(Token, Sesion);
 
-                            LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.UsuariosAdmon, "LNEmpresa.ModificarEliminacionProgramada", "El usuario: " + Usuario.Nombre + " programó la eliminación de la la empresa: " + Empresa.Nombre);
+                            LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNEmpresa.ModificarEliminacionProgramada", "El usuario: " + Usuario.Nombre + " programó la eliminación de la la empresa: " + Empresa.Nombre);
                         });
                     }
                     else
@@ -713,7 +713,7 @@ namespace IxdeRex.LogicaNegocios
 
                 // The start entry is written synchronously, before the clone, so a clone that
                 // fails or throws still leaves a "started" record.
-                LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ClonacionEmpresas, "LNEmpresa.Clonar", "El usuario :" + EmpresaClonar.UsuarioRealizaClon + " inició la clonación de la empresa:" + EmpresaClonar.Nombre);
+                LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNEmpresa.Clonar", "El usuario :" + EmpresaClonar.UsuarioRealizaClon + " inició la clonación de la empresa:" + EmpresaClonar.Nombre);
 
                 // The license nicknames get the "CONTPAQMelriVik" prefix, with '@' inserted only
                 // when absent. For example, "demo" becomes "CONTPAQMelriVik@demo" and "@demo"
@@ -734,7 +734,7 @@ namespace IxdeRex.LogicaNegocios
                     // entries.
                     Task.Run(() =>
                     {
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ClonacionEmpresas, "LNEmpresa.Clonar", "El usuario :" + EmpresaClonar.UsuarioRealizaClon + " terminó con éxito la clonación de la empresa:" + EmpresaClonar.Nombre);
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNEmpresa.Clonar", "El usuario :" + EmpresaClonar.UsuarioRealizaClon + " terminó con éxito la clonación de la empresa:" + EmpresaClonar.Nombre);
                     });
                 }
                 else
@@ -798,7 +798,7 @@ namespace IxdeRex.LogicaNegocios
                     {
                         EUsuario Usuario = LNUsuario.ObtenerUsuarioPorId(Token, Sesion);
 
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.UsuariosAdmon, "LNEmpresa.AplicarSaldoCero", "El usuario: " + Usuario.Nombre + " aplicó saldo cero en la empresa: " + Empresa.Nombre);
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNEmpresa.AplicarSaldoCero", "El usuario: " + Usuario.Nombre + " aplicó saldo cero en la empresa: " + Empresa.Nombre);
                     });
                 }
                 else
@@ -876,7 +876,7 @@ namespace IxdeRex.LogicaNegocios
                     {
                         EUsuario Usuario = LNUsuario.ObtenerUsuarioPorId(Token, Sesion);
 
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.UsuariosAdmon, "LNEmpresa.Eliminar", "El usuario: " + Usuario.Nombre + " eliminó la empresa: " + Empresa.Nombre);
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNEmpresa.Eliminar", "El usuario: " + Usuario.Nombre + " eliminó la empresa: " + Empresa.Nombre);
                     });
                 }
                 else

@@ -71,7 +71,7 @@ namespace IxdeRex.LogicaNegocios
                     {
                         // Credit orders take the caja's credit series and every other order takes
                         // the regular one. A blank series leaves Serie blank and Folio empty.
-                        Serie = Pedido.ModalidadPago == ModalidadPago.Credito ? Pedido.Caja.SerieFacturaCredito : Pedido.Caja.SerieFactura;
+                        Serie = Pedido.ModalidadPago == ModalidadPago.CREDITO ? Pedido.Caja.SerieFacturaCredito : Pedido.Caja.SerieFactura;
 
                         if (!string.IsNullOrWhiteSpace(Serie))
                         {
@@ -80,7 +80,7 @@ namespace IxdeRex.LogicaNegocios
                             // stamping folio.
                             Empresa = Empresa ?? LNEmpresa.ObtenerEmpresa(Token, Sesion, idEmpresa);
                             //Sí es licencia COMERCIAL Y NO utiliza facturación global, no requerimos folio y asignamos la información del folio y serie del documento pedido
-                            if (Empresa != null && (Empresa.TipoLicencia == ETipoLicencia.COMERCIAL && !Empresa.FacturacionGlobal))
+                            if (Empresa != null && (Empresa.TipoLicencia == ETipoLicencia.Sync && !Empresa.FacturacionGlobal))
                             {
                                 // If the order has no series of its own, Folio stays empty while
                                 // Serie keeps the caja's series.
@@ -97,7 +97,7 @@ namespace IxdeRex.LogicaNegocios
                                 // The concept used is the caja's stamping concept (credit or
                                 // regular), so series, concept and folio all belong to the same
                                 // modality.
-                                Folio = Pedido.ModalidadPago == ModalidadPago.Credito ? Cajas.ObtenerNuevoFolioCreditoCajaTimbradoParaCONTPAQi(Token.IdLicencia, Token.IdUsuario, Pedido.Caja.IdCaja, Serie,
+                                Folio = Pedido.ModalidadPago == ModalidadPago.CREDITO ? Cajas.ObtenerNuevoFolioCreditoCajaTimbradoParaCONTPAQi(Token.IdLicencia, Token.IdUsuario, Pedido.Caja.IdCaja, Serie,
                                     Pedido.Caja.IdConceptoDoctoTimbradoCONTPAQCredito).ToString()
                                     : Cajas.ObtenerNuevoFolioCajaTimbradoParaCONTPAQi(Token.IdLicencia, Token.IdUsuario, Pedido.Caja.IdCaja, Serie, Pedido.Caja.IdConceptoDoctoTimbradoCONTPAQ).ToString();
                             }
@@ -114,7 +114,7 @@ namespace IxdeRex.LogicaNegocios
                 // The operation log entry is written only for a positive id, so failed inserts
                 // leave no trace in the operation log.
                 if (IdFactura > 0)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.OPERACIONLOCAL, "LNFacturas.AgregarFacturaRetornaId", "Se agregó la factura con del documento: " + idDocumento.ToString() + " tipo: " + idTipoDocumento.ToString());
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNFacturas.AgregarFacturaRetornaId", "Se agregó la factura con del documento: " + idDocumento.ToString() + " tipo: " + idTipoDocumento.ToString());
             }
             catch (Exception ex)
             {
@@ -438,14 +438,14 @@ namespace IxdeRex.LogicaNegocios
                             #region Pedido
 
                             //Si la licencia es comercial y hay conexión con comercial, validamos si el pedido fue timbrado en comercial
-                            if (Empresa.TipoLicencia == ETipoLicencia.COMERCIAL && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer Licencia, 0, 0).Exito)
+                            if (Empresa.TipoLicencia == ETipoLicencia.Sync && LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer Licencia, 0, 0).Exito)
                             {
                                 //Si la caja está configurada para validar modalidad de pago, ajustamos el concepto a enviar
                                 string TipoFactura = "";
                                 // The credit concept is used only when the caja ties concepts to
                                 // payment modality. Under global billing the plain concept is
                                 // used, and otherwise the stamping concept is used.
-                                if (Pedido.Caja.AsociarModalidadPago && Pedido.ModalidadPago == ModalidadPago.Credito)
+                                if (Pedido.Caja.AsociarModalidadPago && Pedido.ModalidadPago == ModalidadPago.CREDITO)
                                     TipoFactura = Empresa.FacturacionGlobal ? Pedido.Caja.IdConceptoDoctoCONTPAQCredito.ToString() :
                                         Pedido.Caja.IdConceptoDoctoTimbradoCONTPAQCredito.ToString();
                                 else

@@ -114,7 +114,7 @@ namespace IxdeRex.LogicaNegocios
                     if (id > 0 )
                     {
                         ROperacion.Exito = true;
-                        ROperacion.Info.Estado = EstadoEntidad.Ok;
+                        ROperacion.Info.Estado = EstadoEntidad.Correcto;
                         ROperacion.Info.Mensaje = id.ToString();
                     }
                     else

@@ -144,7 +144,7 @@ namespace IxdeRex.LogicaNegocios
                                 if (resBinGastosArchivos.Exito == true)
                                 {
                                     ROperacion.Exito = true;
-                                    ROperacion.Info.Estado = EstadoEntidad.Ok;
+                                    ROperacion.Info.Estado = EstadoEntidad.Correcto;
                                     ROperacion.Info.Mensaje = idGastoArchivo.ToString();
                                 }
                                 else

@@ -304,7 +304,7 @@ namespace IxdeRex.LogicaNegocios
                         // because AgregarDetalle below stores the lines under it.
                         Inventario.IdInventarioSelectivo = Convert.ToInt32(dt.Rows[0]["IdInventarioSelectivo"]);
                         Inventario.Detalles.ForEach(D => D.IdInventarioSelectivo = Inventario.IdInventarioSelectivo);
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Agregar, "LNInventarios.InventariosSelectivos.Agregar", $"El usuario :{Token.IdUsuario.ToString()} agregó el inventario selectivo:\n\n{JsonConvert.SerializeObject(Inventario)}");
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.InventariosSelectivos.Agregar", $"El usuario :{Token.IdUsuario.ToString()} agregó el inventario selectivo:\n\n{JsonConvert.SerializeObject(Inventario)}");
                     }
                     else
                     {
@@ -334,18 +334,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch(ArgumentNullException exA)
             {
-                R.Info.Estado = EstadoEntidad.ERROR;
+                R.Info.Estado = EstadoEntidad.Error;
                 R.Info.Mensaje = exA.Message;
             }
             catch (InvalidOperationException exIO)
             {
-                R.Info.Estado = EstadoEntidad.ERROR;
+                R.Info.Estado = EstadoEntidad.Error;
                 R.Info.Mensaje = exIO.Message;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNInventarios.InventariosSelectivos.Agregar");
-                R.Info.Estado = EstadoEntidad.ERROR;
+                R.Info.Estado = EstadoEntidad.Error;
                 R.Info.Mensaje = "Ocurrió un error al agregar el inventario selectivo. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -397,7 +397,7 @@ namespace IxdeRex.LogicaNegocios
                 if (Modificado)
                 {
                     R.Exito = true;
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Agregar, "LNInventarios.InventariosSelectivos.Modificar", "El usuario :" + Token.IdUsuario.ToString() + " modificó el inventario selectivo :\n\n Antes:\n\n" + JsonConvert.SerializeObject(InventarioSel) + "\n\n Despues:\n\n" + JsonConvert.SerializeObject(Inventario));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.InventariosSelectivos.Modificar", "El usuario :" + Token.IdUsuario.ToString() + " modificó el inventario selectivo :\n\n Antes:\n\n" + JsonConvert.SerializeObject(InventarioSel) + "\n\n Despues:\n\n" + JsonConvert.SerializeObject(Inventario));
                 }
                 else
                 {
@@ -408,18 +408,18 @@ namespace IxdeRex.LogicaNegocios
             }
              catch(ArgumentNullException exA)
             {
-                R.Info.Estado = EstadoEntidad.ERROR;
+                R.Info.Estado = EstadoEntidad.Error;
                 R.Info.Mensaje = exA.Message;
             }
             catch(InvalidOperationException exIO)
             {
-                R.Info.Estado = EstadoEntidad.ERROR;
+                R.Info.Estado = EstadoEntidad.Error;
                 R.Info.Mensaje = exIO.Message;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNInventarios.InventariosSelectivos.Modificar");
-                R.Info.Estado = EstadoEntidad.ERROR;
+                R.Info.Estado = EstadoEntidad.Error;
                 R.Info.Mensaje = "Ocurrió un error al modificar el inventario selectivo. Consulte la bitácora de errores para más detalles.";
             }
 

@@ -255,7 +255,7 @@ namespace IxdeRex.LogicaNegocios
                         Inventario.Detalles.ForEach(D => D.IdInventarioTotal = Inventario.IdInventarioTotal);
                         Inventario.DetallesCaptura.ForEach(D => D.IdInventarioTotal = Inventario.IdInventarioTotal);
 
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Agregar, "LNInventarios.InventariosTotales.Agregar", "El usuario :" + Token.IdUsuario.ToString() + " agregó el inventario Total:\n\n" + JsonConvert.SerializeObject(Inventario));
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.InventariosTotales.Agregar", "El usuario :" + Token.IdUsuario.ToString() + " agregó el inventario Total:\n\n" + JsonConvert.SerializeObject(Inventario));
                     }
                     else { res.Exito = false; res.Info.Mensaje = "Ocurrió un error al agregar el inventario Total. Consulte la bitácora de errores para más detalles."; }
                 }
@@ -352,7 +352,7 @@ namespace IxdeRex.LogicaNegocios
                 if (dt)
                 {
                     res.Exito = true;
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificar, "LNInventarios.InventariosTotales.Modificar", "El usuario :" + Token.IdUsuario.ToString() + " modificó el inventario Total :\n\n Antes:\n\n" + JsonConvert.SerializeObject(Antiguo) + "\n\n Despues:\n\n" + JsonConvert.SerializeObject(Inventario));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.InventariosTotales.Modificar", "El usuario :" + Token.IdUsuario.ToString() + " modificó el inventario Total :\n\n Antes:\n\n" + JsonConvert.SerializeObject(Antiguo) + "\n\n Despues:\n\n" + JsonConvert.SerializeObject(Inventario));
                 }
                 else { res.Exito = false; res.Info.Mensaje = "Ocurrió un error al modificar el inventario total. Consulte la bitácora de errores para más detalles."; }
 
@@ -399,7 +399,7 @@ namespace IxdeRex.LogicaNegocios
                 if (dt)
                 {
                     res.Exito = true;
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificar, "LNInventarios.InventariosTotales.IniciarCaptura", "El usuario :" + Token.IdUsuario.ToString() + " modificó el inicio la captura del Inventario Total :\n\n \n\n Inventario:\n\n" + JsonConvert.SerializeObject(Inventario));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.InventariosTotales.IniciarCaptura", "El usuario :" + Token.IdUsuario.ToString() + " modificó el inicio la captura del Inventario Total :\n\n \n\n Inventario:\n\n" + JsonConvert.SerializeObject(Inventario));
                 }
                 else { res.Exito = false; res.Info.Mensaje = "Ocurrió un error al modificar el inventario total. Consulte la bitácora de errores para más detalles."; }
 
@@ -448,7 +448,7 @@ namespace IxdeRex.LogicaNegocios
                 if (dt)
                 {
                     res.Exito = true;
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificar, "LNInventarios.InventariosTotales.FinalizarCaptura", "El usuario :" + Token.IdUsuario.ToString() + " modificó el inicio la captura del Inventario Total :\n\n \n\n Inventario:\n\n" + JsonConvert.SerializeObject(Inventario));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.InventariosTotales.FinalizarCaptura", "El usuario :" + Token.IdUsuario.ToString() + " modificó el inicio la captura del Inventario Total :\n\n \n\n Inventario:\n\n" + JsonConvert.SerializeObject(Inventario));
                 }
                 else { res.Exito = false; res.Info.Mensaje = "Ocurrió un error al modificar el inventario total. Consulte la bitácora de errores para más detalles."; }
 
@@ -495,7 +495,7 @@ namespace IxdeRex.LogicaNegocios
                 if (dt)
                 {
                     res.Exito = true;
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificar, "LNInventarios.InventariosTotales.Consolidar", "El usuario :" + Token.IdUsuario.ToString() + " modificó el inicio la captura del Inventario Total :\n\n \n\n Inventario:\n\n" + JsonConvert.SerializeObject(Inventario));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.InventariosTotales.Consolidar", "El usuario :" + Token.IdUsuario.ToString() + " modificó el inicio la captura del Inventario Total :\n\n \n\n Inventario:\n\n" + JsonConvert.SerializeObject(Inventario));
                 }
                 else { res.Exito = false; res.Info.Mensaje = "Ocurrió un error al modificar el inventario total. Consulte la bitácora de errores para más detalles."; }
 
@@ -542,7 +542,7 @@ namespace IxdeRex.LogicaNegocios
                 if (dt)
                 {
                     res.Exito = true;
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificar, "LNInventarios.InventariosTotales.AfectarInventario", "El usuario :" + Token.IdUsuario.ToString() + " modificó el inicio la captura del Inventario Total :\n\n \n\n Inventario:\n\n" + JsonConvert.SerializeObject(Inventario));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.InventariosTotales.AfectarInventario", "El usuario :" + Token.IdUsuario.ToString() + " modificó el inicio la captura del Inventario Total :\n\n \n\n Inventario:\n\n" + JsonConvert.SerializeObject(Inventario));
                 }
                 else { res.Exito = false; res.Info.Mensaje = "Ocurrió un error al modificar el inventario total. Consulte la bitácora de errores para más detalles."; }
 

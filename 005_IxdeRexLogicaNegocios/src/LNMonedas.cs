@@ -355,7 +355,7 @@ namespace IxdeRex.LogicaNegocios
                     // The generated id is written back onto the caller's object before
                     // serialization, so both the caller and the audit entry see the stored id.
                     Moneda.IdMoneda = Convert.ToInt32(data.Rows[0]["IdMoneda"]);
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ModificacionPersonalizada, "LNMonedas.Agregar", "El usuario :" + Token.IdUsuario.ToString() + " agregó la moneda:" + Moneda.Clave + "\n\n" + JsonConvert.SerializeObject(Moneda));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNMonedas.Agregar", "El usuario :" + Token.IdUsuario.ToString() + " agregó la moneda:" + Moneda.Clave + "\n\n" + JsonConvert.SerializeObject(Moneda));
                 }
                 else
                 {
@@ -366,18 +366,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ex)
             {
-                resultado.Info.Estado = EstadoEntidad.ErrorControlado;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
             }
             catch (InvalidOperationException ex)
             {
-                resultado.Info.Estado = EstadoEntidad.ErrorControlado;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNMonedas.Agregar");
-                resultado.Info.Estado = EstadoEntidad.ErrorControlado;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al agregar la moneda. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -430,7 +430,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     resultado.Exito = true;
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ModificacionPersonalizada, "LNMonedas.Modificar", "El usuario :" + Token.IdUsuario.ToString() + " modificó la moneda:" + Moneda.Clave + "\n\nantes: " + JsonConvert.SerializeObject(monedaAntes) + "\n\n Después:" + JsonConvert.SerializeObject(Moneda));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNMonedas.Modificar", "El usuario :" + Token.IdUsuario.ToString() + " modificó la moneda:" + Moneda.Clave + "\n\nantes: " + JsonConvert.SerializeObject(monedaAntes) + "\n\n Después:" + JsonConvert.SerializeObject(Moneda));
                 }
                 else
                 {
@@ -440,18 +440,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ex)
             {
-                resultado.Info.Estado = EstadoEntidad.ErrorControlado;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
             }
             catch (InvalidOperationException ex)
             {
-                resultado.Info.Estado = EstadoEntidad.ErrorControlado;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNMonedas.Modificar");
-                resultado.Info.Estado = EstadoEntidad.ErrorControlado;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al modificar la moneda. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -486,7 +486,7 @@ namespace IxdeRex.LogicaNegocios
                     // after the retirement has already been committed.
                     var clave = (monedaTable?.Rows.Count ?? 0) > 0 ? monedaTable.Rows[0]["Clave"].ToString() : "";
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ModificacionPersonalizada, "LNMonedas.Baja", "El usuario :" + Token.IdUsuario.ToString() + " dio de baja la moneda:" + clave);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNMonedas.Baja", "El usuario :" + Token.IdUsuario.ToString() + " dio de baja la moneda:" + clave);
                 }
                 else
                 {
@@ -496,18 +496,18 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (ArgumentNullException ex)
             {
-                resultado.Info.Estado = EstadoEntidad.ErrorControlado;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
             }
             catch (InvalidOperationException ex)
             {
-                resultado.Info.Estado = EstadoEntidad.ErrorControlado;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNMonedas.Baja");
-                resultado.Info.Estado = EstadoEntidad.ErrorControlado;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al modificar la moneda. Consulte la bitácora de errores para más detalles.";
             }
 

@@ -109,14 +109,14 @@ namespace IxdeRex.LogicaNegocios
                         if (LNBinariosNotasRutasVisitas.AgregarBinarioNotaRutaVisita(Token, Sesion, notaRutaVisitaRetId, bytesFotoBinarizada, 1, idRutaVisita, "jpg").Exito)
                         {
                             resultado.Exito = true;
-                            resultado.Info.Estado = EstadoEntidad.Nuevo;
+                            resultado.Info.Estado = EstadoEntidad.Correcto;
                             // On success Mensaje carries the new note id as text, not a message.
                             resultado.Info.Mensaje = notaRutaVisitaRetId.ToString();
                         }
                         else
                         {
                             resultado.Exito = false;
-                            resultado.Info.Estado = EstadoEntidad.Fallo;
+                            resultado.Info.Estado = EstadoEntidad.Error;
                             resultado.Info.Mensaje = "Ocurrio un error al guardar el binario de ruta visita";
                         }
                     }
@@ -124,7 +124,7 @@ namespace IxdeRex.LogicaNegocios
                     {
                        
                             resultado.Exito = false;
-                            resultado.Info.Estado = EstadoEntidad.Fallo;
+                            resultado.Info.Estado = EstadoEntidad.Error;
                             resultado.Info.Mensaje = msjError;
                        
                     }
@@ -132,14 +132,14 @@ namespace IxdeRex.LogicaNegocios
                 else
                 {
                     resultado.Exito = false;
-                    resultado.Info.Estado = EstadoEntidad.Fallo;
+                    resultado.Info.Estado = EstadoEntidad.Error;
                     resultado.Info.Mensaje = msjError;
                 }
             }
             catch (Exception excepcion)
             {
                 resultado.Exito = false;
-                resultado.Info.Estado = EstadoEntidad.Fallo;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = excepcion.Message;
                 LNBitacoras.RegistrarError(Token, Sesion, excepcion, "LNNotasRutaVisita.cs");
             }

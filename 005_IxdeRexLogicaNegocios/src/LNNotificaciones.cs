@@ -175,7 +175,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     // When no sales are pending, any stored pending-sales notification is deleted
                     // so it stops appearing.
-                    IxdeRex.Notificaciones.EliminarNotificacion(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, (int)EEntidadNotificacion.Venta, (int)EPrioridadNotificacion.Alta, (int)ETipoNotificacion.Informativa, (int)EAccionNotificacion.Revisar);
+                    IxdeRex.Notificaciones.EliminarNotificacion(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa, (int)EEntidadNotificacion.Ventas, (int)EPrioridadNotificacion.Alta, (int)ETipoNotificacion.Notificacion, (int)EAccionNotificacion.Revisar);
                 }
 
                 // formatos RTM (DEPRECADOS)
@@ -618,12 +618,12 @@ namespace IxdeRex.LogicaNegocios
                         Res.Info.Mensaje = "Ocurrió un error al agregar el Grupo. Consulte la bitácora de errores para más detalles.";
                     }
                 }
-                catch (ArgumentNullException ex) { Res.Info.Estado = EstadoEntidad.MensajeAdvertencia; Res.Info.Mensaje = ex.Message; }
-                catch (InvalidOperationException ex) { Res.Info.Estado = EstadoEntidad.MensajeAdvertencia; Res.Info.Mensaje = ex.Message; }
+                catch (ArgumentNullException ex) { Res.Info.Estado = EstadoEntidad.ADVERTENCIA; Res.Info.Mensaje = ex.Message; }
+                catch (InvalidOperationException ex) { Res.Info.Estado = EstadoEntidad.ADVERTENCIA; Res.Info.Mensaje = ex.Message; }
                 catch (Exception ex)
                 {
                     LNBitacoras.RegistrarError(Token, Sesion, ex, "LNNotificaciones.Grupos.Agregar");
-                    Res.Info.Estado = EstadoEntidad.MensajeAdvertencia;
+                    Res.Info.Estado = EstadoEntidad.ADVERTENCIA;
                     Res.Info.Mensaje = "Ocurrió un error al agregar el Grupo. Consulte la bitácora de errores para más detalles.";
                 }
 
@@ -664,12 +664,12 @@ namespace IxdeRex.LogicaNegocios
                         Res.Info.Mensaje = "Ocurrió un error al eliminar el Grupo. Consulte la bitácora de errores para más detalles.";
                     }
                 }
-                catch (ArgumentNullException ex) { Res.Info.Estado = EstadoEntidad.MensajeAdvertencia; Res.Info.Mensaje = ex.Message; }
-                catch (InvalidOperationException ex) { Res.Info.Estado = EstadoEntidad.MensajeAdvertencia; Res.Info.Mensaje = ex.Message; }
+                catch (ArgumentNullException ex) { Res.Info.Estado = EstadoEntidad.ADVERTENCIA; Res.Info.Mensaje = ex.Message; }
+                catch (InvalidOperationException ex) { Res.Info.Estado = EstadoEntidad.ADVERTENCIA; Res.Info.Mensaje = ex.Message; }
                 catch (Exception ex)
                 {
                     LNBitacoras.RegistrarError(Token, Sesion, ex, "LNNotificaciones.Grupos.Eliminar");
-                    Res.Info.Estado = EstadoEntidad.MensajeAdvertencia;
+                    Res.Info.Estado = EstadoEntidad.ADVERTENCIA;
                     Res.Info.Mensaje = "Ocurrió un error al eliminar el Grupo. Consulte la bitácora de errores para más detalles.";
                 }
 

@@ -283,7 +283,7 @@ namespace IxdeRex.LogicaNegocios
                     if (IdPagoMaestro > 0)
                     {
                         res.Exito = true;
-                        res.Info.Estado = EstadoEntidad.Guardado;
+                        res.Info.Estado = EstadoEntidad.Correcto;
                         // On success Mensaje carries the new IdPagoMaestro as text, and callers
                         // read the id from it.
                         res.Info.Mensaje = IdPagoMaestro.ToString();
@@ -392,7 +392,7 @@ namespace IxdeRex.LogicaNegocios
                             if (idPago > 0)
                             {
                                 res.Exito = true;
-                                res.Info.Estado = EstadoEntidad.Guardado;
+                                res.Info.Estado = EstadoEntidad.Correcto;
                                 // On success Mensaje carries the new idPago as text.
                                 res.Info.Mensaje = idPago.ToString();
                             }

@@ -203,7 +203,7 @@ namespace IxdeRex.LogicaNegocios
                     else
                     {
                         //Genera la bitácora.
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Alta, $"{nameof(LNPagosTerminalesBancarias)}.{nameof(Agregar)}", $"El usuario :{Token.IdUsuario } agregó el Pago:{Environment.NewLine}{Environment.NewLine}{Newtonsoft.Json.JsonConvert.SerializeObject(Pago)}");
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, $"{nameof(LNPagosTerminalesBancarias)}.{nameof(Agregar)}", $"El usuario :{Token.IdUsuario } agregó el Pago:{Environment.NewLine}{Environment.NewLine}{Newtonsoft.Json.JsonConvert.SerializeObject(Pago)}");
 
                         //Agrega el grupo de la referencia en Notificaciones.
                         var GrupoSuscriptorNotificacion = new EGrupoSuscriptorNotificacion()
@@ -233,14 +233,14 @@ namespace IxdeRex.LogicaNegocios
             catch (ArgumentNullException ex)
             {
 
-                resultado.Info.Estado = EstadoEntidad.ErrorGeneral;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
 
             }
             catch (InvalidOperationException ex)
             {
 
-                resultado.Info.Estado = EstadoEntidad.ErrorGeneral;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
 
             }
@@ -249,7 +249,7 @@ namespace IxdeRex.LogicaNegocios
 
                 LNBitacoras.RegistrarError(Token, Sesion, ex, $"{nameof(LNPagosTerminalesBancarias)}.{nameof(Agregar)}");
 
-                resultado.Info.Estado = EstadoEntidad.ErrorGeneral;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al agregar el Pago. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -304,7 +304,7 @@ namespace IxdeRex.LogicaNegocios
                     resultado.Exito = true;
 
                     //Genera la bitácora.
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Actualizacion, $"{nameof(LNPagosTerminalesBancarias)}.{nameof(Actualizar)}", $"El usuario :{Token.IdUsuario } actualizó el Pago:\n\n{Newtonsoft.Json.JsonConvert.SerializeObject(Pago)}");
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, $"{nameof(LNPagosTerminalesBancarias)}.{nameof(Actualizar)}", $"El usuario :{Token.IdUsuario } actualizó el Pago:\n\n{Newtonsoft.Json.JsonConvert.SerializeObject(Pago)}");
 
                 }
                 else
@@ -319,14 +319,14 @@ namespace IxdeRex.LogicaNegocios
             catch (ArgumentNullException ex)
             {
 
-                resultado.Info.Estado = EstadoEntidad.ErrorGeneral;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
 
             }
             catch (InvalidOperationException ex)
             {
 
-                resultado.Info.Estado = EstadoEntidad.ErrorGeneral;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
 
             }
@@ -335,7 +335,7 @@ namespace IxdeRex.LogicaNegocios
 
                 LNBitacoras.RegistrarError(Token, Sesion, ex, $"{nameof(LNPagosTerminalesBancarias)}.{nameof(Actualizar)}");
 
-                resultado.Info.Estado = EstadoEntidad.ErrorGeneral;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al actualizar el Pago. Consulte la bitácora de errores para más detalles.";
 
             }
@@ -566,14 +566,14 @@ namespace IxdeRex.LogicaNegocios
             catch (ArgumentNullException ex)
             {
 
-                resultado.Info.Estado = EstadoEntidad.ErrorGeneral;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
 
             }
             catch (InvalidOperationException ex)
             {
 
-                resultado.Info.Estado = EstadoEntidad.ErrorGeneral;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
 
             }
@@ -582,7 +582,7 @@ namespace IxdeRex.LogicaNegocios
 
                 LNBitacoras.RegistrarError(Token, Sesion, ex, $"{nameof(LNPagosTerminalesBancarias)}.{nameof(Actualizar)}");
 
-                resultado.Info.Estado = EstadoEntidad.ErrorGeneral;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al actualizar el Pago. Consulte la bitácora de errores para más detalles.";
 
             }
@@ -680,20 +680,20 @@ namespace IxdeRex.LogicaNegocios
             catch(ArgumentNullException ex)
             {
 
-                resultado.Info.Estado = EstadoEntidad.ErrorGeneral;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
 
             }
             catch (InvalidOperationException ex)
             {
 
-                resultado.Info.Estado = EstadoEntidad.ErrorGeneral;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = ex.Message;
 
             }
             catch
             {
-                resultado.Info.Estado = EstadoEntidad.ErrorGeneral;
+                resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al validar el Pago.";
             }
 

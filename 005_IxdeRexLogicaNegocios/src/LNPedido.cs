@@ -219,7 +219,7 @@ namespace IxdeRex.LogicaNegocios
                 // memory.
                 result = Pedidos.CancelarPedido(Token.IdLicencia, Token.IdUsuario, idPedido);
                 if (result)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.CancelarPedido", "El pedido: " + idPedido + " se cancel+o correctamente por el usuario: " + Token.IdUsuario);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.CancelarPedido", "El pedido: " + idPedido + " se cancel+o correctamente por el usuario: " + Token.IdUsuario);
 
             }
             catch (ArgumentNullException) { }
@@ -264,7 +264,7 @@ namespace IxdeRex.LogicaNegocios
 
                     // The log entry is written in a fire-and-forget task so the response does not
                     // wait for it. Errors inside that task are not seen here.
-                    _ = Task.Run(() => LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.CancelarPedido", "El pedido: " + Pedido.Serie + Pedido.Folio + " se cancel+o correctamente por el usuario: " + Token.IdUsuario));
+                    _ = Task.Run(() => LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.CancelarPedido", "El pedido: " + Pedido.Serie + Pedido.Folio + " se cancel+o correctamente por el usuario: " + Token.IdUsuario));
                 }
 
             }
@@ -357,7 +357,7 @@ namespace IxdeRex.LogicaNegocios
 
                 result = Pedidos.ActualizarEstatusPedido(Token.IdLicencia, Token.IdUsuario, idPedido, Estatus);
                 if (result)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.ActualizarEstatusPedido", "se actualizo el estatus del pedido: " + idPedido + " a : " + Estatus);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.ActualizarEstatusPedido", "se actualizo el estatus del pedido: " + idPedido + " a : " + Estatus);
 
             }
             catch (ArgumentNullException) { }
@@ -391,7 +391,7 @@ namespace IxdeRex.LogicaNegocios
                 // tax-breakdown and RFC values that the data layer needs to recalculate.
                 result = Pedidos.ActualizarPorcDescuentoAgil(Token.IdLicencia, Token.IdUsuario, idPedido, pedido.EsPedido, PorcDescuento, pedido.Cliente.DesglosarImpuestos, pedido.Cliente.RFC, out var dtVenta, out var _);
                 if (result)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.ActualizarPorcDescuento", "se actualizo el descuento del pedido: " + idPedido + " a : " + PorcDescuento);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.ActualizarPorcDescuento", "se actualizo el descuento del pedido: " + idPedido + " a : " + PorcDescuento);
 
                 // dtVenta is disposed only on the success-free path without exceptions. The
                 // discarded detail table is never disposed.
@@ -442,7 +442,7 @@ namespace IxdeRex.LogicaNegocios
 
                     // Logging runs in the background, the same as in the other in-place update
                     // overloads.
-                    _ = Task.Run(() => LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.ActualizarPorcDescuento", "se actualizo el descuento del pedido: " + Pedido.IdPedido + " a : " + PorcDescuento));
+                    _ = Task.Run(() => LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.ActualizarPorcDescuento", "se actualizo el descuento del pedido: " + Pedido.IdPedido + " a : " + PorcDescuento));
                 }
 
             }
@@ -479,7 +479,7 @@ namespace IxdeRex.LogicaNegocios
 
                 result = Pedidos.ActualizarObservaciones(Token.IdLicencia, Token.IdUsuario, idPedido, Observaciones);
                 if (result)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.ActualizarObservaciones", "se actualizaron las observaciones del pedido: " + idPedido + " a : " + Observaciones);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.ActualizarObservaciones", "se actualizaron las observaciones del pedido: " + idPedido + " a : " + Observaciones);
 
             }
             catch (ArgumentNullException) { }
@@ -582,7 +582,7 @@ namespace IxdeRex.LogicaNegocios
                 // MinValue is how the data layer signals that nothing was updated. Only a real
                 // timestamp is logged.
                 if (fechaHoraImp != DateTime.MinValue)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.ActualizarFechaHoraImpresion", "se actualizo la fecha hora de impresion del ticket del pedido: " + idPedido + " a : " + fechaHoraImp.ToLongDateString());
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.ActualizarFechaHoraImpresion", "se actualizo la fecha hora de impresion del ticket del pedido: " + idPedido + " a : " + fechaHoraImp.ToLongDateString());
             }
             catch (ArgumentNullException) { }
             catch (Exception ex)
@@ -604,7 +604,7 @@ namespace IxdeRex.LogicaNegocios
 
                 result = Pedidos.ActualizarCajaPago(Token.IdLicencia, Token.IdUsuario, IdCajaPago, IdPedido);
                 if (result)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.ActualizarCajaPago", "se actualizo la caja de pago del pedido: " + IdPedido + " a : " + IdCajaPago);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.ActualizarCajaPago", "se actualizo la caja de pago del pedido: " + IdPedido + " a : " + IdCajaPago);
 
             }
             catch (ArgumentNullException) { }
@@ -1033,12 +1033,12 @@ namespace IxdeRex.LogicaNegocios
                 if (marcado)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.EXITO;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     // The result carries the bool itself in Mensaje on success and 0 on failure,
                     // so callers read it as a flag, not as text.
                     result.Info.Mensaje = marcado;
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.MarcarPedidoEnUso", "El pedido: " + IdPedido + " esta siendo utilizado por el usuario: " + Token.IdUsuario);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.MarcarPedidoEnUso", "El pedido: " + IdPedido + " esta siendo utilizado por el usuario: " + Token.IdUsuario);
                 }
                 else
                 {
@@ -1075,10 +1075,10 @@ namespace IxdeRex.LogicaNegocios
                 if (marcado)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.EXITO;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     result.Info.Mensaje = marcado;
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.MarcarPedidoComoPagado", "El pedido: " + IdPedido + " se marcó como pagado por el usuario: " + Token.IdUsuario);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.MarcarPedidoComoPagado", "El pedido: " + IdPedido + " se marcó como pagado por el usuario: " + Token.IdUsuario);
                 }
                 else
                 {
@@ -1141,11 +1141,11 @@ namespace IxdeRex.LogicaNegocios
 
                     if (result.Exito)
                     {
-                        result.Info.Estado = EstadoEntidad.EXITO;
+                        result.Info.Estado = EstadoEntidad.Correcto;
                         // The local state is set to PAGADO only after the data layer confirms, so
                         // the caller's object matches the stored state.
                         Pedido.Estatus = "PAGADO";
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.PagarVenta", "La Venta: " + Pedido.Serie + Pedido.Folio + " se pagó por el usuario: " + Token.IdUsuario);
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.PagarVenta", "La Venta: " + Pedido.Serie + Pedido.Folio + " se pagó por el usuario: " + Token.IdUsuario);
                     }
                     else
                     {
@@ -1190,10 +1190,10 @@ namespace IxdeRex.LogicaNegocios
                 if (envio)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.EXITO;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     result.Info.Mensaje = envio;
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.MarcarComoEnviadoCONTPAQ", "El pedido: " + IdPedido + " se envió a Comercial por el usuario: " + Token.IdUsuario + ", IdDocumento de Comercial: " + IdDocumentoCONTPAQ);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.MarcarComoEnviadoCONTPAQ", "El pedido: " + IdPedido + " se envió a Comercial por el usuario: " + Token.IdUsuario + ", IdDocumento de Comercial: " + IdDocumentoCONTPAQ);
                 }
                 else
                 {
@@ -1254,13 +1254,13 @@ namespace IxdeRex.LogicaNegocios
                 if (result1)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.EXITO;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     result.Info.Mensaje = result1;
 
 
                     // The format "$ 0.00" always shows two decimals in the log, whatever the
                     // company's decimal setting. Example: 1234.5 is logged as "$ 1234.50".
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.RegistrarPagoPedido", "Se agregó el pago por la cantidad de : " + Importe.ToString("$ 0.00") + " del pedido: " + IdPedido + " por el usuario: " + Token.IdUsuario);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.RegistrarPagoPedido", "Se agregó el pago por la cantidad de : " + Importe.ToString("$ 0.00") + " del pedido: " + IdPedido + " por el usuario: " + Token.IdUsuario);
                 }
                 else
                 {
@@ -1298,10 +1298,10 @@ namespace IxdeRex.LogicaNegocios
                 if (actualizado)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.EXITO;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     result.Info.Mensaje = actualizado;
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.ActualizarModalidadPago", "Se actualizó la modalidad de pago del pedido: " + IdPedido + " modalidad de pago nueva : " + ModalidadPago);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.ActualizarModalidadPago", "Se actualizó la modalidad de pago del pedido: " + IdPedido + " modalidad de pago nueva : " + ModalidadPago);
                 }
                 else
                 {
@@ -1338,10 +1338,10 @@ namespace IxdeRex.LogicaNegocios
                 if (DesMarcar)
                 {
                     result.Exito = true;
-                    result.Info.Estado = EstadoEntidad.EXITO;
+                    result.Info.Estado = EstadoEntidad.Correcto;
                     result.Info.Mensaje = DesMarcar;
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedido.DesMarcarPedidosEnUsoPorUsuario", "Se liberaron todos los pedidos en uso del usuario: " + Token.IdUsuario);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedido.DesMarcarPedidosEnUsoPorUsuario", "Se liberaron todos los pedidos en uso del usuario: " + Token.IdUsuario);
                 }
                 else
                 {
@@ -1425,7 +1425,7 @@ namespace IxdeRex.LogicaNegocios
                         if (actualizado)
                         {
                             result.Exito = true;
-                            result.Info.Estado = EstadoEntidad.EXITO;
+                            result.Info.Estado = EstadoEntidad.Correcto;
                             result.Info.Mensaje = dt.Rows[0][0].ToString();
                         }
                         else
@@ -1502,11 +1502,11 @@ namespace IxdeRex.LogicaNegocios
                     dt = Pedidos.AgregarPedido(Token.IdLicencia, Token.IdUsuario, pedido.IdAlmacen, pedido.IdCliente, pedido.IdEstatusPedido, pedido.Referencia, pedido.IdVendedor, pedido.ClaveMonedaExtranjera, pedido.ValorTipoCambio, pedido.IdCaja, pedido.CorteCaja, pedido.Serie, pedido.Folio);
                     if (dt != null && dt.Rows.Count > 0)
                     {
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedidos.AgregarPedidoRetDT", "El pedido se agregó con éxito :\n\n" + JsonConvert.SerializeObject(pedido));
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedidos.AgregarPedidoRetDT", "El pedido se agregó con éxito :\n\n" + JsonConvert.SerializeObject(pedido));
                         var actualizado = Pedidos.ActualizarObservaciones(Token.IdLicencia, Token.IdUsuario, Convert.ToInt32(dt.Rows[0][0]), pedido.Observaciones);
 
                         if (actualizado)
-                            LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedidos.AgregarPedidoRetDT", "Las observaciones del pedido: " + dt.Rows[0][0] + " se actualizaron correctamente.");
+                            LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedidos.AgregarPedidoRetDT", "Las observaciones del pedido: " + dt.Rows[0][0] + " se actualizaron correctamente.");
                     }
                 }
                 else
@@ -1566,7 +1566,7 @@ namespace IxdeRex.LogicaNegocios
                         Pedido = new EPedidoAgil(dt.Rows[0]);
                         // The whole request is serialized to JSON for the log in a background
                         // task. Large photo fields, if present, would end up in the log.
-                        _ = Task.Run(() => LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ACTUALIZAR, "LNPedidos.AgregarPedidoRetDT", "El pedido se agregó con éxito :\n\n" + JsonConvert.SerializeObject(PedidoAgregar)));
+                        _ = Task.Run(() => LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNPedidos.AgregarPedidoRetDT", "El pedido se agregó con éxito :\n\n" + JsonConvert.SerializeObject(PedidoAgregar)));
                     }
                 }
                 else
@@ -1676,7 +1676,7 @@ namespace IxdeRex.LogicaNegocios
                                 if (actualizado)
                                 {
                                     result.Exito = true;
-                                    result.Info.Estado = EstadoEntidad.EXITO;
+                                    result.Info.Estado = EstadoEntidad.Correcto;
                                     result.Info.Mensaje = idPedido.ToString();
                                 }
                                 else
@@ -1844,7 +1844,7 @@ namespace IxdeRex.LogicaNegocios
                                         if (actualizado)
                                         {
                                             result.Exito = true;
-                                            result.Info.Estado = EstadoEntidad.EXITO;
+                                            result.Info.Estado = EstadoEntidad.Correcto;
                                             result.Info.Mensaje = idPedido.ToString();
                                         }
                                         else
@@ -2013,7 +2013,7 @@ namespace IxdeRex.LogicaNegocios
                                     {
 
                                         result.Exito = true;
-                                        result.Info.Estado = EstadoEntidad.EXITO;
+                                        result.Info.Estado = EstadoEntidad.Correcto;
                                         result.Info.Mensaje = idPedido.ToString();
 
                                     }
@@ -2181,7 +2181,7 @@ namespace IxdeRex.LogicaNegocios
                                     if (pagado)
                                     {
                                         result.Exito = true;
-                                        result.Info.Estado = EstadoEntidad.EXITO;
+                                        result.Info.Estado = EstadoEntidad.Correcto;
                                         result.Info.Mensaje = idPedido.ToString();
                                     }
                                     else
@@ -2342,7 +2342,7 @@ namespace IxdeRex.LogicaNegocios
                                 if (actualizado)
                                 {
                                     result.Exito = true;
-                                    result.Info.Estado = EstadoEntidad.EXITO;
+                                    result.Info.Estado = EstadoEntidad.Correcto;
                                     result.Info.Mensaje = idPedido.ToString();
                                 }
                                 else
@@ -2428,7 +2428,7 @@ namespace IxdeRex.LogicaNegocios
                     if (actualizado)
                     {
                         result.Exito = true;
-                        result.Info.Estado = EstadoEntidad.EXITO;
+                        result.Info.Estado = EstadoEntidad.Correcto;
                     }
                     else
                     {
@@ -2565,7 +2565,7 @@ namespace IxdeRex.LogicaNegocios
                                         ConfiguracionTicket = configuracionTicket,
                                         Empresa = empresa,
                                         IdAlmacen = caja.IdAlmacen,
-                                        TipoImpresion = ETipoImpresionTicket.VENTA,
+                                        TipoImpresion = ETipoImpresionTicket.Venta,
                                         Documento = (IPrintableDocumento)pedido,
                                         Caja = caja.Nombre,
                                         CajaVendedor = caja.Alias,

@@ -186,7 +186,7 @@ namespace IxdeRex.LogicaNegocios
 
                         // Asignar idplantilla a los detalles
                         Plantilla.Detalles.ForEach(D => D.IdPlantillaInventarioSelectivo = Plantilla.IdPlantillaInventarioSelectivo);
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Agregar, "LNInventarios.PlantillasSelectivos.Agregar", "El usuario :" + Token.IdUsuario + " agregó la plantilla de inventarios:\n\n" + JsonConvert.SerializeObject(Plantilla));
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.PlantillasSelectivos.Agregar", "El usuario :" + Token.IdUsuario + " agregó la plantilla de inventarios:\n\n" + JsonConvert.SerializeObject(Plantilla));
                     }
                     else
                     {
@@ -261,7 +261,7 @@ namespace IxdeRex.LogicaNegocios
                 if (bModificado)
                 {
                     Resultado.Exito = true;
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificar, "LNInventarios.PlantillasSelectivos.Modificar", "El usuario :" + Token.IdUsuario + " modificó la plantilla :\n\n Antes:\n\n" + JsonConvert.SerializeObject(PlantillaAnterior) + "\n\n Despues:\n\n" + JsonConvert.SerializeObject(Plantilla));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNInventarios.PlantillasSelectivos.Modificar", "El usuario :" + Token.IdUsuario + " modificó la plantilla :\n\n Antes:\n\n" + JsonConvert.SerializeObject(PlantillaAnterior) + "\n\n Despues:\n\n" + JsonConvert.SerializeObject(Plantilla));
                 }
                 else
                 {

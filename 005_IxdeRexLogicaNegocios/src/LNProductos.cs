@@ -184,7 +184,7 @@ namespace IxdeRex.LogicaNegocios
                   LNBitacoras.AgregarBitacoraOperacion(
                                                           Token,
                                                           Sesion,
-                                                          IxdeRex.Entidades.ETipoBitacoraOperacion.BitacoraOperacionInformacional,
+                                                          IxdeRex.Entidades.ETipoBitacoraOperacion.Informacion,
                                                           "LNProductos.Agregar",
                                                           "El producto se agregó con éxito :\n\n" + Newtonsoft.Json.JsonConvert.SerializeObject(Producto)
                                                         );
@@ -196,7 +196,7 @@ namespace IxdeRex.LogicaNegocios
                       LNBitacoras.AgregarBitacoraOperacion(
                                                               Token,
                                                               Sesion,
-                                                              IxdeRex.Entidades.ETipoBitacoraOperacion.BitacoraOperacionInformacional,
+                                                              IxdeRex.Entidades.ETipoBitacoraOperacion.Informacion,
                                                               "LNProductos.Agregar",
                                                               "Se actualizo en control de existencias del producto: " + Producto.Producto + " a " + Producto.ControlExistencia.ToString() + "."
                                                           );
@@ -208,12 +208,12 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (System.ArgumentNullException e)
             {
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = e.Message;
             }
             catch (System.InvalidOperationException e)
             {
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = e.Message;
             }
             catch (System.Exception e)
@@ -224,7 +224,7 @@ namespace IxdeRex.LogicaNegocios
                     e,
                     "LNProductos.Agregar"
                 );
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = "Ocurrió un error al agregar el producto. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -369,7 +369,7 @@ namespace IxdeRex.LogicaNegocios
                   LNBitacoras.AgregarBitacoraOperacion(
                                                           Token,
                                                           Sesion,
-                                                          IxdeRex.Entidades.ETipoBitacoraOperacion.BitacoraOperacionInformacional,
+                                                          IxdeRex.Entidades.ETipoBitacoraOperacion.Informacion,
                                                           "LNProductos.Modificar",
                                                           "El producto se modificó con éxito :\n\nAntes : " + Newtonsoft.Json.JsonConvert.SerializeObject(_productoModOriginal) + "\n\n Después:" + Newtonsoft.Json.JsonConvert.SerializeObject(Producto)
                                                         );
@@ -378,7 +378,7 @@ namespace IxdeRex.LogicaNegocios
                         LNBitacoras.AgregarBitacoraOperacion(
                                                                 Token,
                                                                 Sesion,
-                                                                IxdeRex.Entidades.ETipoBitacoraOperacion.BitacoraOperacionInformacional,
+                                                                IxdeRex.Entidades.ETipoBitacoraOperacion.Informacion,
                                                                 "LNProductos.Modificar",
                                                                 "Se actualizó el control de existencias del producto: " + Producto.Producto + " a " + Producto.ControlExistencia.ToString() + "."
                                                             );
@@ -390,12 +390,12 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (System.ArgumentNullException e)
             {
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = e.Message;
             }
             catch (System.InvalidOperationException e)
             {
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = e.Message;
             }
             catch (System.Exception e)
@@ -406,7 +406,7 @@ namespace IxdeRex.LogicaNegocios
                     e,
                     "LNProductos.Modificar"
                 );
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = "Ocurrió un error al modificar el producto. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -444,7 +444,7 @@ namespace IxdeRex.LogicaNegocios
                   LNBitacoras.AgregarBitacoraOperacion(
                                                         Token,
                                                         Sesion,
-                                                        IxdeRex.Entidades.ETipoBitacoraOperacion.BitacoraOperacionInformacional,
+                                                        IxdeRex.Entidades.ETipoBitacoraOperacion.Informacion,
                                                         "LNProductos.CambiarEstatus",
                                                         "Se cambio el estatus del producto: " + _productoModOriginal.Producto + " Antes = " + _productoModOriginal.EstatusProducto.EstatusProducto + ", ahora =  " + EstatusNuevo.ToString()
                                                       );
@@ -452,12 +452,12 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (System.ArgumentNullException e)
             {
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = e.Message;
             }
             catch (System.InvalidOperationException e)
             {
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = e.Message;
             }
 
@@ -469,7 +469,7 @@ namespace IxdeRex.LogicaNegocios
                     e,
                     "LNProductos.CambiarEstatus"
                 );
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = "Ocurrió un error al Cambiar Estatus del producto. Consulte la bitácora de errores para más detalles.";
             }
             return resultado;
@@ -507,7 +507,7 @@ namespace IxdeRex.LogicaNegocios
                       LNBitacoras.AgregarBitacoraOperacion(
                                                             Token,
                                                             Sesion,
-                                                            IxdeRex.Entidades.ETipoBitacoraOperacion.BitacoraOperacionInformacional,
+                                                            IxdeRex.Entidades.ETipoBitacoraOperacion.Informacion,
                                                             "LNProductos.CambiarEstatus",
                                                             "Se cambio el estatus del producto: " + productoModOriginal.Producto + " Antes = " + productoModOriginal.EstatusProducto.EstatusProducto + ", ahora =  " + EstatusNuevo.ToString()
                                                           );
@@ -518,12 +518,12 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (System.ArgumentNullException e)
             {
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = e.Message;
             }
             catch (System.InvalidOperationException e)
             {
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = e.Message;
             }
 
@@ -535,7 +535,7 @@ namespace IxdeRex.LogicaNegocios
                     e,
                     "LNProductos.CambiarEstatus"
                 );
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = "Ocurrió un error al Cambiar Estatus del producto. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -2228,7 +2228,7 @@ namespace IxdeRex.LogicaNegocios
                      ex,
                      "LNProductos.TieneDependencia"
                  );
-                ((IxdeRex.Entidades.Entidad)result).Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                ((IxdeRex.Entidades.Entidad)result).Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 ((IxdeRex.Entidades.Entidad)result).Info.Mensaje = ex.Message;
             }
             return result;
@@ -2694,12 +2694,12 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (System.ArgumentNullException e)
             {
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = e.Message;
             }
             catch (System.InvalidOperationException e)
             {
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = e.Message;
             }
             catch (System.Exception e)
@@ -2710,7 +2710,7 @@ namespace IxdeRex.LogicaNegocios
                     e,
                     "LNProductos.AgregarTemporalDesdeComercial"
                 );
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = "Ocurrió un error al respaldar los productos de comercial. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -2739,12 +2739,12 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (System.ArgumentNullException e)
             {
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = e.Message;
             }
             catch (System.InvalidOperationException e)
             {
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = e.Message;
             }
             catch (System.Exception e)
@@ -2755,7 +2755,7 @@ namespace IxdeRex.LogicaNegocios
                     e,
                     "LNProductos.Agregar"
                 );
-                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.RespuestaConInformacion;
+                resultado.Info.Estado = IxdeRex.Entidades.EstadoEntidad.Informativo;
                 resultado.Info.Mensaje = "Ocurrió un error al eliminar los productos temporales de comercial. Consulte la bitácora de errores para más detalles.";
             }
 

@@ -130,7 +130,7 @@ namespace IxdeRex.LogicaNegocios
                     Reporte.IdReporte = Convert.ToInt32(t.Rows[0]["IdReporte"]);
                     // The audit entry is written only after the data layer has returned at least
                     // one row.
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Add, "LNReportes.Agregar", "El usuario :" + Token.IdUsuario.ToString() + " agregó el Reporte: " + Reporte.Nombre + " Tipo: " + Reporte.Tipo.ToString());
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNReportes.Agregar", "El usuario :" + Token.IdUsuario.ToString() + " agregó el Reporte: " + Reporte.Nombre + " Tipo: " + Reporte.Tipo.ToString());
                 }
                 else
                 {
@@ -183,7 +183,7 @@ namespace IxdeRex.LogicaNegocios
                 if (r)
                 {
                     result.Exito = true;
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Add, "LNReportes.Actualizar", "El usuario :" + Token.IdUsuario.ToString() + " actualizó el Reporte:" + Reporte.Nombre);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNReportes.Actualizar", "El usuario :" + Token.IdUsuario.ToString() + " actualizó el Reporte:" + Reporte.Nombre);
                 }
                 else
                 {
@@ -234,7 +234,7 @@ namespace IxdeRex.LogicaNegocios
                     result.Exito = true;
                     // The audit text uses Reporte.Nombre as the caller supplied it, which may be
                     // empty because deletion goes by id only.
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Add, "LNReportes.Eliminar", "El usuario :" + Token.IdUsuario.ToString() + " eliminó el Reporte:" + Reporte.Nombre);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNReportes.Eliminar", "El usuario :" + Token.IdUsuario.ToString() + " eliminó el Reporte:" + Reporte.Nombre);
                 }
                 else
                 {

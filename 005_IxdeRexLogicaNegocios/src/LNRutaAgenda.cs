@@ -209,7 +209,7 @@ namespace IxdeRex.LogicaNegocios
                     if (actualizado)
                     {
                         r.Exito = true;
-                        r.Info.Estado = EstadoEntidad.Exitoso;
+                        r.Info.Estado = EstadoEntidad.Correcto;
                         r.Info.Mensaje = "La ruta agenda se modifico con éxito";
                     }
                     else
@@ -269,7 +269,7 @@ namespace IxdeRex.LogicaNegocios
                     if (RutasAgenda.ModificarEstatusRutaAgenda(Token.IdLicencia, Token.IdUsuario, idRutaAgenda, idEstatus))
                     {
                         r.Exito = true;
-                        r.Info.Estado = EstadoEntidad.Exitoso;
+                        r.Info.Estado = EstadoEntidad.Correcto;
                     }
                     else
                     {

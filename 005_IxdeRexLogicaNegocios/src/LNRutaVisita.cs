@@ -106,27 +106,27 @@ namespace IxdeRex.LogicaNegocios
                     if (wIdRutaVisita > 0)
                     {
                         wResp.Exito = true;
-                        wResp.Info.Estado = EstadoEntidad.EsCorrecto;
+                        wResp.Info.Estado = EstadoEntidad.Correcto;
                         wResp.Info.Mensaje = wIdRutaVisita.ToString();
                     }
                     else
                     {
                         wResp.Exito = false;
-                        wResp.Info.Estado = EstadoEntidad.HayError;
+                        wResp.Info.Estado = EstadoEntidad.Error;
                         wResp.Info.Mensaje = wMsg;
                     }
                 }
                 else
                 {
                     wResp.Exito = false;
-                    wResp.Info.Estado = EstadoEntidad.HayError;
+                    wResp.Info.Estado = EstadoEntidad.Error;
                     wResp.Info.Mensaje = wMsg;
                 }
             }
             catch (Exception Ex)
             {
                 wResp.Exito = false;
-                wResp.Info.Estado = EstadoEntidad.HayError;
+                wResp.Info.Estado = EstadoEntidad.Error;
                 wResp.Info.Mensaje = Ex.Message;
                 // The error is logged and its text returned to the caller; the exception is not
                 // rethrown.
@@ -207,27 +207,27 @@ namespace IxdeRex.LogicaNegocios
                     if (wRetEjecuta)
                     {
                         wResp.Exito = true;
-                        wResp.Info.Estado = EstadoEntidad.EsCorrecto;
+                        wResp.Info.Estado = EstadoEntidad.Correcto;
                         wResp.Info.Mensaje = "La ruta visita se modificó con éxito";
                     }
                     else
                     {
                         wResp.Exito = false;
-                        wResp.Info.Estado = EstadoEntidad.HayError;
+                        wResp.Info.Estado = EstadoEntidad.Error;
                         wResp.Info.Mensaje = wMsg;
                     }
                 }
                 else
                 {
                     wResp.Exito = false;
-                    wResp.Info.Estado = EstadoEntidad.HayError;
+                    wResp.Info.Estado = EstadoEntidad.Error;
                     wResp.Info.Mensaje = wMsg;
                 }
             }
             catch (Exception Ex)
             {
                 wResp.Exito = false;
-                wResp.Info.Estado = EstadoEntidad.HayError;
+                wResp.Info.Estado = EstadoEntidad.Error;
                 wResp.Info.Mensaje = Ex.Message;
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNRutaVisita.cs");
             }

@@ -29,7 +29,7 @@ namespace IxdeRex.LogicaNegocios
                 wRes = Skims.AgregarSkimRetDt(Token.IdLicencia, Token.IdUsuario, IdTurno, IdTipoSkim, IdConceptoSkim, IdCaja, Fecha, Importe, ClaveMoneda, ValorTipoCambio);
                 // The audit entry is written only when the insert returned rows; Importe is
                 // formatted with "0,000.00", so 5 shows as 0,005.00.
-                if (wRes?.Rows?.Count > 0) LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Alta, "LNSkims.AgregarSkimRetDt", "El usuario realizo el skim:\n\nTurno:" + IdTurno.ToString() + "; TipoSkim:" + IdTipoSkim.ToString() + "; ConceptoSkim:" + IdConceptoSkim.ToString() + "; Caja:" + IdCaja.ToString() + "; Fecha:" + Fecha.ToLongDateString() + "; Importe:" + Importe.ToString("0,000.00"));
+                if (wRes?.Rows?.Count > 0) LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNSkims.AgregarSkimRetDt", "El usuario realizo el skim:\n\nTurno:" + IdTurno.ToString() + "; TipoSkim:" + IdTipoSkim.ToString() + "; ConceptoSkim:" + IdConceptoSkim.ToString() + "; Caja:" + IdCaja.ToString() + "; Fecha:" + Fecha.ToLongDateString() + "; Importe:" + Importe.ToString("0,000.00"));
             }
             catch (Exception Ex) { LNBitacoras.RegistrarError(Token, Sesion, Ex, "LNSkims.AgregarSkimRetDt"); }
             return wRes;

@@ -114,7 +114,7 @@ namespace IxdeRex.LogicaNegocios
                         LNBitacoras.AgregarBitacoraOperacion(
                              Token,
                             Sesion,
-                             ETipoBitacoraOperacion.AgregarRegistro,
+                             ETipoBitacoraOperacion.Operación,
                              "LNTerminalesBancarias.RegistrarPago",
                              "El usuario :" + Token.IdUsuario.ToString() + " registró el Pago:\n\n" + JsonConvert.SerializeObject(Pago)
                             );
@@ -163,7 +163,7 @@ namespace IxdeRex.LogicaNegocios
                 LNBitacoras.AgregarBitacoraOperacion(
                      Token,
                     Sesion,
-                     ETipoBitacoraOperacion.AgregarRegistro,
+                     ETipoBitacoraOperacion.Operación,
                      "LNTerminalesBancarias.ObtenerDetallesPago",
                      "El usuario :" + Token.IdUsuario.ToString() + " consultó información adicional del recibo: " + NoRecibo
                     );

@@ -52,7 +52,7 @@ namespace IxdeRex.LogicaNegocios
                 // The log text formats the value with four decimals, so 17.123456 is recorded as
                 // 17.1235.
                 if (Correcto)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Agregado, "LNTiposCambio.AgreagrTipoCambio", $"Se agregó el tipo de cambio: {Valor.ToString("0.0000")} con fecha: {FechaAplica.ToShortDateString()}");
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNTiposCambio.AgreagrTipoCambio", $"Se agregó el tipo de cambio: {Valor.ToString("0.0000")} con fecha: {FechaAplica.ToShortDateString()}");
             }
             catch (ArgumentNullException) { }
             catch (Exception Ex)
@@ -76,7 +76,7 @@ namespace IxdeRex.LogicaNegocios
                 Correcto = TiposCambio.ModificarTipoCambio(Token.IdLicencia, Token.IdUsuario, IdTipoCambio, Valor, FechaAplica);
 
                 if (Correcto)
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Agregado, "LNTiposCambio.AgreagrTipoCambio", $"Se modificó el tipo de cambio con Id:{IdTipoCambio} nuevo: {Valor.ToString("0.0000")} con fecha: {FechaAplica.ToShortDateString()}");
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNTiposCambio.AgreagrTipoCambio", $"Se modificó el tipo de cambio con Id:{IdTipoCambio} nuevo: {Valor.ToString("0.0000")} con fecha: {FechaAplica.ToShortDateString()}");
             }
             catch (ArgumentNullException) { }
             catch (Exception Ex)
@@ -288,7 +288,7 @@ namespace IxdeRex.LogicaNegocios
                     // Writes the generated key back into the caller's object so the log entry and
                     // the caller see the stored Id.
                     TipoCambio.IdTipoCambio = Convert.ToInt32(Respuesta.Rows[0]["IdTipoCambio"]);
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Agregado, "LNTiposCambio.Agregar", $"El usuario :{Token.IdUsuario.ToString()} agregó el tipo cambio:{TipoCambio.ClaveMoneda} Valor :{TipoCambio.Valor.ToString()}\n\n{JsonConvert.SerializeObject(TipoCambio)}");
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNTiposCambio.Agregar", $"El usuario :{Token.IdUsuario.ToString()} agregó el tipo cambio:{TipoCambio.ClaveMoneda} Valor :{TipoCambio.Valor.ToString()}\n\n{JsonConvert.SerializeObject(TipoCambio)}");
                 }
                 else
                 {
@@ -371,7 +371,7 @@ namespace IxdeRex.LogicaNegocios
                 if (ConfirmaOperacion)
                 {
                     Resultado.Exito = true;
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Agregado, "LNTiposCambio.Modificar", $"El usuario :{Token.IdUsuario.ToString()} modificó el tipo cambio :{TipoCambio.ClaveMoneda}\n\nantes: {JsonConvert.SerializeObject(TipoCambioActual)}\n\n Después:{JsonConvert.SerializeObject(TipoCambio)}");
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNTiposCambio.Modificar", $"El usuario :{Token.IdUsuario.ToString()} modificó el tipo cambio :{TipoCambio.ClaveMoneda}\n\nantes: {JsonConvert.SerializeObject(TipoCambioActual)}\n\n Después:{JsonConvert.SerializeObject(TipoCambio)}");
                 }
                 else
                 {
@@ -519,7 +519,7 @@ namespace IxdeRex.LogicaNegocios
                             ClaveMoneda = Moneda.Clave,
                             Valor = Valor,
                             IdEmpresa = Empresa.IdEmpresa,
-                            Origen = EOrigenTipoCambio.Google,
+                            Origen = EOrigenTipoCambio.GOOGLE,
                             Descripcion = $"{Empresa.Moneda.Descripcion} a {Moneda.Descripcion}",
                             FechaAplica = DateTime.Now,
                             NombreEmpresa = Empresa.Nombre

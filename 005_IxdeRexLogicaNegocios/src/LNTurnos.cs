@@ -29,7 +29,7 @@ namespace IxdeRex.LogicaNegocios
                 // The operation log entry is written only when the data layer reports that the
                 // shift was opened.
                 abierto = Turnos.AbrirTurno(Token.IdLicencia, Token.IdUsuario, IdCaja);
-                if (abierto) LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.CambioValorTabla, "LNTurnos.AbrirTurno", "La Caja:" + IdCaja.ToString() + " abrió un nuevo turno");
+                if (abierto) LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNTurnos.AbrirTurno", "La Caja:" + IdCaja.ToString() + " abrió un nuevo turno");
             }
             catch (Exception ex)
             {

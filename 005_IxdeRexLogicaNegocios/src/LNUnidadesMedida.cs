@@ -87,25 +87,25 @@ namespace IxdeRex.LogicaNegocios
                     Entidad.UsuarioCambio.IdUsuario = Convert.ToInt32(dataRow["IdUsuarioCambio"]);
                     Entidad.UsuarioCambio.Usuario = dataRow["UsuarioCambio"].ToString();
                     Entidad.FechaHoraCambio = Convert.ToDateTime(dataRow["FechaHoraCambio"]);
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Datos, "LNUnidadesMedida.Agregar", "La unidad de medida se agregó con éxito :\n\n" + JsonConvert.SerializeObject(Entidad));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNUnidadesMedida.Agregar", "La unidad de medida se agregó con éxito :\n\n" + JsonConvert.SerializeObject(Entidad));
                     // On success Mensaje carries the entity itself rather than text.
                     r.Info.Mensaje = Entidad;
                 }
             }
             catch (ArgumentNullException e)
             {
-                r.Info.Estado = EstadoEntidad.Invalido;
+                r.Info.Estado = EstadoEntidad.Error;
                 r.Info.Mensaje = e.Message;
             }
             catch (InvalidOperationException e)
             {
-                r.Info.Estado = EstadoEntidad.Invalido;
+                r.Info.Estado = EstadoEntidad.Error;
                 r.Info.Mensaje = e.Message;
             }
             catch (Exception e)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, e, "LNUnidadesMedida.Agregar");
-                r.Info.Estado = EstadoEntidad.Invalido;
+                r.Info.Estado = EstadoEntidad.Error;
                 r.Info.Mensaje = "Ocurrió un error al agregar la unidad de medida. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -168,24 +168,24 @@ namespace IxdeRex.LogicaNegocios
 
                 if (r.Exito)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Datos, "LNUnidadesMedida.Modificar", "La unidad de medida se modificó con éxito :\n\nAntes : " + JsonConvert.SerializeObject(unidadAnterior) + "\n\n Después:" + JsonConvert.SerializeObject(Entidad));
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNUnidadesMedida.Modificar", "La unidad de medida se modificó con éxito :\n\nAntes : " + JsonConvert.SerializeObject(unidadAnterior) + "\n\n Después:" + JsonConvert.SerializeObject(Entidad));
                     r.Info.Mensaje = Entidad;
                 }
             }
             catch (ArgumentNullException e)
             {
-                r.Info.Estado = EstadoEntidad.Invalido;
+                r.Info.Estado = EstadoEntidad.Error;
                 r.Info.Mensaje = e.Message;
             }
             catch (InvalidOperationException e)
             {
-                r.Info.Estado = EstadoEntidad.Invalido;
+                r.Info.Estado = EstadoEntidad.Error;
                 r.Info.Mensaje = e.Message;
             }
             catch (Exception e)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, e, "LNUnidadesMedida.Modificar");
-                r.Info.Estado = EstadoEntidad.Invalido;
+                r.Info.Estado = EstadoEntidad.Error;
                 r.Info.Mensaje = "Ocurrió un error al modificar la unidad de medida. Consulte la bitácora de errores para más detalles.";
             }
 
@@ -211,23 +211,23 @@ namespace IxdeRex.LogicaNegocios
 
                 if (r.Exito)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Datos, "LNUnidadesMedida.Baja", $"Se dio de baja con éxito la unidad de medida con clave: {unidad.ClaveUnidad}");
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNUnidadesMedida.Baja", $"Se dio de baja con éxito la unidad de medida con clave: {unidad.ClaveUnidad}");
                 }
             }
             catch (ArgumentNullException e)
             {
-                r.Info.Estado = EstadoEntidad.Invalido;
+                r.Info.Estado = EstadoEntidad.Error;
                 r.Info.Mensaje = e.Message;
             }
             catch (InvalidOperationException e)
             {
-                r.Info.Estado = EstadoEntidad.Invalido;
+                r.Info.Estado = EstadoEntidad.Error;
                 r.Info.Mensaje = e.Message;
             }
             catch (Exception e)
             {
                 LNBitacoras.RegistrarError(Token, Sesion,  e, "LNUnidadesMedida.Baja");
-                r.Info.Estado = EstadoEntidad.Invalido;
+                r.Info.Estado = EstadoEntidad.Error;
                 r.Info.Mensaje = "Ocurrió un error al dar de baja la unidad de medida. Consulte la bitácora de errores para más detalles.";
             }
 

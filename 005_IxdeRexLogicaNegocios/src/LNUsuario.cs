@@ -201,7 +201,7 @@ namespace IxdeRex.LogicaNegocios
                 {
                     EUsuario Usuario = LNUsuario.ObtenerUsuarioPorId(Token, Sesion, IdUsuarioModificar);
                     EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, Usuario.IdEmpresaEnUso);
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificacion, "LNUsuario.ModificarIdEmpresaEnUsoUsuario", "El usuario :" + Usuario.Usuario + " cambio de empresa a : " + Empresa.Nombre);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNUsuario.ModificarIdEmpresaEnUsoUsuario", "El usuario :" + Usuario.Usuario + " cambio de empresa a : " + Empresa.Nombre);
                 }
             }
             catch (ArgumentNullException) { }
@@ -299,7 +299,7 @@ namespace IxdeRex.LogicaNegocios
                     {
                         Resultado.Exito = true;
                         UsuarioEmpresa = new EUsuarioEmpresa(dtbUsuarioEmpresa.Rows[0]);
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificacion, "LNUsuario.Empresa.Agregar", "El usuario :" + Token.NombreUsuario + " agregó permisos de empresa al usuario : " + UsuarioEmpresa.Usuario + ", Empresa Agregada = " + UsuarioEmpresa.Empresa.Nombre);
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNUsuario.Empresa.Agregar", "El usuario :" + Token.NombreUsuario + " agregó permisos de empresa al usuario : " + UsuarioEmpresa.Usuario + ", Empresa Agregada = " + UsuarioEmpresa.Empresa.Nombre);
                     }
                     else Resultado.Info.Mensaje = "Ocurrió un error al agregar el registro, para másinformación revise la bitacora de errores.";
                 }
@@ -320,7 +320,7 @@ namespace IxdeRex.LogicaNegocios
 
                     Resultado.Exito = Usuarios.EliminarUsuarioEmpresa(Token.IdLicencia, Token.IdUsuario, IdUsuarioEmpresa);
                     if (!Resultado.Exito) Resultado.Info.Mensaje = "Ocurrió un error al eliminar el registro, para másinformación revise la bitacora de errores.";
-                    else LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificacion, "LNUsuario.Empresa.Eliminar", "El usuario :" + Token.NombreUsuario + " eliminó permisos de empresa al usuario : " + (UsuarioEmpresa?.Usuario ?? IdUsuarioEmpresa.ToString()) + (UsuarioEmpresa != null ? ", Empresa = " + UsuarioEmpresa.Empresa.Nombre : ""));
+                    else LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNUsuario.Empresa.Eliminar", "El usuario :" + Token.NombreUsuario + " eliminó permisos de empresa al usuario : " + (UsuarioEmpresa?.Usuario ?? IdUsuarioEmpresa.ToString()) + (UsuarioEmpresa != null ? ", Empresa = " + UsuarioEmpresa.Empresa.Nombre : ""));
                 }
                 catch (ArgumentNullException) { }
                 catch (Exception ex) { Resultado.Info.Mensaje = "Ocurrió un error al eliminar el registro, para másinformación revise la bitacora de errores."; LNBitacoras.RegistrarError(Token, Sesion, ex, "LNUsuario.Empresa.ObtenerPorUsuario.cs"); }

@@ -187,13 +187,13 @@ namespace IxdeRex.LogicaNegocios
                 if (existeVendedorUsuario)
                 {
                     resultado.Exito = true;
-                    resultado.Info.Estado = EstadoEntidad.Modificado;
+                    resultado.Info.Estado = EstadoEntidad.Correcto;
                     resultado.Info.Mensaje = existeVendedorUsuario;
                 }
                 else
                 {
                     resultado.Exito = false;
-                    resultado.Info.Estado = EstadoEntidad.Nuevo;
+                    resultado.Info.Estado = EstadoEntidad.Correcto;
                     resultado.Info.Mensaje = 0;
                 }
             }
@@ -201,7 +201,7 @@ namespace IxdeRex.LogicaNegocios
             catch (Exception ex)
             {
                 resultado.Exito = false;
-                resultado.Info.Estado = EstadoEntidad.Nuevo;
+                resultado.Info.Estado = EstadoEntidad.Correcto;
                 resultado.Info.Mensaje = 0;
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNVendedor.ExisteUsuarioComoVendedor");
             }
@@ -228,13 +228,13 @@ namespace IxdeRex.LogicaNegocios
                 if (existeVendedorUsuario)
                 {
                     resultado.Exito = true;
-                    resultado.Info.Estado = EstadoEntidad.Modificado;
+                    resultado.Info.Estado = EstadoEntidad.Correcto;
                     resultado.Info.Mensaje = existeVendedorUsuario;
                 }
                 else
                 {
                     resultado.Exito = false;
-                    resultado.Info.Estado = EstadoEntidad.Nuevo;
+                    resultado.Info.Estado = EstadoEntidad.Correcto;
                     resultado.Info.Mensaje = 0;
                 }
             }
@@ -242,7 +242,7 @@ namespace IxdeRex.LogicaNegocios
             catch (Exception ex)
             {
                 resultado.Exito = false;
-                resultado.Info.Estado = EstadoEntidad.Nuevo;
+                resultado.Info.Estado = EstadoEntidad.Correcto;
                 resultado.Info.Mensaje = 0;
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNVendedor.ExisteUsuarioComoVendedor");
             }

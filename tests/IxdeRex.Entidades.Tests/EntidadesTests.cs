@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Linq;
 using IxdeRex.Entidades;
 using Xunit;
 
@@ -86,6 +87,21 @@ namespace IxdeRex.Entidades.Tests
             EProductoCaracteristicaE e = new EProductoCaracteristicaE(variante);
             Assert.Equal((new DateTime(2024, 1, 5), new DateTime(2024, 2, 7), new DateTime(2024, 3, 9)), (v.FechaHoraAlta, v.FechaHoraEnviadoACONTPAQ.Value, v.FechaHoraCambio));
             Assert.Equal((new DateTime(2024, 1, 5), new DateTime(2024, 2, 7), new DateTime(2024, 3, 9)), (e.FechaHoraAlta, e.FechaHoraEnviadoACONTPAQ.Value, e.FechaHoraCambio));
+        }
+    }
+
+    public class EnumeracionesTests
+    {
+        [Fact]
+        public void CadaValorTieneUnSoloNombre_AsiToStringDaElNombreDelMiembro()
+        {
+            // A second name for one value makes ToString and Description lookups print either name.
+            var repetidos = typeof(Progreso).Assembly.GetTypes().Where(t => t.IsEnum)
+                .SelectMany(t => Enum.GetNames(t).GroupBy(n => Convert.ToInt64(Enum.Parse(t, n))).Where(g => g.Count() > 1)
+                    .Select(g => t.Name + ": " + string.Join("/", g)))
+                .ToList();
+
+            Assert.Empty(repetidos);
         }
     }
 

@@ -88,19 +88,19 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios
             {
                 // Validation errors return their own message; unexpected errors return a generic
                 // one and are logged.
-                Resultado.Info.Estado = EstadoEntidad.Alerta;
+                Resultado.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 Resultado.Info.Mensaje = ex.Message; 
             }
 			catch (InvalidOperationException ex)
             {
-                Resultado.Info.Estado = EstadoEntidad.Alerta;
+                Resultado.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 Resultado.Info.Mensaje = ex.Message;
                 
             }
             catch (Exception ex)
             { 
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNConfiguracionesGridsDevExpress.Actualizar");
-                Resultado.Info.Estado = EstadoEntidad.Alerta;
+                Resultado.Info.Estado = EstadoEntidad.ADVERTENCIA;
                 Resultado.Info.Mensaje = "Ocurrió un error al actualizar la configuración del grid. Consulte la bitácora de errores para más detalles.";
             }
             return Resultado;

@@ -129,9 +129,7 @@ namespace IxdeRex.Entidades.Sincronizaciones
     Ninguno = 0,
     EfectoContrario = 3,
     Si = 4,
-    Pendiente = 5,
-    Aumenta = Entrada, AumentaInventario = Entrada, DisminuyeInventario = Salida,
-    Irrelevante = Ninguno, No = Ninguno, SI = Si
+    Pendiente = 5
   }
 
   #endregion

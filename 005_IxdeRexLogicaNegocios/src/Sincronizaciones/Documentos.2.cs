@@ -16,7 +16,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
             /// Reliza el envio del documento a Comercial
             /// </summary>
             /// <param name="afectadoInventario">Indica si el documento es de tipo afectivo al inventario</param>
-            public static EResultado Enviar(EToken Token, ESesion Sesion, IDocumentoComercial Documento, string RutaEmpresas = "", int AccessTokenIDids = 0, EAfectadoInventario afectadoInventario = EAfectadoInventario.SI)
+            public static EResultado Enviar(EToken Token, ESesion Sesion, IDocumentoComercial Documento, string RutaEmpresas = "", int AccessTokenIDids = 0, EAfectadoInventario afectadoInventario = EAfectadoInventario.Si)
             {
                 EResultado Resultado = new EResultado();
                 Resultado.Info.Mensaje = "";
@@ -34,7 +34,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 
                     // The operation log entry is opened here and its end time is set only at the
                     // end of the try block.
-                    var Bitacora = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.ENVIAR_A_COMERCIAL, "Sincronizaciones.EnviarAComercial", "Documento: " + DocumentoComercial.SerieDocumento + DocumentoComercial.FolioDocumento);
+                    var Bitacora = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.Operación, "Sincronizaciones.EnviarAComercial", "Documento: " + DocumentoComercial.SerieDocumento + DocumentoComercial.FolioDocumento);
                     //se valida que exista la conexion con CONTPAQi y que cuente con licencias
                     EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, DocumentoComercial.Almacen.Empresa.IdEmpresa);
 
@@ -694,7 +694,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                 }
                 // Errors while updating the notification are ignored, so the result is still
                 // returned.
-                try { LNNotificaciones.ActualizarNotificacionDocumento(Token, Sesion, EEntidadNotificacion.DOCUMENTO, EPrioridadNotificacion.MEDIA, ETipoNotificacion.ERROR_DOCUMENTOS, EAccionNotificacion.ENVIO_COMERCIAL); } catch { }//Notificaciones
+                try { LNNotificaciones.ActualizarNotificacionDocumento(Token, Sesion, EEntidadNotificacion.DOCUMENTO, EPrioridadNotificacion.Normal, ETipoNotificacion.ERROR_DOCUMENTOS, EAccionNotificacion.EnviarAComercial); } catch { }//Notificaciones
                 return Resultado;
             }
         }

@@ -296,7 +296,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     // later fields are read from this wrapper, not from Documento.
                     EDocumentoComercial docComercial = new EDocumentoComercial(Documento, EAfectadoInventario.EfectoContrario);
 
-                    EBitacoraOperacion eBitacoraOperacion = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.EnviarAComercial, "Sincronizaciones.EnviarPago", "Pago: " + docComercial.SerieDocumento + docComercial.FolioDocumento);
+                    EBitacoraOperacion eBitacoraOperacion = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.Operación, "Sincronizaciones.EnviarPago", "Pago: " + docComercial.SerieDocumento + docComercial.FolioDocumento);
                     EEmpresa empDoc = LNEmpresa.ObtenerEmpresa(Token, Sesion, docComercial.Almacen.Empresa.IdEmpresa);
                     // Keeps the same payment from being sent twice, and keeps it from being sent
                     // while another send is still marked as in progress.
@@ -400,7 +400,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 
                                             // A sale with partial payment terms gets "PDD", and
                                             // any other sale gets "PUE".
-                                            docComercial.MetodoPago = (pedidoAsociado.ModalidadPago == ModalidadPago.Parcial ? "PDD" : "PUE");
+                                            docComercial.MetodoPago = (pedidoAsociado.ModalidadPago == ModalidadPago.CREDITO ? "PDD" : "PUE");
 
                                             // Appends "|--|" and an encrypted string made of the
                                             // document's ids, amounts, series, folio and type.

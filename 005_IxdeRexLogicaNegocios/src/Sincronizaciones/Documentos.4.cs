@@ -34,7 +34,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         DataRow Fila = dtPago.Rows[0];
                         // The deletion is recorded in the operations log before the connector is
                         // checked. The entry is written even when nothing is removed afterwards.
-                        EBitacoraOperacion bop = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.Eliminacion, "Sincronizaciones.EliminarAbonoPago", "Pago: " + Fila["Serie"].ToString() + " " + Fila["Folio"].ToString());
+                        EBitacoraOperacion bop = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.Operación, "Sincronizaciones.EliminarAbonoPago", "Pago: " + Fila["Serie"].ToString() + " " + Fila["Folio"].ToString());
                         bool ProcesoContinuar = true;
                         EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, Convert.ToInt32(Fila["IdEmpresa"]));
                         EResultadoConector ResultadoConector = LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out LicenciaIdeaTransfer Licencia, 0, 18);

@@ -29,7 +29,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             var detalles_cotizacion = LNDetalleCotizacion.ObtenerDetalleCotizacionParaEnvioComercial(Token, Sesion, DocumentoComercial.IdDocumentoDramelin);
                             foreach (var detalle in detalles_cotizacion)
                             {
-                                EMovimientoComercial movimiento = new EMovimientoComercial(detalle, EAfectadoInventario.DisminuyeInventario);
+                                EMovimientoComercial movimiento = new EMovimientoComercial(detalle, EAfectadoInventario.Salida);
 
                                 //si hay unidad de medida
                                 if (!string.IsNullOrEmpty(detalle.ClaveUnidad))
@@ -65,7 +65,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 // that actually moved.
                                 if ((detalle.EsEntrada && detalle.CantidadRecibida > 0) || (!detalle.EsEntrada && detalle.CantidadSurtida > 0))
                                 {
-                                    EMovimientoComercial movimiento = new EMovimientoComercial(detalle, EAfectadoInventario.DisminuyeInventario);
+                                    EMovimientoComercial movimiento = new EMovimientoComercial(detalle, EAfectadoInventario.Salida);
 
 
                                     // Without a unit key, the quantities and unit stay as the
@@ -102,7 +102,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             {
                                 // Only this case sets the inventory effect from the document.
                                 // Every other case builds its movements with DisminuyeInventario.
-                                EMovimientoComercial movimiento = new EMovimientoComercial(detalle_diferencia, DocumentoComercial.EsEntrada ? EAfectadoInventario.AumentaInventario : EAfectadoInventario.DisminuyeInventario);
+                                EMovimientoComercial movimiento = new EMovimientoComercial(detalle_diferencia, DocumentoComercial.EsEntrada ? EAfectadoInventario.Entrada : EAfectadoInventario.Salida);
                                 if (!string.IsNullOrEmpty(detalle_diferencia.ClaveUnidad))
                                 {
                                     var unidad = LNUnidadesMedida.ObtenerConClave(Token, Sesion, Empresa.IdEmpresa, detalle_diferencia.ClaveUnidad);
@@ -125,7 +125,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             var detalles_devolucion = LNDetalleDevolucion.ObtenerDetalleDevolucionParaEnvioComercial(Token, Sesion, DocumentoComercial.IdDocumentoDramelin);
                             foreach (var detalle in detalles_devolucion)
                             {
-                                EMovimientoComercial movimiento = new EMovimientoComercial(detalle, EAfectadoInventario.DisminuyeInventario);
+                                EMovimientoComercial movimiento = new EMovimientoComercial(detalle, EAfectadoInventario.Salida);
                                 if (!string.IsNullOrEmpty(detalle.ClaveUnidad))
                                 {
                                     var unidad = LNUnidadesMedida.ObtenerConClave(Token, Sesion, Empresa.IdEmpresa, detalle.ClaveUnidad);
@@ -150,7 +150,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 // The order-or-sale flag is copied from the document onto each
                                 // line before the movement is built from it.
                                 detalle.EsPedido = DocumentoComercial.EsPedido;
-                                EMovimientoComercial movimiento = new EMovimientoComercial(detalle, EAfectadoInventario.DisminuyeInventario);
+                                EMovimientoComercial movimiento = new EMovimientoComercial(detalle, EAfectadoInventario.Salida);
                                 if (!string.IsNullOrEmpty(detalle.ClaveUnidad))
                                 {
                                     var unidad = LNUnidadesMedida.ObtenerConClave(Token, Sesion, Empresa.IdEmpresa, detalle.ClaveUnidad);

@@ -524,7 +524,7 @@ FROM admFoliosDigitales
                     System.Data.DataRow drDoc = dt.Rows[0];
                     EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, Convert.ToInt32(drDoc["IdEmpresa"]));
 
-                    if (Empresa.TipoLicencia == ETipoLicencia.Premium)
+                    if (Empresa.TipoLicencia == ETipoLicencia.Sync)
                     {
                         IxdeRex.Entidades.EResultadoConector ExisteConector = new EResultadoConector();
 
@@ -586,7 +586,7 @@ FROM admFoliosDigitales
                                 Respuesta.Exito = true;
                         }
                     }
-                    else if (Empresa.TipoLicencia == ETipoLicencia.Lite)
+                    else if (Empresa.TipoLicencia == ETipoLicencia.StandAlone)
                         Respuesta.Exito = true;
                 }
                 catch (ArgumentNullException)

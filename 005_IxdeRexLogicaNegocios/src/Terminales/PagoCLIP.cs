@@ -109,12 +109,12 @@ namespace IxdeRex.LogicaNegocios.Terminales
             }
             catch (ArgumentNullException ex)
             {
-                Resultado.Info.Estado = EstadoEntidad.ERROR;
+                Resultado.Info.Estado = EstadoEntidad.Error;
                 Resultado.Info.Mensaje = ex.Message;
             }
             catch (InvalidOperationException ex)
             {
-                Resultado.Info.Estado = EstadoEntidad.ERROR;
+                Resultado.Info.Estado = EstadoEntidad.Error;
                 Resultado.Info.Mensaje = ex.Message;
             }
             catch (Exception ex)
@@ -122,7 +122,7 @@ namespace IxdeRex.LogicaNegocios.Terminales
                 // Only unexpected errors are logged; argument and invalid-operation errors are
                 // returned to the caller without logging.
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "PagoCLIP.RegistrarPago");
-                Resultado.Info.Estado = EstadoEntidad.ERROR;
+                Resultado.Info.Estado = EstadoEntidad.Error;
                 Resultado.Info.Mensaje = "Ocurrió un error al realizar la prueba. Revise los datos o consulte la bitácora de errores para más detalles. \r\n" + ex.Message;
             }
             return Resultado;

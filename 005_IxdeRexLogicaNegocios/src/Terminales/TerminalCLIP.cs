@@ -155,12 +155,12 @@ namespace IxdeRex.LogicaNegocios.Terminales
             }
             catch (ArgumentNullException ex)
             {
-                Resultado.Info.Estado = EstadoEntidad.Inconsistente;
+                Resultado.Info.Estado = EstadoEntidad.Error;
                 Resultado.Info.Mensaje = ex.Message;
             }
             catch (InvalidOperationException e)
             {
-                Resultado.Info.Estado = EstadoEntidad.Inconsistente;
+                Resultado.Info.Estado = EstadoEntidad.Error;
                 Resultado.Info.Mensaje = e.Message;
             }
             catch (Exception ex)
@@ -168,7 +168,7 @@ namespace IxdeRex.LogicaNegocios.Terminales
                 // Only exceptions that are neither argument nor operation errors are written to
                 // the error log. The other two are treated as expected configuration problems.
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "TerminalClip.ProbarConexion");
-                Resultado.Info.Estado = EstadoEntidad.Inconsistente;
+                Resultado.Info.Estado = EstadoEntidad.Error;
                 Resultado.Info.Mensaje = "Ocurrió un error al realizar la prueba. Revise los datos o consulte la bitácora de errores para más detalles. \r\n" + ex.Message;
             }
           

@@ -31,7 +31,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                 // The operation is logged before any checks, and 601 records its end time.
                 EBitacoraOperacion infoBitacoraOperacion = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion,
-                    ETipoBitacoraOperacion.AltaModificacion, "Sincronizaciones.EnviarAComercial", "Documento: " + DocumentoComercial.SerieDocumento + DocumentoComercial.FolioDocumento);
+                    ETipoBitacoraOperacion.Operación, "Sincronizaciones.EnviarAComercial", "Documento: " + DocumentoComercial.SerieDocumento + DocumentoComercial.FolioDocumento);
                
                 EEmpresa empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, DocumentoComercial.Almacen.Empresa.IdEmpresa);
                 // A document that is already sent or currently being sent is skipped. The result
@@ -343,7 +343,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                            
                                         }
                                         if (DocumentoComercial.Caja.AsociarModalidadPago &&
-                                            DocumentoComercial.ModalidadPago == ModalidadPago.Credito)
+                                            DocumentoComercial.ModalidadPago == ModalidadPago.CREDITO)
                                             codigoConceptoDocumento = idFacturaGenerada > 0 ? DocumentoComercial.Caja.IdConceptoDoctoTimbradoCONTPAQCredito.ToString() :
                                             empresa.FacturacionGlobal ? DocumentoComercial.Caja.IdConceptoDoctoCONTPAQCredito.ToString() :
                                             DocumentoComercial.Caja.IdConceptoDoctoTimbradoCONTPAQCredito.ToString();
@@ -359,7 +359,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         EDocumentoModeloComercilPremium IdDocumentoModelo = ObtenerIdDocumentoModelo(licenciaTransfer,codigoConceptoDocumento);
                                         int diasCreditoCliente = 0;
                                         if (DocumentoComercial.Caja.AsociarModalidadPago &&
-                                            DocumentoComercial.ModalidadPago == ModalidadPago.Credito) {
+                                            DocumentoComercial.ModalidadPago == ModalidadPago.CREDITO) {
                                             // Credit days are read from Item1 of the credit
                                             // validation. They are only looked up for credit sales
                                             // at registers that associate payment modality, and

@@ -61,9 +61,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         {
                                         }
                                         EPedido Ped = LNPedido.ObtenerPedido(Token, Sesion, Documento.IdDocumentoDramelin);
-                                        // Resends always use EAfectadoInventario.No with 0 as the
+                                        // Resends always use EAfectadoInventario.Ninguno with 0 as the
                                         // fourth argument, for orders, transfers and counts alike.
-                                        Res = Enviar(Token, Sesion, Ped, 0, EAfectadoInventario.No);
+                                        Res = Enviar(Token, Sesion, Ped, 0, EAfectadoInventario.Ninguno);
                                     }
                                     else
                                     {
@@ -138,7 +138,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         // copied from the request so the resend targets the same
                                         // entry or exit document.
                                         TransGlob.EsEntrada = Documento.EsEntrada;
-                                        Res = Enviar(Token, Sesion, TransGlob, 0, EAfectadoInventario.No);
+                                        Res = Enviar(Token, Sesion, TransGlob, 0, EAfectadoInventario.Ninguno);
                                     }
                                     else
                                     {
@@ -167,7 +167,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         // Same as for the transfer: the direction comes from the
                                         // request, not from the reloaded count.
                                         InvTot.EsEntrada = Documento.EsEntrada;
-                                        Res = Enviar(Token, Sesion, InvTot, 0, EAfectadoInventario.No);
+                                        Res = Enviar(Token, Sesion, InvTot, 0, EAfectadoInventario.Ninguno);
                                     }
                                     else
                                     {
@@ -294,8 +294,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                     throw new ArgumentNullException(Token == null ? "Token" : "Sesion");
                 if (Documento == null)
                     throw new ArgumentNullException("Documento");
-                EDocumentoComercial Doc = new EDocumentoComercial(Documento, EAfectadoInventario.No);
-                EBitacoraOperacion BitOp = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.Sincronizacion, "Sincronizaciones.EnviarPago", "Pago: " + Doc.SerieDocumento + Doc.FolioDocumento);
+                EDocumentoComercial Doc = new EDocumentoComercial(Documento, EAfectadoInventario.Ninguno);
+                EBitacoraOperacion BitOp = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.Operación, "Sincronizaciones.EnviarPago", "Pago: " + Doc.SerieDocumento + Doc.FolioDocumento);
                 EEmpresa EmpresaDoc = LNEmpresa.ObtenerEmpresa(Token, Sesion, Doc.Almacen.Empresa.IdEmpresa);
                 // Already sent or currently sending documents do nothing. They return Exito true
                 // with an empty message.
@@ -387,7 +387,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         int CIDSUCURSALCLIENTE = 0;
                                         // A PPD sale gives the payment the method text "PDD";
                                         // every other payment mode gives "PUE".
-                                        Doc.MetodoPago = (Ped.ModalidadPago == ModalidadPago.PPD) ? "PDD" : "PUE";
+                                        Doc.MetodoPago = (Ped.ModalidadPago == ModalidadPago.CREDITO) ? "PDD" : "PUE";
                                         // The encrypted string is appended to TextoExtra3, and the
                                         // result is cut to 50 characters. The characters / | & . '
                                         // # are stripped from it first, so only the stripped form

@@ -36,7 +36,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                     // The operation log entry is written before the connection is validated. Every
                     // attempt on an existing payment is recorded, including those that fail later.
-                    EBitacoraOperacion bitacoraOperacion = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.Sincronizador_enviado_documento_a_Comercial, "Sincronizaciones.EliminarAbonoPago", "Pago: " + pag["Serie"].ToString() + " " + pag["Folio"].ToString());
+                    EBitacoraOperacion bitacoraOperacion = LNBitacoras.AgregarBitacoraOperacionRetEntidad(Token, Sesion, ETipoBitacoraOperacion.Operación, "Sincronizaciones.EliminarAbonoPago", "Pago: " + pag["Serie"].ToString() + " " + pag["Folio"].ToString());
 
                     bool proceder = true;
 

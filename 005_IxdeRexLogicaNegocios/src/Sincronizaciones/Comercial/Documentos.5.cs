@@ -38,7 +38,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         List<EDetalleCotizacion> DetallesCotizacion = LNDetalleCotizacion.ObtenerDetalleCotizacionParaEnvioComercial(Token, Sesion, DocumentoComercial.IdDocumentoDramelin);
                         foreach (EDetalleCotizacion DetalleCotizacion in DetallesCotizacion)
                         {
-                            EMovimientoComercial MovimientoComercial = new EMovimientoComercial(DetalleCotizacion, EAfectadoInventario.Irrelevante);
+                            EMovimientoComercial MovimientoComercial = new EMovimientoComercial(DetalleCotizacion, EAfectadoInventario.Ninguno);
                             // With an empty unit key, the unit and quantities stay as the
                             // constructor set them.
                             if (!string.IsNullOrEmpty(DetalleCotizacion.ClaveUnidad))
@@ -68,7 +68,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             // document, and a line with zero supplied is skipped for an exit.
                             if ((DetalleTransferenciaGlobal.EsEntrada && DetalleTransferenciaGlobal.CantidadRecibida > 0) || (!DetalleTransferenciaGlobal.EsEntrada && DetalleTransferenciaGlobal.CantidadSurtida > 0))
                             {
-                                EMovimientoComercial MovimientoComercial = new EMovimientoComercial(DetalleTransferenciaGlobal, EAfectadoInventario.Irrelevante);
+                                EMovimientoComercial MovimientoComercial = new EMovimientoComercial(DetalleTransferenciaGlobal, EAfectadoInventario.Ninguno);
                                 if (!string.IsNullOrEmpty(DetalleTransferenciaGlobal.ClaveUnidad))
                                 {
 
@@ -100,7 +100,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         {
                             // Only incoming count movements are marked as increasing stock; every
                             // other type here uses Irrelevante.
-                            EMovimientoComercial MovimientoComercial = new EMovimientoComercial(DetalleInventarioTotal, DocumentoComercial.EsEntrada ? EAfectadoInventario.Aumenta : EAfectadoInventario.Irrelevante);
+                            EMovimientoComercial MovimientoComercial = new EMovimientoComercial(DetalleInventarioTotal, DocumentoComercial.EsEntrada ? EAfectadoInventario.Entrada : EAfectadoInventario.Ninguno);
                             if (!string.IsNullOrEmpty(DetalleInventarioTotal.ClaveUnidad))
                             {
                                 EUnidadMedida UnidadMedida = LNUnidadesMedida.ObtenerConClave(Token, Sesion, Empresa.IdEmpresa, DetalleInventarioTotal.ClaveUnidad);
@@ -120,7 +120,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         List<EDetalleDevolucion> DetallesDevoluciones = LNDetalleDevolucion.ObtenerDetalleDevolucionParaEnvioComercial(Token, Sesion, DocumentoComercial.IdDocumentoDramelin);
                         foreach (EDetalleDevolucion DetalleDevolucion in DetallesDevoluciones)
                         {
-                            EMovimientoComercial MovimientoComercial = new EMovimientoComercial(DetalleDevolucion, EAfectadoInventario.Irrelevante);
+                            EMovimientoComercial MovimientoComercial = new EMovimientoComercial(DetalleDevolucion, EAfectadoInventario.Ninguno);
                             if (!string.IsNullOrEmpty(DetalleDevolucion.ClaveUnidad))
                             {
 
@@ -141,7 +141,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         foreach (EDetallePedido DetallePedido in DetallesPedido)
                         {
                             DetallePedido.EsPedido = DocumentoComercial.EsPedido;
-                            EMovimientoComercial MovimientoComercial = new EMovimientoComercial(DetallePedido, EAfectadoInventario.Irrelevante);
+                            EMovimientoComercial MovimientoComercial = new EMovimientoComercial(DetallePedido, EAfectadoInventario.Ninguno);
                             if (!string.IsNullOrEmpty(DetallePedido.ClaveUnidad))
                             {
 

@@ -681,7 +681,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                 // Only Premium companies receive the UUID. Estandar companies succeed with no
                 // call, and any other license type fails.
-                if(Empresa.TipoLicencia == ETipoLicencia.Premium)
+                if(Empresa.TipoLicencia == ETipoLicencia.Sync)
                 {
                     EResultadoConector ResultadoConector = new EResultadoConector();
 
@@ -737,7 +737,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             Resultado.Exito = true;
                     }
                 }
-                else if(Empresa.TipoLicencia == ETipoLicencia.Estandar)
+                else if(Empresa.TipoLicencia == ETipoLicencia.StandAlone)
                 {
                     Resultado.Exito = true;
                 }

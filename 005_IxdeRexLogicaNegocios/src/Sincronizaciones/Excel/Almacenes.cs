@@ -43,7 +43,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 if ((dtAlmacenes != null))
                 {
                     //se registro en bitacora que se inicia la importacion
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ImportarDesdeExcel, "ImportarDatos", "Se inició la importación de almacenes en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se inició la importación de almacenes en la empresa: " + Sesion.IdEmpresa);
                     // Agregar paso a la bitácora de progreso
                     ReportarProgreso.Add(new PasoProgreso(("Importando " + dtAlmacenes.Rows.Count + " Almacenes."),
                         EEstatusProgreso.Progreso));
@@ -294,7 +294,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     // Enviar progreso final
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                     //se registro en bitacora que se finaliza la importacion
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ImportarDesdeExcel, "ImportarDatos", "Se finalizó la importación de almacenes en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se finalizó la importación de almacenes en la empresa: " + Sesion.IdEmpresa);
 
                 }
                 else ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún almacen.", EEstatusProgreso.Terminado));

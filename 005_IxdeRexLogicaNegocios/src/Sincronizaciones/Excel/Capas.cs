@@ -49,7 +49,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
 
                 if (dtCapas != null)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Administrativa, "ImportarDatos", "Se inició la importación de capas en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se inició la importación de capas en la empresa: " + Sesion.IdEmpresa);
                     ReportarProgreso.TotalRegistros = dtCapas.Rows.Count;
                     DataTable dtAjuste = new DataTable();
                     // The existing layers are loaded once, before the loop. Layers added during
@@ -230,7 +230,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Se agregaron: " + registrosExito.ToString() + " Registro(s) ||";
                     ReportarProgreso.BitacoraExito = ReportarProgreso.BitacoraExito + "Exito| Sin Cambios: " + registrosSinCambios.ToString() + " Registro(s) ||";
                     ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Terminado, ""));
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Administrativa, "ImportarDatos", "Se finalizó la importación de capas en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se finalizó la importación de capas en la empresa: " + Sesion.IdEmpresa);
                 }
                 else
                     ReportarProgreso.Add(new PasoProgreso("No ha agregado ninguna capa.", EEstatusProgreso.Terminado, ""));

@@ -44,7 +44,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
 
                 if (dtCaracteristicas != null)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Administrativa, "ImportarDatos", "Se inició la importación de características en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se inició la importación de características en la empresa: " + Sesion.IdEmpresa);
                     DataTable dtTipoCaracteristica = TiposCaracteristicas.ObtenerTiposCaracteristicas(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
 
                     DataTable dtCaract = IxdeRex.Caracteristicas.ObtenerCaracteristicas(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
@@ -173,7 +173,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
 
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Administrativa, "ImportarDatos", "Se finalizó la importación de características en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se finalizó la importación de características en la empresa: " + Sesion.IdEmpresa);
                 }
                 else
                     ReportarProgreso.Add(new PasoProgreso("No ha agregado ninguna característica.", EEstatusProgreso.Terminado, ""));

@@ -50,7 +50,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 // added", and returns normally.
                 if (dtClientes != null)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, Entidades.ETipoBitacoraOperacion.Otros,
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, Entidades.ETipoBitacoraOperacion.Operación,
                     "ImportarDatos", "Se inició la importación de clientes en la empresa: " + Sesion.IdEmpresa);
 
                     int iRegistrosAgregados = 0;
@@ -400,7 +400,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     ReportarProgreso.Add(new Entidades.PasoProgreso("Clientes Procesados " + ReportarProgreso.TotalRegistros, Entidades.EEstatusProgreso.Terminado, ""));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, Entidades.ETipoBitacoraOperacion.Otros,
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, Entidades.ETipoBitacoraOperacion.Operación,
                     "ImportarDatos", "Se finalizó la importación de clientes en la empresa: " + Sesion.IdEmpresa);
                 }
                 else

@@ -35,7 +35,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
 
                 if (dtConversiones != null)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Sincronizacion, "ImportarDatos", "Se inició la importación de conversiones en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se inició la importación de conversiones en la empresa: " + Sesion.IdEmpresa);
 
                     ReportarProgreso.Add(new PasoProgreso("Importando " + dtConversiones.Rows.Count + " Conversiones Unidades de Medida.", EEstatusProgreso.Inicio, ""));
 
@@ -157,7 +157,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
 
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Sincronizacion, "ImportarDatos", "Se finalizó la importación de conversiones en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se finalizó la importación de conversiones en la empresa: " + Sesion.IdEmpresa);
                 }
                 else
                 {

@@ -49,7 +49,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
 
                 if (dtDocumentos != null)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operacion, "ImportarDatos", "Se inició la importación de documentos en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se inició la importación de documentos en la empresa: " + Sesion.IdEmpresa);
                     ReportarProgresoDocumentos.Add(new PasoProgreso("Importando " + dtDocumentos.Rows.Count + " Documentos.", EEstatusProgreso.Progreso));
                     ReportarProgresoDocumentos.TotalRegistros = dtDocumentos.Rows.Count;
                     // With no movements table, the tax and characteristic progress are also closed
@@ -660,7 +660,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                         ReportarProgresoPagos.Add(new PasoProgreso("Pagos Procesados " + ReportarProgresoPagos.TotalRegistros, EEstatusProgreso.Terminado));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgresoPagos, TokenCancelacion);
                         //TERMINA IMPORTACION DE DATOS
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operacion, "ImportarDatos", "Se finalizó la importación de documentos en la empresa: " + Sesion.IdEmpresa);
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se finalizó la importación de documentos en la empresa: " + Sesion.IdEmpresa);
                     }
                     else
                     {

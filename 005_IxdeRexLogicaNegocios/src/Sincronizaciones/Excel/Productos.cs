@@ -35,7 +35,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
 
                 if (dtProductos != null)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificacion, "ImportarDatos", "Se inició la importación de productos en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se inició la importación de productos en la empresa: " + Sesion.IdEmpresa);
                     if (dtProductos != null)
                     {
                         ReportarProgreso.Add(new PasoProgreso("Importando " + dtProductos.Rows.Count + " Productos.", EEstatusProgreso.Inicio, ""));
@@ -481,7 +481,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                         ReportarProgreso.Add(new PasoProgreso("No ha agregado ningún producto.", EEstatusProgreso.Terminado, ""));
                         Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, this.TokenCancelacion);
                     }
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Modificacion, "ImportarDatos", "Se finalizó la importación de productos en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se finalizó la importación de productos en la empresa: " + Sesion.IdEmpresa);
                 }
                 else
                 {

@@ -41,7 +41,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 int RegistrosModificados = 0;
                 if (dtProductosCaracteristicas != null)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Importar,
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                        "ImportarDatos", "Se inició la importación de productos características en la empresa: " + Sesion.IdEmpresa);
 
                     ReportarProgreso.Add(new PasoProgreso("Importando " + dtProductosCaracteristicas.Rows.Count + " Productos Características.", EEstatusProgreso.Progreso, ""));
@@ -201,7 +201,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     // split.
                     ReportarProgreso.Add(new PasoProgreso("Registros Procesados " + ReportarProgreso.TotalRegistros.ToString() + "", EEstatusProgreso.Terminado, ""));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Importar,
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación,
                        "ImportarDatos", "Se finalizó la importación de productos características en la empresa: " + Sesion.IdEmpresa);
                 }
             }

@@ -49,7 +49,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 // nothing was added.
                 if (dtProductosImpuestos != null && dtProductosImpuestos.Rows.Count > 0)
                 {
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ImportarDatos, "ImportarDatos", "Se inició la importación de impuestos en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se inició la importación de impuestos en la empresa: " + Sesion.IdEmpresa);
 
                     int registrosActualizados = 0; // Se lleva el registro de los registros actualizados
                     int registrosAgregados = 0; // Se lleva el registro de los registros agregados
@@ -178,7 +178,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     ReportarProgreso.Add(new PasoProgreso("Impuestos Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado, ""));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ImportarDatos, "ImportarDatos", "Se finalizó la importación de impuestos en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se finalizó la importación de impuestos en la empresa: " + Sesion.IdEmpresa);
                 }
                 else
                 {

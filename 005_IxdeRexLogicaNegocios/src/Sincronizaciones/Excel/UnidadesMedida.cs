@@ -47,7 +47,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                 if (dtUnidadesMedida != null)
                 {
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ImportarDatos, "ImportarDatos", "Se inició la importación de unidades de medida en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se inició la importación de unidades de medida en la empresa: " + Sesion.IdEmpresa);
 
                     ReportarProgreso.Add(new PasoProgreso("Importando " + dtUnidadesMedida.Rows.Count + " Unidad(es) de Medida.", EEstatusProgreso.Progreso, ""));
                     ReportarProgreso.TotalRegistros = dtUnidadesMedida.Rows.Count;
@@ -169,7 +169,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     ReportarProgreso.Add(new PasoProgreso("Unidad(es) Procesadas " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado, ""));
                     Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
 
-                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.ImportarDatos, "ImportarDatos", "Se finalizó la importación de unidades de medida en la empresa: " + Sesion.IdEmpresa);
+                    LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "ImportarDatos", "Se finalizó la importación de unidades de medida en la empresa: " + Sesion.IdEmpresa);
                 }
                 else
                 {
