@@ -12,22 +12,22 @@ namespace IxdeRex
     {
         public static DataTable ObtenerDetalleCotizacion(int idLicencia, int idUsuario, int IdCotizacion)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDetalleCotizacion", "@IdCotizacion", IdCotizacion);
+            return Sql.ObtenerPorId("DetalleCotizacion.cs", idLicencia, idUsuario, "ObtenerDetalleCotizacion", "@IdCotizacion", IdCotizacion);
         }
 
         public static DataTable ObtenerDetalleCotizacionParaEnvioComercial(int idLicencia, int idUsuario, int IdCotizacion)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDetalleCotizacionParaEnvioComercial", "@IdCotizacion", IdCotizacion);
+            return Sql.ObtenerPorId("DetalleCotizacion.cs", idLicencia, idUsuario, "ObtenerDetalleCotizacionParaEnvioComercial", "@IdCotizacion", IdCotizacion);
         }
 
         public static DataTable ObtenerDetalleCotizacionParaImprimir(int idLicencia, int idUsuario, int IdCotizacion)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDetalleCotizacionParaImprimir", "@IdCotizacion", IdCotizacion);
+            return Sql.ObtenerPorId("DetalleCotizacion.cs", idLicencia, idUsuario, "ObtenerDetalleCotizacionParaImprimir", "@IdCotizacion", IdCotizacion);
         }
 
         public static DataTable ObtenerDetalleCotizacionPorIdDetalle(int idLicencia, int idUsuario, int IdDetalleCotizacion)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDetalleCotizacionPorIdDetalle", "@IdDetalleCotizacion", IdDetalleCotizacion);
+            return Sql.ObtenerPorId("DetalleCotizacion.cs", idLicencia, idUsuario, "ObtenerDetalleCotizacionPorIdDetalle", "@IdDetalleCotizacion", IdDetalleCotizacion);
         }
 
         /// <summary>
@@ -147,7 +147,7 @@ namespace IxdeRex
 
         public static bool EliminarDetalleCotizacion(int idLicencia, int idUsuario, int IdCotizacion, int IdDetalleCotizacion)
         {
-            return Ejecutar(idLicencia, idUsuario, "EliminarDetalleCotizacion",
+            return Sql.Ejecutar("DetalleCotizacion.cs", idLicencia, idUsuario, "EliminarDetalleCotizacion",
                 new Sql.Parametro("@IdCotizacion", SqlDbType.Int, IdCotizacion),
                 new Sql.Parametro("@IdDetalleCotizacion", SqlDbType.Int, IdDetalleCotizacion),
                 new Sql.Parametro("@IdUsuario", SqlDbType.Int, idUsuario));
@@ -155,7 +155,7 @@ namespace IxdeRex
 
         public static bool MarcarDetalleCotizacionEnviando(int idLicencia, int idUsuario, int IdDetalleCotizacion, bool Enviando)
         {
-            return Ejecutar(idLicencia, idUsuario, "MarcarDetalleCotizacionEnviando",
+            return Sql.Ejecutar("DetalleCotizacion.cs", idLicencia, idUsuario, "MarcarDetalleCotizacionEnviando",
                 new Sql.Parametro("@IdDetalleCotizacion", SqlDbType.Int, IdDetalleCotizacion),
                 new Sql.Parametro("@IdUsuario", SqlDbType.Int, idUsuario),
                 new Sql.Parametro("@Enviando", SqlDbType.Bit, Enviando));
@@ -163,7 +163,7 @@ namespace IxdeRex
 
         public static bool ActualizarIdDetalleDocumentoCONTPAQ(int idLicencia, int idUsuario, int IdDetalleCotizacion, int IdDetalleDocumentoCONTPAQ)
         {
-            return Ejecutar(idLicencia, idUsuario, "ActualizarIdDetalleDocumentoCONTPAQCotizacion",
+            return Sql.Ejecutar("DetalleCotizacion.cs", idLicencia, idUsuario, "ActualizarIdDetalleDocumentoCONTPAQCotizacion",
                 new Sql.Parametro("@IdDetalleCotizacion", SqlDbType.Int, IdDetalleCotizacion),
                 new Sql.Parametro("@IdDetalleDocumentoCONTPAQ", SqlDbType.Int, IdDetalleDocumentoCONTPAQ),
                 new Sql.Parametro("@IdUsuario", SqlDbType.Int, idUsuario));
@@ -171,7 +171,7 @@ namespace IxdeRex
 
         public static bool ActualizarTipoCambioPrecio(int idLicencia, int idUsuario, int IdDetalleCotizacion, decimal ValorTipoCambioPrecioPrecioProducto)
         {
-            return Ejecutar(idLicencia, idUsuario, "ActualizarTipoCambioPrecioDetalleCotizacion",
+            return Sql.Ejecutar("DetalleCotizacion.cs", idLicencia, idUsuario, "ActualizarTipoCambioPrecioDetalleCotizacion",
                 new Sql.Parametro("@IdDetalleCotizacion", SqlDbType.Int, IdDetalleCotizacion),
                 new Sql.Parametro("@ValorTipoCambioPrecio", SqlDbType.Decimal, ValorTipoCambioPrecioPrecioProducto),
                 new Sql.Parametro("@IdUsuario", SqlDbType.Int, idUsuario));
@@ -182,33 +182,6 @@ namespace IxdeRex
             transaccion.agregarSP("RecalcularCotizacionConfImpu",
                 new Sql.Parametro("@IdCotizacion", SqlDbType.Int, IdCotizacion),
                 new Sql.Parametro("@IdUsuario", SqlDbType.Int, idUsuario));
-        }
-
-        private static DataTable ObtenerPorId(int idLicencia, int idUsuario, string storedProcedure, string parametro, int id)
-        {
-            try
-            {
-                return Sql.ObtenerDTDesdeSP(idLicencia, storedProcedure, new Sql.Parametro(parametro, SqlDbType.Int, id));
-            }
-            catch (Exception ex)
-            {
-                Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "DetalleCotizacion.cs");
-                return new DataTable();
-            }
-        }
-
-        private static bool Ejecutar(int idLicencia, int idUsuario, string storedProcedure, params Sql.Parametro[] parametros)
-        {
-            try
-            {
-                Sql.EjecutarSP(idLicencia, storedProcedure, parametros);
-                return true;
-            }
-            catch (Exception ex)
-            {
-                Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "DetalleCotizacion.cs");
-                return false;
-            }
         }
     }
 }

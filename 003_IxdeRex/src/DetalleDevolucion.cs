@@ -11,22 +11,22 @@ namespace IxdeRex
     {
         public static DataTable ObtenerDetalleDevolucion(int idLicencia, int idUsuario, int IdDevolucion)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDetalleDevolucion", "@IdDevolucion", IdDevolucion);
+            return Sql.ObtenerPorId("DetalleDevolucion.cs", idLicencia, idUsuario, "ObtenerDetalleDevolucion", "@IdDevolucion", IdDevolucion);
         }
 
         public static DataTable ObtenerDetalleDevolucionParaEnvioComercial(int idLicencia, int idUsuario, int IdDevolucion)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDetalleDevolucionParaEnvioComercial", "@IdDevolucion", IdDevolucion);
+            return Sql.ObtenerPorId("DetalleDevolucion.cs", idLicencia, idUsuario, "ObtenerDetalleDevolucionParaEnvioComercial", "@IdDevolucion", IdDevolucion);
         }
 
         public static DataTable ObtenerDetalleDevolucionParaImprimir(int idLicencia, int idUsuario, int IdDevolucion)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDetalleDevolucionParaImprimir", "@IdDevolucion", IdDevolucion);
+            return Sql.ObtenerPorId("DetalleDevolucion.cs", idLicencia, idUsuario, "ObtenerDetalleDevolucionParaImprimir", "@IdDevolucion", IdDevolucion);
         }
 
         public static DataTable ObtenerDetalleDevolucionPorIdDetalle(int idLicencia, int idUsuario, int IdDetalleDevolucion)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDetalleDevolucionPorIdDetalle", "@IdDetalleDevolucion", IdDetalleDevolucion);
+            return Sql.ObtenerPorId("DetalleDevolucion.cs", idLicencia, idUsuario, "ObtenerDetalleDevolucionPorIdDetalle", "@IdDetalleDevolucion", IdDetalleDevolucion);
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace IxdeRex
 
         public static bool ActualizarIdDetalleDocumentoCONTPAQDev(int idLicencia, int idUsuario, int IdDetalleDevolucion, int IdDetalleDocumentoCONTPAQ)
         {
-            return Ejecutar(idLicencia, idUsuario, "ActualizarIdDetalleDocumentoCONTPAQDev",
+            return Sql.Ejecutar("DetalleDevolucion.cs", idLicencia, idUsuario, "ActualizarIdDetalleDocumentoCONTPAQDev",
                 new Sql.Parametro("@IdDetalleDevolucion", SqlDbType.Int, IdDetalleDevolucion),
                 new Sql.Parametro("@IdDetalleDocumentoCONTPAQ", SqlDbType.Int, IdDetalleDocumentoCONTPAQ),
                 new Sql.Parametro("@IdUsuario", SqlDbType.Int, idUsuario));
@@ -89,37 +89,10 @@ namespace IxdeRex
 
         public static bool MarcarDetalleDevolucionEnviando(int idLicencia, int idUsuario, int IdDetalleDevolucion, bool Enviando)
         {
-            return Ejecutar(idLicencia, idUsuario, "MarcarDetalleDevolucionEnviando",
+            return Sql.Ejecutar("DetalleDevolucion.cs", idLicencia, idUsuario, "MarcarDetalleDevolucionEnviando",
                 new Sql.Parametro("@IdDetalleDevolucion", SqlDbType.Int, IdDetalleDevolucion),
                 new Sql.Parametro("@IdUsuario", SqlDbType.Int, idUsuario),
                 new Sql.Parametro("@Enviando", SqlDbType.Bit, Enviando));
-        }
-
-        private static DataTable ObtenerPorId(int idLicencia, int idUsuario, string storedProcedure, string parametro, int id)
-        {
-            try
-            {
-                return Sql.ObtenerDTDesdeSP(idLicencia, storedProcedure, new Sql.Parametro(parametro, SqlDbType.Int, id));
-            }
-            catch (Exception ex)
-            {
-                Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "DetalleDevolucion.cs");
-                return new DataTable();
-            }
-        }
-
-        private static bool Ejecutar(int idLicencia, int idUsuario, string storedProcedure, params Sql.Parametro[] parametros)
-        {
-            try
-            {
-                Sql.EjecutarSP(idLicencia, storedProcedure, parametros);
-                return true;
-            }
-            catch (Exception ex)
-            {
-                Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "DetalleDevolucion.cs");
-                return false;
-            }
         }
     }
 }

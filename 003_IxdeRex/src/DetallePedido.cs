@@ -14,7 +14,7 @@ namespace IxdeRex
     {
         public static DataTable ObtenerDetallePedido(int idLicencia, int idUsuario, int idPedido)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDetallePedido", "@IdPedido", idPedido);
+            return Sql.ObtenerPorId("DetallePedido.cs", idLicencia, idUsuario, "ObtenerDetallePedido", "@IdPedido", idPedido);
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace IxdeRex
 
         public static DataTable ObtenerDetallePedidoAgil(int idLicencia, int idUsuario, int idPedido)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDetallePedidoAgil", "@IdPedido", idPedido);
+            return Sql.ObtenerPorId("DetallePedido.cs", idLicencia, idUsuario, "ObtenerDetallePedidoAgil", "@IdPedido", idPedido);
         }
 
         internal static DataTable ObtenerDetallePedidoAgil(SqlCommand cmd, int idLicencia, int idUsuario, int idPedido)
@@ -53,22 +53,22 @@ namespace IxdeRex
 
         public static DataTable ObtenerDetallePedidoParaEnvioComercial(int idLicencia, int idUsuario, int idPedido)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDetallePedidoParaEnvioComercial", "@IdPedido", idPedido);
+            return Sql.ObtenerPorId("DetallePedido.cs", idLicencia, idUsuario, "ObtenerDetallePedidoParaEnvioComercial", "@IdPedido", idPedido);
         }
 
         public static DataTable ObtenerDetallePedidoPorIdDetalle(int idLicencia, int idUsuario, int idDetallePedido)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDetallePedidoPorIdDetalle", "@IdDetallePedido", idDetallePedido);
+            return Sql.ObtenerPorId("DetallePedido.cs", idLicencia, idUsuario, "ObtenerDetallePedidoPorIdDetalle", "@IdDetallePedido", idDetallePedido);
         }
 
         public static DataTable ObtenerDetallePedidoParaImprimir(int idLicencia, int idUsuario, int idPedido)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDetallePedidoParaImprimir", "@IdPedido", idPedido);
+            return Sql.ObtenerPorId("DetallePedido.cs", idLicencia, idUsuario, "ObtenerDetallePedidoParaImprimir", "@IdPedido", idPedido);
         }
 
         public static DataTable ObtenerDesgloseCantidadProductos(int idLicencia, int idUsuario, int idPedido)
         {
-            return ObtenerPorId(idLicencia, idUsuario, "ObtenerDesgloseCantidadProductos", "@IdPedido", idPedido);
+            return Sql.ObtenerPorId("DetallePedido.cs", idLicencia, idUsuario, "ObtenerDesgloseCantidadProductos", "@IdPedido", idPedido);
         }
 
         public static DataTable ObtenerDetallePedidoRangoFechas(int idLicencia, int idUsuario, int IdEmpresa, DateTime FechaInicio, DateTime FechaFin)
@@ -283,7 +283,7 @@ namespace IxdeRex
         public static bool AgregarMovtosDetallesPaquetesDesconectado(int idLicencia, int idUsuario, int idPedido, int idAlmacen, int idProducto, int IdProductoCapa, int IdProductoCaracteristica, decimal CantidadBase,
             decimal FactorConversion, string ClaveUnidad, string ClaveUnidadBase, int idDetallePedido, int IdTipoCategoriaProducto)
         {
-            return Ejecutar(idLicencia, idUsuario, "AgregarMovtosDetallesPaquetesDesconectado",
+            return Sql.Ejecutar("DetallePedido.cs", idLicencia, idUsuario, "AgregarMovtosDetallesPaquetesDesconectado",
                 new Sql.Parametro("@IdPedido", SqlDbType.Int, idPedido),
                 new Sql.Parametro("@IdAlmacen", SqlDbType.Int, idAlmacen),
                 new Sql.Parametro("@IdProducto", SqlDbType.Int, idProducto),
@@ -470,7 +470,7 @@ namespace IxdeRex
 
         public static bool ActualizarDetallePedidoOrigen(int idLicencia, int idUsuario, int IdDetallePedido, int IdDetallePedidoOrigen)
         {
-            return Ejecutar(idLicencia, idUsuario, "ActualizarDetallePedidoOrigen",
+            return Sql.Ejecutar("DetallePedido.cs", idLicencia, idUsuario, "ActualizarDetallePedidoOrigen",
                 new Sql.Parametro("@IdDetallePedido", SqlDbType.Int, IdDetallePedido),
                 new Sql.Parametro("@IdDetallePedidoOrigen", SqlDbType.Int, IdDetallePedidoOrigen),
                 new Sql.Parametro("@IdUsuario", SqlDbType.Int, idUsuario));
@@ -478,7 +478,7 @@ namespace IxdeRex
 
         public static bool ActualizarIdDetalleDocumentoCONTPAQ(int idLicencia, int idUsuario, int IdDetallePedido, int IdDetalleDocumentoCONTPAQ)
         {
-            return Ejecutar(idLicencia, idUsuario, "ActualizarIdDetalleDocumentoCONTPAQ",
+            return Sql.Ejecutar("DetallePedido.cs", idLicencia, idUsuario, "ActualizarIdDetalleDocumentoCONTPAQ",
                 new Sql.Parametro("@IdDetallePedido", SqlDbType.Int, IdDetallePedido),
                 new Sql.Parametro("@IdDetalleDocumentoCONTPAQ", SqlDbType.Int, IdDetalleDocumentoCONTPAQ),
                 new Sql.Parametro("@IdUsuario", SqlDbType.Int, idUsuario));
@@ -486,7 +486,7 @@ namespace IxdeRex
 
         public static bool ActualizarTipoCambioPrecio(int idLicencia, int idUsuario, int idDetallePedido, decimal ValorTipoCambioPrecioPrecioProducto)
         {
-            return Ejecutar(idLicencia, idUsuario, "ActualizarTipoCambioPrecioDetallePedido",
+            return Sql.Ejecutar("DetallePedido.cs", idLicencia, idUsuario, "ActualizarTipoCambioPrecioDetallePedido",
                 new Sql.Parametro("@IdDetallePedido", SqlDbType.Int, idDetallePedido),
                 new Sql.Parametro("@ValorTipoCambioPrecio", SqlDbType.Decimal, ValorTipoCambioPrecioPrecioProducto),
                 new Sql.Parametro("@IdUsuario", SqlDbType.Int, idUsuario));
@@ -494,7 +494,7 @@ namespace IxdeRex
 
         public static bool ActualizarDetallePedidoPVContpaq(int idLicencia, int idUsuario, int IdTipoCategoriaProducto, int IdProducto, int IdAlmacen, decimal CantidadBase, int IdPedido, string ClaveUnidad, string ClaveUnidadBase, decimal FactorConversion)
         {
-            return Ejecutar(idLicencia, idUsuario, "ActualizarDetallePedidoPVContpaq",
+            return Sql.Ejecutar("DetallePedido.cs", idLicencia, idUsuario, "ActualizarDetallePedidoPVContpaq",
                 new Sql.Parametro("@IdTipoCategoriaProducto", SqlDbType.Int, IdTipoCategoriaProducto),
                 new Sql.Parametro("@IdProducto", SqlDbType.Int, IdProducto),
                 new Sql.Parametro("@IdAlmacen", SqlDbType.Int, IdAlmacen),
@@ -508,7 +508,7 @@ namespace IxdeRex
 
         public static bool MarcarDetallePedidoEnviando(int idLicencia, int idUsuario, int idDetallePedido, bool Enviando)
         {
-            return Ejecutar(idLicencia, idUsuario, "MarcarDetallePedidoEnviando",
+            return Sql.Ejecutar("DetallePedido.cs", idLicencia, idUsuario, "MarcarDetallePedidoEnviando",
                 new Sql.Parametro("@IdDetallePedido", SqlDbType.Int, idDetallePedido),
                 new Sql.Parametro("@IdUsuario", SqlDbType.Int, idUsuario),
                 new Sql.Parametro("@Enviando", SqlDbType.Bit, Enviando));
@@ -543,19 +543,6 @@ namespace IxdeRex
             dtDetallePedido = ObtenerDetallePedidoAgil(transaccion.comando(), idLicencia, idUsuario, IdPedido);
         }
 
-        private static DataTable ObtenerPorId(int idLicencia, int idUsuario, string storedProcedure, string parametro, int id)
-        {
-            try
-            {
-                return Sql.ObtenerDTDesdeSP(idLicencia, storedProcedure, new Sql.Parametro(parametro, SqlDbType.Int, id));
-            }
-            catch (Exception ex)
-            {
-                Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "DetallePedido.cs");
-                return new DataTable();
-            }
-        }
-
         private static int ObtenerEntero(int idLicencia, int idUsuario, string storedProcedure, string parametro, int id)
         {
             try
@@ -566,20 +553,6 @@ namespace IxdeRex
             {
                 Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "DetallePedido.cs");
                 return 0;
-            }
-        }
-
-        private static bool Ejecutar(int idLicencia, int idUsuario, string storedProcedure, params Sql.Parametro[] parametros)
-        {
-            try
-            {
-                Sql.EjecutarSP(idLicencia, storedProcedure, parametros);
-                return true;
-            }
-            catch (Exception ex)
-            {
-                Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "DetallePedido.cs");
-                return false;
             }
         }
     }

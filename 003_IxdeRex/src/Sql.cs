@@ -554,6 +554,40 @@ namespace IxdeRex
             return tabla;
         }
 
+        /// <summary>
+        /// Rows of a stored procedure that takes one int parameter; a failure is logged under
+        /// componente and gives an empty table.
+        /// </summary>
+        internal static DataTable ObtenerPorId(string componente, int idLicencia, int idUsuario, string storedProcedure, string parametro, int id)
+        {
+            try
+            {
+                return ObtenerDTDesdeSP(idLicencia, storedProcedure, new Parametro(parametro, SqlDbType.Int, id));
+            }
+            catch (Exception ex)
+            {
+                RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), componente);
+                return new DataTable();
+            }
+        }
+
+        /// <summary>
+        /// Runs a stored procedure; a failure is logged under componente and gives false.
+        /// </summary>
+        internal static bool Ejecutar(string componente, int idLicencia, int idUsuario, string storedProcedure, params Parametro[] parametros)
+        {
+            try
+            {
+                EjecutarSP(idLicencia, storedProcedure, parametros);
+                return true;
+            }
+            catch (Exception ex)
+            {
+                RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), componente);
+                return false;
+            }
+        }
+
         internal static object ObtenerEscalar(int idLicencia, string query, CommandType tipoComando, params Parametro[] parametros)
         {
             SqlCommand myCommand = new SqlCommand();
