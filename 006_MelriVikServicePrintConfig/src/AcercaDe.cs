@@ -8,13 +8,15 @@ namespace MelriVik.ServicePrint.Config
     /// </summary>
     public class AcercaDe : Form
     {
+        public const string Descripcion = "Configurador Servicio Impresión\r\nMelriVik";
+
         public AcercaDe()
         {
             var lblDescripcion = new Label
             {
                 Dock = DockStyle.Fill,
                 TextAlign = ContentAlignment.MiddleCenter,
-                Text = "Configurador Servicio Impresión\r\nMelriVik"
+                Text = Descripcion
             };
             var btnAceptar = new Button
             {

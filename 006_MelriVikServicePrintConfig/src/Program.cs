@@ -5,8 +5,8 @@ using System.Windows.Forms;
 namespace MelriVik.ServicePrint.Config
 {
     /// <summary>
-    /// Start of the configurator: creates the configuration service and the local web server that
-    /// the window drives, then runs the window.
+    /// Start of the configurator: shows the splash, creates the configuration service and the
+    /// local web server that the window drives, then runs the window.
     /// </summary>
     public static class Program
     {
@@ -21,6 +21,7 @@ namespace MelriVik.ServicePrint.Config
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            Splash.ShowForm();
 
             IConfigurationService configuracion = new ConfigurationService();
             LocalWebHost = new LocalWebHost(configuracion);

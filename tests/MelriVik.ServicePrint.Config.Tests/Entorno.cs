@@ -1,3 +1,4 @@
+using MelriVik.ServicePrint.Shared;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -23,7 +24,8 @@ namespace MelriVik.ServicePrint.Config.Tests
     /// What the configurator needs here, set up once for the tests: the CUPS queue that writes to a
     /// file (the part's cups-file-printer.sh), the stand-in sc.exe on PATH with its services in a
     /// temporary folder of their own (TMPDIR), and a UI thread with a message loop, on which a timer
-    /// closes every message box the window opens (their captions are kept), so no test waits on one.
+    /// closes every message box the window opens (their captions are kept), so no test waits on one;
+    /// the splash is left to the window.
     /// </summary>
     public class Entorno : IDisposable
     {
@@ -86,7 +88,7 @@ namespace MelriVik.ServicePrint.Config.Tests
         {
             foreach (Form abierta in Application.OpenForms.Cast<Form>().ToList())
             {
-                if (abierta is FrmConfigurador)
+                if (abierta is FrmConfigurador || abierta is Splash)
                     continue;
                 lock (MensajesCerrados) MensajesCerrados.Add(abierta.Text);
                 abierta.Close();

@@ -8,8 +8,8 @@ using Xunit;
 namespace MelriVik.ServicePrint.Config.Tests
 {
     /// <summary>
-    /// The window as the start joins it: the file-backed configuration and Program.LocalWebHost,
-    /// shown on the UI thread of the Entorno, driven through its buttons.
+    /// The window as the start joins it: the splash, the file-backed configuration and
+    /// Program.LocalWebHost, shown on the UI thread of the Entorno, driven through its buttons.
     /// </summary>
     [Collection("Configurador")]
     public class FrmConfiguradorTests : IDisposable
@@ -35,6 +35,7 @@ namespace MelriVik.ServicePrint.Config.Tests
         {
             Ventana = Entorno.Ui(() =>
             {
+                Splash.ShowForm();
                 IConfigurationService configuracion = new ConfigurationService();
                 Program.LocalWebHost = new LocalWebHost(configuracion);
                 var ventana = new FrmConfigurador(configuracion);
@@ -89,6 +90,17 @@ namespace MelriVik.ServicePrint.Config.Tests
             Clic("btnGuardar");
 
             Assert.Equal(9124, new ConfigurationService().GetConfigData().Puerto);
+            Assert.Empty(Mensajes());
+        }
+
+        [Fact]
+        public void LaVentanaCierraElSplashAlCargar()
+        {
+            Guardar(Entorno.Impresora, 9123);
+
+            Abrir();
+
+            Assert.Empty(Entorno.Ui(() => Application.OpenForms.OfType<Splash>().ToList()));
             Assert.Empty(Mensajes());
         }
 
