@@ -1,18 +1,23 @@
 // Plain stand-in for the DevExpress reporting and web-control framework (not served by NuGet).
 // Only the types and members that MelriVik.UtileriasDevExpress calls. The grids, the tree view
 // and the exporter are System.Web.UI controls that keep their settings, summaries, columns and
-// nodes; they render nothing, and writing an XLSX file needs the real export engine.
+// nodes; they render nothing. The exporter writes its grid's visible columns and bound rows, as
+// the grid displays them, to XLSX through ClosedXML, and to PDF through the printing links.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Web.UI;
 using System.Web.UI.WebControls;
+using ClosedXML.Excel;
 using DevExpress.Data;
 using DevExpress.Utils;
 using DevExpress.Web;
+using DevExpress.Web.Bootstrap;
 using DevExpress.XtraGrid;
 using DevExpress.XtraPrinting;
 
@@ -238,10 +243,22 @@ namespace DevExpress.Web
         public GridViewExportStyles Styles { get; } = new GridViewExportStyles();
         public int MaxColumnWidth { get; set; }
 
+        /// <summary>Writes one worksheet: the captions in the first row, then one row per bound item, as text.</summary>
         public void WriteXlsx(Stream stream, XlsxExportOptionsEx exportOptions)
         {
-            throw new NotSupportedException("The DevExpress stand-in has no export engine: it writes no XLSX.");
+            using (var book = new XLWorkbook())
+            {
+                IXLWorksheet sheet = book.AddWorksheet("Sheet1");
+                List<string[]> rows = Rows();
+                for (int row = 0; row < rows.Count; row++)
+                    for (int column = 0; column < rows[row].Length; column++)
+                        sheet.Cell(row + 1, column + 1).SetValue(rows[row][column]);
+                book.SaveAs(stream);
+            }
         }
+
+        /// <summary>The texts of the grid named by GridViewID among the controls of this exporter's container.</summary>
+        internal List<string[]> Rows() => Parent.Controls.OfType<BootstrapGridView>().First(grid => grid.ID == GridViewID).DisplayRows();
     }
 
     public class PageHeaderFooter
@@ -288,7 +305,7 @@ namespace DevExpress.Web.Bootstrap
         }
 
         public BootstrapGridViewColumnCollection Columns { get; } = new BootstrapGridViewColumnCollection();
-        public IEnumerable<BootstrapGridViewDataColumn> VisibleColumns => Columns;
+        public IEnumerable<BootstrapGridViewDataColumn> VisibleColumns => Columns.Where(column => column.Visible);
         public BootstrapGridViewCssClasses CssClasses { get; } = new BootstrapGridViewCssClasses();
         public object DataSource { get; set; }
         public string FilterExpression { get; set; } = "";
@@ -302,9 +319,53 @@ namespace DevExpress.Web.Bootstrap
         public ASPxSummaryItemCollection GroupSummary { get; }
 
         public event BootstrapGridViewColumnDisplayTextEventHandler CustomColumnDisplayText;
+
+        /// <summary>
+        /// The visible columns' captions, then one row per bound item (the rows of a DataTable or the
+        /// objects of a list, read by each column's FieldName), each cell as the grid displays it: the
+        /// value's text, or what a CustomColumnDisplayText handler puts in its place.
+        /// </summary>
+        internal List<string[]> DisplayRows()
+        {
+            var columns = VisibleColumns.ToList();
+            var rows = new List<string[]> { columns.Select(column => column.Caption ?? column.FieldName).ToArray() };
+            IEnumerable items = DataSource is DataTable table ? table.Rows : (IEnumerable)DataSource ?? new object[0];
+            int index = 0;
+            foreach (object item in items)
+            {
+                rows.Add(columns.Select(column =>
+                {
+                    object value = item is DataRow row
+                        ? (row.Table.Columns.Contains(column.FieldName) ? row[column.FieldName] : null)
+                        : TypeDescriptor.GetProperties(item)[column.FieldName]?.GetValue(item);
+                    var e = new BootstrapGridViewColumnDisplayTextEventArgs(column, index, value);
+                    CustomColumnDisplayText?.Invoke(this, e);
+                    return e.DisplayText;
+                }).ToArray());
+                index++;
+            }
+            return rows;
+        }
     }
 
-    public delegate void BootstrapGridViewColumnDisplayTextEventHandler(object sender, EventArgs e);
+    public delegate void BootstrapGridViewColumnDisplayTextEventHandler(object sender, BootstrapGridViewColumnDisplayTextEventArgs e);
+
+    /// <summary>A cell about to be displayed: its column, row and value; a handler may set its text.</summary>
+    public class BootstrapGridViewColumnDisplayTextEventArgs : EventArgs
+    {
+        public BootstrapGridViewColumnDisplayTextEventArgs(BootstrapGridViewDataColumn column, int visibleIndex, object value)
+        {
+            Column = column;
+            VisibleIndex = visibleIndex;
+            Value = value;
+            DisplayText = Convert.ToString(value);
+        }
+
+        public BootstrapGridViewDataColumn Column { get; }
+        public int VisibleIndex { get; }
+        public object Value { get; }
+        public string DisplayText { get; set; }
+    }
 
     public class BootstrapGridViewCssClasses
     {
@@ -332,6 +393,7 @@ namespace DevExpress.Web.Bootstrap
         public ITemplate DataItemTemplate { get; set; }
         public string Caption { get; set; }
         public string Name { get; set; }
+        public bool Visible { get; set; } = true;
     }
 
     public class BootstrapGridViewTextColumn : BootstrapGridViewDataColumn { }

@@ -1,13 +1,21 @@
 // Plain stand-in for the DevExpress reporting and web-control framework (not served by NuGet).
 // Only the types and members that MelriVik.UtileriasDevExpress calls. The printing system keeps
-// its settings; building a document and writing a PDF need the real printing engine, so those
-// calls throw NotSupportedException.
+// its settings. CreateDocument gathers the grid tables of a link's grid exporters; ExportToPdf
+// writes them through PdfPig as pages of text in DejaVu Sans (Debian's fonts-dejavu-core): on
+// each page the header's centre text, the captions and as many rows as fit, the columns scaled
+// to the page width, on the link's paper and orientation with the printing system's margins.
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Drawing.Printing;
 using System.IO;
+using System.Linq;
 using DevExpress.Export;
+using DevExpress.Web;
 using DevExpress.XtraPrinting;
+using UglyToad.PdfPig.Content;
+using UglyToad.PdfPig.Core;
+using UglyToad.PdfPig.Writer;
 
 namespace DevExpress.XtraPrinting
 {
@@ -49,15 +57,84 @@ namespace DevExpress.XtraPrinting
         public XtraPageSettingsBase PageSettings { get; } = new XtraPageSettingsBase();
         public ExportOptions ExportOptions { get; } = new ExportOptions();
 
+        private const string FontFile = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
+        private const double FontSize = 10;
+
         public void ExportToPdf(Stream stream)
         {
-            throw new NotSupportedException("The DevExpress stand-in has no printing engine: it writes no PDF.");
+            LinkBase link = Document.Link;
+            // Margins are in hundredths of an inch, PDF units are points.
+            double left = PageSettings.LeftMargin * 0.72, right = PageSettings.RightMargin * 0.72;
+            double top = PageSettings.TopMargin * 0.72, bottom = PageSettings.BottomMargin * 0.72;
+            using (var builder = new PdfDocumentBuilder())
+            {
+                PdfDocumentBuilder.AddedFont font = builder.AddTrueTypeFont(File.ReadAllBytes(FontFile));
+                // A3 Extra (322 × 445 mm), which the exports print on, or PdfPig's size of the same name.
+                PdfPageBuilder NewPage() => link.PaperKind == PaperKind.A3Extra
+                    ? (link.Landscape ? builder.AddPage(1261.4, 912.8) : builder.AddPage(912.8, 1261.4))
+                    : builder.AddPage(Enum.TryParse(link.PaperKind.ToString(), out PageSize size) && size != PageSize.Custom ? size : PageSize.A4, !link.Landscape);
+                foreach (var (header, rows) in Document.Tables)
+                {
+                    PdfPageBuilder page = NewPage();
+                    // Each column is as wide as its widest text plus half a letter, at size 1.
+                    double[] widths = Enumerable.Range(0, rows[0].Length)
+                        .Select(column => rows.Max(row => TextWidth(page, font, row[column], 1)) + 0.5).ToArray();
+                    double width = page.PageSize.Width - left - right;
+                    double fontSize = Document.AutoFitToPagesWidth > 0 ? Math.Min(FontSize, width / widths.Sum()) : FontSize;
+                    double line = fontSize * 1.4, y = 0;
+                    void Write(string[] cells)
+                    {
+                        double x = left;
+                        for (int column = 0; column < cells.Length; column++)
+                        {
+                            if (!string.IsNullOrEmpty(cells[column]))
+                                page.AddText(cells[column], fontSize, new PdfPoint(x, y), font);
+                            x += widths[column] * fontSize;
+                        }
+                        y -= line;
+                    }
+                    void StartPage()
+                    {
+                        y = page.PageSize.Height - top - line;
+                        if (!string.IsNullOrEmpty(header))
+                            page.AddText(header, fontSize, new PdfPoint((page.PageSize.Width - TextWidth(page, font, header, fontSize)) / 2, y), font);
+                        y -= line;
+                        Write(rows[0]);
+                    }
+                    StartPage();
+                    foreach (string[] row in rows.Skip(1))
+                    {
+                        if (y < bottom)
+                        {
+                            page = NewPage();
+                            StartPage();
+                        }
+                        Write(row);
+                    }
+                }
+                byte[] pdf = builder.Build();
+                stream.Write(pdf, 0, pdf.Length);
+            }
+        }
+
+        private static double TextWidth(PdfPageBuilder page, PdfDocumentBuilder.AddedFont font, string text, double fontSize)
+        {
+            if (string.IsNullOrEmpty(text))
+                return 0;
+            IReadOnlyList<Letter> letters = page.MeasureText(text, fontSize, new PdfPoint(0, 0), font);
+            return letters.Last().EndBaseLine.X - letters.First().StartBaseLine.X;
         }
     }
 
     public class Document
     {
         public int AutoFitToPagesWidth { get; set; }
+
+        /// <summary>The link that created the document; its paper and orientation are read when it is written.</summary>
+        internal LinkBase Link { get; set; }
+
+        /// <summary>Per grid: the page header's centre text, then its captions and rows.</summary>
+        internal List<(string Header, List<string[]> Rows)> Tables { get; set; } = new List<(string, List<string[]>)>();
     }
 
     public class XtraPageSettingsBase
@@ -90,10 +167,14 @@ namespace DevExpress.XtraPrinting
         public bool Landscape { get; set; }
         public PaperKind PaperKind { get; set; }
 
+        /// <summary>Gathers the link's grid tables into its printing system's document.</summary>
         public void CreateDocument()
         {
-            throw new NotSupportedException("The DevExpress stand-in has no printing engine: it builds no document.");
+            PrintingSystemBase.Document.Link = this;
+            PrintingSystemBase.Document.Tables = Tables().ToList();
         }
+
+        internal virtual IEnumerable<(string Header, List<string[]> Rows)> Tables() => Enumerable.Empty<(string, List<string[]>)>();
     }
 }
 
@@ -104,6 +185,8 @@ namespace DevExpress.XtraPrintingLinks
         public CompositeLinkBase(PrintingSystemBase printingSystem) : base(printingSystem) { }
 
         public Collection<LinkBase> Links { get; } = new Collection<LinkBase>();
+
+        internal override IEnumerable<(string Header, List<string[]> Rows)> Tables() => Links.SelectMany(link => link.Tables());
     }
 
     public class PrintableComponentLinkBase : LinkBase
@@ -111,6 +194,12 @@ namespace DevExpress.XtraPrintingLinks
         public PrintableComponentLinkBase(PrintingSystemBase printingSystem) : base(printingSystem) { }
 
         public object Component { get; set; }
+
+        internal override IEnumerable<(string Header, List<string[]> Rows)> Tables()
+        {
+            if (Component is ASPxGridViewExporter exporter)
+                yield return (exporter.PageHeader.Center, exporter.Rows());
+        }
     }
 }
 
