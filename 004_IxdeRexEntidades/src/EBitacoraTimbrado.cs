@@ -128,7 +128,7 @@ namespace IxdeRex.Entidades
 
             IdDocumento = Utilerias.ValidaColumna(dr, "IdDocumento" + PosFijo) ? dr["IdDocumento" + PosFijo] as int? ?? 0 : 0;
             // Convert.ToInt16 throws on DBNull, so this column must not be null when present; a
-            // missing column defaults to factura.
+            // missing column defaults to Venta.
             TipoDocumento = Utilerias.ValidaColumna(dr, "IdTipoDocumento" + PosFijo) ? (ETipoDocumentoPOS)Convert.ToInt16(dr["IdTipoDocumento" + PosFijo]) : ETipoDocumentoPOS.Venta;
             // The token property is filled from the column "Token", not one named like the
             // property.

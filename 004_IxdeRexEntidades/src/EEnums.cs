@@ -204,8 +204,6 @@ namespace IxdeRex.Entidades
     RecepcionCEDIS,
     [Description("Envío CEDIS")]
     EnvioCEDIS,
-    [Description("Vale de Inventario")]
-    ValeInventario,
     [Description("Entrada")]
     Entrada,
     [Description("Retiro")]
@@ -320,8 +318,7 @@ namespace IxdeRex.Entidades
     Ninguna = 0,
     Acceso = 1,
     Operación = 2,
-    Medición = 3,
-    Informacion = 4
+    Medición = 3
   }
 
   public enum EEstatusBitacoraSW

@@ -201,7 +201,7 @@ namespace IxdeRex.LogicaNegocios
                         AsociacionImpuesto.IdAsociacionImpuesto = Convert.ToInt32(dt.Rows[0]["IdAsociacionImpuesto"]);
                         r.Exito = true;
 
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Informacion, "LNNotificaciones.cs.Agregar", "Se agregó correctamente la asociación de impuestos " + Newtonsoft.Json.JsonConvert.SerializeObject(AsociacionImpuesto));
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNNotificaciones.cs.Agregar", "Se agregó correctamente la asociación de impuestos " + Newtonsoft.Json.JsonConvert.SerializeObject(AsociacionImpuesto));
                     }
                     else
                     {
@@ -261,7 +261,7 @@ namespace IxdeRex.LogicaNegocios
 
                     if (r.Exito)
                     {
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Informacion, "LNNotificaciones.cs.Modificar", "Se modificó correctamente la asociación de impuestos. Antes: " + Newtonsoft.Json.JsonConvert.SerializeObject(Antes) + ", ahora: " + Newtonsoft.Json.JsonConvert.SerializeObject(AsociacionImpuesto));
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNNotificaciones.cs.Modificar", "Se modificó correctamente la asociación de impuestos. Antes: " + Newtonsoft.Json.JsonConvert.SerializeObject(Antes) + ", ahora: " + Newtonsoft.Json.JsonConvert.SerializeObject(AsociacionImpuesto));
                     }
                     else
                     {
@@ -316,7 +316,7 @@ namespace IxdeRex.LogicaNegocios
                         AsociacionImpuesto.IdAsociacionImpuesto = Convert.ToInt32(dt.Rows[0]["IdAsociacionImpuesto"]);
                         r.Exito = true;
 
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Informacion, "LNNotificaciones.cs.Agregar", "Se agregó correctamente la asociación de impuestos " + Newtonsoft.Json.JsonConvert.SerializeObject(AsociacionImpuesto));
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNNotificaciones.cs.Agregar", "Se agregó correctamente la asociación de impuestos " + Newtonsoft.Json.JsonConvert.SerializeObject(AsociacionImpuesto));
                     }
                     else
                     {
@@ -367,7 +367,7 @@ namespace IxdeRex.LogicaNegocios
 
                     if (r.Exito)
                     {
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Informacion, "LNNotificaciones.cs.Modificar", "Se modificó correctamente la asociación de impuestos. Antes: " + Newtonsoft.Json.JsonConvert.SerializeObject(Antes) + ", ahora: " + Newtonsoft.Json.JsonConvert.SerializeObject(AsociacionImpuesto));
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNNotificaciones.cs.Modificar", "Se modificó correctamente la asociación de impuestos. Antes: " + Newtonsoft.Json.JsonConvert.SerializeObject(Antes) + ", ahora: " + Newtonsoft.Json.JsonConvert.SerializeObject(AsociacionImpuesto));
                     }
                     else
                     {

@@ -1791,7 +1791,7 @@ namespace IxdeRex.LogicaNegocios
 
                     if (BitacoraTimbrado.Timbrado)
                     {
-                        if (BitacoraTimbrado.TipoDocumento == ETipoDocumentoPOS.Factura)
+                        if (BitacoraTimbrado.TipoDocumento == ETipoDocumentoPOS.Venta)
                         {
                             var F_Entrada = LNFacturas.ObtenerPorDocumento(Token, Sesion, BitacoraTimbrado.IdDocumento);
                             // For invoices the UUID is stored against the IdFactura found through
@@ -1822,7 +1822,7 @@ namespace IxdeRex.LogicaNegocios
                                     // defaults, and the warning text is kept in R.Info.Mensaje.
                                     if (DetalleSinEnviar == 0)
                                         ResultTemp = IxdeRex.LogicaNegocios.Sincronizaciones.Comercial.Documentos.ActualizarUUID(
-                                            Token, Sesion, ETipoDocumentoPOS.Factura, BitacoraTimbrado.IdDocumento);
+                                            Token, Sesion, ETipoDocumentoPOS.Venta, BitacoraTimbrado.IdDocumento);
                                     else
                                         R.Info.Mensaje = "El Documento " + BitacoraTimbrado.Serie + BitacoraTimbrado.Folio +
                                             " aún tiene detalles pendientes por enviar a Comercial.";

@@ -113,7 +113,7 @@ namespace IxdeRex.LogicaNegocios
 
             switch (TipoDocumento)
             {
-                case ETipoDocumentoPOS.Remision:
+                case ETipoDocumentoPOS.Venta:
                     EPedido objPedido= LNPedido.ObtenerPedido(Token, Sesion, idDocumento);
                     doc = objPedido;
                     objOut.IdAlmacen = objPedido.Almacen.IdAlmacen;
@@ -168,7 +168,7 @@ namespace IxdeRex.LogicaNegocios
 
                 switch (documento.TipoDocumento)
                 {
-                    case ETipoDocumentoPOS.Remision:
+                    case ETipoDocumentoPOS.Venta:
                     case ETipoDocumentoPOS.ReciboHonorario:
                         Exito = Pedidos.ActualizarCorreoEnvioPDF(Token.IdLicencia, Token.IdUsuario, documento.IdDocumento, documento.Cliente.CorreoContacto);
                         break;
@@ -205,7 +205,7 @@ namespace IxdeRex.LogicaNegocios
 
                 switch (documento.TipoDocumento)
                 {
-                    case ETipoDocumentoPOS.Remision:
+                    case ETipoDocumentoPOS.Venta:
                     case ETipoDocumentoPOS.ReciboHonorario:
                         Exito = Pedidos.ActualizarEstatusPedido(Token.IdLicencia, Token.IdUsuario, documento.IdDocumento, "CANCELADO");
                         break;
@@ -254,7 +254,7 @@ namespace IxdeRex.LogicaNegocios
                     case ETipoDocumentoPOS.Configuracion:
                         Timbrable = EDocumentoTimbrable.NoTimbrable;
                         break;
-                    case ETipoDocumentoPOS.Remision:
+                    case ETipoDocumentoPOS.Venta:
                         DataTable dtPedido = Pedidos.ObtenerPedido(token.IdLicencia, token.IdUsuario, IdDocumento);
                         // The non-short-circuit & still evaluates Rows.Count when the table is
                         // null, and that exception ends up logged with Desconocido returned.
@@ -323,11 +323,11 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
                 switch (tipoDocumento)
                 {
-                    // A Remisión is looked up as an invoice here, and idDocumento is replaced by
+                    // A sale (Venta) is looked up as an invoice here, and idDocumento is replaced by
                     // that invoice's IdPedido. From this point the id refers to the order, not the
                     // invoice. The invoice switch replaces it with IdFactura, which leaves it
                     // unchanged.
-                    case ETipoDocumentoPOS.Remision:
+                    case ETipoDocumentoPOS.Venta:
                         dtDocumentoGenerado = Facturas.ObtenerFactura(Token.IdLicencia, Token.IdUsuario, idDocumento);
                         idTipoDoc = 1;
                         // When no row is found the id becomes 0. The later row-count test then
@@ -404,12 +404,12 @@ namespace IxdeRex.LogicaNegocios
                             }
                             else
                             {
-                                // When the layout cannot be built for a Remisión, its invoice is
+                                // When the layout cannot be built for a sale, its invoice is
                                 // dropped and the order goes back to PAGADO so it can be invoiced
                                 // again. That lookup assumes an invoice row exists for the order.
                                 switch (tipoDocumento)
                                 {
-                                    case ETipoDocumentoPOS.Remision:
+                                    case ETipoDocumentoPOS.Venta:
                                         DataTable dtBitacoraTimbrado = Facturas.ObtenerFacturaPorIdDocumento(Token.IdLicencia, Token.IdUsuario, idDocumento);
                                         Int32 IdFactura = Convert.ToInt32(dtBitacoraTimbrado.Rows[0]["IdFactura"]);
                                         Facturas.BajaFactura(Token.IdLicencia, Token.IdUsuario, IdFactura);
@@ -480,17 +480,17 @@ namespace IxdeRex.LogicaNegocios
             {
                 if (Token == null || Sesion == null) throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                // Remisión and FacturaCFDI share layout type 1. An invoice with global detail rows
+                // Venta and FacturaGlobal share layout type 1. An invoice with global detail rows
                 // switches to 11. Otherwise idDocumento becomes the invoice's IdDocumento, so the
                 // log is then searched by that id.
                 switch (tipoDocumento)
                 {
-                    case ETipoDocumentoPOS.Remision:
+                    case ETipoDocumentoPOS.Venta:
                     case ETipoDocumentoPOS.FacturaGlobal:
                         idTipoDoc = 1;
-                        // With prev, a Remisión is read from orders and the extra-document log is
+                        // With prev, a sale is read from orders and the extra-document log is
                         // used. In every other case the invoice is read.
-                        if (prev && tipoDocumento == ETipoDocumentoPOS.Remision)
+                        if (prev && tipoDocumento == ETipoDocumentoPOS.Venta)
                             dtDocumento = Pedidos.ObtenerPedido(Token.IdLicencia, Token.IdUsuario, idDocumento);
                         else
                         {
@@ -756,9 +756,9 @@ namespace IxdeRex.LogicaNegocios
             // check. An empty dtDocumento throws here and does not reach the default branch's
             // guard.
             numeroGenerado = Convert.ToInt32(dtDocumento.Rows[0]["Folio"]);
-            // Remisión and global invoice rows expose FechaHora; every other type uses
+            // Sale and global invoice rows expose FechaHora; every other type uses
             // FechaHoraAlta.
-            DateTime fecha = (tipoDocumento == ETipoDocumentoPOS.Remision || tipoDocumento == ETipoDocumentoPOS.FacturaGlobal) ? Convert.ToDateTime(dtDocumento.Rows[0]["FechaHora"]) : Convert.ToDateTime(dtDocumento.Rows[0]["FechaHoraAlta"]);
+            DateTime fecha = (tipoDocumento == ETipoDocumentoPOS.Venta || tipoDocumento == ETipoDocumentoPOS.FacturaGlobal) ? Convert.ToDateTime(dtDocumento.Rows[0]["FechaHora"]) : Convert.ToDateTime(dtDocumento.Rows[0]["FechaHoraAlta"]);
             switch (tipoDocumento)
             {
                 case ETipoDocumentoPOS.Cotizacion:
@@ -961,7 +961,7 @@ namespace IxdeRex.LogicaNegocios
                         cFD.contieneComplementoSPC = true;
                     // Only these three types go through the series-aware setup. The global invoice
                     // also passes its IdFactura; the others pass 0.
-                    if (tipoDocumento == ETipoDocumentoPOS.Cotizacion || tipoDocumento == ETipoDocumentoPOS.FacturaGlobal || tipoDocumento == ETipoDocumentoPOS.Remision)
+                    if (tipoDocumento == ETipoDocumentoPOS.Cotizacion || tipoDocumento == ETipoDocumentoPOS.FacturaGlobal || tipoDocumento == ETipoDocumentoPOS.Venta)
                     {
                         cFD.EstablecerDatosCFDConSerie(token.IdLicencia, token.IdUsuario, idEmpresa, (Int32)tipoDocumento, IdPedido, numeroGenerado, fecha, metodoPago, formaPago, "", "", claveFormaPago, claveMetodoPago, objCliente.ClaveUsoCFDI, ClaveMonedaExtranjera, ValorTipoCambio, dtDocumento.Rows[0]["Serie"].ToString(), (tipoDocumento == ETipoDocumentoPOS.FacturaGlobal ? Convert.ToInt32(dtDocumento.Rows[0]["IdFactura"]) : 0));
                         // For a quotation flagged EsPedido, the layout type becomes 7 in place of
@@ -1005,10 +1005,10 @@ namespace IxdeRex.LogicaNegocios
                             txt = cFD.GenerarArchivoLayoutCFDREPRetString(token.IdLicencia, token.IdUsuario, DateTime.Parse(dtDocumento.Rows[0]["FechaPago"].ToString()), dtDocumento.Rows[0]["ClaveFormaPago"].ToString(), dtDocumento.Rows[0]["ClaveMoneda"].ToString(), Decimal.Parse(dtDocumento.Rows[0]["ValorTipoCambio"].ToString()), Decimal.Parse(dtDocumento.Rows[0]["MontoPago"].ToString()), dtDocumento.Rows[0]["NumeroOperacion"].ToString(), dtDocumento.Rows[0]["RFCEmisorCtaOrd"].ToString(), dtDocumento.Rows[0]["NombreBancoOrdExt"].ToString(), dtDocumento.Rows[0]["CuentaOrd"].ToString(), dtDocumento.Rows[0]["RFCEmisorCtaBen"].ToString(), dtDocumento.Rows[0]["CuentaBen"].ToString(), dtDocumento.Rows[0]["TipoCadenaPago"].ToString(), dtDocumento.Rows[0]["CertificadoPago"].ToString(), dtDocumento.Rows[0]["CadenaOriginalPago"].ToString(), dtDocumento.Rows[0]["SelloPago"].ToString(), dtDetalle,"", idEmpresa.ToString());
                             break;
                         default:
-                            // The default branch covers Remisión. It builds the layout with the
-                            // IdFactura column, not IdPedido, so a Remisión's dtDocumento must be
+                            // The default branch covers the sale (Venta). It builds the layout with the
+                            // IdFactura column, not IdPedido, so a sale's dtDocumento must be
                             // an invoice row.
-                            txt = cFD.GenerarCadenaLayoutCFD(token.IdLicencia, token.IdUsuario, dtDetalle, idEmpresa, ETipoDocumentoPOS.Remision, Convert.ToInt32(dtDocumento.Rows[0]["IdFactura"]), decimal.Zero);
+                            txt = cFD.GenerarCadenaLayoutCFD(token.IdLicencia, token.IdUsuario, dtDetalle, idEmpresa, ETipoDocumentoPOS.Venta, Convert.ToInt32(dtDocumento.Rows[0]["IdFactura"]), decimal.Zero);
                             break;
                     }
                 }
@@ -1199,7 +1199,7 @@ namespace IxdeRex.LogicaNegocios
             Int32 idtipoDocumentoIdea = 0;
             switch (TipoDocumento)
             {
-                case ETipoDocumentoPOS.Remision:
+                case ETipoDocumentoPOS.Venta:
                     idtipoDocumentoIdea = 1;
                     break;
                 case ETipoDocumentoPOS.NotaCredito:

@@ -302,9 +302,9 @@ namespace IxdeRex.LogicaNegocios
                 if (Token == null || Sesion == null)
                     throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
 
-                // The Idea document type always comes from the FACTURACION mapping, whatever
+                // The Idea document type is always the sale invoice's (Venta), whatever
                 // idTipoDocumento the caller passes.
-                int TipoDocumentoIdea = LNDocumentos.ObtenerTipoDocumentoIdea(ETipoDocumentoPOS.FacturaGlobal);
+                int TipoDocumentoIdea = LNDocumentos.ObtenerTipoDocumentoIdea(ETipoDocumentoPOS.Venta);
                 Resultado.Exito = Facturas.EliminarFactura(Token.IdLicencia, Token.IdUsuario, idEmpresa, idTipoDocumento, idFactura, TipoDocumentoIdea);
             }
             catch (Exception ex)
@@ -486,7 +486,7 @@ namespace IxdeRex.LogicaNegocios
                                         {
                                             // A stamped remission is never cancelled in comercial.
                                             if (!TimbradoRemision.Exito)
-                                                ResultadoCancelacionEnvio = Sincronizaciones.Comercial.Documentos.Cancelar(Token, Sesion, Empresa, Licencia, ETipoDocumentoPOS.FacturaGlobal, Pedido.IdDocumentoCONTPAQ);
+                                                ResultadoCancelacionEnvio = Sincronizaciones.Comercial.Documentos.Cancelar(Token, Sesion, Empresa, Licencia, ETipoDocumentoPOS.Venta, Pedido.IdDocumentoCONTPAQ);
                                         }
 
                                         //Si no está timbrada la remisión y se cancelló o NO estaba enviada, desmarcamos el pedido como enviado
@@ -609,7 +609,7 @@ namespace IxdeRex.LogicaNegocios
                                     AccessToken accessToken = new AccessToken();
 
                                     //Realizamos las validaciones del timbrado de la factura
-                                    ResultadoVenta = LNDocumentos.GenerarCadenaCFDi(Token, Sesion, idFactura, accessToken.AccessTokenID_ids, ETipoDocumentoPOS.FacturaGlobal);
+                                    ResultadoVenta = LNDocumentos.GenerarCadenaCFDi(Token, Sesion, idFactura, accessToken.AccessTokenID_ids, ETipoDocumentoPOS.Venta);
 
                                     if (ResultadoVenta.Exito)
                                     {

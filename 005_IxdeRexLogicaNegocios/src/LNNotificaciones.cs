@@ -610,7 +610,7 @@ namespace IxdeRex.LogicaNegocios
                     {
                         Res.Exito = true;
                         Grupo.IdGrupoSuscriptorNotificacion = IdGrupo;
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Informacion, "LNNotificaciones.Grupos.Agregar", "El usuario :" + Token.IdUsuario + "se suscribió al grupo:\n\n" + JsonConvert.SerializeObject(Grupo));
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNNotificaciones.Grupos.Agregar", "El usuario :" + Token.IdUsuario + "se suscribió al grupo:\n\n" + JsonConvert.SerializeObject(Grupo));
                     }
                     else
                     {
@@ -656,7 +656,7 @@ namespace IxdeRex.LogicaNegocios
                     if (IdGrupo)
                     {
                         Res.Exito = true;
-                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Informacion, "LNNotificaciones.Grupos.Eliminar", "El usuario :" + Token.IdUsuario + "se suscribió al grupo:\n\n" + JsonConvert.SerializeObject(Grupo));
+                        LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNNotificaciones.Grupos.Eliminar", "El usuario :" + Token.IdUsuario + "se suscribió al grupo:\n\n" + JsonConvert.SerializeObject(Grupo));
                     }
                     else
                     {

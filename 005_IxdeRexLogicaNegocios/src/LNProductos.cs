@@ -184,7 +184,7 @@ namespace IxdeRex.LogicaNegocios
                   LNBitacoras.AgregarBitacoraOperacion(
                                                           Token,
                                                           Sesion,
-                                                          IxdeRex.Entidades.ETipoBitacoraOperacion.Informacion,
+                                                          IxdeRex.Entidades.ETipoBitacoraOperacion.Operación,
                                                           "LNProductos.Agregar",
                                                           "El producto se agregó con éxito :\n\n" + Newtonsoft.Json.JsonConvert.SerializeObject(Producto)
                                                         );
@@ -196,7 +196,7 @@ namespace IxdeRex.LogicaNegocios
                       LNBitacoras.AgregarBitacoraOperacion(
                                                               Token,
                                                               Sesion,
-                                                              IxdeRex.Entidades.ETipoBitacoraOperacion.Informacion,
+                                                              IxdeRex.Entidades.ETipoBitacoraOperacion.Operación,
                                                               "LNProductos.Agregar",
                                                               "Se actualizo en control de existencias del producto: " + Producto.Producto + " a " + Producto.ControlExistencia.ToString() + "."
                                                           );
@@ -369,7 +369,7 @@ namespace IxdeRex.LogicaNegocios
                   LNBitacoras.AgregarBitacoraOperacion(
                                                           Token,
                                                           Sesion,
-                                                          IxdeRex.Entidades.ETipoBitacoraOperacion.Informacion,
+                                                          IxdeRex.Entidades.ETipoBitacoraOperacion.Operación,
                                                           "LNProductos.Modificar",
                                                           "El producto se modificó con éxito :\n\nAntes : " + Newtonsoft.Json.JsonConvert.SerializeObject(_productoModOriginal) + "\n\n Después:" + Newtonsoft.Json.JsonConvert.SerializeObject(Producto)
                                                         );
@@ -378,7 +378,7 @@ namespace IxdeRex.LogicaNegocios
                         LNBitacoras.AgregarBitacoraOperacion(
                                                                 Token,
                                                                 Sesion,
-                                                                IxdeRex.Entidades.ETipoBitacoraOperacion.Informacion,
+                                                                IxdeRex.Entidades.ETipoBitacoraOperacion.Operación,
                                                                 "LNProductos.Modificar",
                                                                 "Se actualizó el control de existencias del producto: " + Producto.Producto + " a " + Producto.ControlExistencia.ToString() + "."
                                                             );
@@ -444,7 +444,7 @@ namespace IxdeRex.LogicaNegocios
                   LNBitacoras.AgregarBitacoraOperacion(
                                                         Token,
                                                         Sesion,
-                                                        IxdeRex.Entidades.ETipoBitacoraOperacion.Informacion,
+                                                        IxdeRex.Entidades.ETipoBitacoraOperacion.Operación,
                                                         "LNProductos.CambiarEstatus",
                                                         "Se cambio el estatus del producto: " + _productoModOriginal.Producto + " Antes = " + _productoModOriginal.EstatusProducto.EstatusProducto + ", ahora =  " + EstatusNuevo.ToString()
                                                       );
@@ -507,7 +507,7 @@ namespace IxdeRex.LogicaNegocios
                       LNBitacoras.AgregarBitacoraOperacion(
                                                             Token,
                                                             Sesion,
-                                                            IxdeRex.Entidades.ETipoBitacoraOperacion.Informacion,
+                                                            IxdeRex.Entidades.ETipoBitacoraOperacion.Operación,
                                                             "LNProductos.CambiarEstatus",
                                                             "Se cambio el estatus del producto: " + productoModOriginal.Producto + " Antes = " + productoModOriginal.EstatusProducto.EstatusProducto + ", ahora =  " + EstatusNuevo.ToString()
                                                           );

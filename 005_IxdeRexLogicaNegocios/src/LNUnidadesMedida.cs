@@ -462,7 +462,7 @@ namespace IxdeRex.LogicaNegocios
                         dtDocumento = DetalleDevolucion.ObtenerDetalleDevolucion(Token.IdLicencia, Token.IdUsuario, IdDocumento);
                         break;
 
-                    case ETipoDocumentoPOS.Transferencia:
+                    case ETipoDocumentoPOS.TransferenciaGlobal:
                         dtDocumento = DetalleTransferenciasGlobales.ObtenerDetalleTransferenciasGlobalesPorIdTransferenciaGlobal(Token.IdLicencia, Token.IdUsuario, IdDocumento, true);
                         break;
                 }

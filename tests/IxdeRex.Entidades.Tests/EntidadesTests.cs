@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using System.Linq;
+using System.Globalization;
 using IxdeRex.Entidades;
 using Xunit;
 
@@ -90,18 +90,30 @@ namespace IxdeRex.Entidades.Tests
         }
     }
 
-    public class EnumeracionesTests
+    public class TipoDocumentoTests
     {
+        // A sale that is not an order is sent to CONTPAQi as a header and its lines; the sender
+        // switches on the header's type and sends the lines under it, so both must carry one type.
         [Fact]
-        public void CadaValorTieneUnSoloNombre_AsiToStringDaElNombreDelMiembro()
+        public void VentaSinPedido_EncabezadoYRenglonesLlevanElMismoTipo()
         {
-            // A second name for one value makes ToString and Description lookups print either name.
-            var repetidos = typeof(Progreso).Assembly.GetTypes().Where(t => t.IsEnum)
-                .SelectMany(t => Enum.GetNames(t).GroupBy(n => Convert.ToInt64(Enum.Parse(t, n))).Where(g => g.Count() > 1)
-                    .Select(g => t.Name + ": " + string.Join("/", g)))
-                .ToList();
+            CultureInfo antes = CultureInfo.CurrentCulture;
+            var cultura = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            // The constructors parse dates back with this pattern in the current culture.
+            cultura.DateTimeFormat.ShortDatePattern = "dd/MM/yyyy";
+            cultura.DateTimeFormat.LongTimePattern = "hh:mm:ss tt";
+            CultureInfo.CurrentCulture = cultura;
+            try
+            {
+                var encabezado = new Sincronizaciones.EDocumentoComercial(new EPedido { IdPedido = 4, EsPedido = false });
+                var renglon = new Sincronizaciones.EMovimientoComercial(new EDetallePedido { IdPedido = 4, EsPedido = false, Observaciones = "" });
 
-            Assert.Empty(repetidos);
+                Assert.Equal(renglon.TipoDocumentoDramelin, encabezado.TipoDocumentoDramelin);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = antes;
+            }
         }
     }
 

@@ -1,5 +1,8 @@
+using System.Data;
+using System.Globalization;
 using IdeaTransferContPAQi;
 using IxdeRex.Entidades;
+using IxdeRex.Entidades.Sincronizaciones;
 using Xunit;
 
 namespace IxdeRex.LogicaNegocios.Tests
@@ -19,6 +22,48 @@ namespace IxdeRex.LogicaNegocios.Tests
             EResultado r = Sincronizaciones.Comercial.Documentos.Eliminar(token, sesion, 5, new LicenciaIdeaTransfer { Licencia = "L", BaseDatos = "Empresa" });
 
             Assert.False(r.Exito);
+        }
+
+        // Inventory count and global transfer lines are sent without tax rows and under their
+        // own tracking prefix; the type their movement carries must reach those branches.
+        [Fact]
+        public void EnviarDetalle_ConteoYTransferenciaTomanSuPropiaRama()
+        {
+            var token = new EToken { IdLicencia = 1, IdUsuario = 1 };
+            var sesion = new ESesion { IdEmpresa = 1, IdUsuario = 1 };
+            var licencia = new LicenciaIdeaTransfer { Licencia = "L", BaseDatos = "Empresa" };
+            CultureInfo antes = CultureInfo.CurrentCulture;
+            var cultura = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            cultura.DateTimeFormat.ShortDatePattern = "dd/MM/yyyy";
+            cultura.DateTimeFormat.LongTimePattern = "hh:mm:ss tt";
+            CultureInfo.CurrentCulture = cultura;
+            try
+            {
+                var conteo = new EMovimientoComercial(new EDetalleInventarioTotal { IdInventarioTotal = 3, IdDetalleInventarioTotal = 4, NumeroProducto = "P1", CantidadDiferencia = -2 });
+                var transferencia = new EMovimientoComercial(new EDetalleTransferenciaGlobal { IdDetalleTransferenciaGlobal = 6, CantidadSurtida = 2 });
+
+                foreach (var (renglon, prefijo) in new[] { (conteo, "IP:InvT:"), (transferencia, "IP:Tran:") })
+                {
+                    Sincronizaciones.Comercial.Documentos.EnviarDetalle(token, sesion, new EEmpresa(), new EAlmacen(), 9, renglon, 0, 0, false, true, renglon.TipoDocumentoDramelin, licencia);
+                    Assert.StartsWith(prefijo, renglon.TextoExtra3);
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = antes;
+            }
+        }
+
+        // The senders log a sale's CFDI under type id 1; cancelling it looks up the CFDI
+        // configuration under the layout type the sale's CFDI was generated with (1).
+        [Fact]
+        public void BitacoraDeVenta_DaElLayoutConQueSeGeneroSuCFDI()
+        {
+            var tabla = new DataTable();
+            tabla.Columns.Add("IdTipoDocumento", typeof(int));
+            tabla.Rows.Add(1);
+
+            Assert.Equal(1, LNDocumentos.ObtenerTipoDocumentoIdea(new EBitacoraTimbrado(tabla.Rows[0]).TipoDocumento));
         }
     }
 }

@@ -859,7 +859,7 @@ namespace IxdeRex.LayOutCFD
             // Si es de tipo factura tomar los datos de periodicidad desde la factura
             switch (TipoDocumento)
             {
-                case IxdeRex.Entidades.ETipoDocumentoPOS.FacturaGlobal:
+                case IxdeRex.Entidades.ETipoDocumentoPOS.Venta:
                     dtFactura = Facturas.ObtenerFactura(idLicencia, idUsuario, IdDocumento);
                     if (dtFactura.Rows.Count > 0)
                     {
@@ -930,7 +930,7 @@ namespace IxdeRex.LayOutCFD
                 idDocumentoConceptos = Convert.ToInt32(dr["Id" + Identificador]);
                 // Concepts on a factura whose observations mention PEDIMENTO get one 1030 line for
                 // each layer moved for that detail. Each line takes the layer's SAT key.
-                if (TipoDocumento == IxdeRex.Entidades.ETipoDocumentoPOS.FacturaGlobal && dr["Observaciones"].ToString().ToUpperInvariant().Contains("PEDIMENTO"))
+                if (TipoDocumento == IxdeRex.Entidades.ETipoDocumentoPOS.Venta && dr["Observaciones"].ToString().ToUpperInvariant().Contains("PEDIMENTO"))
                 {
                     DataTable dtMovtosCapas = MovtosProductosCapas.ObtenerMovtoProductoCapasPorIdReferenciaDetalleDocumento(idLicencia, idUsuario, idDocumentoConceptos, Convert.ToInt32(dr["IdDetallePedido"]), 1);
                     foreach (DataRow drMovtoCapa in dtMovtosCapas.Rows)

@@ -249,7 +249,7 @@ namespace IxdeRex.Entidades.Sincronizaciones
                             // EsPedido decides which identity is exported. An order uses the
                             // order's CONTPAQ id, series, folio and sent flag and is typed as
                             // Pedido. Otherwise the same record is exported through its invoice
-                            // fields as FacturaGlobalContado. These pairs must stay switched by
+                            // fields as Venta. These pairs must stay switched by
                             // the same flag.
                             IdDocumento = Pedido.EsPedido ? Pedido.IdDocumentoPedidoCONTPAQ : Pedido.IdDocumentoCONTPAQ;
                             this.IdDocumentoDramelin = Pedido.IdPedido;
@@ -272,7 +272,7 @@ namespace IxdeRex.Entidades.Sincronizaciones
                             // An order and its invoice share IdDocumentoDramelin (IdPedido). Only
                             // TipoDocumentoDramelin and the chosen series and folio tell the two
                             // apart.
-                            this.TipoDocumentoDramelin = Pedido.EsPedido ? ETipoDocumentoPOS.Pedido : ETipoDocumentoPOS.FacturaGlobal;
+                            this.TipoDocumentoDramelin = Pedido.EsPedido ? ETipoDocumentoPOS.Pedido : ETipoDocumentoPOS.Venta;
                             this.EnviadoACONTPAQ = Pedido.EsPedido ? Pedido.EnviadoPedidoACONTPAQ : Pedido.EnviadoACONTPAQ;
                             this.Factura = Pedido.Factura;
                             // The date is printed with ToString() and parsed back with a null

@@ -160,7 +160,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         else
                                             DocumentoComercial.TextoExtra3 = "IP:CCotC:bEA:" + DocumentoComercial.IdDocumentoDramelin + ":0:" + Token.IdUsuario;
                                         break;
-                                    case ETipoDocumentoPOS.Transferencia:
+                                    case ETipoDocumentoPOS.TransferenciaGlobal:
                                         var DTConfiguracionTrans = ConfiguracionesTransferenciasGlobales.ObtenerConfiguracionTransferenciaGlobalPorUsuarioAlmacenista(Token.IdLicencia, DocumentoComercial.IdUsuarioDramelin, Sesion.IdEmpresa);
                                         ValidaDocu = DTConfiguracionTrans.Rows.Count > 0;
                                         if (DTConfiguracionTrans.Rows.Count == 0)
@@ -356,7 +356,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                             // switch.
                                             ConceptoXEnviar = DRRegistroXEnviar["IdConceptoDoctoCONTPAQ"].ToString();
                                             break;
-                                        case ETipoDocumentoPOS.Transferencia:
+                                        case ETipoDocumentoPOS.TransferenciaGlobal:
                                             SerieXEnviar = DocumentoComercial.SerieDocumento;
                                             FolioXEnviar = DocumentoComercial.FolioDocumento.ToString();
                                             ConceptoXEnviar = DocumentoComercial.EsEntrada ? DRRegistroXEnviar["IdConceptoDoctoCONTPAQEntrada"].ToString() : DRRegistroXEnviar["IdConceptoDoctoCONTPAQ"].ToString();
@@ -412,7 +412,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         // Transfers and inventory movements carry no tax totals.
                                         // Their Impuesto and Retencion values stay as built by
                                         // EDocumentoComercial.
-                                        if (DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.Transferencia && DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.InventarioTotal)
+                                        if (DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.TransferenciaGlobal && DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.InventarioTotal)
                                         {
                                             DataTable DTTotales = new DataTable();
                                             switch (DocumentoComercial.TipoDocumentoDramelin)
@@ -601,7 +601,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                                 }
                                                 else
                                                 {
-                                                    if (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Transferencia)
+                                                    if (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.TransferenciaGlobal)
                                                     {
                                                         var Mensaje = "No se logró obtener el detalle de la transferencia global o no tiene ningún detalle con " + (DocumentoComercial.EsEntrada ? "cantidad recibida" : "cantidad surtida") + " mayor a 0.";
                                                         LNBitacoras.RegistrarError(Token, Sesion, new ApplicationException(Mensaje), "Sincronizaciones.Documentos.EnviarAComercial");

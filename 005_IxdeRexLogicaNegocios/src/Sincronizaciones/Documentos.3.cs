@@ -40,7 +40,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         switch (Documento.TipoDocumentoDramelin)
                         {
                             case ETipoDocumentoPOS.Venta:
-                            case ETipoDocumentoPOS.Remision:
+                            case ETipoDocumentoPOS.Pedido:
                                 // Only documents marked as sent have a copy to delete. Unsent ones
                                 // are refused with a message for the user instead of being sent
                                 // for the first time.
@@ -53,7 +53,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         // send path checks it and skips documents already marked
                                         // as sent. The flag passed says whether the note comes
                                         // from orders.
-                                        if (LNPedido.DesmarcarPedidoComoEnviadoComercial(Token, Sesion, Documento.IdDocumentoDramelin, Documento.TipoDocumentoDramelin == ETipoDocumentoPOS.Remision))
+                                        if (LNPedido.DesmarcarPedidoComoEnviadoComercial(Token, Sesion, Documento.IdDocumentoDramelin, Documento.TipoDocumentoDramelin == ETipoDocumentoPOS.Pedido))
                                         {
                                             EPedido pedidoAEnviar = LNPedido.ObtenerPedido(Token, Sesion, Documento.IdDocumentoDramelin);
                                             // The document is reloaded after the mark is cleared,

@@ -289,8 +289,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             break;
                         default:
                             // The last argument tells the order update whether the document is an
-                            // invoice.
-                            Exito = LNPedido.MarcarComoEnviadoCONTPAQ(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, IdDocumentoCONTPAQ, DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Factura).Exito;
+                            // order (Pedido).
+                            Exito = LNPedido.MarcarComoEnviadoCONTPAQ(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, IdDocumentoCONTPAQ, DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Pedido).Exito;
                             break;
                     }
                     // Payments do not get an extra-document record. For other types,
@@ -333,7 +333,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     switch (TipoDocumentoDramelin)
                     {
                         case ETipoDocumentoPOS.Pedido:
-                        case ETipoDocumentoPOS.Factura:
+                        case ETipoDocumentoPOS.Venta:
                             EDetallePedido det = LNDetallePedido.ObtenerDetallePedidoPorIdDetalle(Token, Sesion, IdMovimientoDramelin);
                             Exito = !LNDetallePedido.ValidarDetalleConPromocion(Token, Sesion, det);
                             break;
@@ -382,7 +382,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     switch (TipoDocumentoDramelin)
                     {
                         case ETipoDocumentoPOS.Pedido:
-                        case ETipoDocumentoPOS.Factura:
+                        case ETipoDocumentoPOS.Venta:
                             Exito = LNDetallePedido.ActualizarIdDetalleDocumentoCONTPAQ(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, IdDetalleDocumentoCONTPAQ);
                             break;
                         case ETipoDocumentoPOS.Cotizacion:

@@ -88,7 +88,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 }
                             }
                             break;
-                        case ETipoDocumentoPOS.CompraDevolucion:
+                        case ETipoDocumentoPOS.InventarioTotal:
                             var detalles_diferencias_inventario = LNDetallesInventariosTotales.ObtenerParaComercial(Token, Sesion, DocumentoComercial.IdDocumentoDramelin);
                             // The sign of the difference picks the direction. A zero difference
                             // matches neither filter and is never sent.

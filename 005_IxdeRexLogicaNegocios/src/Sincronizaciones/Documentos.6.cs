@@ -371,7 +371,7 @@ FROM admFoliosDigitales
                             // cannot be cancelled through the stamping service, so the document is
                             // deleted instead. Other POS types skip both lookups and go straight
                             // to cancellation.
-                            if (TipoDocumento == ETipoDocumentoPOS.Remision)
+                            if (TipoDocumento == ETipoDocumentoPOS.Venta)
                             {
                                 Timbre_Remision = Timbrado(LicenciaIdeaTransferEmpresa, EDocumentoModeloComercilPremium.Remision, IdDocumentoCONTPAQ);
                                 // The remision id is also passed as a factura id here, so this

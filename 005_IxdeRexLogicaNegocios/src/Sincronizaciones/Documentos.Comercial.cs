@@ -124,7 +124,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 
                             // Global transfers and warehouse entries and exits carry no tax
                             // detail, so they skip the tax lookup.
-                            if (TipoDocumentoPOS != ETipoDocumentoPOS.TransferenciaGlobal && TipoDocumentoPOS != ETipoDocumentoPOS.ValeInventario)
+                            if (TipoDocumentoPOS != ETipoDocumentoPOS.TransferenciaGlobal && TipoDocumentoPOS != ETipoDocumentoPOS.InventarioTotal)
                             {
                                 DataTable dtDetalleTraslados = new DataTable();
                                 switch (TipoDocumentoPOS)
@@ -203,7 +203,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 case ETipoDocumentoPOS.TransferenciaGlobal:
                                     MovimientoComercial.TextoExtra3 = "IP:Tran:EDC:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                     break;
-                                case ETipoDocumentoPOS.ValeInventario:
+                                case ETipoDocumentoPOS.InventarioTotal:
                                     MovimientoComercial.TextoExtra3 = "IP:InvT:EDI:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                     break;
                                 case ETipoDocumentoPOS.Devolucion:

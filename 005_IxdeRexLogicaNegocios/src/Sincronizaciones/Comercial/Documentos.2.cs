@@ -157,7 +157,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     else
                                         DocumentoComercial.TextoExtra3 = "IP:CCotC:bEA:" + DocumentoComercial.IdDocumentoDramelin + ":0:" + Token.IdUsuario;
                                     break;
-                                case ETipoDocumentoPOS.Transferencia:
+                                case ETipoDocumentoPOS.TransferenciaGlobal:
                                     DataTable dtConfiguracionTransferenciaGlobal =
                                        ConfiguracionesTransferenciasGlobales.ObtenerConfiguracionTransferenciaGlobalPorUsuarioAlmacenista(
                                            Token.IdLicencia, DocumentoComercial.IdUsuarioDramelin, Sesion.IdEmpresa);
@@ -387,7 +387,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         folioDocumento = DocumentoComercial.FolioDocumento.ToString();
                                         codigoConceptoDocumento = drEntidad["IdConceptoDoctoCONTPAQ"].ToString();
                                         break;
-                                    case ETipoDocumentoPOS.Transferencia:
+                                    case ETipoDocumentoPOS.TransferenciaGlobal:
                                         serieDocumento = DocumentoComercial.SerieDocumento;
                                         folioDocumento = (DocumentoComercial.FolioDocumento.ToString());
                                         codigoConceptoDocumento = DocumentoComercial.EsEntrada ?
@@ -446,7 +446,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     // Transfers and inventory moves send no tax totals, so their
                                     // tax and withholding fields keep the values they had on the
                                     // document.
-                                    if (DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.Transferencia &&
+                                    if (DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.TransferenciaGlobal &&
                                         DocumentoComercial.TipoDocumentoDramelin != ETipoDocumentoPOS.InventarioTotal )
                                     {
                                         DataTable dtImpuestosDocto = new DataTable();
@@ -620,7 +620,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                                 LNCapasCaracteristicasCONTPAQ.EnviarCapasCONTPAQ(Token, licenciaTransfer, DocumentoComercial.TipoDocumentoDramelin, DocumentoComercial.IdDocumentoDramelin, empresa.IdEmpresa, DocumentoComercial.EsEntrada ? "E" : "S");
                                             }
                                             else {
-                                                if (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Transferencia)
+                                                if (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.TransferenciaGlobal)
                                                 {
                                                     string mensajeError = "No se logró obtener el detalle de la transferencia global o no tiene ningún detalle con " + (DocumentoComercial.EsEntrada ? "cantidad recibida" : "cantidad surtida") + " mayor a 0.";
                                                     LNBitacoras.RegistrarError(Token, Sesion,

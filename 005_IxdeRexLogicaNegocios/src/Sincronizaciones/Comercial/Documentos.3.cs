@@ -36,7 +36,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                     switch (Documento.TipoDocumentoDramelin)
                     {
                         case ETipoDocumentoPOS.Venta:
-                        case ETipoDocumentoPOS.Remision:
+                        case ETipoDocumentoPOS.Pedido:
                             if(Documento.EnviadoACONTPAQ)
                             {
                                 // When the delete in Comercial fails, Res keeps the delete's own
@@ -46,7 +46,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                 {
                                     // The order is marked as not sent before it is reloaded and
                                     // sent again. Otherwise Enviar could treat it as already sent.
-                                    if (LNPedido.DesmarcarPedidoComoEnviadoComercial(Token, Sesion, Documento.IdDocumentoDramelin, Documento.TipoDocumentoDramelin == ETipoDocumentoPOS.Remision))
+                                    if (LNPedido.DesmarcarPedidoComoEnviadoComercial(Token, Sesion, Documento.IdDocumentoDramelin, Documento.TipoDocumentoDramelin == ETipoDocumentoPOS.Pedido))
                                     {
                                         // Resetting the stamping log's UUID flag is best effort.
                                         // Any failure is swallowed, and the resend still goes

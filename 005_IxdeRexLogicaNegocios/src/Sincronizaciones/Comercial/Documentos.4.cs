@@ -167,7 +167,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
         }
         /// <summary>
         /// Sets or clears the "sending" flag on a document header. Any type that is not listed
-        /// falls through to orders, which covers orders and remissions. A null token is caught and
+        /// falls through to orders, which covers orders and sales. A null token is caught and
         /// logged, and the method returns true because Exito is still at its initial value. A
         /// failed helper returns its own false.
         /// </summary>
@@ -184,7 +184,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                     case ETipoDocumentoPOS.Cotizacion:
                         Exito = Cotizaciones.MarcarCotizacionEnviando(Token.IdLicencia, Token.IdUsuario, IdDocumentoDramelin, Enviando);
                         break;
-                    case ETipoDocumentoPOS.Transferencia:
+                    case ETipoDocumentoPOS.TransferenciaGlobal:
                         Exito = TransferenciasGlobales.MarcarTransferenciaGlobalEnviando(Token.IdLicencia, Token.IdUsuario, IdDocumentoDramelin, Enviando);
                         break;
                     case ETipoDocumentoPOS.Devolucion:
@@ -225,7 +225,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                     case ETipoDocumentoPOS.Cotizacion:
                         Exito = DetalleCotizacion.MarcarDetalleCotizacionEnviando(Token.IdLicencia, Token.IdUsuario, IdMovimientoDramelin, Enviando);
                         break;
-                    case ETipoDocumentoPOS.Transferencia:
+                    case ETipoDocumentoPOS.TransferenciaGlobal:
                         Exito = DetalleTransferenciasGlobales.MarcarDetalleTransferenciaGlobalEnviando(Token.IdLicencia, Token.IdUsuario, IdMovimientoDramelin, Enviando);
                         break;
                     case ETipoDocumentoPOS.InventarioTotal:
@@ -266,7 +266,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                     case ETipoDocumentoPOS.Cotizacion:
                         Exito = Cotizaciones.MarcarComoEnviadaCONTPAQi(Token.IdLicencia, Token.IdUsuario, DocumentoComercial.IdDocumentoDramelin, IdDocumentoCONTPAQ);
                         break;
-                    case ETipoDocumentoPOS.Transferencia:
+                    case ETipoDocumentoPOS.TransferenciaGlobal:
                         if(DocumentoComercial.EsEntrada)
                         {
                             Exito = TransferenciasGlobales.MarcarTransferenciaGlobalEnviadaACONTPAQEntrada(Token.IdLicencia, Token.IdUsuario, DocumentoComercial.IdDocumentoDramelin);
@@ -297,9 +297,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         Exito = Pagos.MarcarPagoComoEnviadoCONTPAQ(Token.IdLicencia, Token.IdUsuario, DocumentoComercial.IdDocumentoDramelin, IdDocumentoCONTPAQ);
                         break;
                     default:
-                        // Orders and remissions share one routine. The last argument tells it
-                        // whether the document is a remission.
-                        Exito = LNPedido.MarcarComoEnviadoCONTPAQ(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, IdDocumentoCONTPAQ, (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Remision)).Exito;
+                        // Orders and sales share one routine. The last argument tells it
+                        // whether the document is an order (Pedido).
+                        Exito = LNPedido.MarcarComoEnviadoCONTPAQ(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, IdDocumentoCONTPAQ, (DocumentoComercial.TipoDocumentoDramelin == ETipoDocumentoPOS.Pedido)).Exito;
                         break;
                 }
 
@@ -343,10 +343,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 switch (TipoDocumentoDramelin)
                 {
                     case ETipoDocumentoPOS.Pedido:
-                    case ETipoDocumentoPOS.Remision:
+                    case ETipoDocumentoPOS.Venta:
                         {
                             EDetallePedido Detalle = LNDetallePedido.ObtenerDetallePedidoPorIdDetalle(Token, Sesion, IdMovimientoDramelin);
-                            // Orders and remissions load the line first and then pass the entity.
+                            // Orders and sales load the line first and then pass the entity.
                             // The other types pass only the id to their helper.
                             Exito = !LNDetallePedido.ValidarDetalleConPromocion(Token, Sesion, Detalle);
                             break;
@@ -356,7 +356,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             Exito = !LNDetalleCotizacion.ValidarDetalleConPromocion(Token, Sesion, IdMovimientoDramelin);
                             break;
                         }
-                    case ETipoDocumentoPOS.Transferencia:
+                    case ETipoDocumentoPOS.TransferenciaGlobal:
                         {
                             Exito = !LNDetalleTransferenciaGlobal.ValidarDetalleConPromocion(Token, Sesion, IdMovimientoDramelin);
                             break;
@@ -412,7 +412,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 switch (TipoDocumentoDramelin)
                 {
                     case ETipoDocumentoPOS.Pedido:
-                    case ETipoDocumentoPOS.Remision:
+                    case ETipoDocumentoPOS.Venta:
                         {
                             Exito = LNDetallePedido.ActualizarIdDetalleDocumentoCONTPAQ(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, IdDetalleDocumentoCONTPAQ);
                             break;
@@ -422,7 +422,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             Exito = LNDetalleCotizacion.ActualizarIdDetalleDocumentoCONTPAQ(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, IdDetalleDocumentoCONTPAQ);
                             break;
                         }
-                    case ETipoDocumentoPOS.Transferencia:
+                    case ETipoDocumentoPOS.TransferenciaGlobal:
                         {
                             if(MovimientoComercial.EsEntrada)
                                 Exito = LNDetalleTransferenciaGlobal.ActualizarIdDetalleDocumentoCONTPAQEntrada(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, IdDetalleDocumentoCONTPAQ);

@@ -470,7 +470,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         (bool, bool, string) ValidarTimbradoRemision = (false, false, "");
                         (bool, bool, string) ValidarTimbradoFactura = (false, false, "");
 
-                        if (TipoDocumento == ETipoDocumentoPOS.Remision)
+                        if (TipoDocumento == ETipoDocumentoPOS.Venta)
                         {
                             ValidarTimbradoRemision = Timbrado(LicenciaIdeaTransferEmpresa, EDocumentoModeloComercilPremium.Remision, IdDocumentoCONTPAQ);
                             ValidarTimbradoFactura = Timbrado(LicenciaIdeaTransferEmpresa, EDocumentoModeloComercilPremium.Factura, IdDocumentoCONTPAQ);

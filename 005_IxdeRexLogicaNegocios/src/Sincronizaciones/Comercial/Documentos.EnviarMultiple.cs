@@ -137,8 +137,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                         // Transfers and inventory vouchers carry no tax rows, so their tax fields
                         // keep whatever the movement already had.
-                        if (TipoDocumentoPOS != ETipoDocumentoPOS.Transferencia &&
-                            TipoDocumentoPOS != ETipoDocumentoPOS.ValeInventario
+                        if (TipoDocumentoPOS != ETipoDocumentoPOS.TransferenciaGlobal &&
+                            TipoDocumentoPOS != ETipoDocumentoPOS.InventarioTotal
                             )
                         {
                             DataTable impuestos = new DataTable();
@@ -222,10 +222,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             case ETipoDocumentoPOS.Cotizacion:
                                 MovimientoComercial.TextoExtra3 = "IP:CCotC:bEA:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                 break;
-                            case ETipoDocumentoPOS.Transferencia:
+                            case ETipoDocumentoPOS.TransferenciaGlobal:
                                 MovimientoComercial.TextoExtra3 = "IP:Tran:EDC:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                 break;
-                            case ETipoDocumentoPOS.ValeInventario:
+                            case ETipoDocumentoPOS.InventarioTotal:
                                 MovimientoComercial.TextoExtra3 = "IP:InvT:EDI:" + MovimientoComercial.IdDocumentoDramelin.ToString() + ":" + MovimientoComercial.IdMovimientoDramelin.ToString() + ":" + Token.IdUsuario.ToString();
                                 break;
                             case ETipoDocumentoPOS.Devolucion:
@@ -502,7 +502,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     porcDescuentoCliente = (double)pedido.PorcDescuentoCliente;
                                 }
                                 break;
-                            case ETipoDocumentoPOS.Transferencia:
+                            case ETipoDocumentoPOS.TransferenciaGlobal:
                                 ETransferenciaGlobal transferenciaGlobal = LNTransferenciaGlobal.ObtenerTransferenciaGlobal(Token, Sesion, Movimiento.IdDocumentoDramelin);
                                 if (transferenciaGlobal != null)
                                 {
@@ -513,7 +513,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     idDocumentoCONTPAQ = Movimiento.EsEntrada ? transferenciaGlobal.IdDocumentoCONTPAQEntrada : transferenciaGlobal.IdDocumentoCONTPAQSalida;
                                 }
                                 break;
-                            case ETipoDocumentoPOS.ValeInventario:
+                            case ETipoDocumentoPOS.InventarioTotal:
                                 EInventarioTotal inventarioTotal = LNInventariosTotales.Obtener(Token, Sesion, Movimiento.IdDocumentoDramelin);
                                 if (inventarioTotal != null)
                                 {
