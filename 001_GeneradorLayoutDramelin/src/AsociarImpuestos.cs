@@ -767,7 +767,7 @@ namespace GeneradorLayoutDramelin
             this.label1.AutoSize = true;
             this.label1.BackColor = Color.AntiqueWhite;
             this.label1.FlatStyle = FlatStyle.Flat;
-            this.label1.Font = new Font("Webdings", 7F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+            this.label1.Font = new Font("Microsoft Sans Serif", 7F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
             this.label1.ForeColor = Color.SaddleBrown;
             this.label1.Location = new Point(12, 12);
             this.label1.Margin = new Padding(3, 15, 3, 0);
