@@ -219,7 +219,7 @@ namespace MelriVik.UtileriasDevExpress
                 lblDoctoSaldoAnterior.ExpressionBindings.Add(new ExpressionBinding("Text", "[ImpSaldoAnt]"));
                 lblDoctoPagado.ExpressionBindings.Add(new ExpressionBinding("Text", "[ImpPagado]"));
                 lblDoctoSaldoInsoluto.ExpressionBindings.Add(new ExpressionBinding("Text", "[ImpSaldoInsoluto]"));
-                qrCode.ExpressionBindings.Add(new ExpressionBinding("Text", "'https://verificacfdi.facturaelectronica.sat.gob.mx/default.aspx?id=' + [ComprobanteCFDI.TimbreFiscalDigital.UUID] + '&re=' + [ComprobanteCFDI.Emisor.Rfc] + '&rr=' + [ComprobanteCFDI.Receptor.Rfc] + '&tt= ' + [ComprobanteCFDI.Total] + '&fe=' + '00000000'"));
+                qrCode.ExpressionBindings.Add(new ExpressionBinding("Text", "'https://verificacfdi.facturaelectronica.sat.gob.mx/default.aspx?id=' + [ComprobanteCFDI.TimbreFiscalDigital.UUID] + '&re=' + [ComprobanteCFDI.Emisor.Rfc] + '&rr=' + [ComprobanteCFDI.Receptor.Rfc] + '&tt=' + [ComprobanteCFDI.Total] + '&fe=' + Substring([ComprobanteCFDI.TimbreFiscalDigital.SelloCFD], Len([ComprobanteCFDI.TimbreFiscalDigital.SelloCFD]) - 8)"));
                 lblSelloDigitalEmisor.ExpressionBindings.Add(new ExpressionBinding("Text", "[ComprobanteCFDI.TimbreFiscalDigital.SelloCFD]"));
                 lblCadenaOriginal.ExpressionBindings.Add(new ExpressionBinding("Text", "[ComprobanteCFDI.CadenaOriginalTFD]"));
                 lblNumeroCertificadoSAT.ExpressionBindings.Add(new ExpressionBinding("Text", "[ComprobanteCFDI.TimbreFiscalDigital.NoCertificadoSAT]"));
