@@ -308,9 +308,9 @@ namespace MelriVik.UtileriasDevExpress
                 this.lblTotal.ExpressionBindings.Add(new DevExpress.XtraReports.UI.ExpressionBinding("Text", "[ComprobanteCFDI.Total]"));
 
                 // The QR text is a verification URL built from the stamp UUID, the issuer RFC, the
-                // receiver RFC and the total, in that order. Changing the order or the parameter
-                // names changes the encoded text.
-                this.qrCode.ExpressionBindings.Add(new DevExpress.XtraReports.UI.ExpressionBinding("Text", "'https://verificacfdi.facturaelectronica.sat.gob.mx/default.aspx?id=' + [ComprobanteCFDI.TimbreFiscalDigital.UUID] + '&re=' + [ComprobanteCFDI.Emisor.Rfc] + '&rr=' + [ComprobanteCFDI.Receptor.Rfc] + '&tt= ' + [ComprobanteCFDI.Total] + '&fe=' + '00000000'"));
+                // receiver RFC, the total and the last eight characters of the issuer seal, in that
+                // order. Changing the order or the parameter names changes the encoded text.
+                this.qrCode.ExpressionBindings.Add(new DevExpress.XtraReports.UI.ExpressionBinding("Text", "'https://verificacfdi.facturaelectronica.sat.gob.mx/default.aspx?id=' + [ComprobanteCFDI.TimbreFiscalDigital.UUID] + '&re=' + [ComprobanteCFDI.Emisor.Rfc] + '&rr=' + [ComprobanteCFDI.Receptor.Rfc] + '&tt=' + [ComprobanteCFDI.Total] + '&fe=' + Substring([ComprobanteCFDI.TimbreFiscalDigital.SelloCFD], Len([ComprobanteCFDI.TimbreFiscalDigital.SelloCFD]) - 8)"));
 
 
                 // The issuer seal is read from the stamp node (TimbreFiscalDigital.SelloCFD) and
