@@ -36,6 +36,7 @@ namespace MelriVik.UtileriasDevExpress.Entidades
             catch (Exception ex)
             {
                 string Mensaje = ex.Message;
+                throw;
             }
         }
     }
