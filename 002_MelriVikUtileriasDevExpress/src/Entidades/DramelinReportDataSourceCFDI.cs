@@ -144,7 +144,8 @@ namespace MelriVik.UtileriasDevExpress.Entidades
 
             Newtonsoft.Json.JsonSerializerSettings settings = new Newtonsoft.Json.JsonSerializerSettings()
             {
-                TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto
+                TypeNameHandling = Newtonsoft.Json.TypeNameHandling.Auto,
+                SerializationBinder = new BinderTiposPermitidos()
             };
 
             DramelinReportDataSourceCFDI dsCFDI = Newtonsoft.Json.JsonConvert.DeserializeObject<DramelinReportDataSourceCFDI>(JsonDramelinReportDataSourceCFDI, settings);
@@ -164,6 +165,7 @@ namespace MelriVik.UtileriasDevExpress.Entidades
             dataSource.Pagos = dsCFDI.Pagos;
 
             dataSource.ComprobanteCFDI = dsCFDI.ComprobanteCFDI;
+            dataSource.REP = dsCFDI.REP;
             dataSource.NotaCredito = dsCFDI.NotaCredito;
 
             dataSource.ReciboHonorarios = dsCFDI.ReciboHonorarios;
@@ -226,5 +228,38 @@ namespace MelriVik.UtileriasDevExpress.Entidades
 
         public object Clone() { return this.MemberwiseClone(); }
         public DramelinReportDataSourceCFDI Clonar() { return (DramelinReportDataSourceCFDI)this.MemberwiseClone(); }
+
+        internal class BinderTiposPermitidos : Newtonsoft.Json.Serialization.DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type tipo = base.BindToType(assemblyName, typeName);
+                if (!EsTipoPermitido(tipo)) throw new Newtonsoft.Json.JsonSerializationException("Tipo no permitido: " + typeName);
+                return tipo;
+            }
+
+            private static bool EsTipoPermitido(Type tipo)
+            {
+                if (tipo == null) return false;
+                if (tipo.IsArray) return EsTipoPermitido(tipo.GetElementType());
+                if (tipo.IsPrimitive || tipo == typeof(string) || tipo == typeof(decimal) || tipo == typeof(DateTime)) return true;
+                if (tipo.IsGenericType)
+                {
+                    Type definicion = tipo.GetGenericTypeDefinition();
+                    bool definicionPermitida = definicion.Namespace == "System.Collections.Generic" || EsTipoDelProyecto(definicion);
+                    if (!definicionPermitida) return false;
+                    foreach (Type argumento in tipo.GetGenericArguments()) if (!EsTipoPermitido(argumento)) return false;
+                    return true;
+                }
+                return EsTipoDelProyecto(tipo);
+            }
+
+            // The data sources, the entities and the CFDI classes are the only types of the project that the JSON may name.
+            private static bool EsTipoDelProyecto(Type tipo)
+            {
+                return tipo.Assembly == typeof(DramelinReportDataSourceCFDI).Assembly || tipo.Assembly == typeof(IxdeRex.Entidades.EEmpresa).Assembly
+                    || (tipo.Assembly == typeof(IxdeRex.LogicaNegocios.CFDI.ComprobanteCFDI).Assembly && tipo.Namespace == typeof(IxdeRex.LogicaNegocios.CFDI.ComprobanteCFDI).Namespace);
+            }
+        }
     }
 }

@@ -156,6 +156,7 @@ namespace MelriVik.UtileriasDevExpress.Entidades
             DramelinReportDataSourceDocumento DataSource = new DramelinReportDataSourceDocumento();
             JsonSerializerSettings jsonSettings = new JsonSerializerSettings();
             jsonSettings.TypeNameHandling = TypeNameHandling.Auto;
+            jsonSettings.SerializationBinder = new DramelinReportDataSourceCFDI.BinderTiposPermitidos();
             DramelinReportDataSourceDocumento dataSourceDeserializado = JsonConvert.DeserializeObject<DramelinReportDataSourceDocumento>(JsonDramelinReportDataSourceDocumento, jsonSettings);
             DataSource.Empresa = dataSourceDeserializado.Empresa;
             DataSource.Almacen = dataSourceDeserializado.Almacen;
