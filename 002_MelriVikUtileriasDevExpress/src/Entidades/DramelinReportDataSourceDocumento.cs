@@ -138,7 +138,10 @@ namespace MelriVik.UtileriasDevExpress.Entidades
                         if (Cotizacion.IdCaja.HasValue)
                         {
                             DataSource.Caja = LNCaja.ObtenerImprimir(Token, Sesion, Cotizacion.IdCaja.Value);
-                            DataSource.Cajero = LNVendedor.ObtenerImprimir(Token, Sesion, DataSource.Caja.IdVendedor);
+                            if (DataSource.Caja != null)
+                            {
+                                DataSource.Cajero = LNVendedor.ObtenerImprimir(Token, Sesion, DataSource.Caja.IdVendedor);
+                            }
                         }
                         DataSource.Vendedor = LNVendedor.ObtenerImprimir(Token, Sesion, Cotizacion.Vendedor.IdVendedor);
                         DataSource.Cliente = LNCliente.ObtenerImprimir(Token, Sesion, Cotizacion.Cliente.IdCliente);

@@ -93,7 +93,8 @@ namespace MelriVik.UtileriasDevExpress.Entidades
                     if (DatCotizacion.IdCaja != null)
                     {
                         DataSource.Caja = LNCaja.ObtenerImprimir(Token, Sesion, (int)DatCotizacion.IdCaja);
-                        DataSource.Cajero = LNVendedor.ObtenerImprimir(Token, Sesion, DataSource.Caja.IdVendedor);
+                        if (DataSource.Caja != null)
+                            DataSource.Cajero = LNVendedor.ObtenerImprimir(Token, Sesion, DataSource.Caja.IdVendedor);
                     }
                     DataSource.Vendedor = LNVendedor.ObtenerImprimir(Token, Sesion, DatCotizacion.Vendedor.IdVendedor);
                     DataSource.Cliente = LNCliente.ObtenerImprimir(Token, Sesion, DatCotizacion.Cliente.IdCliente);
