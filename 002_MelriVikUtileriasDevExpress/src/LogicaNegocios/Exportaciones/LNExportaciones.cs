@@ -256,7 +256,7 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios.Exportaciones
             {
                 IEnumerable<BootstrapGridViewDataColumn> Columnas = new List<BootstrapGridViewDataColumn>();
                 // Only visible columns are copied, so hidden grid columns do not reach the file.
-                Columnas = GridExp.VisibleColumns.Select(C => C as BootstrapGridViewDataColumn);
+                Columnas = GridExp.VisibleColumns.OfType<BootstrapGridViewDataColumn>();
 
                 var Idgrid = GridExp.ID.Replace("gv", "");
                 // The last segment of a new GUID makes every chunk's grid ID unique, which lets
@@ -445,9 +445,10 @@ namespace MelriVik.UtileriasDevExpress.LogicaNegocios.Exportaciones
                         NewSheet.CopyFrom(Sheet.Item2);
                     }
 
-                    // A new Workbook starts with one default sheet. It is removed only after the
-                    // copies are added, so the workbook never drops to zero sheets.
-                    wb.Worksheets.RemoveAt(0);
+                    // A new Workbook starts with one default sheet. It is removed only when
+                    // copies were added, so the workbook never drops to zero sheets.
+                    if (Arfr.Count > 0)
+                        wb.Worksheets.RemoveAt(0);
 
                     ReportarProgreso.Add(new PasoProgreso(
                         $"Preparando para exportar (Puede tardar algunos minutos)",
