@@ -79,8 +79,8 @@ namespace IxdeRex
                 if (ArchivoXML.Version.Equals(3.2D))
                 {
                     // Serie y Folio
-                    ArchivoXML.Serie = NodosCompra.Item(0).Attributes["Serie"] != null ? NodosCompra.Item(0).Attributes["Serie"].InnerText : "";
-                    ArchivoXML.Folio = NodosCompra.Item(0).Attributes["Folio"].InnerText;
+                    ArchivoXML.Serie = NodosCompra.Item(0).Attributes["serie"] != null ? NodosCompra.Item(0).Attributes["serie"].InnerText : (NodosCompra.Item(0).Attributes["Serie"] != null ? NodosCompra.Item(0).Attributes["Serie"].InnerText : "");
+                    ArchivoXML.Folio = NodosCompra.Item(0).Attributes["folio"] != null ? NodosCompra.Item(0).Attributes["folio"].InnerText : (NodosCompra.Item(0).Attributes["Folio"] != null ? NodosCompra.Item(0).Attributes["Folio"].InnerText : "");
 
                     // Tipo de comprobante.
                     ArchivoXML.TipoComprobante = NodosCompra.Item(0).Attributes["TipoDeComprobante"] != null ? TiposComprobante.AsEnumerable().FirstOrDefault(dr => dr["c_TipoDeComprobante"].ToString() == NodosCompra.Item(0).Attributes["TipoDeComprobante"].InnerText)["Descripción"].ToString() : "";
@@ -107,8 +107,8 @@ namespace IxdeRex
 
                     // RFC Receptor
                     NodosCompra = XmlDocument.GetElementsByTagName("cfdi:Receptor");
-                    ArchivoXML.RFCReceptor = NodosCompra.Item(0).Attributes["Rfc"].InnerText;
-                    ArchivoXML.NombreReceptor = NodosCompra.Item(0).Attributes["Nombre"].InnerText;
+                    ArchivoXML.RFCReceptor = NodosCompra.Item(0).Attributes["rfc"].InnerText;
+                    ArchivoXML.NombreReceptor = NodosCompra.Item(0).Attributes["nombre"].InnerText;
 
                     // Impuestos
                     NodosCompra = XmlDocument.GetElementsByTagName("cfdi:Impuestos");
@@ -173,7 +173,7 @@ namespace IxdeRex
                 {
                     // Serie y Folio
                     ArchivoXML.Serie = NodosCompra.Item(0).Attributes["Serie"] != null ? NodosCompra.Item(0).Attributes["Serie"].InnerText : "";
-                    ArchivoXML.Folio = NodosCompra.Item(0).Attributes["Folio"].InnerText;
+                    ArchivoXML.Folio = NodosCompra.Item(0).Attributes["Folio"] != null ? NodosCompra.Item(0).Attributes["Folio"].InnerText : "";
 
                     // Tipo de comprobante.
                     ArchivoXML.TipoComprobante = NodosCompra.Item(0).Attributes["TipoDeComprobante"] != null ? TiposComprobante.AsEnumerable().FirstOrDefault(dr => dr["c_TipoDeComprobante"].ToString() == NodosCompra.Item(0).Attributes["TipoDeComprobante"].InnerText)["Descripción"].ToString() : "";
@@ -203,12 +203,12 @@ namespace IxdeRex
                     // RFC Emisor y Nombre Emisor
                     NodosCompra = XmlDocument.GetElementsByTagName("cfdi:Emisor");
                     ArchivoXML.RFCEmisor = NodosCompra.Item(0).Attributes["Rfc"].InnerText;
-                    ArchivoXML.NombreEmisor = NodosCompra.Item(0).Attributes["Nombre"].InnerText;
+                    ArchivoXML.NombreEmisor = NodosCompra.Item(0).Attributes["Nombre"] != null ? NodosCompra.Item(0).Attributes["Nombre"].InnerText : "";
 
                     // RFC Receptor
                     NodosCompra = XmlDocument.GetElementsByTagName("cfdi:Receptor");
                     ArchivoXML.RFCReceptor = NodosCompra.Item(0).Attributes["Rfc"].InnerText;
-                    ArchivoXML.NombreReceptor = NodosCompra.Item(0).Attributes["Nombre"].InnerText;
+                    ArchivoXML.NombreReceptor = NodosCompra.Item(0).Attributes["Nombre"] != null ? NodosCompra.Item(0).Attributes["Nombre"].InnerText : "";
 
                     // Impuestos generales
                     NodosCompra = XmlDocument.GetElementsByTagName("cfdi:Impuestos");
@@ -223,6 +223,8 @@ namespace IxdeRex
                     // Desglose Impuestos.
                     foreach (XmlNode Nodo in NodosCompra)
                     {
+                        if (Nodo.ParentNode == null || Nodo.ParentNode.LocalName != "Comprobante")
+                            continue;
                         foreach (XmlNode ChildNode in Nodo.ChildNodes)
                         {
                             foreach (XmlNode NodoImpuesto in ChildNode.ChildNodes)
