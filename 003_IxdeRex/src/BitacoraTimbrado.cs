@@ -1202,13 +1202,12 @@ namespace IxdeRex
 
                     case EstadoProcesado.GenerandoXMLIdeaFormato:
                         // The check and the move to state 100 run in one batch, so a record still
-                        // in state 0 is claimed by this call and any later call gets 0. This holds
-                        // only as long as no other writer changes the row between the EXISTS and
-                        // the UPDATE.
+                        // in state 0 is claimed by this call and any later call gets 0. The UPDATE
+                        // rechecks the state, so of two calls at once only one gets 1.
                         consulta = @"
                             IF EXISTS (SELECT IdBitacoraTimbrado FROM BitacoraTimbrado WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado AND IdEstadoProcesado = 0) BEGIN
-                                UPDATE BitacoraTimbrado SET IdEstadoProcesado = 100 WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado
-                                SELECT 1 AS Resultado
+                                UPDATE BitacoraTimbrado SET IdEstadoProcesado = 100 WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado AND IdEstadoProcesado = 0
+                                SELECT CASE WHEN @@ROWCOUNT = 1 THEN 1 ELSE 0 END AS Resultado
                             END ELSE BEGIN
                                 SELECT 0 AS Resultado
                             END
@@ -1234,8 +1233,8 @@ namespace IxdeRex
                         // returns 0.
                         consulta = @"
                             IF EXISTS (SELECT IdBitacoraTimbrado FROM BitacoraTimbrado WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado AND (IdEstadoProcesado = 101 OR (IdEstadoProcesado = 1 AND XmlGenerado = 1))) BEGIN                        
-                                UPDATE BitacoraTimbrado SET IdEstadoProcesado = 102 WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado
-                                SELECT 1 AS Resultado
+                                UPDATE BitacoraTimbrado SET IdEstadoProcesado = 102 WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado AND (IdEstadoProcesado = 101 OR (IdEstadoProcesado = 1 AND XmlGenerado = 1))
+                                SELECT CASE WHEN @@ROWCOUNT = 1 THEN 1 ELSE 0 END AS Resultado
                             END ELSE BEGIN
                                 SELECT 0 AS Resultado
                             END
@@ -1259,8 +1258,8 @@ namespace IxdeRex
                         // for the same record, and a record already at 204 is not offered again.
                         consulta = @"
                             IF EXISTS (SELECT IdBitacoraTimbrado FROM BitacoraTimbrado WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado AND IdEstadoProcesado = 200) BEGIN
-                                UPDATE BitacoraTimbrado SET IdEstadoProcesado = 204 WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado
-                                SELECT 1 AS Resultado
+                                UPDATE BitacoraTimbrado SET IdEstadoProcesado = 204 WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado AND IdEstadoProcesado = 200
+                                SELECT CASE WHEN @@ROWCOUNT = 1 THEN 1 ELSE 0 END AS Resultado
                             END ELSE BEGIN
                                 SELECT 0 AS Resultado
                             END
@@ -1272,8 +1271,8 @@ namespace IxdeRex
                         // UUID step does not run twice.
                         consulta = @"
                             IF EXISTS (SELECT IdBitacoraTimbrado FROM BitacoraTimbrado WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado AND IdEstadoProcesado = 201) BEGIN
-                                UPDATE BitacoraTimbrado SET IdEstadoProcesado = 202 WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado
-                                SELECT 1 AS Resultado
+                                UPDATE BitacoraTimbrado SET IdEstadoProcesado = 202 WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado AND IdEstadoProcesado = 201
+                                SELECT CASE WHEN @@ROWCOUNT = 1 THEN 1 ELSE 0 END AS Resultado
                             END ELSE BEGIN
                                 SELECT 0 AS Resultado
                             END
@@ -1286,8 +1285,8 @@ namespace IxdeRex
                         // moves to 301, which stops a second mail claim.
                         consulta = @"
                             IF EXISTS (SELECT IdBitacoraTimbrado FROM BitacoraTimbrado WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado AND IdEstadoProcesado < 300) BEGIN
-                                UPDATE BitacoraTimbrado SET IdEstadoProcesado = 301 WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado
-                                SELECT 1 AS Resultado
+                                UPDATE BitacoraTimbrado SET IdEstadoProcesado = 301 WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado AND IdEstadoProcesado < 300
+                                SELECT CASE WHEN @@ROWCOUNT = 1 THEN 1 ELSE 0 END AS Resultado
                             END ELSE BEGIN
                                 SELECT 0 AS Resultado
                             END
@@ -1299,8 +1298,8 @@ namespace IxdeRex
                         // can be claimed. After the move to 401 the same claim returns 0.
                         consulta = @"
                             IF EXISTS (SELECT IdBitacoraTimbrado FROM BitacoraTimbrado WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado AND IdEstadoProcesado < 400) BEGIN
-                                UPDATE BitacoraTimbrado SET IdEstadoProcesado = 401 WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado
-                                SELECT 1 AS Resultado
+                                UPDATE BitacoraTimbrado SET IdEstadoProcesado = 401 WHERE IdBitacoraTimbrado = @IdBitacoraTimbrado AND IdEstadoProcesado < 400
+                                SELECT CASE WHEN @@ROWCOUNT = 1 THEN 1 ELSE 0 END AS Resultado
                             END ELSE BEGIN
                                 SELECT 0 AS Resultado
                             END
