@@ -286,6 +286,9 @@ namespace IxdeRex
             int retorno = 0;
             try
             {                retorno = Convert.ToInt32(Sql.ObtenerEscalar(idLicencia, @"
+                        SET XACT_ABORT ON
+                        BEGIN TRAN
+                        EXEC sp_getapplock @Resource = 'Cajas.FolioFacturaCredito', @LockMode = 'Exclusive', @LockOwner = 'Transaction'
                         DECLARE @FolioFacturaCredito INT
     
 	                    SELECT @FolioFacturaCredito = FolioFacturaCredito
@@ -303,6 +306,7 @@ namespace IxdeRex
 		                    AND SerieFacturaCredito = @SerieCreditoTimbrado
 		                    AND IdConceptoDoctoTimbradoCONTPAQCredito = @IdConceptoDoctoTimbradoCONTPAQCredito
 	
+	                    COMMIT TRAN
 	                    SELECT @FolioFacturaCredito
                      ",
                                                                  CommandType.Text,
@@ -322,6 +326,9 @@ namespace IxdeRex
             int retorno = 0;
             try
             {                retorno = Convert.ToInt32(Sql.ObtenerEscalar(idLicencia, @"
+                        SET XACT_ABORT ON
+                        BEGIN TRAN
+                        EXEC sp_getapplock @Resource = 'Cajas.FolioFactura', @LockMode = 'Exclusive', @LockOwner = 'Transaction'
                         DECLARE @FolioFactura INT
     
 	                    SELECT @FolioFactura = FolioFactura
@@ -339,6 +346,7 @@ namespace IxdeRex
 		                    AND SerieFactura = @SerieTimbrado
 		                    AND IdConceptoDoctoTimbradoCONTPAQ = @IdConceptoDoctoTimbradoCONTPAQ
 	
+	                    COMMIT TRAN
 	                    SELECT @FolioFactura
                      ",
                                                                  CommandType.Text,
@@ -366,6 +374,9 @@ namespace IxdeRex
             int retorno = 0;
             try
             {                retorno = Convert.ToInt32(Sql.ObtenerEscalar(idLicencia, @"
+                        SET XACT_ABORT ON
+                        BEGIN TRAN
+                        EXEC sp_getapplock @Resource = 'Cajas.FolioPago', @LockMode = 'Exclusive', @LockOwner = 'Transaction'
                         DECLARE @FolioPago INT
     
 	                    SELECT @FolioPago = FolioPago
@@ -383,6 +394,7 @@ namespace IxdeRex
 		                    AND SeriePago = @SeriePago
 		                    AND IdConceptoDoctoPagoCONTPAQ = @IdConceptoDoctoPagoCONTPAQ
 	
+	                    COMMIT TRAN
 	                    SELECT @FolioPago
                      ",
                                                                  CommandType.Text,
@@ -401,15 +413,17 @@ namespace IxdeRex
 
         /// <summary>
         /// Next order number, using the same read, increment, then broadcast write on FolioPedido,
-        /// keyed by SeriePedido and IdConceptoDoctoPedidoCONTPAQ. The read and the UPDATE are
-        /// separate statements in one batch with no explicit lock in the text, so the numbering
-        /// depends on how the connection and transaction are set up by Sql.ObtenerEscalar.
+        /// keyed by SeriePedido and IdConceptoDoctoPedidoCONTPAQ. The read and the UPDATE run in one
+        /// transaction under an exclusive application lock, so two calls never get the same number.
         /// </summary>
         public static int ObtenerNuevoFolioCajaPedidoParaCONTPAQi(int idLicencia, int idUsuario, int IdCaja, string SeriePedido, int IdConceptoDoctoPedidoCONTPAQ)
         {
             int retorno = 0;
             try
             {                retorno = Convert.ToInt32(Sql.ObtenerEscalar(idLicencia, @"
+                        SET XACT_ABORT ON
+                        BEGIN TRAN
+                        EXEC sp_getapplock @Resource = 'Cajas.FolioPedido', @LockMode = 'Exclusive', @LockOwner = 'Transaction'
                         DECLARE @FolioPedido INT
     
 	                    SELECT @FolioPedido = FolioPedido
@@ -427,6 +441,7 @@ namespace IxdeRex
 		                    AND SeriePedido = @SeriePedido
 		                    AND IdConceptoDoctoPedidoCONTPAQ = @IdConceptoDoctoPedidoCONTPAQ
 	
+	                    COMMIT TRAN
 	                    SELECT @FolioPedido
                      ",
                                                                  CommandType.Text,
