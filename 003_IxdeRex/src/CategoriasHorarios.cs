@@ -14,7 +14,7 @@ namespace IxdeRex
         public static bool AgregarCategoriaHorario(int idLicencia, int idUsuario, int IdCategoria, bool Lun, bool Mar, bool Mie, bool Jue, bool Vie, bool Sab, bool Dom, string Mensaje, bool Horario1, TimeSpan? Horario1HoraInicio, TimeSpan? Horario1HoraFin, bool Horario2, TimeSpan? Horario2HoraInicio, TimeSpan? Horario2HoraFin, bool Horario3, TimeSpan? Horario3HoraInicio, TimeSpan? Horario3HoraFin)
         {
             DataTable dr = new DataTable();
-            // A missing start time is sent as 00:00:00 and a missing end time as 11:59:59, so
+            // A missing start time is sent as 00:00:00 and a missing end time as 23:59:59, so
             // every Time parameter always carries a value. These substitutions happen before the
             // try block and cannot throw.
             if (Horario1HoraInicio == null)
@@ -24,11 +24,11 @@ namespace IxdeRex
             if (Horario3HoraInicio == null)
                 Horario3HoraInicio = new TimeSpan(0, 0, 0);
             if (Horario1HoraFin == null)
-                Horario1HoraFin = new TimeSpan(11, 59, 59);
+                Horario1HoraFin = new TimeSpan(23, 59, 59);
             if (Horario2HoraFin == null)
-                Horario2HoraFin = new TimeSpan(11, 59, 59);
+                Horario2HoraFin = new TimeSpan(23, 59, 59);
             if (Horario3HoraFin == null)
-                Horario3HoraFin = new TimeSpan(11, 59, 59);
+                Horario3HoraFin = new TimeSpan(23, 59, 59);
             try
             {
                 dr = Sql.ObtenerDTDesdeSP(idLicencia, "AgregarCategoriaHorario",
@@ -84,7 +84,7 @@ namespace IxdeRex
             DataTable dr = new DataTable();
             int IdNuevo = 0;
             // Same null substitutions as the other insert methods: 00:00:00 for a missing start
-            // and 11:59:59 for a missing end.
+            // and 23:59:59 for a missing end.
             if (Horario1HoraInicio == null)
                 Horario1HoraInicio = new TimeSpan(0, 0, 0);
             if (Horario2HoraInicio == null)
@@ -92,11 +92,11 @@ namespace IxdeRex
             if (Horario3HoraInicio == null)
                 Horario3HoraInicio = new TimeSpan(0, 0, 0);
             if (Horario1HoraFin == null)
-                Horario1HoraFin = new TimeSpan(11, 59, 59);
+                Horario1HoraFin = new TimeSpan(23, 59, 59);
             if (Horario2HoraFin == null)
-                Horario2HoraFin = new TimeSpan(11, 59, 59);
+                Horario2HoraFin = new TimeSpan(23, 59, 59);
             if (Horario3HoraFin == null)
-                Horario3HoraFin = new TimeSpan(11, 59, 59);
+                Horario3HoraFin = new TimeSpan(23, 59, 59);
             try
             {
                 dr = Sql.ObtenerDTDesdeSP(idLicencia, "AgregarCategoriaHorario",
@@ -144,7 +144,7 @@ namespace IxdeRex
         {
             DataTable dr = new DataTable();
             // Same null substitutions as the other insert methods: 00:00:00 for a missing start
-            // and 11:59:59 for a missing end.
+            // and 23:59:59 for a missing end.
             if (Horario1HoraInicio == null)
                 Horario1HoraInicio = new TimeSpan(0, 0, 0);
             if (Horario2HoraInicio == null)
@@ -152,11 +152,11 @@ namespace IxdeRex
             if (Horario3HoraInicio == null)
                 Horario3HoraInicio = new TimeSpan(0, 0, 0);
             if (Horario1HoraFin == null)
-                Horario1HoraFin = new TimeSpan(11, 59, 59);
+                Horario1HoraFin = new TimeSpan(23, 59, 59);
             if (Horario2HoraFin == null)
-                Horario2HoraFin = new TimeSpan(11, 59, 59);
+                Horario2HoraFin = new TimeSpan(23, 59, 59);
             if (Horario3HoraFin == null)
-                Horario3HoraFin = new TimeSpan(11, 59, 59);
+                Horario3HoraFin = new TimeSpan(23, 59, 59);
             try
             {
                 dr = Sql.ObtenerDTDesdeSP(idLicencia, "AgregarCategoriaHorario",
@@ -201,7 +201,7 @@ namespace IxdeRex
         {
             DataTable dr = new DataTable();
             // Null times are replaced the same way as on insert, so a null start or end here
-            // overwrites the stored time with 00:00:00 or 11:59:59.
+            // overwrites the stored time with 00:00:00 or 23:59:59.
             if (Horario1HoraInicio == null)
                 Horario1HoraInicio = new TimeSpan(0, 0, 0);
             if (Horario2HoraInicio == null)
@@ -209,11 +209,11 @@ namespace IxdeRex
             if (Horario3HoraInicio == null)
                 Horario3HoraInicio = new TimeSpan(0, 0, 0);
             if (Horario1HoraFin == null)
-                Horario1HoraFin = new TimeSpan(11, 59, 59);
+                Horario1HoraFin = new TimeSpan(23, 59, 59);
             if (Horario2HoraFin == null)
-                Horario2HoraFin = new TimeSpan(11, 59, 59);
+                Horario2HoraFin = new TimeSpan(23, 59, 59);
             if (Horario3HoraFin == null)
-                Horario3HoraFin = new TimeSpan(11, 59, 59);
+                Horario3HoraFin = new TimeSpan(23, 59, 59);
             try
             {
 

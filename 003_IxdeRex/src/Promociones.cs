@@ -21,7 +21,7 @@ namespace IxdeRex
         {
             DataTable dtResult = new DataTable();
             // A time window left as null is sent with default bounds. Unset starts become 00:00:00
-            // and unset ends become new TimeSpan(11, 59, 59), which is 11:59:59. This happens
+            // and unset ends become new TimeSpan(23, 59, 59), which is 23:59:59. This happens
             // whether or not the matching HorarioN flag is set, so the procedure always receives a
             // value for every time parameter.
             if (Horario1HoraInicio == null)
@@ -31,11 +31,11 @@ namespace IxdeRex
             if (Horario3HoraInicio == null)
                 Horario3HoraInicio = new TimeSpan(0, 0, 0);
             if (Horario1HoraFin == null)
-                Horario1HoraFin = new TimeSpan(11, 59, 59);
+                Horario1HoraFin = new TimeSpan(23, 59, 59);
             if (Horario2HoraFin == null)
-                Horario2HoraFin = new TimeSpan(11, 59, 59);
+                Horario2HoraFin = new TimeSpan(23, 59, 59);
             if (Horario3HoraFin == null)
-                Horario3HoraFin = new TimeSpan(11, 59, 59);
+                Horario3HoraFin = new TimeSpan(23, 59, 59);
             try
             {
                 dtResult = Sql.ObtenerDTDesdeSP(idLicencia, "AgregarPromocion",
@@ -101,11 +101,11 @@ namespace IxdeRex
             if (Horario3HoraInicio == null)
                 Horario3HoraInicio = new TimeSpan(0, 0, 0);
             if (Horario1HoraFin == null)
-                Horario1HoraFin = new TimeSpan(11, 59, 59);
+                Horario1HoraFin = new TimeSpan(23, 59, 59);
             if (Horario2HoraFin == null)
-                Horario2HoraFin = new TimeSpan(11, 59, 59);
+                Horario2HoraFin = new TimeSpan(23, 59, 59);
             if (Horario3HoraFin == null)
-                Horario3HoraFin = new TimeSpan(11, 59, 59);
+                Horario3HoraFin = new TimeSpan(23, 59, 59);
             try
             {
                 dtResult = Sql.ObtenerDTDesdeSP(idLicencia, "AgregarPromocion",
@@ -169,11 +169,11 @@ namespace IxdeRex
             if (Horario3HoraInicio == null)
                 Horario3HoraInicio = new TimeSpan(0, 0, 0);
             if (Horario1HoraFin == null)
-                Horario1HoraFin = new TimeSpan(11, 59, 59);
+                Horario1HoraFin = new TimeSpan(23, 59, 59);
             if (Horario2HoraFin == null)
-                Horario2HoraFin = new TimeSpan(11, 59, 59);
+                Horario2HoraFin = new TimeSpan(23, 59, 59);
             if (Horario3HoraFin == null)
-                Horario3HoraFin = new TimeSpan(11, 59, 59);
+                Horario3HoraFin = new TimeSpan(23, 59, 59);
             try
             {
                 dtResult = Sql.ObtenerDTDesdeSP(idLicencia, "AgregarPromocionConEmpresa",
@@ -236,11 +236,11 @@ namespace IxdeRex
             if (Horario3HoraInicio == null)
                 Horario3HoraInicio = new TimeSpan(0, 0, 0);
             if (Horario1HoraFin == null)
-                Horario1HoraFin = new TimeSpan(11, 59, 59);
+                Horario1HoraFin = new TimeSpan(23, 59, 59);
             if (Horario2HoraFin == null)
-                Horario2HoraFin = new TimeSpan(11, 59, 59);
+                Horario2HoraFin = new TimeSpan(23, 59, 59);
             if (Horario3HoraFin == null)
-                Horario3HoraFin = new TimeSpan(11, 59, 59);
+                Horario3HoraFin = new TimeSpan(23, 59, 59);
             try
             {
                 dtResult = Sql.ObtenerDTDesdeSP(idLicencia, "AgregarPromocion",
@@ -289,7 +289,7 @@ namespace IxdeRex
         public static bool ModificarPromocion(int idLicencia, int idUsuario, int IdPromocion, string Nombre, string Descripcion, int IdTipoPromocion, decimal MontoPrecio, decimal MontoPorcentaje, decimal Cantidad1, decimal Cantidad2, int IdPeriodoPromocion, DateTime? FechaInicial, DateTime? FechaFinal, string Observaciones, bool AplicaTodosProductos, bool AplicaPorProductos, bool AplicaPorCatsProductos, bool AplicaTodosClientes, bool AplicaPorClientes, bool AplicaPorCatsClientes, string TipoDescuento, bool Horario1, TimeSpan? Horario1HoraInicio, TimeSpan? Horario1HoraFin,  bool Horario2, TimeSpan? Horario2HoraInicio, TimeSpan? Horario2HoraFin, bool Horario3, TimeSpan? Horario3HoraInicio, TimeSpan? Horario3HoraFin, bool AplicaProductosDiferentes)
         {
             // The null time bounds get the same defaults as in the insert methods: 00:00:00 for
-            // starts and 11:59:59 for ends.
+            // starts and 23:59:59 for ends.
             if (Horario1HoraInicio == null)
                 Horario1HoraInicio = new TimeSpan(0, 0, 0);
             if (Horario2HoraInicio == null)
@@ -297,11 +297,11 @@ namespace IxdeRex
             if (Horario3HoraInicio == null)
                 Horario3HoraInicio = new TimeSpan(0, 0, 0);
             if (Horario1HoraFin == null)
-                Horario1HoraFin = new TimeSpan(11, 59, 59);
+                Horario1HoraFin = new TimeSpan(23, 59, 59);
             if (Horario2HoraFin == null)
-                Horario2HoraFin = new TimeSpan(11, 59, 59);
+                Horario2HoraFin = new TimeSpan(23, 59, 59);
             if (Horario3HoraFin == null)
-                Horario3HoraFin = new TimeSpan(11, 59, 59);
+                Horario3HoraFin = new TimeSpan(23, 59, 59);
             try
             {
                 Sql.EjecutarSP(idLicencia, "ModificarPromocion",
