@@ -41,7 +41,7 @@ namespace IxdeRex
                 // The procedure may return no rows. The null check and row-count check stop
                 // Rows[0] from throwing in that case.
                 if (dtRetorno != null && dtRetorno.Rows.Count > 0)
-                    int.TryParse(dtRetorno.Rows[0]["IdTipoCodigoBarras"].ToString(), out idRetorno);
+                    int.TryParse(dtRetorno.Rows[0]["IdConfiguracionBascula"].ToString(), out idRetorno);
             }
             catch (Exception e)
             {
