@@ -461,9 +461,11 @@ namespace IxdeRex
             catch (SqlException ex)
             {
 
+                if (ex.Number == 1205) throw;
                 // Rolling back removes the line, its tax rows and the unit update together, so a
                 // caller that gets 0 never leaves a line behind.
                 transaction.Rollback();
+                IdDetalleCompra = 0;
                 if (ex.HResult == -2146232060 && (ex.Number == 8144 || ex.Number == 201))
                 {
                     if (ex.Number == 8144)
@@ -477,6 +479,7 @@ namespace IxdeRex
             catch (Exception ex)
             {
                 transaction.Rollback();
+                IdDetalleCompra = 0;
                 Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "DetalleCompra.cs");
             }
             finally
