@@ -154,13 +154,14 @@ namespace IxdeRex
                 cmd.Parameters.Add("@IdUsuario", SqlDbType.Int).Value = idUsuario;
                 cmd.ExecuteNonQuery();
 
-                // lastId may already be set when a later step fails; the method still returns it,
-                // but the insert is rolled back.
+                // lastId may already be set when a later step fails; it is reset to 0 there
+                // because the insert is rolled back.
                 tran.Commit();
             }
             catch (Exception ex)
             {
                 tran.Rollback();
+                lastId = 0;
                 Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "DetalleCompraImpuestos.cs");
             }
             finally

@@ -245,6 +245,7 @@ namespace IxdeRex
             catch (Exception ex)
             {
                 trans.Rollback();
+                idDPI = 0;
                 Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "AgregarDetallePedidoImpuestoRetId.cs");
             }
             finally

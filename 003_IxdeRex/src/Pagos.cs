@@ -228,7 +228,7 @@ namespace IxdeRex
 
         /// <summary>
         /// Records a payment and its customer account movement in one transaction. Either both rows
-        /// are written or neither is. Returns the new payment id, or 0 when the first call fails.
+        /// are written or neither is. Returns the new payment id, or 0 when neither is written.
         /// </summary>
         public static int AgregarPagoRetId(
                     int idLicencia,
@@ -317,6 +317,7 @@ namespace IxdeRex
                 // Undoes the payment insert as well when the movement fails, so no payment is left
                 // without its movement.
                 trans.Rollback();
+                idPago = 0;
                 Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "Pagos.cs");
             }
             finally
