@@ -53,8 +53,8 @@ namespace IxdeRex
         /// <summary>
         /// Inserts the bundle line, optionally works out its transferred and withheld tax totals,
         /// stores units of measure, recalculates the line and, unless defineCamposExtras is set,
-        /// the whole bundle, all in one transaction. Any error is rolled back, logged and
-        /// swallowed, so the returned id can still be nonzero after a rollback.
+        /// the whole bundle, all in one transaction. A deadlock is rolled back and rethrown so the
+        /// caller can retry; any other error is rolled back and logged, and 0 is returned.
         /// </summary>
         public static int AgregarDetallePaqueteRetId_Interno(int idLicencia, int idUsuario, int IdPaquete, int IdProducto, decimal Cantidad, decimal PrecioUnitario,
             decimal PorcDescuento, decimal PorcDescuentoCliente, bool AgregarImpuestos, decimal CantidadFiscal, decimal ValorTipoCambio, decimal CantidadBase, 
@@ -204,9 +204,16 @@ namespace IxdeRex
 
                 dbTransaction.Commit();
             }
+            catch (SqlException ex) when (ex.Number == 1205)
+            {
+                if (dbTransaction.Connection != null)
+                    dbTransaction.Rollback();
+                throw;
+            }
             catch (Exception ex)
             {
                 dbTransaction.Rollback();
+                id = 0;
                 Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "DetallePaquete.cs");
             }
             finally

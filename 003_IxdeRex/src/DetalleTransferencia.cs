@@ -51,8 +51,9 @@ namespace IxdeRex
 
         /// <summary>
         /// Inserts the line, posts the inventory movement, records the unit data and stamps the
-        /// transfer header, all under one transaction. Errors are caught here, rolled back and
-        /// logged, so the return value is the only sign of failure.
+        /// transfer header, all under one transaction. A deadlock is rolled back and rethrown so
+        /// the caller can retry; other errors are caught here, rolled back and logged, and 0 is
+        /// returned.
         /// </summary>
         public static int AgregarDetalleTransferenciaRetId_Interno(int idLicencia, int idUsuario, int idTransferencia, int idAlmacen
             , string estatus, int idProducto, decimal cantidad, decimal FactorConversion, string ClaveUnidad, string ClaveUnidadBase, decimal CantidadBase)
@@ -151,10 +152,17 @@ namespace IxdeRex
                 else
                     throw new Exception("Error desconocido al agregar el detalle de la transferencia");
             }
+            catch (SqlException ex) when (ex.Number == 1205)
+            {
+                if (myTrans.Connection != null)
+                    myTrans.Rollback();
+                throw;
+            }
             catch (Exception ex)
             {
-                // Rollback covers the INSERT too. The id read before the failure is still
-                // returned, so a nonzero result is possible even when nothing was stored.
+                // Rollback covers the INSERT too, so the id read before the failure is
+                // discarded and 0 is returned.
+                rdoDetallesAgregarTransferencia = 0;
                 myTrans.Rollback();
                 Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "DetalleTransferencia.cs");
             }
