@@ -25,9 +25,8 @@ namespace IxdeRex
             try
             {
                 // The rows come back in no guaranteed order, so look them up by Tabla. UNION drops
-                // duplicate rows, and since every branch has its own Tabla label only the
-                // MetodosPago branch collapses. It gives one row with 2 when MetodosPago has any
-                // rows and no row when it is empty. Every other branch always gives one row, with
+                // duplicate rows, but every branch has its own Tabla label, so none collapse.
+                // Every branch always gives one row, with
                 // 0 for an empty table.
                 dtValor = Sql.ObtenerDTDesdeQuery(idLicencia, @"select 'Almacenes' as Tabla, count(*) as Registros from Almacenes                                                        
                                                         union
@@ -45,7 +44,7 @@ namespace IxdeRex
                                                         union
                                                         select 'RazonesDevoluciones' as Tabla, count(*) as Registros from RazonesDevoluciones where Baja = 0
                                                         union
-                                                        select 'MetodosPago' as Tabla, 2 as Registros from MetodosPago
+                                                        select 'MetodosPago' as Tabla, count(*) as Registros from MetodosPago
                                                         union
                                                         select 'Paises' as Tabla, count(*) as Registros from Paises                                                        
                                                         union
