@@ -217,6 +217,8 @@ namespace IxdeRex
             // The font is built here, not in the setters, so FontName and FontSize take effect at
             // the next print.
             printFont = new Font(this.fontName, (float)this.fontSize, FontStyle.Regular);
+            count = 0;
+            imageheader = 0;
             PrintDocument pd = new PrintDocument();
             pd.PrinterSettings.PrinterName = impresora;
             // The handler never sets HasMorePages, so the whole ticket is drawn on a single page.
@@ -491,11 +493,11 @@ namespace IxdeRex
             // Fixed-position layout: columns 0–5 are the quantity, 6–25 the description (20
             // chars), and 26–34 the amount (9 chars). Lines shorter than a field's start leave
             // that field empty.
-            string cantidad = linea.Substring(0, linea.Length > 6 ? 6 : linea.Length - 1);
+            string cantidad = linea.Substring(0, linea.Length > 6 ? 6 : linea.Length);
             string descripcion;
             if (linea.Length > 6)
             {
-                descripcion = linea.Substring(6, linea.Length > 26 ? 20 : linea.Length - 1 - 6);
+                descripcion = linea.Substring(6, linea.Length > 26 ? 20 : linea.Length - 6);
             }
             else
             {
@@ -504,7 +506,7 @@ namespace IxdeRex
             string precio;
             if (linea.Length > 26)
             {
-                precio = linea.Substring(26, linea.Length > 35 ? 9 : linea.Length - 1 - 26);
+                precio = linea.Substring(26, linea.Length > 35 ? 9 : linea.Length - 26);
                 // completa 9 espacios a la derecha del precio
                 precio = "         ".Insert(0, precio).Substring(0, 9);
             }
@@ -528,11 +530,11 @@ namespace IxdeRex
 
             foreach (string linea in lineas)
             {
-                string cantidad = linea.Substring(1, linea.Length > 6 ? 6 : linea.Length - 1);
+                string cantidad = linea.Substring(0, linea.Length > 6 ? 6 : linea.Length);
                 string descripcion;
                 if (linea.Length > 6)
                 {
-                    descripcion = linea.Substring(6, linea.Length > 26 ? 20 : linea.Length - 1 - 6);
+                    descripcion = linea.Substring(6, linea.Length > 26 ? 20 : linea.Length - 6);
                 }
                 else
                 {
@@ -541,7 +543,7 @@ namespace IxdeRex
                 string precio;
                 if (linea.Length > 26)
                 {
-                    precio = linea.Substring(26, linea.Length > 35 ? 9 : linea.Length - 1 - 26);
+                    precio = linea.Substring(26, linea.Length > 35 ? 9 : linea.Length - 26);
                     // completa 9 espacios a la derecha del precio
                     precio = "         ".Insert(0, precio).Substring(0, 9);
                 }
