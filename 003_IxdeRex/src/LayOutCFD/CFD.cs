@@ -873,7 +873,7 @@ namespace IxdeRex.LayOutCFD
                 default:
                     // Non-factura documents get periodicity "01" and the current month and year.
                     Periodicidad = "01";
-                    Meses = "0" + DateTime.Now.Month.ToString();
+                    Meses = DateTime.Now.Month.ToString("00");
                     Anio = DateTime.Now.Year.ToString();
                     break;
             }
