@@ -405,7 +405,7 @@ namespace IxdeRex
                                         OR (inv.IdDocumentoCONTPAQSalida = 0 AND inv.EnviadoACONTPAQiSalida IS NULL AND inv.CantidadFaltante < 0
                                         OR (@IncluirEnviados = 1 and (inv.IdDocumentoCONTPAQEntrada <> 0 OR inv.IdDocumentoCONTPAQSalida <> 0))))
 	                                AND inv.IdEmpresa = CASE WHEN @IdEmpresa = 0 THEN inv.IdEmpresa ELSE @IdEmpresa END
-                        " + (lstIdDoctosCONTPAQi != "" ? " AND (inv.IdDocumentoCONTPAQEntrada IN (' + @lstIdDoctosCONTPAQi + ') OR inv.IdDocumentoCONTPAQSalida IN (' + @lstIdDoctosCONTPAQi + ')) " : "") + "' EXEC sp_executesql @sql "
+                        " + (!string.IsNullOrEmpty(lstIdDoctosCONTPAQi) ? " AND (inv.IdDocumentoCONTPAQEntrada IN (' + @lstIdDoctosCONTPAQi + ') OR inv.IdDocumentoCONTPAQSalida IN (' + @lstIdDoctosCONTPAQi + ')) " : "") + "' EXEC sp_executesql @sql "
                                                         ,
                                                        new Sql.Parametro("@FechaIni", SqlDbType.DateTime, FechaIni),
                                                        new Sql.Parametro("@FechaFin", SqlDbType.DateTime, FechaFin),

@@ -1077,7 +1077,7 @@ namespace IxdeRex
 		                    AND ((vp.IdDocumentoCONTPAQ = 0 and vp.EnviadoACONTPAq = 0) OR (@IncluirEnviados = 1 and vp.IdDocumentoCONTPAQ <> 0 and vp.EnviadoACONTPAq = 1))
 		                    AND c.EnviarPagosCONTPAQ = 1
                             AND vp.IdEmpresa = CASE WHEN @IdEmpresa = 0 THEN IdEmpresa ELSE @IdEmpresa END
-                        " + (lstIdDoctosCONTPAQi != "" ? @" AND vp.IdDocumentoCONTPAQ IN (' + @lstIdDoctosCONTPAQi + ')" : "") + "' EXEC sp_executesql @sql ",
+                        " + (!string.IsNullOrEmpty(idsDoctos) ? @" AND vp.IdDocumentoCONTPAQ IN (' + @lstIdDoctosCONTPAQi + ')" : "") + "' EXEC sp_executesql @sql ",
 
                                                     new Parametro("@FechaIni", SqlDbType.DateTime, FechaIni),
                                                     new Parametro("@FechaFin", SqlDbType.DateTime, FechaFin),

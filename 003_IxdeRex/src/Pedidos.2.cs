@@ -573,7 +573,7 @@ namespace IxdeRex
 								"    and IdPedido NOT IN(SELECT vph.IdPedido FROM vwPedidosRecibosHonorarios vph)\r\n" +
 								"	AND IdEmpresa = CASE WHEN @IdEmpresa = 0 THEN IdEmpresa ELSE @IdEmpresa END\r\n" +
 					    		"   AND EsPedido = 0\r\n" +
-								"" + (lstIdDoctosCONTPAQi != "" ? " AND IdDocumentoCONTPAQ IN (' + @lstIdDoctosCONTPAQi + ')" : "") + "'\r\n" +
+								"" + (!string.IsNullOrEmpty(idsDoctosCONTPAQi) ? " AND IdDocumentoCONTPAQ IN (' + @lstIdDoctosCONTPAQi + ')" : "") + "'\r\n" +
 					    		"EXEC sp_executesql @sql, N'@EstatusPedido NVARCHAR(20)', @EstatusPedido = @EstatusPedido",
 					new Sql.Parametro("@FechaIni", SqlDbType.DateTime, FechaIni),
 					new Sql.Parametro("@FechaFin", SqlDbType.DateTime, FechaFin),
@@ -662,7 +662,7 @@ namespace IxdeRex
 					    		"   and IdPedido NOT IN(SELECT vph.IdPedido FROM vwPedidosRecibosHonorarios vph)\r\n" +
 								"	AND IdEmpresa = CASE WHEN @IdEmpresa = 0 THEN IdEmpresa ELSE @IdEmpresa END\r\n" +
 					    		"   AND EsPedido = 1\r\n" +
-								"" + (lstIdDoctosCONTPAQi != "" ? " AND IdDocumentoPedidoCONTPAQ IN (' + @lstIdDoctosCONTPAQi + ')" : "") + "'\r\n" +
+								"" + (!string.IsNullOrEmpty(idsDoctosCONTPAQi) ? " AND IdDocumentoPedidoCONTPAQ IN (' + @lstIdDoctosCONTPAQi + ')" : "") + "'\r\n" +
 					    		"EXEC sp_executesql @sql, N'@EstatusPedido NVARCHAR(20)', @EstatusPedido = @EstatusPedido",
 					new Sql.Parametro("@FechaIni", SqlDbType.DateTime, FechaIni),
 					new Sql.Parametro("@FechaFin", SqlDbType.DateTime, FechaFin),

@@ -627,7 +627,7 @@ namespace IxdeRex
                 // the dates are inserted as CONVERT style 112 (yyyymmdd) text, so the range covers
                 // whole days at both ends. An id of 0 and an empty status each mean no filter on
                 // that column. The IN clause on document ids is appended only when the list is not
-                // the empty string. Rows are returned only when the keeper's configuration has
+                // null or empty. Rows are returned only when the keeper's configuration has
                 // UsaDoctoCONTPAQ = 1.
                 dtReporte = Sql.ObtenerDTDesdeQuery(idLicencia, string.Format(@"DECLARE @sql NVARCHAR(MAX)
 
@@ -648,7 +648,7 @@ namespace IxdeRex
 		                        OR (@IncluirEnviadas = 1 and (vtg.IdDocumentoCONTPAQEntrada <> 0 OR vtg.IdDocumentoCONTPAQSalida <> 0))))
 			                AND ctg.UsaDoctoCONTPAQ = 1
 	                        AND vtg.IdEmpresa = CASE WHEN @IdEmpresa = 0 THEN vtg.IdEmpresa ELSE @IdEmpresa END
-                        ", IdTransferenciaGlobal, (EstatusTransferenciaGlobal ?? "").Replace("'", "''''"), IdEmpresa, IncluirEnviadas ? "1" : "0") + (lstIdDoctosCONTPAQi != "" ? " AND (vtg.IdDocumentoCONTPAQEntrada IN (' + @lstIdDoctosCONTPAQi + ') OR vtg.IdDocumentoCONTPAQSalida IN (' + @lstIdDoctosCONTPAQi + ')) "  : "") + "' EXEC sp_executesql @sql ",
+                        ", IdTransferenciaGlobal, (EstatusTransferenciaGlobal ?? "").Replace("'", "''''"), IdEmpresa, IncluirEnviadas ? "1" : "0") + (!string.IsNullOrEmpty(lstIdDoctosCONTPAQi) ? " AND (vtg.IdDocumentoCONTPAQEntrada IN (' + @lstIdDoctosCONTPAQi + ') OR vtg.IdDocumentoCONTPAQSalida IN (' + @lstIdDoctosCONTPAQi + ')) "  : "") + "' EXEC sp_executesql @sql ",
                     new Sql.Parametro("@FechaIni", SqlDbType.DateTime, FechaIni), new Sql.Parametro("@FechaFin", SqlDbType.DateTime, FechaFin),
                     new Sql.Parametro("@lstIdDoctosCONTPAQi", SqlDbType.NVarChar, lstIdDoctosCONTPAQi));
             }
