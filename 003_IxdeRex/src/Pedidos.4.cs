@@ -36,7 +36,7 @@ namespace IxdeRex
                                                         JOIN dbo.Empresas emp ON alm.IdEmpresa = emp.IdEmpresa 
                                                         LEFT JOIN dbo.Vendedores ven ON ped.IdVendedor = ven.IdVendedor 
                                                         JOIN dbo.EstatusPedidos ep ON ped.IdEstatusPedido = ep.IdEstatusPedido 
-                                                        JOIN dbo.Usuarios usu ON ven.IdUsuario = usu.IdUsuario 
+                                                        LEFT JOIN dbo.Usuarios usu ON ven.IdUsuario = usu.IdUsuario 
                                                         JOIN dbo.RecibosHonorarios rh ON ped.IdPedido = rh.IdDocumento
                                                         WHERE IdPedido = @IdPedido",
                     new Sql.Parametro("@IdPedido", SqlDbType.Int, idPedido));
