@@ -27,7 +27,7 @@ namespace IxdeRex
                 resultadoDatos = Sql.ObtenerDTDesdeQuery(idLicencia, @"SELECT pe.FechaHoraAlta, e.IdEmpresa, e.Nombre NombreEmpresa, al.Almacen, pe.IdPedido AS ReferenciaDocumento, 
 																'VENTA ' + pe.Serie + ' ' + CAST(pe.Folio AS nvarchar(10)) AS Documento, pe.Referencia, cl.AliasCliente, 
 																CAST(CAST(pe.ImporteTotal AS DECIMAL(30, 4)) * case when pe.ValorTipoCambio = 0 then 1 else pe.ValorTipoCambio end AS DECIMAL(30, 4)) as ImporteTotalMoneda, 
-																ISNULL(mc.Saldo, 0) AS Saldo, ISNULL(pa.ImportePagado, 0) * ISNULL(pa.TipoCambio, 0) AS ImportePagado, 
+																ISNULL(mc.Saldo, 0) AS Saldo, ISNULL(pa.ImportePagado, 0) AS ImportePagado, 
                                                                 cl.RazonSocial AS RazonSocialCliente, ve.Usuario AS Vendedor, fa.Serie + ' ' + CAST(fa.Folio AS nvarchar(100)) AS CFDI, pe.ClaveMonedaBase
 	                                                        FROM dbo.Pedidos AS pe 
 															LEFT OUTER JOIN (SELECT     
@@ -40,10 +40,10 @@ namespace IxdeRex
 															left outer join dbo.Clientes AS cl ON pe.IdCliente = cl.IdCliente 
 															LEFT OUTER JOIN dbo.TiposDocumentos AS td ON td.IdTipoDocumento = mc.IdTipoDocumento 
 															LEFT OUTER JOIN (SELECT     
-                                                                                                                        IdReferencia, ISNULL(SUM(Importe - Cambio), 0) AS ImportePagado, TipoCambio
+                                                                                                                        IdReferencia, ISNULL(SUM((Importe - Cambio) * ISNULL(TipoCambio, 0)), 0) AS ImportePagado
                                                                                                                         FROM          dbo.Pagos
 																						WHERE FechaHora <= @FechaPagoHasta
-																						GROUP BY IdReferencia, TipoCambio) AS pa ON pa.IdReferencia = pe.IdPedido 
+																						GROUP BY IdReferencia) AS pa ON pa.IdReferencia = pe.IdPedido 
 															LEFT OUTER JOIN dbo.vwVendedores AS ve ON pe.IdVendedor = ve.IdVendedor 
 															LEFT OUTER JOIN dbo.Facturas AS fa ON pe.IdPedido = fa.IdDocumento and fa.baja = 0
 	                                                        WHERE (
