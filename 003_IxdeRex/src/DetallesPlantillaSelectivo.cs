@@ -222,7 +222,7 @@ namespace IxdeRex
                                                                 JOIN Productos P ON P.IdProducto = DP.IdProducto
                                                                 JOIN PlantillasInventarioSelectivo PL ON PL.IdPlantillaInventarioSelectivo = DP.IdPlantillaInventarioSelectivo
                                                                 WHERE P.IdEmpresa = ' + CAST(@IdEmpresa AS NVARCHAR(MAX)) + ' 
-                                                                AND ISNULL(PL.IdAlmacen, 0) = CASE WHEN ' + CAST(@IdAlmacen AS NVARCHAR(MAX)) + ' = 0 THEN ISNULL(PL.IdAlmacen, 0) ELSE ' + CAST(@IdAlmacen AS NVARCHAR(MAX)) + ' END'
+                                                                AND (' + CAST(@IdAlmacen AS NVARCHAR(MAX)) + ' = 0 OR PL.IdAlmacen IS NULL OR PL.IdAlmacen = ' + CAST(@IdAlmacen AS NVARCHAR(MAX)) + ')'
 
                                                                 EXEC sp_executesql @sql",
                                                         new Sql.Parametro("@IdEmpresa", SqlDbType.Int, IdEmpresa),

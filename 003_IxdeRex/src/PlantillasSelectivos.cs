@@ -106,7 +106,7 @@ namespace IxdeRex
                     dt = Sql.ObtenerDTDesdeQuery(idLicencia, @"SELECT P.* , ISNULL(U.Usuario, '') UsuarioCambio
                                                                 FROM PlantillasInventarioSelectivo P
                                                                 LEFT JOIN Usuarios U ON U.IdUsuario = P.IdUsuarioCambio
-                                                                WHERE IdEmpresa = @IdEmpresa AND ISNULL(IdAlmacen, 0) = CASE WHEN @IdAlmacen = 0 THEN ISNULL(IdAlmacen, 0) ELSE @IdAlmacen END",
+                                                                WHERE IdEmpresa = @IdEmpresa AND (@IdAlmacen = 0 OR IdAlmacen IS NULL OR IdAlmacen = @IdAlmacen)",
                                                         new Sql.Parametro("@IdEmpresa", SqlDbType.Int, IdEmpresa),
                                                         new Sql.Parametro("@IdAlmacen", SqlDbType.Int, IdAlmacen));
                 }
