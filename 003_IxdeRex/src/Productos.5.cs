@@ -405,7 +405,7 @@ namespace IxdeRex
 																ELSE IdReferenciaDocto
 																END AS nvarchar(30)) AS Documento, IdUsuario, Usuario
 								        FROM (SELECT IdMovtoProducto, IdEmpresa, NombreEmpresa, Almacen, Producto, CodigoProducto, vwRMP.FechaHora, TipoMovto, ClaveUnidadBase, vwRMP.Cantidad, Acumulado, TipoDocumento, vwRMP.IdProducto,
-								        Aj.Tipo + CAST(aj.IdAjuste AS nvarchar(20)) AS FolioAj, tr.Tipo + CAST(tr.Tipo AS nvarchar(20)) AS FolioTr, Cast(co.IdCompra AS nvarchar(20)) AS FolioCo, trg.Serie + CAST(trg.Folio AS nvarchar(20)) AS FolioTrg,
+								        Aj.Tipo + CAST(aj.IdAjuste AS nvarchar(20)) AS FolioAj, tr.Tipo + CAST(tr.IdTransferencia AS nvarchar(20)) AS FolioTr, Cast(co.IdCompra AS nvarchar(20)) AS FolioCo, trg.Serie + CAST(trg.Folio AS nvarchar(20)) AS FolioTrg,
 								        pd.Serie + CAST(pd.Folio AS nvarchar(20)) AS FolioVenta, dv.Serie + CAST(dv.Folio AS nvarchar(20)) AS FolioDv, IdUsuario, Usuario, CAST(vwRMP.IdReferenciaDocumento AS nvarchar(20)) AS IdReferenciaDocto 
 											         FROM vwReporteMovimientosProductos AS vwRMP
 											         LEFT JOIN Ajustes AS Aj ON aj.IdAjuste = vwRMP.IdReferenciaDocumento AND vwrmp.IdTipoDocumento = 6
