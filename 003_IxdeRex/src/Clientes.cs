@@ -1757,8 +1757,8 @@ namespace IxdeRex
                     SELECT TOP(@MaxRegistros) * 
                     FROM vwClientes 
                     WHERE IdEmpresa = @IdEmpresa 
-                        AND FechaHoraCambio >= @FechaInicial
-                        AND IdCliente > @PrimerID
+                        AND (FechaHoraCambio > @FechaInicial
+                            OR (FechaHoraCambio = @FechaInicial AND IdCliente > @PrimerID))
                     ORDER BY FechaHoraCambio, IdCliente",
                     new Sql.Parametro("@IdEmpresa", SqlDbType.Int, IdEmpresa),
                     new Sql.Parametro("@FechaInicial", SqlDbType.DateTime, FechaInicial),

@@ -313,13 +313,14 @@ namespace IxdeRex
             try
             {
                 // Returns at most MaxRegistros rows, ordered by change time and then by id.
-                // FechaInicial is inclusive, while PrimerID is exclusive.
+                // Rows changed after FechaInicial are included, and rows changed exactly at
+                // FechaInicial are included only when their id is above PrimerID.
                 dt = Sql.ObtenerDTDesdeQuery(idLicencia, @"
                     SELECT TOP(@MaxRegistros) * 
                     FROM vwProductos 
                     WHERE IdEmpresa = @IdEmpresa 
-                        AND FechaHoraCambio >= @FechaInicial
-                        AND IdProducto > @PrimerID
+                        AND (FechaHoraCambio > @FechaInicial
+                            OR (FechaHoraCambio = @FechaInicial AND IdProducto > @PrimerID))
                     ORDER BY FechaHoraCambio, IdProducto",
                                                                 new Sql.Parametro("@IdEmpresa", SqlDbType.Int, IdEmpresa),
                                                                 new Sql.Parametro("@FechaInicial", SqlDbType.DateTime, FechaInicial),
