@@ -44,6 +44,7 @@ namespace IxdeRex
                                                         Producto = p.Descripcion,
                                                         Descripcion = p.Descripcion,
                                                         UsaUnidades = false,
+                                                        PrecioUnitario = 0
                                                     }));
                 }
 
