@@ -333,7 +333,7 @@ namespace IxdeRex
 						ISNULL(C3.IdCaracteristicaCONTPAQ, 0) AS IdCaracteristicaCONTPAQ3
 	                FROM vwProductosCaracteristicas PC
 						CROSS JOIN Almacenes A 
-		                LEFT JOIN MovtosProductosCaracteristicas M ON PC.IdProductoCaracteristica = M.IdProductoCaracteristica AND A.IdAlmacen = @IdAlmacen
+		                LEFT JOIN MovtosProductosCaracteristicas M ON PC.IdProductoCaracteristica = M.IdProductoCaracteristica AND A.IdAlmacen = @IdAlmacen AND M.IdTipoDocumento NOT IN (9, 12)
 						INNER JOIN Productos P2 ON P2.IdProducto = PC.IdProducto
 						LEFT JOIN Caracteristicas C1 ON C1.IdCaracteristica = PC.IdCaracteristica1
 						LEFT JOIN Caracteristicas C2 ON C2.IdCaracteristica = PC.IdCaracteristica2
@@ -385,7 +385,7 @@ namespace IxdeRex
 							ISNULL(C3.IdCaracteristicaCONTPAQ, 0) AS IdCaracteristicaCONTPAQ3
 						FROM vwProductosCaracteristicas PC
 							CROSS JOIN Almacenes A 
-							LEFT JOIN MovtosProductosCaracteristicas M ON PC.IdProductoCaracteristica = M.IdProductoCaracteristica AND M.IdAlmacen = A.IdAlmacen
+							LEFT JOIN MovtosProductosCaracteristicas M ON PC.IdProductoCaracteristica = M.IdProductoCaracteristica AND M.IdAlmacen = A.IdAlmacen AND M.IdTipoDocumento NOT IN (9, 12)
 							INNER JOIN Productos P2 ON P2.IdProducto = PC.IdProducto
 							LEFT JOIN Caracteristicas C1 ON C1.IdCaracteristica = PC.IdCaracteristica1
 							LEFT JOIN Caracteristicas C2 ON C2.IdCaracteristica = PC.IdCaracteristica2
