@@ -127,6 +127,7 @@ namespace IxdeRex
             }
             catch (Exception ex)
             {
+                idFactura = 0;
                 sqlTran.Rollback();
                 Sql.RegistrarError(idLicencia, idUsuario, ex.Message, ex.ToString(), "Facturas.cs");
             }

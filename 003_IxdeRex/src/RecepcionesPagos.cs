@@ -351,6 +351,7 @@ namespace IxdeRex
             }
             catch (Exception ex)
             {
+                folioGenerado = "";
                 // Rollback can throw too, for example when the connection is already broken. The
                 // inner catch makes sure the original error is still logged, and the rollback's
                 // own exception is dropped.
@@ -371,10 +372,8 @@ namespace IxdeRex
                 cmd = null;
             };
 
-            // On failure this returns whatever was assigned before the error. An empty string
-            // means the read never finished. If the read succeeded but the update or the commit
-            // failed, it returns a folio number that was rolled back, so an empty result alone
-            // does not prove success or failure.
+            // On failure this returns an empty string, so a non-empty result means the folio was
+            // stored and committed.
             return folioGenerado;
         }
     }
