@@ -8,7 +8,7 @@ namespace IxdeRex
 {
     /// <summary>
     /// Each public method here logs its own exceptions through Sql.RegistrarError and reports
-    /// failure by return value (false, an empty table, 0 or the folio read so far) rather than
+    /// failure by return value (false, an empty table, 0 or an empty folio) rather than
     /// throwing.
     /// </summary>
     public static class RecibosHonorarios
@@ -90,8 +90,8 @@ namespace IxdeRex
         /// <returns></returns>
         public static string GenerarFolioReciboHonorarios(int idLicencia, int idUsuario, int idEmpresa, int idTipoDocumento, int idDocumento, string observaciones, string metodoPago, string referenciaPago, int tipoDocumentoIdea, string claveFormaPago, string descripcionFormaPago, string claveMetodoPago, string descripcionMetodoPago, string claveUsoCFDI, string descripcionUsoCFDI, string ClaveRegimenFiscal)
         {
-            // Stays empty if the transaction fails before the folio output parameter is read, and
-            // that empty string is what the caller receives.
+            // Empty whenever the transaction fails, and that empty string is what the caller
+            // receives.
             string ultimoFolioNC = "";
 
             // Looked up outside the transaction and its connection. This is the id later sent to
@@ -199,6 +199,7 @@ namespace IxdeRex
             }
             catch (Exception ex)
             {
+                ultimoFolioNC = "";
                 // Rollback itself can throw, for example when the connection is already broken.
                 // The error is logged in both branches so the original exception is never lost.
                 try
@@ -215,14 +216,13 @@ namespace IxdeRex
             finally
             {
                 // Runs on success and on failure, so the connection is always closed. The return
-                // value is whatever folio was read before any error.
+                // value is the folio only when the commit succeeded.
                 connection.Close();
                 command.Dispose();
                 command = null;
             }
 
-            // On failure after the read, this still returns the folio that was read, even though
-            // the increment was rolled back.
+            // On any failure this returns an empty string, because the increment was rolled back.
             return ultimoFolioNC;
         }
 
