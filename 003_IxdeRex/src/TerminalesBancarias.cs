@@ -424,6 +424,7 @@ namespace IxdeRex
                                                             PTB.*        
                                                             FROM PagosTerminalBancaria PTB
                                                             WHERE PTB.IdDocumento IN (SELECT IdPedido FROM DetalleCorteCaja WHERE IdCorteCaja = @IdCorteCaja AND Baja = 0)
+                                                            AND PTB.IdTipoDocumento = (SELECT IdTipoDocumento FROM TiposDocumentos WHERE Descripcion = 'VENTA')
                                                             AND PTB.PagoAplicado = 1",
                         new Sql.Parametro("@IdCorteCaja", SqlDbType.Int, IdCorteCaja)
                         );
