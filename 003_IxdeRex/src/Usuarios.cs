@@ -199,9 +199,9 @@ namespace IxdeRex
             try
             {
                 Sql.EjecutarSP(idLicencia, "ModificarURLUsuario",
-                        new Sql.Parametro("@IdUsuario", SqlDbType.Int, idUsuarioMod),
+                        new Sql.Parametro("@IdUsuario", SqlDbType.Int, idUsuario),
                         new Sql.Parametro("@UrlImagenPerfil", SqlDbType.NVarChar, UrlImagenPerfil),
-                        new Sql.Parametro("@IdUsuarioModificar", SqlDbType.Int, idUsuario));
+                        new Sql.Parametro("@IdUsuarioModificar", SqlDbType.Int, idUsuarioMod));
             }
             catch (Exception ex)
             {
