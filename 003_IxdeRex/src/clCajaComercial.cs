@@ -140,10 +140,10 @@ namespace IxdeRex
             {
                 Sql.RegistrarError(idLicencia, idUsuario, excepcion.Message, excepcion.ToString(), "clCajaComercial.cs");
             }
-            // Throws only when every row failed. With zero rows, erroneos equals Rows.Count at 0,
-            // so a seller with no registers also throws. If some rows succeed, the bad ones are
+            // Throws only when there are rows and every row failed. A seller with no registers
+            // gets an empty list. If some rows succeed, the bad ones are
             // dropped without any notice.
-            if (erroneos == dtConsulta.Rows.Count)
+            if (dtConsulta.Rows.Count > 0 && erroneos == dtConsulta.Rows.Count)
                 throw new System.Exception("Las cajas asignadas al vendedor tienen inconsistencias en la información, favor de validar en el catálogo de cajas en Web.");
             return lstClCajaComercial;
         }
@@ -200,8 +200,8 @@ namespace IxdeRex
             {
                 Sql.RegistrarError(idLicencia, idUsuario, excepcion.Message, excepcion.ToString(), "clCajaComercial.cs");
             }
-            // As in the query by seller, an empty result also throws, because 0 equals 0.
-            if (erroneos == dtConsulta.Rows.Count)
+            // As in the query by seller, an empty result returns an empty list.
+            if (dtConsulta.Rows.Count > 0 && erroneos == dtConsulta.Rows.Count)
                 throw new System.Exception("Las cajas asignadas al vendedor tienen inconsistencias en la información, favor de validar en el catálogo de cajas en Web.");
             return lstClCajaComercial;
         }
