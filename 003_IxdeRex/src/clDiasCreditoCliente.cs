@@ -183,8 +183,16 @@ namespace IxdeRex
                                     }
                                     else
                                     {
-                                        strMensaje = "";
-                                        iDiasCredito = iCDIASCREDITOCLIENTE;
+                                        if (iVencidos <= iCLIMDOCTOS)
+                                        {
+                                            strMensaje = "";
+                                            iDiasCredito = iCDIASCREDITOCLIENTE;
+                                        }
+                                        else //Validación cuando tiene Vencido el crédito
+                                        {
+                                            strMensaje = "Excede Documentos Vencidos!";
+                                            iDiasCredito = 0;
+                                        }
                                     }
                                 }
                                 else
