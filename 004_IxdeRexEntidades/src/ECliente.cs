@@ -177,13 +177,13 @@ namespace IxdeRex.Entidades
         }
 
         /// <summary>
-        /// The Campo argument is not consulted; both get and set go to NombreContacto. The setter
+        /// Campo names the property to read or write. For string properties the setter
         /// calls value.ToString(), so assigning null throws.
         /// </summary>
         public object this[string Campo]
         {
-            get => NombreContacto;
-            set { NombreContacto = value.ToString(); }
+            get => GetType().GetProperty(Campo).GetValue(this, null);
+            set { var p = GetType().GetProperty(Campo); p.SetValue(this, p.PropertyType == typeof(string) ? value.ToString() : value, null); }
         }
     }
 }

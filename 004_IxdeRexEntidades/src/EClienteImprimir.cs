@@ -144,13 +144,13 @@ namespace IxdeRex.Entidades
         }
 
         /// <summary>
-        /// The Campo argument is ignored; get and set both map to NombreContacto. Setting null
-        /// throws.
+        /// Campo names the property to read or write. For string properties the setter calls
+        /// value.ToString(), so setting null throws.
         /// </summary>
         public object this[string Campo]
         {
-            get => NombreContacto;
-            set { NombreContacto = value.ToString(); }
+            get => GetType().GetProperty(Campo).GetValue(this, null);
+            set { var p = GetType().GetProperty(Campo); p.SetValue(this, p.PropertyType == typeof(string) ? value.ToString() : value, null); }
         }
     }
 }
