@@ -154,9 +154,8 @@ namespace IxdeRex.Entidades
 
             this.IdCotizacion = !Utilerias.ValidaColumna(dr, "IdCotizacion") ? 0 : Convert.ToInt32(dr["IdCotizacion"]);
             this.FechaHoraAlta = !Utilerias.ValidaColumna(dr, "FechaHoraAlta") ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraAlta"]);
-            // Read from the FechaHoraAlta column, so after loading both timestamps hold the same
-            // value.
-            this.FechaHoraCambio = !Utilerias.ValidaColumna(dr, "FechaHoraAlta") ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraAlta"]);
+            // Read from the FechaHoraCambio column, so it holds the last-change time of the row.
+            this.FechaHoraCambio = !Utilerias.ValidaColumna(dr, "FechaHoraCambio") ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraCambio"]);
             this.SubTotal = !Utilerias.ValidaColumna(dr, "SubTotal") ? 0 : Convert.ToDecimal(dr["SubTotal"]);
             this.ImporteTotal = !Utilerias.ValidaColumna(dr, "ImporteTotal") ? 0 : Convert.ToDecimal(dr["ImporteTotal"]);
             this.ImporteImpuestos = !Utilerias.ValidaColumna(dr, "ImporteImpuestos") ? 0 : Convert.ToDecimal(dr["ImporteImpuestos"]);
