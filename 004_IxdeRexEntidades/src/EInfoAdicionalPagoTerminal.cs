@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 
 namespace IxdeRex.Entidades
 {
@@ -78,25 +79,25 @@ namespace IxdeRex.Entidades
         public String FormatearComoTicketHtml()
         {
 
-            // Values are concatenated into the markup as they are, with no HTML encoding. The
+            // Values are HTML-encoded before being concatenated into the markup. The
             // class names rely on a Bootstrap grid on the host page.
             String ticket = @"
                 <div class='container'>
                     <div class='row justify-content-md-center'>
                         <div class='col-4 offset-md-2 text-break text-wrap font-weight-bold'>No Recibo :</div>
-                        <div class='col-8 col-md-6 text-wrap text-break'>" + NoRecibo + @"</div>
+                        <div class='col-8 col-md-6 text-wrap text-break'>" + WebUtility.HtmlEncode(NoRecibo) + @"</div>
                     </div>
                     <div class='row justify-content-md-center'>
                         <div class='col-4 offset-md-2 text-break text-wrap font-weight-bold'>Usuario :</div>
-                        <div class='col-8 col-md-6 text-wrap text-break'>" + Usuario + @"</div>
+                        <div class='col-8 col-md-6 text-wrap text-break'>" + WebUtility.HtmlEncode(Usuario) + @"</div>
                     </div>
                     <div class='row justify-content-md-center'>
                         <div class='col-4 offset-md-2 text-break text-wrap font-weight-bold'>Estatus :</div>
-                        <div class='col-8 col-md-6 text-wrap text-break'>" + Estatus + @"</div>
+                        <div class='col-8 col-md-6 text-wrap text-break'>" + WebUtility.HtmlEncode(Estatus) + @"</div>
                     </div>
                     <div class='row justify-content-md-center'>
                         <div class='col-4 offset-md-2 text-break text-wrap font-weight-bold'>Terminos :</div>
-                        <div class='col-8 col-md-6 text-wrap text-break'>" + Terminos + @"</div>
+                        <div class='col-8 col-md-6 text-wrap text-break'>" + WebUtility.HtmlEncode(Terminos) + @"</div>
                     </div>
 
                     <div class='row justify-content-md-center'>
@@ -105,23 +106,23 @@ namespace IxdeRex.Entidades
 
                     <div class='row justify-content-md-center'>
                         <div class='col-4 offset-md-2 text-break text-wrap font-weight-bold'>Terminación Tarjeta :</div>
-                        <div class='col-8 col-md-6 text-wrap text-break'>" + TerminacionTarjeta + @"</div>
+                        <div class='col-8 col-md-6 text-wrap text-break'>" + WebUtility.HtmlEncode(TerminacionTarjeta) + @"</div>
                     </div>
                     <div class='row justify-content-md-center'>
                         <div class='col-4 offset-md-2 text-break text-wrap font-weight-bold'>Tipo Tarjeta :</div>
-                        <div class='col-8 col-md-6 text-wrap text-break'>" + TipoTarjeta + @"</div>
+                        <div class='col-8 col-md-6 text-wrap text-break'>" + WebUtility.HtmlEncode(TipoTarjeta) + @"</div>
                     </div>
                     <div class='row justify-content-md-center'>
                         <div class='col-4 offset-md-2 text-break text-wrap font-weight-bold'>SubTipo Tarjeta :</div>
-                        <div class='col-8 col-md-6 text-wrap text-break'>" + SubTipoTarjeta + @"</div>
+                        <div class='col-8 col-md-6 text-wrap text-break'>" + WebUtility.HtmlEncode(SubTipoTarjeta) + @"</div>
                     </div>
                     <div class='row justify-content-md-center'>
                         <div class='col-4 offset-md-2 text-break text-wrap font-weight-bold'>Bandera :</div>
-                        <div class='col-8 col-md-6 text-wrap text-break'>" + Bandera + @"</div>
+                        <div class='col-8 col-md-6 text-wrap text-break'>" + WebUtility.HtmlEncode(Bandera) + @"</div>
                     </div>
                     <div class='row justify-content-md-center'>
                         <div class='col-4 offset-md-2 text-break text-wrap font-weight-bold'>Banco :</div>
-                        <div class='col-8 col-md-6 text-wrap text-break'>" + Banco + @"</div>
+                        <div class='col-8 col-md-6 text-wrap text-break'>" + WebUtility.HtmlEncode(Banco) + @"</div>
                     </div>
 
                     <div class='row justify-content-md-center'>
@@ -134,11 +135,11 @@ namespace IxdeRex.Entidades
                     </div>
                     <div class='row justify-content-md-center'>
                         <div class='col-4 offset-md-2 text-break text-wrap font-weight-bold'>Latitud :</div>
-                        <div class='col-8 col-md-6 text-wrap text-break'>" + Latitud + @"</div>
+                        <div class='col-8 col-md-6 text-wrap text-break'>" + WebUtility.HtmlEncode(Latitud) + @"</div>
                     </div>
                     <div class='row justify-content-md-center'>
                         <div class='col-4 offset-md-2 text-break text-wrap font-weight-bold'>Longitud :</div>
-                        <div class='col-8 col-md-6 text-wrap text-break'>" + Longitud + @"</div>
+                        <div class='col-8 col-md-6 text-wrap text-break'>" + WebUtility.HtmlEncode(Longitud) + @"</div>
                     </div>
                 </div>";
 
