@@ -202,10 +202,9 @@ namespace IxdeRex.Entidades
                 NombreClaveUnidadSAT = !Utilerias.ValidaColumna(dr, "NombreClaveUnidadSAT") ? "" : dr["NombreClaveUnidadSAT"].ToString();
                 UsuarioAlta.IdUsuario = !Utilerias.ValidaColumna(dr, "IdUsuarioAlta") ? 0 : Convert.ToInt32(dr["IdUsuarioAlta"]);
                 FechaHoraAlta = !Utilerias.ValidaColumna(dr, "FechaHoraAlta") ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraAlta"]);
-                // Unlike its neighbours, this line reads the column without checking that it
-                // exists, so a row without IdUsuarioCambio throws instead of defaulting. Only a
-                // DBNull value maps to 0.
-                UsuarioCambio.IdUsuario = dr["IdUsuarioCambio"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IdUsuarioCambio"]);
+                // Like its neighbours, a row without IdUsuarioCambio defaults to 0. A DBNull
+                // value also maps to 0.
+                UsuarioCambio.IdUsuario = !Utilerias.ValidaColumna(dr, "IdUsuarioCambio") ? 0 : Convert.ToInt32(dr["IdUsuarioCambio"]);
                 FechaHoraCambio = !Utilerias.ValidaColumna(dr, "FechaHoraCambio") ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraCambio"]);
                 MargenUtilidad = !Utilerias.ValidaColumna(dr, "MargenUtilidad") ? 0 : Convert.ToDecimal(dr["MargenUtilidad"]);
                 PorcDescPromocion = !Utilerias.ValidaColumna(dr, "PorcDescPromocion") ? 0 : Convert.ToDecimal(dr["PorcDescPromocion"]);
