@@ -90,9 +90,9 @@ namespace IxdeRex.Entidades
             // 1900-01-01 stands for a missing date, because DateTime cannot be null; callers that
             // compare dates should treat it as "no value".
             this.FechaHoraAlta = !Utilerias.ValidaColumna(dr, "FechaHoraAlta", false) ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraAlta"]);
-            // This column is read directly, without ValidaColumna, so the row must contain
-            // IdUsuarioCambio. Only a DBNull value falls back to 0.
-            this.UsuarioCambio.IdUsuario = dr["IdUsuarioCambio"] == DBNull.Value ? 0 : Convert.ToInt32(dr["IdUsuarioCambio"]);
+            // This column is read through ValidaColumna, so the row may leave out
+            // IdUsuarioCambio. A missing column falls back to 0.
+            this.UsuarioCambio.IdUsuario = !Utilerias.ValidaColumna(dr, "IdUsuarioCambio", false) ? 0 : Convert.ToInt32(dr["IdUsuarioCambio"]);
             this.FechaHoraCambio = !Utilerias.ValidaColumna(dr, "FechaHoraCambio", false) ? new DateTime(1900, 1, 1) : Convert.ToDateTime(dr["FechaHoraCambio"]);
             // The && short-circuits, so Baja is false when the column is absent and
             // Convert.ToBoolean is never reached for it.
