@@ -64,9 +64,9 @@ namespace IxdeRex.Entidades
 
         public EvwNotificacion(DataRow dr)
         {
-            // A missing column gives 0. The "as int?" cast also gives 0 when the cell holds DBNull
-            // or anything that is not a boxed int.
-            IdNotificacion = !Utilerias.ValidaColumna(dr, "IdNotificacion") ? 0 : (dr["IdNotificacion"] as int?).GetValueOrDefault();
+            // A missing column gives 0. The casts also give 0 when the cell holds DBNull
+            // or anything that is not a boxed long or int.
+            IdNotificacion = !Utilerias.ValidaColumna(dr, "IdNotificacion") ? 0 : (dr["IdNotificacion"] as long?) ?? (dr["IdNotificacion"] as int?) ?? 0;
 
             // Company fields come from the same row, and the second argument is passed through as
             // given.
