@@ -40,9 +40,9 @@ namespace IxdeRex.Entidades
 
         public static void ERemoveDiagonals<T>(this T Entidad) where T : IRemovableDiagonals
         {
-            IEnumerable<PropertyInfo> PropiedadesDiagonales = Entidad.GetType().GetProperties().Where(Propiedad => Propiedad.PropertyType.Name.Equals("String"));
+            IEnumerable<PropertyInfo> PropiedadesDiagonales = Entidad.GetType().GetProperties().Where(Propiedad => Propiedad.PropertyType.Name.Equals("String") && Propiedad.CanWrite);
             foreach (PropertyInfo Propiedad in PropiedadesDiagonales)
-                Propiedad.SetValue(Entidad, Propiedad.GetValue(Entidad, null).ToString().Replace("/", ""), null);
+                Propiedad.SetValue(Entidad, Propiedad.GetValue(Entidad, null)?.ToString().Replace("/", ""), null);
         }
 
         public static TipoDramelinReport ToTipoDramelinReport(this ETipoImpresionTicket TipoImpresionTicket)
@@ -168,11 +168,11 @@ namespace IxdeRex.Entidades
             int n = list.Count;
             while (n > 1)
             {
-                var box = new byte[1];
+                var box = new byte[4];
                 do provider.GetBytes(box);
-                while (!(box[0] < n * (Byte.MaxValue / n)));
+                while (!(BitConverter.ToUInt32(box, 0) < n * (UInt32.MaxValue / n)));
 
-                var k = (box[0] % n);
+                var k = (int)(BitConverter.ToUInt32(box, 0) % n);
                 n--;
                 var value = list[k];
                 list[k] = list[n];
