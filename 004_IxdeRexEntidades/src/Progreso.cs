@@ -155,6 +155,8 @@ namespace IxdeRex.Entidades
             BitacoraError = ProgresoOrigen.BitacoraError;
             BitacoraExito = ProgresoOrigen.BitacoraExito;
             ExtensionArchivo = ProgresoOrigen.ExtensionArchivo;
+            IdBinarioArchivo = ProgresoOrigen.IdBinarioArchivo;
+            IdUsuarioInicio = ProgresoOrigen.IdUsuarioInicio;
             Pasos = ProgresoOrigen.Pasos;
         }
     }
