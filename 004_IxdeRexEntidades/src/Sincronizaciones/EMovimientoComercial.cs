@@ -137,9 +137,7 @@ namespace IxdeRex.Entidades.Sincronizaciones
           PrecioConImpuestos = Math.Round(System.Convert.ToDouble(Detalle.PrecioUnitarioConImpuestos), Detalle.NumeroDecimalesEmpresa, MidpointRounding.AwayFromZero);
           Descuento1 = Math.Round(System.Convert.ToDouble(Detalle.DescuentoDetalleAdminPAQ), Detalle.NumeroDecimalesEmpresa, MidpointRounding.AwayFromZero);
           PorcentajeDescuento1 = System.Convert.ToDouble(Detalle.PorcDescuento);
-          // Parsing depends on FechaHoraAlta.ToString() producing exactly "dd/MM/yyyy hh:mm:ss
-          // tt"; any other current culture format throws FormatException.
-          Fecha = DateTime.ParseExact(Detalle.FechaHoraAlta.ToString(), "dd/MM/yyyy hh:mm:ss tt", null);
+          Fecha = Detalle.FechaHoraAlta;
           Neto = Math.Round(System.Convert.ToDouble(Detalle.NetoAdminPAQ), Detalle.NumeroDecimalesEmpresa, MidpointRounding.AwayFromZero);
           Total = Math.Round(System.Convert.ToDouble(Detalle.Importe), Detalle.NumeroDecimalesEmpresa, MidpointRounding.AwayFromZero);
           this.AfectadoSaldos = 1;
@@ -161,7 +159,7 @@ namespace IxdeRex.Entidades.Sincronizaciones
           PrecioConImpuestos = Math.Round(System.Convert.ToDouble(Detalle.PrecioUnitarioConImpuestos), Detalle.NumeroDecimalesEmpresa, MidpointRounding.AwayFromZero);
           Descuento1 = Math.Round(System.Convert.ToDouble(Detalle.DescuentoDetalleAdminPAQ), Detalle.NumeroDecimalesEmpresa, MidpointRounding.AwayFromZero);
           PorcentajeDescuento1 = System.Convert.ToDouble(Detalle.PorcDescuento);
-          Fecha = DateTime.ParseExact(Detalle.FechaHoraAlta.ToString(), "dd/MM/yyyy hh:mm:ss tt", null);
+          Fecha = Detalle.FechaHoraAlta;
           Neto = Math.Round(System.Convert.ToDouble(Detalle.NetoAdminPAQ), Detalle.NumeroDecimalesEmpresa, MidpointRounding.AwayFromZero);
           Total = Math.Round(System.Convert.ToDouble(Detalle.Importe), Detalle.NumeroDecimalesEmpresa, MidpointRounding.AwayFromZero);
           this.AfectadoSaldos = 1;
@@ -176,7 +174,7 @@ namespace IxdeRex.Entidades.Sincronizaciones
           ObservacionMov = "";
           // Incoming transfers use the received quantity; outgoing ones use the supplied quantity.
           Unidades = UnidadesCapturadas = UnidadesPendientes = Detalle.EsEntrada ? Math.Round(System.Convert.ToDouble(Detalle.CantidadRecibida), Detalle.NumeroDecimales, MidpointRounding.AwayFromZero) : Math.Round(System.Convert.ToDouble(Detalle.CantidadSurtida), Detalle.NumeroDecimales, MidpointRounding.AwayFromZero);
-          Fecha = Detalle.EsEntrada ? DateTime.ParseExact(Detalle.FechaHoraRecibido.ToString(), "dd/MM/yyyy hh:mm:ss tt", null) : DateTime.ParseExact(Detalle.FechaHoraSurtido.ToString(), "dd/MM/yyyy hh:mm:ss tt", null);
+          Fecha = Detalle.EsEntrada ? Detalle.FechaHoraRecibido : Detalle.FechaHoraSurtido;
           // Precio and the taxes are never set in this branch, so they stay at zero and both Neto
           // and Total come out as zero.
           Neto = Math.Round(System.Convert.ToDouble(Precio * Unidades), Detalle.NumeroDecimales, MidpointRounding.AwayFromZero);
@@ -217,7 +215,7 @@ namespace IxdeRex.Entidades.Sincronizaciones
           PrecioConImpuestos = Precio;
           Descuento1 = Math.Round(System.Convert.ToDouble(Detalle.ImporteDescuento), Detalle.NumeroDecimalesEmpresa, MidpointRounding.AwayFromZero);
           PorcentajeDescuento1 = System.Convert.ToDouble(Detalle.PorcDescuento);
-          Fecha = DateTime.ParseExact(Detalle.FechaHoraAlta.ToString(), "dd/MM/yyyy hh:mm:ss tt", null);
+          Fecha = Detalle.FechaHoraAlta;
           // Neto is recomputed from the rounded price times the rounded units; for example 10.33 ×
           // 3 gives 30.99.
           Neto = Math.Round(Precio * Unidades, Detalle.NumeroDecimalesEmpresa, MidpointRounding.AwayFromZero);
