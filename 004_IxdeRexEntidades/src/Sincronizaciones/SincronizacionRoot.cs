@@ -275,15 +275,10 @@ namespace IxdeRex.Entidades.Sincronizaciones
                             this.TipoDocumentoDramelin = Pedido.EsPedido ? ETipoDocumentoPOS.Pedido : ETipoDocumentoPOS.Venta;
                             this.EnviadoACONTPAQ = Pedido.EsPedido ? Pedido.EnviadoPedidoACONTPAQ : Pedido.EnviadoACONTPAQ;
                             this.Factura = Pedido.Factura;
-                            // The date is printed with ToString() and parsed back with a null
-                            // provider, so both steps use the current culture. The parse only
-                            // succeeds when that culture prints dates exactly as "dd/MM/yyyy
-                            // hh:mm:ss tt", for example "05/03/2024 02:07:09 p. m.". Any other
-                            // pattern throws FormatException and the whole constructor fails. The
-                            // round trip also drops fractions of a second. Every case below
-                            // repeats this pattern.
-                            FechaEntregaRecepcion = FechaProntoPago = Fecha = DateTime.ParseExact(
-                                Pedido.FechaHoraAlta.ToString(), "dd/MM/yyyy hh:mm:ss tt", null);
+                            // The creation time is copied as it is, whatever the current culture,
+                            // fractions of a second included. Every case below does the same.
+                            FechaEntregaRecepcion = FechaProntoPago = Fecha = Convert.ToDateTime(
+                                Pedido.FechaHoraAlta);
                             double ImporteTotal;
                             // Amounts are rounded to the company's decimal count, away from zero:
                             // with 2 decimals, 10.125 becomes 10.13. Pendiente starts equal to
@@ -331,8 +326,8 @@ namespace IxdeRex.Entidades.Sincronizaciones
                             // A quote fills all four dates, FechaVencimiento included, from its
                             // creation time. The order case leaves FechaVencimiento at
                             // DateTime.MinValue.
-                            this.FechaVencimiento = FechaEntregaRecepcion = FechaProntoPago = Fecha = DateTime.ParseExact(
-                                Cotizacion.FechaHoraAlta.ToString(), "dd/MM/yyyy hh:mm:ss tt", null);
+                            this.FechaVencimiento = FechaEntregaRecepcion = FechaProntoPago = Fecha = Convert.ToDateTime(
+                                Cotizacion.FechaHoraAlta);
                             this.IdClienteProveedor = Cotizacion.Cliente.IdCliente;
                             this.RazonSocial = Cotizacion.Cliente.RazonSocial;
                             this.RFC = Cotizacion.Cliente.RFC;
@@ -378,8 +373,8 @@ namespace IxdeRex.Entidades.Sincronizaciones
                             this.TotalUnidades = (double)(EsEntrada ? TransferenciaGLobal.TotalRecibido : TransferenciaGLobal.TotalSurtido);
                             this.TipoDocumentoDramelin = ETipoDocumentoPOS.TransferenciaGlobal;
                             this.EstatusDocumento = TransferenciaGLobal.EstatusTransferenciaGlobal.EstatusTransferenciaGlobal;
-                            this.FechaVencimiento = FechaEntregaRecepcion = FechaProntoPago = Fecha = DateTime.ParseExact(
-                                TransferenciaGLobal.FechaHoraAlta.ToString(), "dd/MM/yyyy hh:mm:ss tt", null);
+                            this.FechaVencimiento = FechaEntregaRecepcion = FechaProntoPago = Fecha = Convert.ToDateTime(
+                                TransferenciaGLobal.FechaHoraAlta);
                             this.EnviadoACONTPAQ = EsEntrada ? TransferenciaGLobal.EnviadoACONTPAQiEntrada : TransferenciaGLobal.EnviadoACONTPAQ;
                             RazonSocial = "";
                             RFC = "";
@@ -415,8 +410,8 @@ namespace IxdeRex.Entidades.Sincronizaciones
                             this.TipoDocumentoDramelin = ETipoDocumentoPOS.InventarioTotal;
                             // A count is always exported with the fixed status "Finalizado".
                             this.EstatusDocumento = "Finalizado";
-                            this.FechaVencimiento = FechaEntregaRecepcion = FechaProntoPago = Fecha = DateTime.ParseExact(
-                                InventarioTotal.FechaHoraAlta.ToString(), "dd/MM/yyyy hh:mm:ss tt", null);
+                            this.FechaVencimiento = FechaEntregaRecepcion = FechaProntoPago = Fecha = Convert.ToDateTime(
+                                InventarioTotal.FechaHoraAlta);
                             this.EnviadoACONTPAQ = EsEntrada ? InventarioTotal.EnviadoACONTPAQiEntrada : InventarioTotal.EnviadoACONTPAQiSalida;
                             RazonSocial = "";
                             RFC = "";
@@ -447,8 +442,8 @@ namespace IxdeRex.Entidades.Sincronizaciones
                             this.Referencia = Devolucion.Referencia;
                             this.TipoDocumentoDramelin = ETipoDocumentoPOS.Devolucion;
                             this.EnviadoACONTPAQ = Devolucion.EnviadoACONTPAQ;
-                            FechaVencimiento = FechaEntregaRecepcion = FechaProntoPago = Fecha = DateTime.ParseExact(
-                                Devolucion.FechaHoraAlta.ToString(), "dd/MM/yyyy hh:mm:ss tt", null);
+                            FechaVencimiento = FechaEntregaRecepcion = FechaProntoPago = Fecha = Convert.ToDateTime(
+                                Devolucion.FechaHoraAlta);
                             double ImporteTotal;
                             Pendiente = (ImporteTotal = Math.Round(Convert.ToDouble(Devolucion.ImporteTotal),
                                 Devolucion.NumeroDecimalesEmpresa, MidpointRounding.AwayFromZero));
@@ -497,8 +492,8 @@ namespace IxdeRex.Entidades.Sincronizaciones
                             this.Referencia = Pago.ReferenciaPago;
                             this.TipoDocumentoDramelin = ETipoDocumentoPOS.Pago;
                             this.EnviadoACONTPAQ = Pago.EnviadoACONTPAQ;
-                            FechaVencimiento = FechaEntregaRecepcion = FechaProntoPago = Fecha = DateTime.ParseExact(
-                                Pago.FechaHora.ToString(), "dd/MM/yyyy hh:mm:ss tt", null);
+                            FechaVencimiento = FechaEntregaRecepcion = FechaProntoPago = Fecha = Convert.ToDateTime(
+                                Pago.FechaHora);
                             double ImporteTotal;
                             // A payment is sent as fully settled, with nothing pending. Neto and
                             // Total both equal the rounded payment amount, and the unit counts are
@@ -532,8 +527,8 @@ namespace IxdeRex.Entidades.Sincronizaciones
                             this.SerieDocumento = Compra.Serie;
                             this.FolioDocumento = Compra.Folio;
                             this.Almacen = Compra.Almacen;
-                            this.FechaVencimiento = FechaEntregaRecepcion = FechaProntoPago = Fecha = DateTime.ParseExact(
-                                Compra.FechaHoraAlta.ToString(), "dd/MM/yyyy hh:mm:ss tt", null);
+                            this.FechaVencimiento = FechaEntregaRecepcion = FechaProntoPago = Fecha = Convert.ToDateTime(
+                                Compra.FechaHoraAlta);
                             this.IdClienteProveedor = Compra.Proveedor.IdProveedor;
                             this.RazonSocial = Compra.Proveedor.RazonSocial;
                             this.RFC = Compra.Proveedor.RFC;
