@@ -50,7 +50,7 @@ namespace IxdeRex.Entidades
         }
         public static Boolean operator ==(ConfiguracionUsuario x, ConfiguracionUsuario y) => ReferenceEquals(x, null) ? ReferenceEquals(y, null) : x.Equals(y);
         public static Boolean operator !=(ConfiguracionUsuario x, ConfiguracionUsuario y) => (!(x == y));
-        public override Int32 GetHashCode() => Configuracion.GetHashCode();
+        public override Int32 GetHashCode() => Configuracion?.GetHashCode() ?? 0;
         public override Boolean Equals(Object obj) => Equals(obj as ConfiguracionUsuario);
         #endregion
         public override String ToString() => Configuracion;

@@ -91,7 +91,7 @@ namespace IxdeRex.Entidades
 
         public override int GetHashCode()
         {
-            return Tipo.GetHashCode();
+            return Tipo?.GetHashCode() ?? 0;
         }
 
         public override bool Equals(object obj)
