@@ -74,7 +74,7 @@ namespace IxdeRex.LogicaNegocios.CFDI
 
             // The chain is built before Sello exists, so the seal never covers itself.
             string sello = SelloDigital.Sellar(cadenaOriginal, RutaLlavePrivada, Password);
-            ((XmlElement)documento.ChildNodes[1]).CrearAtributoXML("Sello", sello);
+            documento.DocumentElement.CrearAtributoXML("Sello", sello);
 
             MemoryStream memStream = new MemoryStream();
             XmlTextWriter xmlTextWriter = new XmlTextWriter(memStream, Encoding.UTF8);
@@ -112,7 +112,7 @@ namespace IxdeRex.LogicaNegocios.CFDI
             }
 
             string sello = SelloDigital.Sellar(cadenaOriginal, RutaLlavePrivada, Password);
-            ((XmlElement)documento.ChildNodes[1]).CrearAtributoXML("Sello", sello);
+            documento.DocumentElement.CrearAtributoXML("Sello", sello);
 
 
             // The source is already in memory, so PathXMLSellado may be PathXML itself; the file
