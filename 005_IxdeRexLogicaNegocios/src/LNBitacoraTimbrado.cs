@@ -2253,9 +2253,12 @@ namespace IxdeRex.LogicaNegocios
                     var xmlDocTimbrar = new XmlDocument();
                     xmlDocTimbrar.LoadXml(BitacoraTimbrado.TextoXml);
                     var xmlDocAddenda = new XmlDocument();
-                    // TextoAddenda must hold parseable XML with a cfdi:Addenda element. Otherwise
-                    // LoadXml or the InnerXml access below throws out of the method.
-                    xmlDocAddenda.LoadXml(BitacoraTimbrado.TextoAddenda);
+                    // A blank TextoAddenda means the document has no addenda. Otherwise it must
+                    // hold parseable XML with a cfdi:Addenda element, or LoadXml or the InnerXml
+                    // access below throws out of the method.
+                    var TieneAddenda = !string.IsNullOrWhiteSpace(BitacoraTimbrado.TextoAddenda);
+                    if (TieneAddenda)
+                        xmlDocAddenda.LoadXml(BitacoraTimbrado.TextoAddenda);
                     var nodoCep = xmlDocTimbrar.GetElementsByTagName("cfdi:Comprobante")[0];
                     var nodoAddenda = xmlDocAddenda.GetElementsByTagName("cfdi:Addenda")[0];
 
@@ -2265,9 +2268,12 @@ namespace IxdeRex.LogicaNegocios
                     var elemento = xmlDocTimbrar.CreateNode(XmlNodeType.Element, "cfdi", "Addenda", "cfdi");
                     elemento.Attributes.RemoveNamedItem("xmlns:cfdi");
                     // Only the addenda's children are copied into the new element.
-                    fragment.InnerXml = nodoAddenda.InnerXml;
-                    elemento.AppendChild(fragment);
-                    nodoCep.AppendChild(elemento);
+                    if (TieneAddenda)
+                    {
+                        fragment.InnerXml = nodoAddenda.InnerXml;
+                        elemento.AppendChild(fragment);
+                        nodoCep.AppendChild(elemento);
+                    }
 
                     // The text with the addenda is stored as the stamped XML. TextoXml itself
                     // stays without the addenda, so the sealed and stamped content used elsewhere
@@ -2284,7 +2290,8 @@ namespace IxdeRex.LogicaNegocios
                         // The addenda is removed from the in-memory document after the copy has
                         // been stored. The error message is reset to "Éxito" only when the stamped
                         // text was stored.
-                        nodoCep.RemoveChild(elemento);
+                        if (TieneAddenda)
+                            nodoCep.RemoveChild(elemento);
                         ActualizarMensaje(Token, Sesion, BitacoraTimbrado.IdBitacoraTimbrado, "Éxito");
                     }
                 }
@@ -2461,16 +2468,21 @@ namespace IxdeRex.LogicaNegocios
                     var xmlDocTimbrar = new XmlDocument();
                     xmlDocTimbrar.LoadXml(BitacoraTimbrado.TextoXml);
                     var xmlDocAddenda = new XmlDocument();
-                    xmlDocAddenda.LoadXml(BitacoraTimbrado.TextoAddenda);
+                    var TieneAddenda = !string.IsNullOrWhiteSpace(BitacoraTimbrado.TextoAddenda);
+                    if (TieneAddenda)
+                        xmlDocAddenda.LoadXml(BitacoraTimbrado.TextoAddenda);
                     var nodoCep = xmlDocTimbrar.GetElementsByTagName("cfdi:Comprobante")[0];
                     var nodoAddenda = xmlDocAddenda.GetElementsByTagName("cfdi:Addenda")[0];
 
                     var fragment = xmlDocTimbrar.CreateDocumentFragment();
                     var elemento = xmlDocTimbrar.CreateNode(XmlNodeType.Element, "cfdi", "Addenda", "cfdi");
                     elemento.Attributes.RemoveNamedItem("xmlns:cfdi");
-                    fragment.InnerXml = nodoAddenda.InnerXml;
-                    elemento.AppendChild(fragment);
-                    nodoCep.AppendChild(elemento);
+                    if (TieneAddenda)
+                    {
+                        fragment.InnerXml = nodoAddenda.InnerXml;
+                        elemento.AppendChild(fragment);
+                        nodoCep.AppendChild(elemento);
+                    }
 
                     BitacoraTimbrado.XmlTimbrado =
                          MarcarComoXmlTimbrado(Token, Sesion, BitacoraTimbrado.IdBitacoraTimbrado, true,
@@ -2479,7 +2491,8 @@ namespace IxdeRex.LogicaNegocios
                     if (BitacoraTimbrado.XmlTimbrado)
                     {
                         BitacoraTimbrado.TextoXmlTimbrado = xmlDocTimbrar.OuterXml;
-                        nodoCep.RemoveChild(elemento);
+                        if (TieneAddenda)
+                            nodoCep.RemoveChild(elemento);
                         // The "Éxito" message clears the error code through ActualizarMensaje.
                         ActualizarMensaje(Token, Sesion, BitacoraTimbrado.IdBitacoraTimbrado, "Éxito");
                     }
