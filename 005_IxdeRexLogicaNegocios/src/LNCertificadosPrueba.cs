@@ -249,7 +249,7 @@ namespace IxdeRex.LogicaNegocios
                 + "\n\n" + SerializarParaBitacora(Certificado));
                     resultado.Exito = true;
                 }
-                else { resultado.Exito = true; }
+                else { resultado.Exito = false; }
             }
             catch (ArgumentNullException error)
             {
@@ -340,7 +340,7 @@ namespace IxdeRex.LogicaNegocios
 
                     resultado.Exito = true;
                 }
-                else { resultado.Exito = true; }
+                else { resultado.Exito = false; }
             }
             catch (ArgumentNullException error)
             {
