@@ -12,7 +12,7 @@ namespace IxdeRex.LogicaNegocios
     {
         /// <summary>
         /// Failure counters kept in process memory, keyed by license id, with one entry per company
-        /// inside each list. The dictionary is never locked, so concurrent calls can race, and
+        /// inside each list. Access is locked on the dictionary itself, and
         /// counts start again from zero whenever the process restarts.
         /// </summary>
         private static Dictionary<int, List<IntentoEmpresa>> IntentosConexion = new Dictionary<int, List<IntentoEmpresa>>();
@@ -446,6 +446,8 @@ namespace IxdeRex.LogicaNegocios
         /// </summary>
         private static IntentoEmpresa ObtenerIntentosEmpresa(EToken Token, EEmpresa Empresa)
         {
+            lock (IntentosConexion)
+            {
             List<IntentoEmpresa> IEs = new List<IntentoEmpresa>();
 
             if (IntentosConexion.ContainsKey(Token.IdLicencia))
@@ -461,6 +463,7 @@ namespace IxdeRex.LogicaNegocios
             }
 
             return Respuesta;
+            }
         }
 
         /// <summary>
@@ -472,11 +475,14 @@ namespace IxdeRex.LogicaNegocios
 
             if (Token != null && Empresa != null)
             {
-                IntentoEmpresa IE = ObtenerIntentosEmpresa(Token, Empresa);
-                if (Reiniciar)
-                    IE.IntentosFallidos = 0;
-                else
-                    IE.IntentosFallidos++;
+                lock (IntentosConexion)
+                {
+                    IntentoEmpresa IE = ObtenerIntentosEmpresa(Token, Empresa);
+                    if (Reiniciar)
+                        IE.IntentosFallidos = 0;
+                    else
+                        IE.IntentosFallidos++;
+                }
             }
 
             return Respuesta;
