@@ -827,6 +827,8 @@ namespace IxdeRex.LogicaNegocios
                     //Obtenemos los datos.
                     EPedido PedidoActual = LNPedido.ObtenerPedido(Token, Sesion, idPedido);
                     EDetallePedido Detalle = ObtenerDetallePedidoPorIdDetalle(Token, Sesion, idDetallePedido);
+                    if (Detalle != null && Detalle.IdDetallePedido <= 0)
+                        Detalle = null;
                     EProducto Producto = LNProductos.ObtenerProducto(Token, Sesion, idProducto);
 
                     //Guardamos los cambios del detalle del pedido.
