@@ -161,9 +161,9 @@ namespace IxdeRex.LogicaNegocios
 					return R;
 				}
 
-				// The check reads Detalles, not DetallesCaptura. When it is empty, no database
+				// The check reads both Detalles and DetallesCaptura. When both are empty, no database
 				// call is made and the result still counts as success.
-				if (Inventario.Detalles.Count > 0)
+				if (Inventario.Detalles.Count > 0 || Inventario.DetallesCaptura.Count > 0)
 				{
 					bool LimpioCorrectamente = DetallesCapturaInventarioTotal.LimpiarDetallesCapturaInventarioTotal(Token.IdLicencia, Token.IdUsuario, Inventario.IdInventarioTotal,Dispositivo);
 
