@@ -104,12 +104,12 @@ namespace IxdeRex.LogicaNegocios
 
                 DataTable dtDetalles = Inventarios.DetallesInventarioTotal.EliminarDetalleInventarioTotal(Token.IdLicencia, Token.IdUsuario, IdDetalleInventarioTotal);
 
-                if (dtDetalles != null && dtDetalles.Rows.Count > 0)
+                if (dtDetalles != null && dtDetalles.Columns.Count > 0)
                 {
                     resultado.Exito = true;
                     // The delete returns the remaining lines, and these replace the in-memory
-                    // list. If no rows come back, Exito stays false and the local list is left
-                    // unchanged, even when the removed line was the last one.
+                    // list. If no rows come back, the removed line was the last one and the
+                    // local list is left empty. A failed call gives a table without columns.
                     Inventario.Detalles = dtDetalles.AsEnumerable().Select(dr => new EDetalleInventarioTotal(dr)).ToList();
                     LNBitacoras.AgregarBitacoraOperacion(Token, Sesion, ETipoBitacoraOperacion.Operación, "LNDetallesCapturaInventariosTotales.EliminarDetalle", $"El usuario :{Token.IdUsuario.ToString()} eliminó el detalle del inventario Total:\n\n{IdDetalleInventarioTotal.ToString()}");
                 }
