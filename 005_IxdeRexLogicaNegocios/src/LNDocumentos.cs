@@ -617,7 +617,7 @@ namespace IxdeRex.LogicaNegocios
                                                 EResultado retTxt;
                                                 string txt;
                                                 retTxt = GenerarCadenaFacturacion(Token, Sesion, idEmpresa, idTipoDoc, tipoDocumento, configCFDI, dtDocumento, out txt);
-                                                if (retTxt.Exito)
+                                                if (retTxt.Exito && !string.IsNullOrEmpty(txt))
                                                 {
                                                     if (BitacoraTimbrado.ReprocesarDocumentoBitacoraTimbrado(Token.IdUsuario, IdbitacoraTimbrado, txt))
                                                     {
@@ -839,7 +839,7 @@ namespace IxdeRex.LogicaNegocios
 
             // No detail rows, or a null client, is not reported through ret. Exito stays true and
             // txt stays "". Callers must therefore test txt as well as Exito; GenerarCadenaCFDi
-            // does, but ReprocesarDocumento only checks Exito.
+            // and ReprocesarDocumento both do.
             if (dtDetalle.Rows.Count > 0)
             {
                 // A global CFDI invoice is always issued to the generic public receiver and never
