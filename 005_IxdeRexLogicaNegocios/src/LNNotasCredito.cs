@@ -86,8 +86,8 @@ namespace IxdeRex.LogicaNegocios
             EResultado resultado = new EResultado();
             try
             {
-                // This runs before the null check, so its exceptions are also turned into a null
-                // return.
+                // This runs before the null check, so its exceptions are also turned into a failure
+                // result.
                 int idTipoDocumentoIdea = LNDocumentos.ObtenerTipoDocumentoIdea(ETipoDocumentoPOS.NotaCredito);
                 if (token == null || sesion == null)
                     throw new ArgumentNullException(token == null ? "Token" : "Sesión");
@@ -98,9 +98,7 @@ namespace IxdeRex.LogicaNegocios
             {
                 resultado.Exito = false;
                 resultado.Info.Mensaje = "Error al eliminar registro";
-                // Returns null on any exception, so the resultado filled above never reaches the
-                // caller. Callers must check for null.
-                return null;
+                LNBitacoras.RegistrarError(token, sesion, e, "LNNotasCredito.EliminarNotaCredito");
             }
 
             return resultado;
