@@ -261,7 +261,7 @@ namespace IxdeRex.LogicaNegocios
                     // neighbouring group.
                     string[] cadenas = posiciones.TrimEnd('|').Split('|');
 
-                    foreach (string cadena in cadenas)
+                    foreach (string cadena in Enumerable.Reverse(cadenas))
                     {
                         var ar = cadena.TrimEnd(',').Split(',');
                         var cad = "";
@@ -270,8 +270,7 @@ namespace IxdeRex.LogicaNegocios
                         {
                             // Example: mask "AB###" and serial "AB007". The digits "007" are
                             // collected and the serial becomes "ABXXX". Then 8 is formatted as
-                            // "008", placed at the first X, and the remaining X's are removed,
-                            // giving "AB008".
+                            // "008" and put in place of the group's X's, giving "AB008".
                             cad += ValorInicial[Convert.ToInt32(a)];
                             var sb = new System.Text.StringBuilder(ValorInicial);
                             sb[Convert.ToInt32(a)] = 'X';
@@ -289,10 +288,11 @@ namespace IxdeRex.LogicaNegocios
                         for (var j = 0; j < cad.Length; j++)
                             ceros += "0";
 
-                        Regex rXpression = new Regex(Regex.Escape("X"), RegexOptions.None, TimeSpan.FromMilliseconds(500));
-                        ValorInicial = rXpression.Replace(ValorInicial, valorNum.ToString(ceros), 1);
-                        // This also removes any literal 'X' elsewhere in the serial.
-                        ValorInicial = ValorInicial.Replace("X", "");
+                        var sbGrupo = new System.Text.StringBuilder(ValorInicial);
+                        for (int k = ar.Length - 1; k >= 0; k--)
+                            sbGrupo.Remove(Convert.ToInt32(ar[k]), 1);
+                        sbGrupo.Insert(Convert.ToInt32(ar[0]), valorNum.ToString(ceros));
+                        ValorInicial = sbGrupo.ToString();
                     }
 
                     CapaCaptura nc = CapaBase.Clonar();
