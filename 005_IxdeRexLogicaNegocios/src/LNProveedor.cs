@@ -81,8 +81,7 @@ namespace IxdeRex.LogicaNegocios
         public static DataTable ObtenerCatalogo(EToken Token, ESesion Sesion, int IdRol, string Filtro, int startRecord, int maxRecords, string sortColumns)
         {
             // Runs before the try block, so an unlisted sort column throws ArgumentException to
-            // the caller instead of being logged. A null sortColumns throws NullReferenceException
-            // here.
+            // the caller instead of being logged.
             VerifySortColumns(sortColumns);
 
             if (!_initialized)
@@ -124,7 +123,7 @@ namespace IxdeRex.LogicaNegocios
             // Since we're accepting an arbitrary string for sortColumns, we need to verify it
             // to avoid a SQL injection attack.  We're going to go the safe route here and use a whitelist
             // approach - any column names we allow to be sorted by must be listed
-            sortColumns = sortColumns.ToLowerInvariant().Replace(" asc", string.Empty).Replace(" desc", string.Empty);
+            sortColumns = (sortColumns ?? string.Empty).ToLowerInvariant().Replace(" asc", string.Empty).Replace(" desc", string.Empty);
 
             string[] sortColumnArr = sortColumns.Split(',');
             foreach (string sortColumn in sortColumnArr)

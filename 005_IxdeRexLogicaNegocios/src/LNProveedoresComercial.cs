@@ -58,7 +58,7 @@ namespace IxdeRex.LogicaNegocios
             // Since we're accepting an arbitrary string for sortColumns, we need to verify it
             // to avoid a SQL injection attack.  We're going to go the safe route here and use a whitelist
             // approach - any column names we allow to be sorted by must be listed
-            sortColumns = sortColumns.ToLowerInvariant().Replace(" asc", string.Empty).Replace(" desc", string.Empty);
+            sortColumns = (sortColumns ?? string.Empty).ToLowerInvariant().Replace(" asc", string.Empty).Replace(" desc", string.Empty);
 
             string[] sortColumnArr = sortColumns.Split(',');
             foreach (string sortColumn in sortColumnArr)
