@@ -73,7 +73,7 @@ namespace IxdeRex.LogicaNegocios
                 }
                 // DateTime.MinValue is read as "no start time" and stored as null, so an unset
                 // visit start reaches the data layer as null rather than year 1.
-                if (RutaVisita.FechaHoraInicioVisita == DateTime.MinValue)
+                if (RutaVisita.FechaHoraInicioVisita == null || RutaVisita.FechaHoraInicioVisita == DateTime.MinValue)
                 {
                     RutaVisita.FechaHoraInicioVisita = null;
                 }
@@ -83,7 +83,7 @@ namespace IxdeRex.LogicaNegocios
                     // sub-second precision (for example 10:15:30.750 comes back as 10:15:30).
                     RutaVisita.FechaHoraInicioVisita = DateTime.Parse(RutaVisita.FechaHoraInicioVisita.ToString());
                 }
-                if (RutaVisita.FechaHoraFinVisita == DateTime.MinValue)
+                if (RutaVisita.FechaHoraFinVisita == null || RutaVisita.FechaHoraFinVisita == DateTime.MinValue)
                 {
                     RutaVisita.FechaHoraFinVisita = null;
                 }
@@ -192,10 +192,9 @@ namespace IxdeRex.LogicaNegocios
                     wMsg += "El campo idCliente es obligatorio\n";
                 }
 
-                // Unlike the insert, MinValue is not mapped to null here, so an unset time is sent
-                // through as parsed.
-                RutaVisita.FechaHoraInicioVisita = DateTime.Parse(RutaVisita.FechaHoraInicioVisita.ToString());
-                RutaVisita.FechaHoraFinVisita = DateTime.Parse(RutaVisita.FechaHoraFinVisita.ToString());
+                // As in the insert, a null or MinValue time is sent through as null.
+                RutaVisita.FechaHoraInicioVisita = (RutaVisita.FechaHoraInicioVisita == null || RutaVisita.FechaHoraInicioVisita == DateTime.MinValue) ? (DateTime?)null : DateTime.Parse(RutaVisita.FechaHoraInicioVisita.ToString());
+                RutaVisita.FechaHoraFinVisita = (RutaVisita.FechaHoraFinVisita == null || RutaVisita.FechaHoraFinVisita == DateTime.MinValue) ? (DateTime?)null : DateTime.Parse(RutaVisita.FechaHoraFinVisita.ToString());
 
                 if (wMsg == "")
                 {
