@@ -343,10 +343,9 @@ namespace IxdeRex.LogicaNegocios
                 }
 
                 DataTable TipoCambioExistente = TiposCambio.Obtener(Token.IdLicencia, Token.IdUsuario, TipoCambio.IdEmpresa, TipoCambio.ClaveMoneda, TipoCambio.FechaAplica);
-                // A match on company, currency and date counts as a duplicate only when the
-                // currency is being changed; editing the value or date of the same currency
-                // passes.
-                if ((TipoCambioExistente?.Rows.Count ?? 0) > 0 && TipoCambioActual.ClaveMoneda != TipoCambio.ClaveMoneda)
+                // A match on company, currency and date counts as a duplicate only when it
+                // belongs to a record other than the one being modified.
+                if (TipoCambioExistente?.AsEnumerable().Any(dr => new ETipoCambio(dr).IdTipoCambio != TipoCambio.IdTipoCambio) ?? false)
                     Resultado.Info.Mensaje += "El tipo de cambio ya existe en la empresa y fecha seleccionadas.\n";
 
                 if (TipoCambio.IdEmpresa <= 0)
