@@ -237,7 +237,8 @@ namespace IxdeRex.LogicaNegocios
                 DataTable dtUsuario = Usuarios.ObtenerUsuarioPorId(Token.IdLicencia, IdUsuarioGerente);
                 if (dtUsuario.Rows.Count > 0)
                 {
-                    Exito = Convert.ToString(dtUsuario.Rows[0]["ClaveGerente"]) == ClaveGerente;
+                    string ClaveAlmacenada = Convert.ToString(dtUsuario.Rows[0]["ClaveGerente"]);
+                    Exito = !String.IsNullOrEmpty(ClaveAlmacenada) && ClaveAlmacenada == ClaveGerente;
                 }
 
             }
