@@ -197,6 +197,7 @@ SelloSAT=""nJeMblhErACSaRYwem4ySEPDWFkszKcvZ3Rw9HZkxMUhr2ZbPuFB3bKg3HfZJ0D+5SA1+
             catch (ArgumentNullException) { }
             catch (Exception ex)
             {
+                xDoc = null;
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "LNXML.FirmarXml");
             }
             return xDoc;
