@@ -124,9 +124,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 // A row counts as unchanged only if every compared field is equal;
                                 // the stored values are trimmed but the cell values are not, so a
                                 // cell with extra spaces always looks changed.
-                                // Referencia_Domicilio and the manager and supervisor keys are not
-                                // compared.
-                                if (Almacen.Almacen == Almacenes["Almacen"].ToString() && Almacen.Zona.IdZona.ToString() == Zona2.IdZona.ToString() && Almacen.Ciudad.IdCiudad.ToString().Trim() == idCiudad.ToString() && Almacen.Calle.Trim() == Almacenes["Calle"].ToString() && Almacen.NoExt.Trim() == Almacenes["No_Ext"].ToString() && Almacen.NoInt.Trim() == Almacenes["No_Int"].ToString() && Almacen.Colonia.Trim() == Almacenes["Colonia"].ToString() && Almacen.Municipio.Trim() == Almacenes["Municipio"].ToString() && Almacen.CP.Trim() == Almacenes["CP"].ToString() && Almacen.Telefono1.Trim() == Almacenes["Telefono1"].ToString())
+                                // Referencia_Domicilio and the manager and supervisor keys are
+                                // compared too.
+                                if (Almacen.Almacen == Almacenes["Almacen"].ToString() && Almacen.Zona.IdZona.ToString() == Zona2.IdZona.ToString() && Almacen.Ciudad.IdCiudad.ToString().Trim() == idCiudad.ToString() && Almacen.Calle.Trim() == Almacenes["Calle"].ToString() && Almacen.NoExt.Trim() == Almacenes["No_Ext"].ToString() && Almacen.NoInt.Trim() == Almacenes["No_Int"].ToString() && Almacen.Colonia.Trim() == Almacenes["Colonia"].ToString() && Almacen.Municipio.Trim() == Almacenes["Municipio"].ToString() && Almacen.CP.Trim() == Almacenes["CP"].ToString() && Almacen.Telefono1.Trim() == Almacenes["Telefono1"].ToString() && Almacen.ReferenciaDomicilio.Trim() == Almacenes["Referencia_Domicilio"].ToString() && Almacen.ClaveGerente.Trim() == Almacenes["Clave_Gerente"].ToString() && Almacen.ClaveSupervisor.Trim() == Almacenes["Clave_Supervisor"].ToString())
                                 {
                                     RegistrosExitoIgnorado++;
                                     // An unchanged row still adds to RegistrosExito, so
