@@ -233,7 +233,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         {
                             if (!dicTiposCaracteristicasPOS.ContainsKey(CIDTIPOCARACTERISTICA1))
                             {
-                                var nombreCar = dicTiposCaracteristicasCONTPAQ[CIDTIPOCARACTERISTICA1]?["CNOMBRECARACTERISTICA"].ToString() ?? String.Format("{0}", CIDTIPOCARACTERISTICA1);
+                                var nombreCar = (dicTiposCaracteristicasCONTPAQ.TryGetValue(CIDTIPOCARACTERISTICA1, out DataRow drTipoCar1) ? drTipoCar1 : null)?["CNOMBRECARACTERISTICA"].ToString() ?? String.Format("{0}", CIDTIPOCARACTERISTICA1);
                                 // A new store type is linked back to its accounting id right after
                                 // it is created, and is also added to the in-memory map. Without
                                 // the map entry, a later row sharing this type would insert a
@@ -255,7 +255,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         {
                             if (!dicTiposCaracteristicasPOS.ContainsKey(CIDTIPOCARACTERISTICA2))
                             {
-                                var nombreCar = dicTiposCaracteristicasCONTPAQ[CIDTIPOCARACTERISTICA2]?["CNOMBRECARACTERISTICA"].ToString() ?? String.Format("{0}", CIDTIPOCARACTERISTICA2);
+                                var nombreCar = (dicTiposCaracteristicasCONTPAQ.TryGetValue(CIDTIPOCARACTERISTICA2, out DataRow drTipoCar2) ? drTipoCar2 : null)?["CNOMBRECARACTERISTICA"].ToString() ?? String.Format("{0}", CIDTIPOCARACTERISTICA2);
                                 TipoCaracteristica2 = TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia,IdUsuario,nombreCar, IdEmpresa);
                                 TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, TipoCaracteristica2, CIDTIPOCARACTERISTICA2, true);
                                 var Dr = dtTiposCaracteristicasPOS.NewRow();
@@ -272,7 +272,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         {
                             if (!dicTiposCaracteristicasPOS.ContainsKey(CIDTIPOCARACTERISTICA3))
                             {
-                                var nombreCar = dicTiposCaracteristicasCONTPAQ[CIDTIPOCARACTERISTICA3]?["CNOMBRECARACTERISTICA"].ToString() ?? String.Format("{0}", CIDTIPOCARACTERISTICA3);
+                                var nombreCar = (dicTiposCaracteristicasCONTPAQ.TryGetValue(CIDTIPOCARACTERISTICA3, out DataRow drTipoCar3) ? drTipoCar3 : null)?["CNOMBRECARACTERISTICA"].ToString() ?? String.Format("{0}", CIDTIPOCARACTERISTICA3);
                                 TipoCaracteristica3 = TiposCaracteristicas.AgregarTipoCaracteristicaRetId(IdLicencia, IdUsuario, nombreCar, IdEmpresa);
                                 TiposCaracteristicas.MarcarTipoCaracteristicaEnviadoACONTPAQ(IdLicencia, IdUsuario, TipoCaracteristica3, CIDTIPOCARACTERISTICA3, true);
                                 var Dr = dtTiposCaracteristicasPOS.NewRow();
