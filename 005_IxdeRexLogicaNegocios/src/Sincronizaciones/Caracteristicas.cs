@@ -64,11 +64,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             && r["TipoCaracteristica"].ToString().Trim() == drCaracteristica["Tipo_Característica"].ToString().Trim()).FirstOrDefault();
                             if (drCaracteristicaf == null)
                             {
-                                // Unlike the pass above, only the spreadsheet value is trimmed
-                                // here, so a stored type name with surrounding spaces finds no
-                                // match and the row is skipped without counting as added, updated
-                                // or failed.
-                                DataRow drTipoCaracteristica = dtTiposCaracteristicas.AsEnumerable().Where(r => r["TipoCaracteristica"].ToString() == drCaracteristica["Tipo_Característica"].ToString().Trim()).FirstOrDefault();
+                                // As in the pass above, both values are trimmed before comparing.
+                                // A row whose type still does not exist is counted as failed.
+                                DataRow drTipoCaracteristica = dtTiposCaracteristicas.AsEnumerable().Where(r => r["TipoCaracteristica"].ToString().Trim() == drCaracteristica["Tipo_Característica"].ToString().Trim()).FirstOrDefault();
                                 if (drTipoCaracteristica != null)
                                 {
                                     if (IxdeRex.Caracteristicas.AgregarCaracteristica(Token.IdLicencia, Token.IdUsuario, Convert.ToInt32(drTipoCaracteristica["IdTipoCaracteristica"]),
@@ -91,6 +89,11 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         ReportarProgreso.RegistrosError += 1;
                                         ReportarProgreso.BitacoraError += "Error| Error al importar la Característica: " + drCaracteristica["Descripción_Característica"].ToString() + " : Revisar la Bitácora de Errores ||";
                                     }
+                                }
+                                else
+                                {
+                                    ReportarProgreso.RegistrosError += 1;
+                                    ReportarProgreso.BitacoraError += "Error| Error al importar la Característica: " + drCaracteristica["Descripción_Característica"].ToString() + " : No se encontró el Tipo Característica " + drCaracteristica["Tipo_Característica"].ToString() + " ||";
                                 }
                             }
                             else
