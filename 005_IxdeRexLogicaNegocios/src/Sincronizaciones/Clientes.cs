@@ -673,6 +673,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                             monedainf.Descripcion = monedaDB.Descripcion;
                                             var res = LNMonedas.Modificar(Token, Sesion, monedainf);
                                         }
+                                        else if (monedaDB != null)
+                                            monedainf.IdMoneda = monedaDB.IdMoneda;
                                         else
                                         {
                                             // dr1 always has a row here, because this branch needs
