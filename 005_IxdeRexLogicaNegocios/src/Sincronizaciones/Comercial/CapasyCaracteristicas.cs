@@ -249,11 +249,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             {
                                 string nombreTipoCaracteristica = null;
 
-                                // The indexer throws KeyNotFoundException when the parent id is
-                                // absent from the CONTPAQi index; it never returns null, so the
-                                // fallback name built from the numeric id below is reached only if
-                                // a null row was stored.
-                                if (dicTiposCaracteristicasCONTPAQ[IdTipoCaracteristica1CONTPAQ] != null)
+                                // When the parent id is absent from the CONTPAQi index, or a null
+                                // row was stored for it, the fallback name built from the numeric
+                                // id below is used.
+                                if (dicTiposCaracteristicasCONTPAQ.ContainsKey(IdTipoCaracteristica1CONTPAQ) && dicTiposCaracteristicasCONTPAQ[IdTipoCaracteristica1CONTPAQ] != null)
                                 {
                                     nombreTipoCaracteristica = dicTiposCaracteristicasCONTPAQ[IdTipoCaracteristica1CONTPAQ]["CNOMBRECARACTERISTICA"].ToString();
                                 }
@@ -291,7 +290,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             {
                                 string nombreTipoCaracteristica = null;
 
-                                if (dicTiposCaracteristicasCONTPAQ[IdTipoCaracteristica2CONTPAQ] != null)
+                                if (dicTiposCaracteristicasCONTPAQ.ContainsKey(IdTipoCaracteristica2CONTPAQ) && dicTiposCaracteristicasCONTPAQ[IdTipoCaracteristica2CONTPAQ] != null)
                                 {
                                     nombreTipoCaracteristica = dicTiposCaracteristicasCONTPAQ[IdTipoCaracteristica2CONTPAQ]["CNOMBRECARACTERISTICA"].ToString();
                                 }
@@ -322,7 +321,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             {
                                 string nombreTipoCaracteristica = null;
 
-                                if (dicTiposCaracteristicasCONTPAQ[IdTipoCaracteristica3CONTPAQ] != null)
+                                if (dicTiposCaracteristicasCONTPAQ.ContainsKey(IdTipoCaracteristica3CONTPAQ) && dicTiposCaracteristicasCONTPAQ[IdTipoCaracteristica3CONTPAQ] != null)
                                 {
                                     nombreTipoCaracteristica = dicTiposCaracteristicasCONTPAQ[IdTipoCaracteristica3CONTPAQ]["CNOMBRECARACTERISTICA"].ToString();
                                 }
