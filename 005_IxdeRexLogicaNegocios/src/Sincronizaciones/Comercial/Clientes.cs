@@ -143,6 +143,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         MonedaCliente.Descripcion = MonedaRegistrada.Descripcion;
                                         ResultadoMoneda = LNMonedas.Modificar(Token, Sesion, MonedaCliente);
                                     }
+                                    else if (MonedaRegistrada != null)
+                                        MonedaCliente.IdMoneda = MonedaRegistrada.IdMoneda;
                                     else
                                     {
                                         MonedaCliente.DescripcionPlural = drMoneda?["Descripcion"]?.ToString() ?? "";
@@ -501,7 +503,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
         public static HashSet<int> ObtenerIDsClientes(EToken Token, ESesion Sesion)
         {
-            HashSet<int> ids = new HashSet<int>();
+            HashSet<int> ids = null;
             try
             {
                 if (Token == null || Sesion == null)
@@ -558,6 +560,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
             /*se obtienen los ID de admin (admClientes)*/
             HashSet<int> ClientesAdmin = ObtenerIDsClientes(Token, Sesion);
+            if (ClientesAdmin == null)
+                return null;
             DataTable dtClientes = IxdeRex.Clientes.ObtenerClientesNoBaja(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
             var NoExistentesCONTPAQ = dtClientes.AsEnumerable().Where(p => !ClientesAdmin.Contains((int)p["IdClienteCONTPAQi"]));
             DataTable dtRetorno = dtClientes.Clone();

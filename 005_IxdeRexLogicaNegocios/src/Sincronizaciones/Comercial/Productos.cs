@@ -1214,7 +1214,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
         public static HashSet<int> ObtenerIDsProductos(EToken Token, ESesion Sesion)
         {
-            HashSet<int> ProductosAdmin = new HashSet<int>();
+            HashSet<int> ProductosAdmin = null;
             try
             {
                 if (Token == null || Sesion == null)
@@ -1275,6 +1275,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 return null;
 
             HashSet<int> ProductosAdmin = ObtenerIDsProductos(Token, Sesion);
+            if (ProductosAdmin == null)
+                return null;
 
             DataTable dtProductosPOS = IxdeRex.Productos.ObtenerProductosCualquierEstatusParaValidarExisteComercial(Token.IdLicencia, Token.IdUsuario, Sesion.IdEmpresa);
 
