@@ -19,6 +19,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
             // The result starts as a success with an empty message; each failing branch sets Exito
             // to false.
             EResultado Resultado = new EResultado {Info = {Mensaje = ""}, Exito = true };
+            Entidades.Sincronizaciones.EDocumentoComercial DocumentoComercial = null;
+            bool marcadoEnviando = false;
 
             try
             {
@@ -26,7 +28,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                     throw new ArgumentNullException(Token == null ? "Token" : "Sesion");
                 if (Documento == null)
                     throw new ArgumentNullException("Documento");
-                Entidades.Sincronizaciones.EDocumentoComercial DocumentoComercial = new Entidades.Sincronizaciones.EDocumentoComercial(Documento,afectadoInventario);
+                DocumentoComercial = new Entidades.Sincronizaciones.EDocumentoComercial(Documento,afectadoInventario);
 
 
                 // The operation is logged before any checks, and 601 records its end time.
@@ -35,8 +37,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                
                 EEmpresa empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, DocumentoComercial.Almacen.Empresa.IdEmpresa);
                 // A document that is already sent or currently being sent is skipped. The result
-                // then stays a success with an empty message, and only the clearing at 600 and the
-                // log end time run.
+                // then stays a success with an empty message, and only the log end time runs.
                 if (!DocumentoComercial.EnviadoACONTPAQ &&!DocumentoComercial.Enviando)
                 {
                     EResultadoConector resultados =
@@ -114,9 +115,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         // All three checks must pass. A failure that only set a version message is
                         // returned to the caller without being logged.
                         if (puedeSeguir&&puedeConUnidades&&puedeSeguirdoctosrelacionados) {
-                            // The in-progress flag is set here, and 600 clears it when the method
-                            // finishes without an exception.
+                            // The in-progress flag is set here, and it is cleared when the method
+                            // finishes, with or without an exception.
                             MarcarDocumentoEnviando(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, DocumentoComercial.TipoDocumentoDramelin, true);
+                            marcadoEnviando = true;
                             bool tieneConceptoAsignado = false;
                             DataRow drEntidad = null;
                             switch (DocumentoComercial.TipoDocumentoDramelin) {
@@ -719,9 +721,11 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         }
                     }
                 }
-                // This line runs on every path that ends normally, including skipped documents and
-                // failed checks.
-                MarcarDocumentoEnviando(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, DocumentoComercial.TipoDocumentoDramelin, false);
+                // The flag is cleared only when this call set it, so a document skipped because
+                // another call is sending it keeps that call's flag.
+                if (marcadoEnviando)
+                    MarcarDocumentoEnviando(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, DocumentoComercial.TipoDocumentoDramelin, false);
+                marcadoEnviando = false;
                 LNBitacoras.ActualizarFechaHoraFinBitacora(Token, Sesion, infoBitacoraOperacion);
             }
             catch (ArgumentNullException)
@@ -736,6 +740,14 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 Resultado.Exito = false;
                 LNBitacoras.RegistrarError(Token, Sesion, new ApplicationException(ex.ToString()),
                     "Sincronizaciones.Documentos.EnviarAComercial");
+            }
+            finally
+            {
+                if (marcadoEnviando)
+                {
+                    try { MarcarDocumentoEnviando(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, DocumentoComercial.TipoDocumentoDramelin, false); }
+                    catch (Exception) { }
+                }
             }
 
             return Resultado;
