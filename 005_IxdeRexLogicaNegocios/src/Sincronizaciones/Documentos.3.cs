@@ -328,6 +328,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             // Marks the payment as "sending" so the check above rejects
                             // overlapping sends. The mark is cleared further down.
                             MarcarDocumentoEnviando(Token, Sesion, docComercial.IdDocumentoDramelin, docComercial.TipoDocumentoDramelin, true);
+                            try
+                            {
                             string strCodConceptoDoctoCaja = "";
                             string strSerieDocumento = "";
                             string strFolio = "";
@@ -539,11 +541,14 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 
 
                             }
+                            }
+                            finally
+                            {
+                                // The flag is cleared when the block ends, whether it completed or threw.
+                                MarcarDocumentoEnviando(Token, Sesion, docComercial.IdDocumentoDramelin, docComercial.TipoDocumentoDramelin, false);
+                            }
                         }
                     }
-                    // Runs on every path that reaches this line, including payments skipped
-                    // because they were already sent. An exception above jumps past it.
-                    MarcarDocumentoEnviando(Token, Sesion, docComercial.IdDocumentoDramelin, docComercial.TipoDocumentoDramelin, false);
 
                     // Closes the operation log entry opened at the start, whatever the outcome.
                     LNBitacoras.ActualizarFechaHoraFinBitacora(Token, Sesion, eBitacoraOperacion);

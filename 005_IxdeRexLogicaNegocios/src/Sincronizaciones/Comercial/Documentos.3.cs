@@ -325,6 +325,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         // flag is cleared after the whole block, so the check above skips any
                         // later call that arrives while it is set.
                         MarcarDocumentoEnviando(Token, Sesion, Doc.IdDocumentoDramelin, Doc.TipoDocumentoDramelin, true);
+                        try
+                        {
                         string SerieConcepto = "";
                         string serie = "";
                         string folio = "";
@@ -476,12 +478,15 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                 Res.Info.Mensaje = "No es posible enviar el pago " + serie + folio;
                             }
                         }
+                        }
+                        finally
+                        {
+                            // The flag is cleared when the block ends, whether it completed or threw.
+                            MarcarDocumentoEnviando(Token, Sesion, Doc.IdDocumentoDramelin, Doc.TipoDocumentoDramelin, false);
+                        }
                     }
                 }
-                // The flag is cleared here on every normal path, including skipped and rejected
-                // ones. If an exception jumps to the catch blocks, this line and the log end time
-                // are not reached.
-                MarcarDocumentoEnviando(Token, Sesion, Doc.IdDocumentoDramelin, Doc.TipoDocumentoDramelin, false);
+                // If an exception jumps to the catch blocks, the log end time is not reached.
                 LNBitacoras.ActualizarFechaHoraFinBitacora(Token, Sesion, BitOp);
             }
             catch (ArgumentNullException)
