@@ -106,8 +106,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     // nothing and still reports success.
                     if (idDocumentoCONTPAQ > 0 && RespConector.Exito)
                     {
-                        // A line already flagged as being sent is skipped, and the result stays
-                        // successful. Even so, the flag is cleared at the end.
+                        // A line already flagged as being sent is skipped and reported as failed;
+                        // its flag is left to the other sender.
                         if (!MovimientoComercial.Enviando)
                         {
                             // The movement counter is always 1 here, because each call sends a
@@ -219,7 +219,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             // encrypted fingerprint of the line with '/', '|', '&', '.', ''' and
                             // '#' stripped, all cut to 50 characters. Stripping '|' keeps the
                             // separator unique, so the split below finds the fingerprint at index
-                            // 1. If truncation removes everything after the separator, that index
+                            // 1. If truncation cuts into the separator itself, that index
                             // will not exist and the exception is caught below.
                             MovimientoComercial.TextoExtra3 = Utilerias.Truncate(MovimientoComercial.TextoExtra3 + "|--|" + LNSeguridad.Cifrar(Token, Sesion, MovimientoComercial.IdDocumentoDramelin.ToString() + MovimientoComercial.CodigoAlamacen + MovimientoComercial.CodigoProducto + MovimientoComercial.IdMovimiento.ToString() + MovimientoComercial.IdMovimientoDramelin.ToString() + MovimientoComercial.Neto.ToString() + MovimientoComercial.Precio.ToString() + MovimientoComercial.Total.ToString()).Replace("/", "").Replace("|", "").Replace("&", "").Replace(".", "").Replace("'", "").Replace("#", ""), 50);
 
@@ -250,7 +250,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                         IdDetalleDocumento = MovimientoComercial.IdMovimientoDramelin,
                                         IdDetalleDocumentoComercialPremium = idMovimientoCONTPAQ,
                                         IdEmpresa = EmpresaPed.IdEmpresa,
-                                        IdentificadorExterno1 = MovimientoComercial.TextoExtra3.Split(new string[] { "|--|" }, StringSplitOptions.RemoveEmptyEntries)[1],
+                                        IdentificadorExterno1 = MovimientoComercial.TextoExtra3.Split(new string[] { "|--|" }, StringSplitOptions.None)[1],
                                         IdTipoDocumento = (int)TipoDocumentoPOS
                                     };
                                     LNDocumentos.ActualizarDetalleDocumentoExtra(Token, Sesion, de);
@@ -289,9 +289,14 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 LNBitacoras.RegistrarError(Token, Sesion, new ApplicationException("Ocurrió un error al enviar el movimiento " + Movimiento.ToString() + "Respuesta conector = " + idMovimientoCONTPAQ.ToString()), "Sincronizaciones.Documentos.EnviarDetalleAComercial");
                                 Resultado.Info.Mensaje = "Ocurrió un error al enviar el movimiento " + Movimiento.ToString();
                             }
-                        }
 
-                        MarcarMovimientoEnviando(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, TipoDocumentoPOS, false);
+                            MarcarMovimientoEnviando(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, TipoDocumentoPOS, false);
+                        }
+                        else
+                        {
+                            Resultado.Exito = false;
+                            Resultado.Info.Mensaje = "El movimiento ya se está enviando en otro proceso.";
+                        }
                     }
                 }
                 catch (Exception ex)

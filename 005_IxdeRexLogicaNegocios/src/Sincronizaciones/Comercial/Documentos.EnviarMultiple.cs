@@ -119,15 +119,15 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 // stays successful with an empty message.
                 if (idDocumentoCONTPAQ > 0 && LicenciaTransferEmpresa.Exito)
                 {
-                    // A movement already flagged as being sent is skipped, yet the result stays
-                    // successful and the flag is cleared at the end.
+                    // A movement already flagged as being sent is skipped and reported as failed;
+                    // its flag is left to the other sender.
                     if (!MovimientoComercial.Enviando)
                     {
                         // Secuencia is local and starts at 0, so every line sent through this
                         // method goes out as sequence 1.
                         Secuencia++;
                         // The movement is flagged as being sent before any external call. Every
-                        // path out of the outer if, including the catch, clears the flag again.
+                        // path out of this block, including the catch, clears the flag again.
                         MarcarMovimientoEnviando(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, TipoDocumentoPOS, true);
 
                         MovimientoComercial.CodigoAlamacen = Almacen?.CodigoAlmacenAdminPAQ;
@@ -397,7 +397,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     IdDetalleDocumento = MovimientoComercial.IdMovimientoDramelin,
                                     IdDetalleDocumentoComercialPremium = idDetalleDocumentoCONTPAQ,
                                     IdEmpresa = EmpresaPed.IdEmpresa,
-                                    IdentificadorExterno1 = MovimientoComercial.TextoExtra3.Split(new string[] { "|--|" }, StringSplitOptions.RemoveEmptyEntries)[1],
+                                    IdentificadorExterno1 = MovimientoComercial.TextoExtra3.Split(new string[] { "|--|" }, StringSplitOptions.None)[1],
                                     IdTipoDocumento = (int)TipoDocumentoPOS
 
                                 };
@@ -441,16 +441,20 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             LNBitacoras.RegistrarError(Token, Sesion, new ApplicationException("Ocurrió un error al enviar el movimiento " + Secuencia.ToString() + "Respuesta conector = " + idDetalleDocumentoCONTPAQ.ToString()), "Sincronizaciones.Documentos.EnviarDetalleAComercial");
                             resultado.Info.Mensaje = "Ocurrió un error al enviar el movimiento " + Secuencia.ToString();
                         }
+                        // Clears the sending flag once this process has finished with the movement.
+                        MarcarMovimientoEnviando(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, TipoDocumentoPOS, false);
                     }
-                    // Clears the sending flag even when the movement was skipped because it was
-                    // already being sent.
-                    MarcarMovimientoEnviando(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, TipoDocumentoPOS, false);
+                    else
+                    {
+                        resultado.Exito = false;
+                        resultado.Info.Mensaje = "El movimiento ya se está enviando en otro proceso.";
+                    }
                 }
             }
             catch (Exception errorAlAgregarMovimiento)
             {
-                // Errors are logged and swallowed, so the returned result can still report success
-                // when an exception happened after its initialisation.
+                // Errors are logged and swallowed; the returned result reports failure.
+                resultado.Exito = false;
                 if (MovimientoComercial != null && MovimientoComercial.IdMovimientoDramelin > 0) MarcarMovimientoEnviando(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, TipoDocumentoPOS, false);
                 LNBitacoras.RegistrarError(Token, Sesion, new ApplicationException(errorAlAgregarMovimiento.ToString()), "Sincronizaciones.Documentos.EnviarDetalleAComercial");
             }
@@ -475,9 +479,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 if (lstMovimientos != null && lstMovimientos.Count > 0)
                 {
                     ReportarProgreso.TotalRegistros = lstMovimientos.Count;
-                    // The warehouse, document id and discounts persist across iterations, so a
-                    // line whose header is not found or whose type is not handled reuses the
-                    // previous line's values.
+                    // The warehouse, document id and discounts are reset for each line, so a
+                    // line whose header is not found or whose type is not handled does not reuse
+                    // the previous line's values.
                     EAlmacen oAlmacen = new EAlmacen();
                     EEmpresa EmpresaPed = LNEmpresa.ObtenerEmpresa(Token, Sesion, Sesion.IdEmpresa);
                     int cantidadMovs = 0;
@@ -490,6 +494,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                     foreach (EMovimientoComercial Movimiento in lstMovimientos)
                     {
+                        oAlmacen = new EAlmacen();
+                        idDocumentoCONTPAQ = 0;
+                        porcDescuento = 0;
+                        porcDescuentoCliente = 0;
                         switch (Movimiento.TipoDocumentoDramelin)
                         {
                             case ETipoDocumentoPOS.Pedido:
