@@ -114,6 +114,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     Moneda1.Descripcion = Moneda2.Descripcion;
                                     EResultado res = LNMonedas.Modificar(Token, Sesion, Moneda1);
                                 }
+                                else if (Moneda2 != null)
+                                {
+                                    Moneda1.IdMoneda = Moneda2.IdMoneda;
+                                }
                                 else
                                 {
                                     Moneda1.DescripcionPlural = Moneda?["Descripcion"]?.ToString() ?? "";
