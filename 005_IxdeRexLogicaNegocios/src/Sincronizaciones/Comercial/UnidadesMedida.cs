@@ -10,7 +10,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 {
     /// <summary>
     /// Imports units of measure from the accounting system, adding new ones, updating changed ones
-    /// and retiring local units whose accounting id no longer appears in the selection.
+    /// and retiring local units whose accounting id no longer appears in the accounting system.
     /// </summary>
     public class UnidadesMedida : IUnidadMedida
     {
@@ -47,6 +47,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 {
                     // CopyToDataTable throws when the filter leaves no rows; the outer catch then
                     // logs it instead of reporting that no units were found.
+                    bool SeleccionParcial = UnidadesMedidaSeleccionadas != null;
                     if (UnidadesMedidaSeleccionadas == null)
                         UnidadesMedidaSeleccionadas = IdeaTransferContPAQi.UnidadesMedida.GetUnidadesMedidaPeso(Transfer, 10000).AsEnumerable().Where(dr => Convert.ToInt32(dr["CIDUNIDAD"]) > 0).CopyToDataTable();
 
@@ -84,8 +85,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                                 UnidadMedida.Empresa.IdEmpresa = Sesion.IdEmpresa;
                                 // Rows are matched to local units by accounting id only; a local
-                                // unit whose accounting id appears in no row is retired
-                                // afterwards.
+                                // unit whose accounting id no longer exists in the accounting
+                                // system is retired afterwards.
                                 EUnidadMedida UnidadLocal = UnidadesLocales.FirstOrDefault(U => U.IdUnidadCONTPAQ == UnidadMedida.IdUnidadCONTPAQ);
                                 EResultado _Resultado;
 
@@ -157,15 +158,16 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             // cancellation can stop the import between rows.
                             Sincronizacion.Asignar(Token, Sesion, ReportarProgreso, TokenCancelacion);
                         }
-                        // Retirement compares against the selected rows, so a partial selection
-                        // passed by the caller retires every local unit outside it.
+                        // Retirement compares against all units of the accounting system, which
+                        // are fetched again when the caller passed its own selection.
+                        DataTable UnidadesComercial = SeleccionParcial ? IdeaTransferContPAQi.UnidadesMedida.GetUnidadesMedidaPeso(Transfer, 10000) : UnidadesMedidaSeleccionadas;
                         foreach (EUnidadMedida UnidadActual in UnidadesLocales)
                         {
                             try
                             {
                                 // With 200 local units and 200 rows this makes up to 40,000
                                 // comparisons.
-                                bool _Resultado = UnidadesMedidaSeleccionadas.AsEnumerable().Any(dr => Convert.ToInt32(dr["CIDUNIDAD"]) == UnidadActual.IdUnidadCONTPAQ);
+                                bool _Resultado = UnidadesComercial.AsEnumerable().Any(dr => Convert.ToInt32(dr["CIDUNIDAD"]) == UnidadActual.IdUnidadCONTPAQ);
                                 if (!_Resultado)
                                 {
                                     EResultado Baja = LNUnidadesMedida.Baja(Token, Sesion, UnidadActual.IdUnidadMedida);
