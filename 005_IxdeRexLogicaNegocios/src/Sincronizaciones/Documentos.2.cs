@@ -21,6 +21,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                 EResultado Resultado = new EResultado();
                 Resultado.Info.Mensaje = "";
                 Resultado.Exito = true;
+                EDocumentoComercial DocumentoMarcado = null;
                 try
                 {
                     // A missing Token, Sesion or Documento is caught below and reported as a lost
@@ -124,6 +125,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 // another call that sees Enviando set is skipped by the check
                                 // above. The flag is cleared again near the end of the try block.
                                 MarcarDocumentoEnviando(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, DocumentoComercial.TipoDocumentoDramelin, true);
+                                DocumentoMarcado = DocumentoComercial;
                                 bool ValidaDocu = false;
                                 DataRow DRRegistroXEnviar = null;
                                 switch (DocumentoComercial.TipoDocumentoDramelin)
@@ -677,9 +679,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             Resultado.Exito = false;
                         }
                     }
-                    // The sending flag is cleared on this path even when validation stopped the
-                    // send before it was set.
-                    MarcarDocumentoEnviando(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, DocumentoComercial.TipoDocumentoDramelin, false);
+                    // The sending flag is cleared on this path only when this call set it.
+                    if (DocumentoMarcado != null)
+                        MarcarDocumentoEnviando(Token, Sesion, DocumentoComercial.IdDocumentoDramelin, DocumentoComercial.TipoDocumentoDramelin, false);
+                    DocumentoMarcado = null;
                     LNBitacoras.ActualizarFechaHoraFinBitacora(Token, Sesion, Bitacora);
                 }
                 catch (ArgumentNullException)
@@ -692,6 +695,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     Resultado.Exito = false;
                     LNBitacoras.RegistrarError(Token, Sesion, new ApplicationException(err.ToString()), "Sincronizaciones.Documentos.EnviarAComercial");
                 }
+                if (DocumentoMarcado != null)
+                    try { MarcarDocumentoEnviando(Token, Sesion, DocumentoMarcado.IdDocumentoDramelin, DocumentoMarcado.TipoDocumentoDramelin, false); } catch { }
                 // Errors while updating the notification are ignored, so the result is still
                 // returned.
                 try { LNNotificaciones.ActualizarNotificacionDocumento(Token, Sesion, EEntidadNotificacion.DOCUMENTO, EPrioridadNotificacion.Normal, ETipoNotificacion.ERROR_DOCUMENTOS, EAccionNotificacion.EnviarAComercial); } catch { }//Notificaciones
