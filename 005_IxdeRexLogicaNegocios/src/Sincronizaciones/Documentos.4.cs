@@ -187,6 +187,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                 }
                 catch (Exception ex)
                 {
+                    Exito = false;
                     LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Documentos.MarcarDocumentoEnviando");
                 }
                 return Exito;
@@ -231,6 +232,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                 }
                 catch (Exception ex)
                 {
+                    Exito = false;
                     LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Documentos.MarcarMovimientoEnviando");
                 }
                 return Exito;

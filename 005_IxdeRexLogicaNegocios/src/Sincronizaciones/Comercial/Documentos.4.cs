@@ -167,9 +167,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
         }
         /// <summary>
         /// Sets or clears the "sending" flag on a document header. Any type that is not listed
-        /// falls through to orders, which covers orders and sales. A null token is caught and
-        /// logged, and the method returns true because Exito is still at its initial value. A
-        /// failed helper returns its own false.
+        /// falls through to orders, which covers orders and sales. A null token or any other
+        /// exception is caught and logged, and the method returns false. A failed helper returns
+        /// its own false.
         /// </summary>
         public static bool MarcarDocumentoEnviando(EToken Token, ESesion Sesion, int IdDocumentoDramelin, ETipoDocumentoPOS TipoDocumentoDramelin, bool Enviando)
         {
@@ -203,6 +203,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
             }
             catch (Exception ex)
             {
+                Exito = false;
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Documentos.MarcarDocumentoEnviando");
             }
 
@@ -243,6 +244,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
             }
             catch (Exception ex)
             {
+                Exito = false;
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Documentos.MarcarMovimientoEnviando");
             }
 
