@@ -491,12 +491,14 @@ FROM admFoliosDigitales
                 }
                 catch (ArgumentNullException)
                 {
-                    // A missing token or session ends up here and leaves Exito at its default.
+                    // A missing token or session ends up here and reports Exito false.
                     Respuesta.Info.Mensaje = "Se perdió la sesión del usuario.";
+                    Respuesta.Exito = false;
                 }
                 catch (Exception ex)
                 {
                     LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Documentos.Cancelar");
+                    Respuesta.Exito = false;
                 }
 
                 return Respuesta;
@@ -625,7 +627,7 @@ FROM admFoliosDigitales
                             }
                     );
                     if (dt != null && dt.Rows.Count > 0 && (!dt.Columns[0].ColumnName.ToUpperInvariant().Contains("ERROR") && dt.Columns.Contains("CCANCELADO")))
-                        Respuesta.Exito = dt.Rows[0]["CCANCELADO"].ToString() == "1";
+                        Respuesta.Exito = dt.Rows[0]["CCANCELADO"].ToString() == "1" || dt.Rows[0]["CCANCELADO"].ToString() == bool.TrueString;
                     else if (dt != null && dt.Rows.Count > 0 && dt.Columns[0].ColumnName.ToUpperInvariant().Contains("ERROR"))
                         throw new Exception("No se pudo obtener el estatus de cancelado, RespuestaConector = " + dt.Rows[0]["Error"].ToString());
                 }

@@ -559,10 +559,12 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
             catch (ArgumentNullException)
             {
                 Resultado.Info.Mensaje = "Se perdió la sesión del usuario.";
+                Resultado.Exito = false;
             }
             catch (Exception ex)
             {
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.Documentos.Cancelar");
+                Resultado.Exito = false;
             }
 
             return Resultado;
@@ -777,7 +779,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                 // Any other result, such as zero rows, leaves Exito at its default.
                 if (dt != null && dt.Rows.Count > 0 && !dt.Columns[0].ColumnName.ToUpperInvariant().Contains("ERROR") && dt.Columns.Contains("CCANCELADO"))
-                    Resultado.Exito = dt.Rows[0]["CCANCELADO"].ToString() == "1";
+                    Resultado.Exito = dt.Rows[0]["CCANCELADO"].ToString() == "1" || dt.Rows[0]["CCANCELADO"].ToString() == bool.TrueString;
                 else if (dt != null && dt.Rows.Count > 0 && dt.Columns[0].ColumnName.ToUpperInvariant().Contains("ERROR"))
                     throw new Exception("No se pudo obtener el estatus de cancelado, RespuestaConector = " + dt.Rows[0]["Error"].ToString());
             }
