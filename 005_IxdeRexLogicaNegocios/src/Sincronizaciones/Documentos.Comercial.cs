@@ -102,8 +102,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     else
                         RespConector.Exito = true;
 
-                    // Without a document identifier or a working connection, the method does
-                    // nothing and still reports success.
+                    // Without a document identifier or a working connection, the method sends
+                    // nothing and reports a failure.
                     if (idDocumentoCONTPAQ > 0 && RespConector.Exito)
                     {
                         // A line already flagged as being sent is skipped and reported as failed;
@@ -298,13 +298,20 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             Resultado.Info.Mensaje = "El movimiento ya se está enviando en otro proceso.";
                         }
                     }
+                    else
+                    {
+                        Resultado.Exito = false;
+                        Resultado.Info.Mensaje = "No se pudo enviar el movimiento: el documento no tiene identificador en CONTPAQi o no hay conexión.";
+                    }
                 }
                 catch (Exception ex)
                 {
                     if (MovimientoComercial != null && MovimientoComercial.IdMovimientoDramelin > 0)
                         MarcarMovimientoEnviando(Token, Sesion, MovimientoComercial.IdMovimientoDramelin, TipoDocumentoPOS, false);
-                    // Exceptions are logged but are not turned into a failed result, so the caller
-                    // counts this line as a success.
+                    // Exceptions are logged and turned into a failed result, so the caller
+                    // counts this line as an error.
+                    Resultado.Exito = false;
+                    Resultado.Info.Mensaje = "Ocurrió un error al enviar el movimiento " + Movimiento.ToString();
                     LNBitacoras.RegistrarError(Token, Sesion, new ApplicationException(ex.ToString()), "Sincronizaciones.Documentos.EnviarDetalleAComercial");
                 }
                 return Resultado;
@@ -323,9 +330,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                     if (lstMovimientos != null && lstMovimientos.Count > 0)
                     {
                         ReportarProgreso.TotalRegistros = lstMovimientos.Count;
-                        // These values carry over from one iteration to the next. A line whose
-                        // document is not found, or whose type is not handled, reuses the previous
-                        // line's warehouse, identifier and discounts.
+                        // These values are reset for every line. A line whose document is not
+                        // found, or whose type is not handled, is sent without a document
+                        // identifier and is reported as an error.
                         EAlmacen alm = new EAlmacen();
                         EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, Sesion.IdEmpresa);
 
@@ -340,6 +347,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 
                         foreach (EMovimientoComercial mov in lstMovimientos)
                         {
+                            alm = new EAlmacen();
+                            idDocumentoCONTPAQ = 0;
+                            porcDescuento = 0;
+                            porcDescuentoCliente = 0;
                             switch (mov.TipoDocumentoDramelin)
                             {
                                 case ETipoDocumentoPOS.Pedido:

@@ -116,7 +116,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 else LicenciaTransferEmpresa.Exito = true;
 
                 // With no target document id or no valid connection nothing is sent and the result
-                // stays successful with an empty message.
+                // reports a failure.
                 if (idDocumentoCONTPAQ > 0 && LicenciaTransferEmpresa.Exito)
                 {
                     // A movement already flagged as being sent is skipped and reported as failed;
@@ -449,6 +449,11 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         resultado.Exito = false;
                         resultado.Info.Mensaje = "El movimiento ya se está enviando en otro proceso.";
                     }
+                }
+                else
+                {
+                    resultado.Exito = false;
+                    resultado.Info.Mensaje = "No se pudo enviar el movimiento: el documento no tiene identificador en CONTPAQi o no hay conexión.";
                 }
             }
             catch (Exception errorAlAgregarMovimiento)
