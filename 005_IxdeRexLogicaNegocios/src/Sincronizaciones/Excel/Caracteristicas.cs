@@ -85,10 +85,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                r["TipoCaracteristica"].ToString().Trim() == drCaracteristica["Tipo_Característica"].ToString().Trim()).FirstOrDefault();
                             if (resultado2 == null)
                             {
-                                // This lookup does not trim the stored type name, unlike the match
+                                // This lookup trims the stored type name, like the match
                                 // in the first pass. If no type matches, the row is silently
                                 // skipped: it is counted neither as success nor as error.
-                                DataRow drAux = dtTipoCaracteristica.AsEnumerable().Where(r => r["TipoCaracteristica"].ToString() == drCaracteristica["Tipo_Característica"].ToString().Trim()).FirstOrDefault();
+                                DataRow drAux = dtTipoCaracteristica.AsEnumerable().Where(r => r["TipoCaracteristica"].ToString().Trim() == drCaracteristica["Tipo_Característica"].ToString().Trim()).FirstOrDefault();
                                 if (drAux != null)
                                 {
                                     if (IxdeRex.Caracteristicas.AgregarCaracteristica(Token.IdLicencia, Token.IdUsuario, Convert.ToInt32(drAux["IdTipoCaracteristica"]), drCaracteristica["Clave_Característica"].ToString().Trim(), drCaracteristica["Descripción_Característica"].ToString().Trim()))
