@@ -897,7 +897,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             ReportarProgreso.Add(new PasoProgreso("Clientes Procesados " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado, ""));
                         }
                         else
-                            ReportarProgreso = null;
+                            ReportarProgreso.Add(new PasoProgreso("No se encontraron clientes para importar", EEstatusProgreso.Terminado, ""));
                     }
                     else if (!string.IsNullOrEmpty(ResultadoConector.MensajeVersionMinima))
                         ReportarProgreso.Add(new PasoProgreso(ResultadoConector.MensajeVersionMinima, EEstatusProgreso.Terminado, ""));
@@ -909,7 +909,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                 }
                 catch (Exception exception)
                 {
-                    // Errors here go only to the error log. No progress step is added.
+                    // Errors here go to the error log, and a final step is posted when progress
+                    // is available.
+                    if (ReportarProgreso != null)
+                        ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar los clientes", EEstatusProgreso.Terminado, ""));
                     LNBitacoras.RegistrarError(Token, Sesion, exception, "Sincronizaciones.Clientes.Importar.cs");
                 }
             }

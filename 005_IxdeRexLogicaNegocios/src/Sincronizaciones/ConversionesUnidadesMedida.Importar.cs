@@ -127,7 +127,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         ReportarProgreso.Add(new PasoProgreso("Conversiones Unidades de Medida Procesadas " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Error, ""));
                     }
                     else
-                        ReportarProgreso = null;
+                        ReportarProgreso.Add(new PasoProgreso("No se encontraron conversiones para importar", EEstatusProgreso.Terminado, ""));
                 }
                 else
                 {
@@ -143,7 +143,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
             catch (Exception Ex)
             {
                 // Any failure outside the per-row handling ends the import. It is recorded in the
-                // error log only, with nothing added to the progress steps.
+                // error log, and a final step is posted when progress is available.
+                if (ReportarProgreso != null)
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar las conversiones", EEstatusProgreso.Terminado, ""));
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "Sincronizaciones.ConversionesUnidadesMedida.Importar.cs");
             }
         }

@@ -27,8 +27,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                 {
                     // A null table means "sync everything": every unit is read from the accounting
                     // system and rows with CIDUNIDAD of zero or less are dropped. CopyToDataTable
-                    // throws when no row survives the filter, which lands in the outer catch and
-                    // is only logged.
+                    // throws when no row survives the filter, which lands in the outer catch.
+                    bool catalogoCompleto = UnidadesMedidaSeleccionadas == null;
                     if (UnidadesMedidaSeleccionadas == null)
                         UnidadesMedidaSeleccionadas =
                             (from r in IdeaTransferContPAQi.UnidadesMedida.GetUnidadesMedidaPeso(licenciaTransfer, 10000).AsEnumerable()
@@ -139,8 +139,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " Unidades de Medida.", EEstatusProgreso.Progreso));
                         }
                         // Retirement pass: every linked local unit whose accounting id is absent
-                        // from the processed table is retired. When the caller passes only a
-                        // subset of units, every linked unit outside that subset is retired too.
+                        // from the processed table is retired. This runs only when the full
+                        // catalog was read; a caller-supplied selection retires nothing.
                         foreach (EUnidadMedida UnidadActual in ListaUnidades)
                         {
                             try
@@ -148,7 +148,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 // Re-scans the whole table for each local unit, so the cost grows
                                 // with local units times incoming rows.
                                 bool ExisteUnidad = UnidadesMedidaSeleccionadas.AsEnumerable().Any(dr => Convert.ToInt32(dr["CIDUNIDAD"]) == UnidadActual.IdUnidadCONTPAQ);
-                                if (!ExisteUnidad)
+                                if (catalogoCompleto && !ExisteUnidad)
                                 {
                                     EResultado Resultado = LNUnidadesMedida.Baja(Token, Sesion, UnidadActual.IdUnidadMedida);
                                     if (Resultado.Exito)
@@ -167,7 +167,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         ReportarProgreso.Add(new PasoProgreso("Unidades de Medida Procesadas " + ReportarProgreso.TotalRegistros.ToString(), EEstatusProgreso.Terminado));
                     }
                     else
-                        ReportarProgreso = null;
+                        ReportarProgreso.Add(new PasoProgreso("No se encontraron unidades de medida para importar", EEstatusProgreso.Terminado));
                 }
                 else if (!string.IsNullOrEmpty(resultadoConector.MensajeVersionMinima))
                     ReportarProgreso.Add(new PasoProgreso(resultadoConector.MensajeVersionMinima, EEstatusProgreso.Terminado));
@@ -181,8 +181,13 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
             }
             catch (Exception ex)
             {
-                // Every failure that escapes, including the argument check, is only logged and
-                // never reaches the caller.
+                // Every failure that escapes, including the argument check, is logged and never
+                // thrown to the caller; a final step is posted when progress is available.
+                if (ReportarProgreso != null)
+                {
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar las Unidades de Medida", EEstatusProgreso.Terminado));
+                    ReportarProgreso.BitacoraError = ReportarProgreso.BitacoraError + "Error| " + ex.Message + " ||";
+                }
                 LNBitacoras.RegistrarError(Token, Sesion, ex, "Sincronizaciones.UnidadesMedida.Importar.cs");
             }
         }

@@ -166,7 +166,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         ReportarProgreso.Add(new PasoProgreso("Monedas Procesadas " + ReportarProgreso.TotalRegistros, EEstatusProgreso.Terminado, ""));
                     }
                     else
-                        ReportarProgreso = null;
+                        ReportarProgreso.Add(new PasoProgreso("No se encontraron monedas para importar", EEstatusProgreso.Terminado, ""));
                 }
                 else if (!string.IsNullOrEmpty(ResultadoConector.MensajeVersionMinima))
                     ReportarProgreso.Add(new PasoProgreso(ResultadoConector.MensajeVersionMinima, EEstatusProgreso.Terminado, ""));
@@ -180,7 +180,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
             catch (Exception Ex)
             {
                 // Any exception that escapes, including missing arguments, is logged and not
-                // rethrown, so the caller sees no error.
+                // rethrown; a final step is posted when progress is available.
+                if (ReportarProgreso != null)
+                    ReportarProgreso.Add(new PasoProgreso("Ocurrió un error al importar las monedas", EEstatusProgreso.Terminado, ""));
                 LNBitacoras.RegistrarError(Token, Sesion, Ex, "Sincronizaciones.Monedas.Importar.cs");
             }
         }
