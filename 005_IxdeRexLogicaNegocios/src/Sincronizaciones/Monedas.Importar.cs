@@ -26,6 +26,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                 {
                     // A null table means import everything; ids greater than zero are read from
                     // admMonedas.
+                    bool TodasLasMonedas = MonedasSeleccionadas == null;
                     if (MonedasSeleccionadas == null)
                         MonedasSeleccionadas = Query.ObtenerDTDesdeQuery(TransferLic, "SELECT * FROM admMonedas where CIDMONEDA > 0");
 
@@ -128,7 +129,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         
 
                         // Eliminación (baja) de Monedas que ya no existen en CONTPAQi Comercial
-                        foreach (EMoneda MonedaActual in MonedasAuxi)
+                        foreach (EMoneda MonedaActual in TodasLasMonedas ? MonedasAuxi : new List<EMoneda>())
                         {
                             try
                             {

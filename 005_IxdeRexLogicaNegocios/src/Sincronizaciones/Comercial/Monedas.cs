@@ -46,6 +46,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                 if (ResultadoConector.Exito && string.IsNullOrEmpty(ResultadoConector.MensajeVersionMinima))
                 {
                     //Obtiene las monedas que se encuentran en CONTPAQi, si no se recibió ninguna seleccion de monedas, importa todas las que se encuentran en CONTPAQi
+                    bool TodasLasMonedas = MonedasSeleccionadas == null;
                     if (MonedasSeleccionadas == null)
                         MonedasSeleccionadas = Query.ObtenerDTDesdeQuery(LicenciaIdeaTransferEmpresa, "SELECT * FROM admMonedas where CIDMONEDA > 0");
 
@@ -146,12 +147,12 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                         {
                             try
                             {
-                                // Retirement compares against the selected rows. Passing a partial
-                                // selection retires every local currency left out of it, and a
-                                // currency whose SAT key changed counts as absent.
+                                // Retirement runs only when every currency was read; a partial
+                                // selection retires nothing. A currency whose SAT key changed
+                                // counts as absent.
                                 var ExisteMoneda = MonedasSeleccionadas.AsEnumerable().Any(dr => Convert.ToInt32(dr["CIDMONEDA"] )== MonedaActual.IdMonedaCONTPAQi && Convert.ToString(dr["CCLAVESAT"]) == MonedaActual.Clave);
 
-                                if (!ExisteMoneda)
+                                if (TodasLasMonedas && !ExisteMoneda)
                                 {
                                     // A failed Baja is not counted and not reported. An exception
                                     // is rethrown and ends the whole import through the outer
