@@ -188,8 +188,8 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                     IdMonedaCONTPAQi = Convert.ToInt32(IdMonedaContpaq)
                                 };
                                 // A currency matched by its accounting id keeps its point-of-sale
-                                // id and descriptions when it differs. Otherwise it is added,
-                                // which includes the case where an identical one already exists,
+                                // id and descriptions when it differs, and an identical one is
+                                // reused with its point-of-sale id. Otherwise it is added,
                                 // with descriptions taken from the SAT catalog or "" when the key
                                 // is not found.
                                 EMoneda OldMoneda = LNMonedas.ObtenerConIdCONTPAQ(Token, Sesion, Sesion.IdEmpresa, Moneda.IdMonedaCONTPAQi);
@@ -199,6 +199,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                     Moneda.DescripcionPlural = OldMoneda.DescripcionPlural;
                                     Moneda.Descripcion = OldMoneda.Descripcion;
                                     LNMonedas.Modificar(Token, Sesion, Moneda);
+                                }
+                                else if (OldMoneda != null)
+                                {
+                                    Moneda.IdMoneda = OldMoneda.IdMoneda;
                                 }
                                 else
                                 {
