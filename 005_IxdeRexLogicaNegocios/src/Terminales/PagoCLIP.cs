@@ -87,9 +87,8 @@ namespace IxdeRex.LogicaNegocios.Terminales
                 Usuario = Configuracion.Usuario.Trim();
                 string myEncoded = Convert.ToBase64String(new UTF8Encoding().GetBytes(Configuracion.ApiKey + ":" + Configuracion.Secret));
                 string llave = "";
-                // The key is sent wrapped as "Basic <base64(key:secret)>", with the angle brackets
-                // included.
-                if (!string.IsNullOrWhiteSpace(myEncoded)) llave = "Basic <" + myEncoded + ">";
+                // The key is sent as "Basic base64(key:secret)".
+                if (!string.IsNullOrWhiteSpace(myEncoded)) llave = "Basic " + myEncoded;
 
                 WsBase WSClip = new WsBase();
                 var ResultadoClip = WSClip.Post<ERespuestaRegistrarTransaccionCLIP>("https://api-gw.payclip.com/paymentrequest", this,
@@ -142,7 +141,7 @@ namespace IxdeRex.LogicaNegocios.Terminales
 
                 string myEncoded = Convert.ToBase64String(new UTF8Encoding().GetBytes(Configuracion.ApiKey + ":" + Configuracion.Secret));
                 string llave = "";
-                if (!string.IsNullOrWhiteSpace(myEncoded)) llave = "Basic <" + myEncoded + ">";
+                if (!string.IsNullOrWhiteSpace(myEncoded)) llave = "Basic " + myEncoded;
 
                 WsBase WSClip = new WsBase();
                 // The same credential is sent here in Authorization, whereas RegistrarPago sends

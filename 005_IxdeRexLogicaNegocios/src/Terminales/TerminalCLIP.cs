@@ -111,9 +111,9 @@ namespace IxdeRex.LogicaNegocios.Terminales
                 // petición 
                 string ApiKey = "";
                 // Auth is the base64 of at least the ":" separator, so it is never blank here. The
-                // value sent keeps the angle brackets around the token.
+                // value sent is the token after the "Basic " prefix.
                 if (!string.IsNullOrWhiteSpace(Auth))
-                    ApiKey = "Basic <" + Auth + ">";
+                    ApiKey = "Basic " + Auth;
 
                 WsBase ConexionPost = new WsBase();
                
