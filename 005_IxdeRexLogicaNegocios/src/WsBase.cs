@@ -44,8 +44,8 @@ namespace IxdeRex.LogicaNegocios
 
         /// <summary>
         /// Splits parameters by kind: headers go on the client, query parameters become
-        /// "?a=1&amp;b=2", path parameters are appended as "/value". Path segments are added after
-        /// the query, so a call with both kinds yields a URL like "base?a=1/x".
+        /// "?a=1&amp;b=2", path parameters are appended as "/value". Path segments are added before
+        /// the query, so a call with both kinds yields a URL like "base/x?a=1".
         /// </summary>
         static (HttpClient Cliente, Uri URL) InitUrl(string UrlBase, params WsParametro[] Parametros)
         {
@@ -57,17 +57,19 @@ namespace IxdeRex.LogicaNegocios
             // The "?" is added only when there are query parameters; each parameter then starts
             // with "&", and the first "?&" is collapsed below. Example: base + "?" + "&a=1&b=2"
             // becomes "base?a=1&b=2".
-            string UrlFiltros = UrlBase + (ParametrosConsulta.Any() ? "?" : "");
+            string UrlFiltros = UrlBase;
             var Cliente = new HttpClient();
 
             foreach (var ParHeader in ParametrosHeader)
                 Cliente.DefaultRequestHeaders.Add(ParHeader.Nombre, ParHeader.Valor.ToString());
 
-            foreach (var ParConsulta in ParametrosConsulta)
-                UrlFiltros += $"&{ParConsulta.Nombre}={HttpUtility.UrlEncode(ParConsulta.Valor.ToString())}";
-
             foreach (var ParRuta in ParametrosRuta)
                 UrlFiltros += $"/{HttpUtility.UrlEncode(ParRuta.Valor.ToString())}";
+
+            UrlFiltros += (ParametrosConsulta.Any() ? "?" : "");
+
+            foreach (var ParConsulta in ParametrosConsulta)
+                UrlFiltros += $"&{ParConsulta.Nombre}={HttpUtility.UrlEncode(ParConsulta.Valor.ToString())}";
 
             // Only the first "?&" is meaningful; a value containing "?&" cannot reach here because
             // values are URL-encoded.
