@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace IxdeRex.LogicaNegocios
 {
@@ -19,7 +20,7 @@ namespace IxdeRex.LogicaNegocios
             Tipo = tipo;
             Nombre = nombre;
             if (valor is DateTime Dt)
-                valor = Dt.ToString("yyyy-MM-ddTHH:mm:ss.fff");
+                valor = Dt.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture);
             Valor = valor;
         }
     }
