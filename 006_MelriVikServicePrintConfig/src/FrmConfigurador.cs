@@ -304,7 +304,7 @@ namespace MelriVik.ServicePrint.Config
                         String NombreExeServicio = "Servicio de Impresión MelriVik";
                         // The service binary is expected next to this executable, under a
                         // different file name. It is registered for delayed automatic start.
-                        string Comando = $@"create {NombreServicio} binPath=""{currentDirectory}\{NombreExeServicio}.exe"" start=delayed-auto DisplayName=""MelriVik - Servicio de impresión""";
+                        string Comando = $@"create {NombreServicio} binPath= ""{currentDirectory}\{NombreExeServicio}.exe"" start= delayed-auto DisplayName= ""MelriVik - Servicio de impresión""";
 
                         await ExecuteCommand(Comando);
 
@@ -342,7 +342,7 @@ namespace MelriVik.ServicePrint.Config
                     {
                         string Comando = $@"delete {NombreServicio}";
                         if (Servicio.Status == ServiceControllerStatus.Running)
-                            Comando = $@"stop {NombreServicio} " + Comando;
+                            await ExecuteCommand($@"stop {NombreServicio}");
 
                         await ExecuteCommand(Comando);
                     }
