@@ -65,6 +65,18 @@ namespace IxdeRex.LogicaNegocios.Tests
         }
 
         [Fact]
+        public void Sellar_SinDeclaracionXmlSellaElComprobante()
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(Xml());
+
+            string sellado = XMLUtils.Sellar(doc.DocumentElement.OuterXml, Path.Combine(carpeta, "cadena.xslt"), Path.Combine(carpeta, "llave.key"), Password);
+
+            doc.LoadXml(sellado.TrimStart('\uFEFF'));
+            Assert.NotEmpty(doc.DocumentElement.GetAttribute("Sello"));
+        }
+
+        [Fact]
         public void Sellar_ConOtraContrasenaFalla()
         {
             Assert.ThrowsAny<Exception>(() => XMLUtils.Sellar(Xml(), Path.Combine(carpeta, "cadena.xslt"), Path.Combine(carpeta, "llave.key"), "otra"));
