@@ -115,6 +115,25 @@ namespace IxdeRex.Entidades.Tests
                 CultureInfo.CurrentCulture = antes;
             }
         }
+
+        [Fact]
+        public void DocumentoYMovimiento_TomanLaFechaDelPedidoEnCualquierCultura()
+        {
+            CultureInfo antes = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                DateTime alta = new DateTime(2024, 3, 5, 14, 7, 9);
+                var encabezado = new Sincronizaciones.EDocumentoComercial(new EPedido { IdPedido = 4, FechaHoraAlta = alta });
+                var renglon = new Sincronizaciones.EMovimientoComercial(new EDetallePedido { IdPedido = 4, FechaHoraAlta = alta, Observaciones = "" });
+
+                Assert.Equal((alta, alta), (encabezado.Fecha, renglon.Fecha));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = antes;
+            }
+        }
     }
 
     public class ProgresoTests
