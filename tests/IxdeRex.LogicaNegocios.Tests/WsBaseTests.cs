@@ -83,6 +83,18 @@ namespace IxdeRex.LogicaNegocios.Tests
         }
 
         [Fact]
+        public async Task Get_PoneLosSegmentosDeRutaAntesDeLaConsulta()
+        {
+            var (url, peticion) = Servidor((r, c) => (200, "{\"Nombre\":\"Estatus\"}"));
+
+            Llamar("Get", new[] { typeof(string), typeof(WsParametro[]) }, url, new[] {
+                new WsParametro("uuid", "A", EwsTipoParametro.Parametro),
+                new WsParametro("folio", "10", EwsTipoParametro.Url) });
+
+            Assert.Equal("GET /api/10?uuid=A  ", await peticion);
+        }
+
+        [Fact]
         public async Task Post_MandaLosDatosComoJsonYLeeLaRespuesta()
         {
             var (url, peticion) = Servidor((r, c) => (200, "{\"Eco\":" + Newtonsoft.Json.JsonConvert.SerializeObject(c) + "}"));
