@@ -54,6 +54,20 @@ namespace IxdeRex.LogicaNegocios.Tests
             }
         }
 
+        // A line whose document has no id in Comercial yet is not sent, so it must not count as
+        // sent.
+        [Fact]
+        public void EnviarDetalle_SinDocumentoEnComercialNoDaElRenglonPorEnviado()
+        {
+            var token = new EToken { IdLicencia = 1, IdUsuario = 1 };
+            var sesion = new ESesion { IdEmpresa = 1, IdUsuario = 1 };
+            var licencia = new LicenciaIdeaTransfer { Licencia = "L", BaseDatos = "Empresa" };
+            var renglon = new EMovimientoComercial(new EDetalleTransferenciaGlobal { IdDetalleTransferenciaGlobal = 6, CantidadSurtida = 2 });
+
+            Assert.False(Sincronizaciones.Documentos.Comercial.EnviarDetalle(token, sesion, new EEmpresa(), new EAlmacen(), 0, renglon, 0, 0, false, true, renglon.TipoDocumentoDramelin, licencia).Exito);
+            Assert.False(Sincronizaciones.Comercial.Documentos.EnviarDetalle(token, sesion, new EEmpresa(), new EAlmacen(), 0, renglon, 0, 0, false, true, renglon.TipoDocumentoDramelin, licencia).Exito);
+        }
+
         // The senders log a sale's CFDI under type id 1; cancelling it looks up the CFDI
         // configuration under the layout type the sale's CFDI was generated with (1).
         [Fact]
