@@ -68,6 +68,19 @@ namespace IxdeRex.LogicaNegocios.Tests
             Assert.False(Sincronizaciones.Comercial.Documentos.EnviarDetalle(token, sesion, new EEmpresa(), new EAlmacen(), 0, renglon, 0, 0, false, true, renglon.TipoDocumentoDramelin, licencia).Exito);
         }
 
+        // A line that another process is already sending is left to it and not counted as sent.
+        [Fact]
+        public void EnviarDetalle_RenglonQueYaSeEnviaNoCuentaComoEnviado()
+        {
+            var token = new EToken { IdLicencia = 1, IdUsuario = 1 };
+            var sesion = new ESesion { IdEmpresa = 1, IdUsuario = 1 };
+            var renglon = new EMovimientoComercial(new EDetalleTransferenciaGlobal { IdDetalleTransferenciaGlobal = 6, CantidadSurtida = 2 }) { Enviando = true };
+
+            EResultado r = Sincronizaciones.Comercial.Documentos.EnviarDetalle(token, sesion, new EEmpresa(), new EAlmacen(), 9, renglon, 0, 0, false, true, renglon.TipoDocumentoDramelin, new LicenciaIdeaTransfer { Licencia = "L", BaseDatos = "Empresa" });
+
+            Assert.False(r.Exito);
+        }
+
         // The senders log a sale's CFDI under type id 1; cancelling it looks up the CFDI
         // configuration under the layout type the sale's CFDI was generated with (1).
         [Fact]
