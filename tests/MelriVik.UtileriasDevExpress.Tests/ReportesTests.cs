@@ -168,6 +168,21 @@ namespace MelriVik.UtileriasDevExpress.Tests
             Assert.All(ajenos, J => Assert.Contains("Tipo no permitido", Assert.Throws<JsonSerializationException>(() => origen.ObtenerDataSource(J)).Message));
         }
 
+        // A payment receipt as the point of sale sends it for printing without a database.
+        [Fact]
+        public void JsonDelRecibo_ConservaElComplementoDePago()
+        {
+            const string Json = @"{
+  ""Documento"": { ""$type"": ""IxdeRex.Entidades.ERecepcionPagoImprimir, IxdeRex.Entidades"", ""Folio"": ""7"" },
+  ""REP"": { ""Version"": ""2.0"", ""Totales"": { ""MontoTotalPagos"": 116.0 } }
+}";
+
+            var datos = new DramelinReportDataSourceCFDI().ObtenerDataSource(Json);
+
+            Assert.Equal("2.0", datos.REP.Version);
+            Assert.Equal(116.0, datos.REP.Totales.MontoTotalPagos);
+        }
+
         [Fact]
         public void ImporteALetra_EscribeElImporteEnPalabras()
         {
