@@ -80,6 +80,21 @@ namespace MelriVik.UtileriasDevExpress.Tests
             }
         }
 
+        // A filter that matches no rows leaves no chunks to export.
+        [Fact]
+        public void Excel_SinRenglonesDaUnLibroConUnaHoja()
+        {
+            var grid = new BootstrapGridView { ID = "gvProductos", KeyFieldName = "IdProducto" };
+            grid.Columns.Add(new BootstrapGridViewTextColumn { FieldName = "Codigo", Caption = "Código" });
+
+            byte[] datos = LNExportaciones.Exportar(new EToken { IdLicencia = 1, IdUsuario = 1 }, new ESesion { IdEmpresa = 1, IdUsuario = 1 },
+                new Progreso("Productos_vacio"), new PlaceHolder(), new DataTable().AsEnumerable().ToChunks(2), grid, "excel",
+                "Productos", PaperKind.A3Extra, new CancellationTokenSource());
+
+            using (var libro = new XLWorkbook(new MemoryStream(datos)))
+                Assert.Single(libro.Worksheets);
+        }
+
         static string[] Renglon(IXLWorksheet hoja, int renglon) => Enumerable.Range(1, 3).Select(C => hoja.Cell(renglon, C).GetString()).ToArray();
     }
 }
