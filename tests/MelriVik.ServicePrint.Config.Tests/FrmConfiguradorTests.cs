@@ -180,5 +180,20 @@ namespace MelriVik.ServicePrint.Config.Tests
             Assert.True(Habilitado("btnInstalarServicio"));
             Assert.Equal(new[] { "Aviso", "Aviso" }, Mensajes());
         }
+
+        [Fact]
+        public void DesinstalarElServicioEnEjecucionLoDetieneYLoBorra()
+        {
+            Guardar(Entorno.Impresora, 9123);
+            Abrir();
+            Clic("btnInstalarServicio");
+            Assert.True(Entorno.Esperar(() => Estatus() == "Detenido"), Estatus());
+            Clic("btnIniciarServicio");
+            Assert.Equal("En ejecución", Estatus());
+
+            Clic("btnDesinstalarServicio");
+            Assert.True(Entorno.Esperar(() => Estatus() == NoInstalado), Estatus());
+            Assert.True(Habilitado("btnInstalarServicio"));
+        }
     }
 }
