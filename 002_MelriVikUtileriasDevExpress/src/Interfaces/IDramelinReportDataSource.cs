@@ -1,18 +1,23 @@
-using System;
+using IxdeRex.Entidades;
 
 namespace MelriVik.UtileriasDevExpress.Interfaces
 {
     /// <summary>
-    /// Esta Interface implementa a la clase ICloneable
-    /// todas las clases o implementaciones que implementen esta intenrface deberán de tener el tipo buildin ICloneable
+    /// The self-referencing constraint with new() lets each source return its own type and be
+    /// created by the report binding.
     /// </summary>
-    public interface IDramelinReportDataSource<T> : ICloneable
+    public interface IDramelinReportDataSource<T> where T : IDramelinReportDataSource<T>, new()
     {
+        EEmpresa Empresa { get; set; }
+        EAlmacenImprimir Almacen { get; set; }
+        ECajaImprimir Caja { get; set; }
+        EVendedorImprimir Cajero { get; set; }
+
         /// <summary>
-        /// función que obtiene los datos de lo que se va a IMPRIMIR, es necesario que esta función reciba como parámetro
-        /// la configuración de seguridad a la base de datos de la LICENCIA el USUARIO el EMPRESA la SESION
-        /// y el ID del registro Documento que se va a IMPRIMIR
+        /// The parameter names here are the keys that the report parameters bind to by name.
         /// </summary>
         T ObtenerDataSource(int IdLicencia, string NickName, int IdUsuario, int IdEmpresaSesion, long IdSesionUsuario, int IdEmpresa, int IdAlmacen, int IdDocumento, string TipoDocumento);
+        T ObtenerDataSource(string JsonDramelinReportDataSourceTicket);
+        T ObtenerDataSource(EToken Token, ESesion Sesion, ESolicitarReporte ReporteSolicitado);
     }
 }
