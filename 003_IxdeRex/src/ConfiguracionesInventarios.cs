@@ -217,8 +217,8 @@ namespace IxdeRex
                 {
                     // When the ConsultarInfoTodasEmpresasWeb permission check returns true,
                     // IdEmpresa is set to 0, and 0 makes the query's CASE match every company.
-                    bool soloMiEmpresa = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb");
-                    if (soloMiEmpresa)
+                    bool consultarTodas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb");
+                    if (consultarTodas)
                         IdEmpresa = 0;
 
                     // The inner JOIN on Empresas drops any row whose company is missing or null,

@@ -418,8 +418,8 @@ namespace IxdeRex
             {
                 // With the all-companies web permission, IdEmpresa is forced to 0, which the query
                 // reads as every company, including rows with a null IdEmpresa.
-                bool tieneOpcionPinaConsultarTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb");
-                if (tieneOpcionPinaConsultarTodasEmpresas)
+                bool tieneOpcionConsultarTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb");
+                if (tieneOpcionConsultarTodasEmpresas)
                     IdEmpresa = 0;
 
                 // FechaHoraAlta is truncated to the date (style 112 gives yyyymmdd), so the range
@@ -544,8 +544,8 @@ namespace IxdeRex
             DataTable dt = new DataTable();
             try
             {
-                bool tieneOpcionPinaConsultarTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb");
-                if (tieneOpcionPinaConsultarTodasEmpresas)
+                bool tieneOpcionConsultarTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb");
+                if (tieneOpcionConsultarTodasEmpresas)
                     IdEmpresa = 0;
 
                 dt = IxdeRex.Sql.ObtenerDTDesdeQuery(idLicencia, 
@@ -797,8 +797,8 @@ namespace IxdeRex
 
                 // With the all-companies permission, IdEmpresa becomes 0, which means every
                 // company.
-                bool tieneOpcionPinaConsultarTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb");
-                if (tieneOpcionPinaConsultarTodasEmpresas)
+                bool tieneOpcionConsultarTodasEmpresas = Permisos.ValidaPermisoWeb(idLicencia, idUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb");
+                if (tieneOpcionConsultarTodasEmpresas)
                     IdEmpresa = 0;
 
                 dt = IxdeRex.Sql.ObtenerDTDesdeQuery(idLicencia, "select * from vwCotizaciones where Serie = case when @Serie is null then Serie else @Serie end and Folio = case when @Folio = 0 then Folio else @Folio end AND ISNULL(IdEmpresa,0) = CASE WHEN @IdEmpresa = 0 THEN ISNULL(IdEmpresa,0) ELSE @IdEmpresa END ORDER BY FechaHoraAlta DESC",

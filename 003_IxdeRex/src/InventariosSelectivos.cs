@@ -164,9 +164,9 @@ namespace IxdeRex
                 DataTable dt = new DataTable();
                 // The permission check runs outside the try block, so an exception from it reaches
                 // the caller. A true result turns IdEmpresa into the 0 wildcard.
-                bool soloMiEmpresa = Permisos.ValidaPermisoWeb(idLicencia, IdUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb");
+                bool consultarTodas = Permisos.ValidaPermisoWeb(idLicencia, IdUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb");
 
-                if (soloMiEmpresa)
+                if (consultarTodas)
                     IdEmpresa = 0;
 
                 try

@@ -220,8 +220,8 @@ namespace IxdeRex
             {
                 DataTable dt = new DataTable();
                 // Runs outside the try block; a true result widens the query to every company.
-                bool soloMiEmpresa = Permisos.ValidaPermisoWeb(idLicencia, IdUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb");
-                if (soloMiEmpresa)
+                bool consultarTodas = Permisos.ValidaPermisoWeb(idLicencia, IdUsuario, IdRol, "ConsultarInfoTodasEmpresasWeb");
+                if (consultarTodas)
                     IdEmpresa = 0;
 
                 try

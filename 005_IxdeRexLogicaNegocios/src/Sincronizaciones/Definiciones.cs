@@ -75,7 +75,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
         /// NivelComprobacion picks Normal or Exhaustiva; the licence argument is passed alongside
         /// the company id being checked.
         /// </summary>
-        void ComprobarIntegridadDatos(IxdeRex.Entidades.EToken Token, ESesion Sesion, int IdEmpresa, IdeaTransferContPAQi.LicenciaIdeaTransfer NuevaLicenciaZalsaNoEmpresa, ENivelComprobacionDatos NivelComprobacion, Progreso ReportarProgreso);
+        void ComprobarIntegridadDatos(IxdeRex.Entidades.EToken Token, ESesion Sesion, int IdEmpresa, IdeaTransferContPAQi.LicenciaIdeaTransfer NuevaLicenciaIdeaTransferEmpresa, ENivelComprobacionDatos NivelComprobacion, Progreso ReportarProgreso);
     }
 
     public interface IMoneda
