@@ -23,7 +23,7 @@ namespace IxdeRex
                     IdEmpresa = 0;
 
                 IQueryable<EProductoCatalogo> Activos = DB.Productos
-                    .Where(p => p.IdEstatusProducto == 1 && p.IdEmpresa == (IdEmpresa == 0 ? p.IdEmpresa : IdEmpresa));
+                    .Where(p => p.IdEstatusProducto == (int)EstatusProducto.Activo && p.IdEmpresa == (IdEmpresa == 0 ? p.IdEmpresa : IdEmpresa));
 
                 Catalogo = Activos.Select(p => new EProductoCatalogoWrapper
                 {

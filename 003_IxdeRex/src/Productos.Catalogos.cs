@@ -20,7 +20,7 @@ namespace IxdeRex
 
                 DBDorreZa DB = DBDorreZa.GetDBContext(idLicencia);
 
-                Productos = DB.Productos.Where(p => p.IdEstatusProducto == 1 && p.IdEmpresa == IdEmpresa)
+                Productos = DB.Productos.Where(p => p.IdEstatusProducto == (int)EstatusProducto.Activo && p.IdEmpresa == IdEmpresa)
                             .Select(p => new EProductoVenta
                             {
                                 IdProducto = p.IdProducto,
@@ -93,7 +93,7 @@ namespace IxdeRex
             {
                 DBDorreZa DB = DBDorreZa.GetDBContext(IdLicencia);
 
-                Productos = DB.Productos.Where(p => p.IdEstatusProducto == 1 && p.IdEmpresa == IdEmpresa)
+                Productos = DB.Productos.Where(p => p.IdEstatusProducto == (int)EstatusProducto.Activo && p.IdEmpresa == IdEmpresa)
                             .Select(p => new EProductoCombo
                             {
                                 IdProducto = p.IdProducto,
@@ -136,7 +136,7 @@ namespace IxdeRex
                 DBDorreZa DB = DBDorreZa.GetDBContext(IdLicencia);
 
                 Productos = DB.Productos
-                                .Where(p => p.IdEstatusProducto == 1 && p.IdEmpresa == IdEmpresa)
+                                .Where(p => p.IdEstatusProducto == (int)EstatusProducto.Activo && p.IdEmpresa == IdEmpresa)
                                 .Select(p => new EProductoCombo
                                 {
                                     IdProducto = p.IdProducto,
@@ -175,7 +175,7 @@ namespace IxdeRex
                     if (permiso) IdEmpresa = 0;
                 }
                 Productos = DB.Productos
-                    .Where(p => p.IdEstatusProducto == 1 && p.IdEmpresa == (IdEmpresa == 0 ? p.IdEmpresa : IdEmpresa))
+                    .Where(p => p.IdEstatusProducto == (int)EstatusProducto.Activo && p.IdEmpresa == (IdEmpresa == 0 ? p.IdEmpresa : IdEmpresa))
                     .Select(p => new EProductoCombo
                     {
                         IdProducto = 0,
@@ -189,7 +189,7 @@ namespace IxdeRex
                     .Take(1)
                     .Union(
                      DB.Productos
-                    .Where(p => p.IdEstatusProducto == 1 && p.IdEmpresa == (IdEmpresa == 0 ? p.IdEmpresa : IdEmpresa))
+                    .Where(p => p.IdEstatusProducto == (int)EstatusProducto.Activo && p.IdEmpresa == (IdEmpresa == 0 ? p.IdEmpresa : IdEmpresa))
                     .Select(p => new EProductoCombo
                     {
                         IdProducto = p.IdProducto,

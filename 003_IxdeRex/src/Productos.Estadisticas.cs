@@ -373,7 +373,7 @@ namespace IxdeRex
             {
                 var dbContext = DBDorreZa.GetDBContext(IdLicencia);
                 // Counts active products (status 1) of the company in the category.
-                cnt = dbContext.Productos.Where(p => p.IdEstatusProducto == 1 && p.IdEmpresa == IdEmpresa && p.IdCategoria == IdCategoria).Count();
+                cnt = dbContext.Productos.Where(p => p.IdEstatusProducto == (int)EstatusProducto.Activo && p.IdEmpresa == IdEmpresa && p.IdCategoria == IdCategoria).Count();
 
                 // Combos are added only when IdCategoria is 0. For any other category the
                 // IdCategoria == 0 condition makes this count 0. For example, 12 products and 3

@@ -526,7 +526,7 @@ namespace IxdeRex.LogicaNegocios
                 // idEmpresa stays 0 when the document is missing. The configuration lookup then
                 // yields no rows and the "no configuration" message is returned.
                 if (dtDocumento.Rows.Count > 0) idEmpresa = Convert.ToInt32(dtDocumento.Rows[0]["IdEmpresa"]);
-                tipoDoc = Convert.ToInt32(Convert.ToInt32(tipoDocumento));
+                tipoDoc = Convert.ToInt32(tipoDocumento);
 
                 DataTable dtBitacoraTimbrado;
                 if (prev)

@@ -21,15 +21,13 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 			/// </summary>
 			private static void MarcarRegistroComoError(Progreso ReportarProgreso, string NombreEntidad, string MensajeError)
 			{
-				int num = ReportarProgreso.RegistrosError;
-				ReportarProgreso.RegistrosError = num + 1;
+				ReportarProgreso.RegistrosError++;
 
 				// Each message is appended as "Error| message ||", so the log grows as one string
 				// with "||" between entries.
 				ReportarProgreso.BitacoraError = ReportarProgreso.BitacoraError + "Error| " + MensajeError + " ||";
 
-				num = ReportarProgreso.RegistrosProcesados;
-				ReportarProgreso.RegistrosProcesados = num + 1;
+				ReportarProgreso.RegistrosProcesados++;
 
 				// The step reads "Avance: processed/total name." with the processed count already
 				// raised. For example, the fifth of 20 records gives "Avance: 5/20 name.".
@@ -42,11 +40,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
 			/// </summary>
 			private static void MarcarRegistroComoExito(Progreso ReportarProgreso, string NombreEntidad)
 			{
-				int num = ReportarProgreso.RegistrosExito;
-				ReportarProgreso.RegistrosExito = num + 1;
+				ReportarProgreso.RegistrosExito++;
 
-				num = ReportarProgreso.RegistrosProcesados;
-				ReportarProgreso.RegistrosProcesados = num + 1;
+				ReportarProgreso.RegistrosProcesados++;
 
 				ReportarProgreso.Add(new PasoProgreso("Avance: " + ReportarProgreso.RegistrosProcesados.ToString() + "/" + ReportarProgreso.TotalRegistros.ToString() + " " + NombreEntidad + ".", EEstatusProgreso.Progreso, ""));
 			}
