@@ -40,10 +40,10 @@ namespace MelriVik.ServicePrint.Config.Tests
         public Entorno()
         {
             string raiz = AppDomain.CurrentDomain.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(raiz, "006_MelriVikServicePrintConfig")))
+            while (!Directory.Exists(Path.Combine(raiz, "MelriVik.ServicePrint.Config")))
                 raiz = Path.GetDirectoryName(raiz.TrimEnd(Path.DirectorySeparatorChar));
 
-            using (var cups = Process.Start(new ProcessStartInfo("sh", "006_MelriVikServicePrintConfig/cups-file-printer.sh")
+            using (var cups = Process.Start(new ProcessStartInfo("sh", "MelriVik.ServicePrint.Config/cups-file-printer.sh")
             {
                 WorkingDirectory = raiz,
                 UseShellExecute = false,
