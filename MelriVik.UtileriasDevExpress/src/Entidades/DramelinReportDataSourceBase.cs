@@ -33,9 +33,8 @@ namespace MelriVik.UtileriasDevExpress.Entidades
                 Reporte.Watermark.Text = Reporte.DrawWatermark ? "REIMPRESIÓN" : "";
                 Reporte.Watermark.TextDirection = DevExpress.XtraPrinting.Drawing.DirectionMode.ForwardDiagonal;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string Mensaje = ex.Message;
                 throw;
             }
         }
