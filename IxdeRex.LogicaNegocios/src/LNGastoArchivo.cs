@@ -49,10 +49,11 @@ namespace IxdeRex.LogicaNegocios
                 if (mensaje == "")
                 {
 
-                    // Only exe, iso and apk are refused. The comparison goes through ToLower, so
-                    // "EXE" is refused too. Any other extension continues, including ones that
-                    // have no case in the switch below.
-                    if ((GastoArchivo.ExtensionArchivo.ToLower() != "exe") && (GastoArchivo.ExtensionArchivo.ToLower() != "iso") && (GastoArchivo.ExtensionArchivo.ToLower() != "apk"))
+                    // Only exe, iso and apk are refused. The comparison goes through ToLower and
+                    // drops a leading dot, so "EXE" and ".exe" are refused too. Any other extension
+                    // continues, including ones that have no case in the switch below.
+                    string extension = GastoArchivo.ExtensionArchivo.ToLower().TrimStart('.');
+                    if ((extension != "exe") && (extension != "iso") && (extension != "apk"))
                     {
                         DataTable dGasto = Gastos.ObtenerGasto(
                         Token.IdLicencia,
