@@ -127,7 +127,7 @@ namespace IxdeRex
             return id;
         }
 
-        public static DataTable AgregarConfiguracionAppVRRetDT(int idLicencia, int idUsuarioAlta, int IdRol, int IdUsuario, bool FotosVenta, string UrlLogoRemision, string Linea1Remision, string Linea2Remision, string Linea3Remision, string Linea4Remision, string Linea5Remision, string Linea6Remision, string Linea7Remision, string ObservacionesRemision, bool ColInicialVenta, bool ColActualVenta, bool ColCambiosVenta, bool ColSurtidoVenta, bool ColPrecioProductoVenta, bool ColNumeroProductoVenta, bool ColProductoVenta, bool ColDescripcionProductoVenta, bool MostrarTodosProductosEnVenta, bool ImpresionRemision, bool ImpresionTicket, bool EditarPrecioProductoEnVenta)
+        public static DataTable AgregarConfiguracionAppVRRetDT(int idLicencia, int idUsuarioAlta, int IdRol, int IdUsuario, bool FotosVenta, string UrlLogoRemision, string Linea1Remision, string Linea2Remision, string Linea3Remision, string Linea4Remision, string Linea5Remision, string Linea6Remision, string Linea7Remision, string ObservacionesRemision, bool ColInicialVenta, bool ColActualVenta, bool ColCambiosVenta, bool ColSurtidoVenta, bool ColPrecioProductoVenta, bool ColNumeroProductoVenta, bool ColProductoVenta, bool ColDescripcionProductoVenta, bool MostrarTodosProductosEnVenta, bool ImpresionRemision, bool ImpresionTicket, bool EditarPrecioProductoEnVenta, int IdEmpresa)
         {
             DataTable dt = new DataTable();
 
@@ -159,7 +159,8 @@ namespace IxdeRex
                         new Sql.Parametro("@MostrarTodosProductosEnVenta", SqlDbType.Bit, MostrarTodosProductosEnVenta),
                         new Sql.Parametro("@ImpresionRemision", SqlDbType.Bit, ImpresionRemision),
                         new Sql.Parametro("@ImpresionTicket", SqlDbType.Bit, ImpresionTicket),
-                        new Sql.Parametro("@EditarPrecioProductoEnVenta", SqlDbType.Bit, EditarPrecioProductoEnVenta)
+                        new Sql.Parametro("@EditarPrecioProductoEnVenta", SqlDbType.Bit, EditarPrecioProductoEnVenta),
+                        new Sql.Parametro("@Idempresa", SqlDbType.Int, IdEmpresa)
                         );
             }
             catch (Exception ex)
