@@ -54,7 +54,7 @@ namespace IxdeRex
             }
         }
 
-        public static int AgregarConfiguracionTransferenciaGlobalRetornaId(int idLicencia, int idUsuario, int IdAlmacenista, int? IdOpcionBuscarProductoDefault,
+        public static int AgregarConfiguracionTransferenciaGlobalRetornaId(int idLicencia, int idUsuario, int IdAlmacenista, int IdEmpresa, int? IdOpcionBuscarProductoDefault,
                             bool UsaDoctoCONTPAQ, int IdConceptoDoctoCONTPAQSalida, string CodigoConceptoDoctoCONTPAQSalida, string SerieSalida, int FolioSalida,
                             int IdConceptoDoctoCONTPAQEntrada, string CodigoConceptoDoctoCONTPAQEntrada, string SerieEntrada, int FolioEntrada)
         {
@@ -64,6 +64,7 @@ namespace IxdeRex
                 DataTable dtResultado = Sql.ObtenerDTDesdeSP(idLicencia, "AgregarConfiguracionTransferenciasGlobales",
                         new[]   {
                                     new Sql.Parametro("@IdAlmacenista", SqlDbType.Int, IdAlmacenista),
+                                    new Sql.Parametro("@IdEmpresa", SqlDbType.Int, IdEmpresa),
                                     new Sql.Parametro("@IdOpcionBuscarProductoDefault", SqlDbType.Int, IdOpcionBuscarProductoDefault),
                                     new Sql.Parametro("@UsaDoctoCONTPAQ", SqlDbType.Bit, UsaDoctoCONTPAQ),
                                     new Sql.Parametro("@IdConceptoDoctoCONTPAQ", SqlDbType.Int, IdConceptoDoctoCONTPAQSalida),
