@@ -279,7 +279,8 @@ namespace IxdeRex
 
         /// <summary>
         /// This replaces the line's notes. The notes also drive filtering: the list queries match
-        /// the "Lote:", "Serie:" and "Pedimento:" prefixes and exclude empty or NULL notes.
+        /// the "Lote:", "Serie:" and "Pedimento:" prefixes, and the layer query excludes empty or
+        /// NULL notes.
         /// </summary>
         public static bool ActualizarObservacionesDetalleTransferenciaGlobal(int idLicencia, int idUsuario, int IdDetalleTransferenciaGlobal, string Observaciones)
         {
@@ -475,9 +476,9 @@ namespace IxdeRex
                         LEFT JOIN Productos P ON  pro.IdProducto = P.IdProducto
 						LEFT JOIN UnidadesMedida U WITH (NOLOCK) ON U.ClaveUnidad = dtg.ClaveUnidad AND E.IdEmpresa = U.IdEmpresa
                         WHERE dtg.IdTransferenciaGlobal = @IdTransferenciaGlobal AND dtg.FechaHoraCancelado IS NULL 
-                        AND dtg.Observaciones NOT LIKE('Lote:%') 
-                        AND dtg.Observaciones NOT LIKE('Serie:%') 
-                        AND dtg.Observaciones NOT LIKE('Pedimento:%')",
+                        AND ISNULL(dtg.Observaciones, '') NOT LIKE('Lote:%') 
+                        AND ISNULL(dtg.Observaciones, '') NOT LIKE('Serie:%') 
+                        AND ISNULL(dtg.Observaciones, '') NOT LIKE('Pedimento:%')",
                                    new Sql.Parametro[] {
                                                                new Sql.Parametro("@IdTransferenciaGlobal", SqlDbType.Int, IdTransferenciaGlobal)});
                 }
