@@ -35,8 +35,8 @@ namespace MelriVik.UtileriasDevExpress
                 this.lblProducto.DataBindings.Add("Text", null, "DetalleTotal.Producto");
                 this.lblCantidadFisica.DataBindings.Add("Text", null, "DetalleTotal.CantidadInventarioFisico");
                 this.lblCantidadTeorica.DataBindings.Add("Text", null, "DetalleTotal.CantidadInventarioTeorico");
-                this.lblCantidadSobrante.DataBindings.Add("Text", null, "DetalleTotal.CantidadDiferencia");
-                this.lblCantidadFaltante.DataBindings.Add("Text", null, "DetalleTotal.CantidadDiferencia");
+                this.lblCantidadSobrante.ExpressionBindings.Add(new DevExpress.XtraReports.UI.ExpressionBinding("Text", "Iif([CantidadDiferencia] > 0, [CantidadDiferencia], 0)"));
+                this.lblCantidadFaltante.ExpressionBindings.Add(new DevExpress.XtraReports.UI.ExpressionBinding("Text", "Iif([CantidadDiferencia] < 0, [CantidadDiferencia], 0)"));
                 this.lblTotalFaltante.DataBindings.Add("Text", null, "Documento.CantidadFaltante");
                 this.lblTotalImpFaltante.DataBindings.Add("Text", null, "Documento.ImporteFaltante");
                 this.lblTotalSobrante.DataBindings.Add("Text", null, "Documento.CantidadSobrante");
