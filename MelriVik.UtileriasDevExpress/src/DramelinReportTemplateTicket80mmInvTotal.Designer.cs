@@ -42,9 +42,9 @@ namespace MelriVik.UtileriasDevExpress
 
                 lblProducto.DataBindings.Add("Text", null, "DetalleTotal.Producto");
                 lblCantidadFisica.DataBindings.Add("Text", null, "DetalleTotal.CantidadInventarioFisico");
-                lblCantidadSobrante.DataBindings.Add("Text", null, "DetalleTotal.CantidadInventarioTeorico");
+                lblCantidadSobrante.ExpressionBindings.Add(new DevExpress.XtraReports.UI.ExpressionBinding("Text", "Iif([CantidadDiferencia] > 0, [CantidadDiferencia], 0)"));
                 lblCantidadDiferencia.DataBindings.Add("Text", null, "DetalleTotal.CantidadDiferencia");
-                lblCantidadFaltante.DataBindings.Add("Text", null, "DetalleTotal.CantidadDiferencia");
+                lblCantidadFaltante.ExpressionBindings.Add(new DevExpress.XtraReports.UI.ExpressionBinding("Text", "Iif([CantidadDiferencia] < 0, [CantidadDiferencia], 0)"));
 
                 /*totales*/
 
