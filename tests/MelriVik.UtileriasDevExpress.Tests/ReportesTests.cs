@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using DevExpress.DataAccess.ObjectBinding;
 using DevExpress.XtraReports.UI;
 using IxdeRex.Entidades;
@@ -140,6 +143,31 @@ namespace MelriVik.UtileriasDevExpress.Tests
         static IEnumerable<XtraReportBase> Bandas(XRControl Control) =>
             (Control is XtraReportBase Reporte ? Reporte.Bands.Cast<XRControl>() : Enumerable.Empty<XRControl>()).Concat(Control.Controls)
                 .SelectMany(C => (C is XtraReportBase Banda ? new[] { Banda } : new XtraReportBase[0]).Concat(Bandas(C)));
+
+        // A full count's line prints a positive difference as its surplus and a negative one as its
+        // shortfall; the label's expression is evaluated here on two such lines.
+        [Theory]
+        [InlineData(typeof(DramelinReportTemplateTicket58mmInvTotal))]
+        [InlineData(typeof(DramelinReportTemplateTicket80mmInvTotal))]
+        public void InventarioTotal_CadaLineaMuestraSuSobranteYSuFaltante(Type Plantilla)
+        {
+            var reporte = (DramelinXtraReport)Activator.CreateInstance(Plantilla, new EToken(7, 5, 3, "cajero1"), new ESesion { IdSesion = 900, IdEmpresa = 3 }, Solicitud(8));
+            var layout = XDocument.Load(new MemoryStream(reporte.ToByteArray()));
+            var lineas = new DataTable();
+            lineas.Columns.Add("CantidadDiferencia", typeof(decimal));
+            lineas.Rows.Add(2m);
+            lineas.Rows.Add(-3m);
+
+            foreach (string Etiqueta in new[] { "lblCantidadSobrante", "lblCantidadFaltante" })
+            {
+                var enlace = layout.Descendants().Single(E => (string)E.Attribute("Name") == Etiqueta).Element("ExpressionBindings")?.Elements().SingleOrDefault(E => (string)E.Attribute("PropertyName") == "Text");
+                Assert.True(enlace != null, Etiqueta);
+                lineas.Columns.Add(Etiqueta, typeof(decimal), (string)enlace.Attribute("Expression"));
+            }
+
+            Assert.Equal(new[] { 2m, 0m }, lineas.Rows.Cast<DataRow>().Select(R => (decimal)R["lblCantidadSobrante"]));
+            Assert.Equal(new[] { 0m, -3m }, lineas.Rows.Cast<DataRow>().Select(R => (decimal)R["lblCantidadFaltante"]));
+        }
 
         [Fact]
         public void Reimpresion_LlevaMarcaDeAgua()
