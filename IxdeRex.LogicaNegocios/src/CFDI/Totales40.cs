@@ -304,10 +304,10 @@ namespace IxdeRex.LogicaNegocios.CFDI
             XMLUtils.CrearAtributoXML(xmlRetencionDR, "BaseDR", options.RespetarDecimalesTXT ? BaseDRTXT : BaseDR.ToString(FormatoNumerico), true);
             XMLUtils.CrearAtributoXML(xmlRetencionDR, "ImpuestoDR", ImpuestoDR, true);
             XMLUtils.CrearAtributoXML(xmlRetencionDR, "TipoFactorDR", TipoFactorDR, true);
-            // The rate goes through the same FormatoNumerico as money amounts, so a format with
-            // two decimals turns 0.106667 into "0.11". RespetarDecimalesTXT keeps the rate's own
+            // The rate is written with six decimals, as in the concepts, and not with the money
+            // format, so 0.106667 stays "0.106667". RespetarDecimalesTXT keeps the rate's own
             // digits.
-            XMLUtils.CrearAtributoXML(xmlRetencionDR, "TasaOCuotaDR", options.RespetarDecimalesTXT ? TasaOCuotaDRTXT : TasaOCuotaDR.ToString(FormatoNumerico), true);
+            XMLUtils.CrearAtributoXML(xmlRetencionDR, "TasaOCuotaDR", options.RespetarDecimalesTXT ? TasaOCuotaDRTXT : TasaOCuotaDR.ToString("F6"), true);
             XMLUtils.CrearAtributoXML(xmlRetencionDR, "ImporteDR", options.RespetarDecimalesTXT ? ImporteDRTXT : ImporteDR.ToString(FormatoNumerico), true);
             return xmlRetencionDR;
         }
@@ -344,7 +344,7 @@ namespace IxdeRex.LogicaNegocios.CFDI
             XMLUtils.CrearAtributoXML(xmlTrasladoDR, "TipoFactorDR", TipoFactorDR, true);
             // A null rate or amount gives "" regardless of the TXT fields, and the call passes
             // false instead of true.
-            XMLUtils.CrearAtributoXML(xmlTrasladoDR, "TasaOCuotaDR", TasaOCuotaDR == null ? "" : options.RespetarDecimalesTXT ? TasaOCuotaDRTXT : ((double) TasaOCuotaDR).ToString(FormatoNumerico), false);
+            XMLUtils.CrearAtributoXML(xmlTrasladoDR, "TasaOCuotaDR", TasaOCuotaDR == null ? "" : options.RespetarDecimalesTXT ? TasaOCuotaDRTXT : ((double) TasaOCuotaDR).ToString("F6"), false);
             XMLUtils.CrearAtributoXML(xmlTrasladoDR, "ImporteDR", ImporteDR == null ? "" : options.RespetarDecimalesTXT ? ImporteDRTXT : ((double) ImporteDR).ToString(FormatoNumerico), false);
             return xmlTrasladoDR;
         }
@@ -406,7 +406,7 @@ namespace IxdeRex.LogicaNegocios.CFDI
             XMLUtils.CrearAtributoXML(xmlTrasladoP, "TipoFactorP", TipoFactorP, true);
             // As with TrasladoDR20, the null check wins over RespetarDecimalesTXT, so
             // TasaOCuotaPTXT is only used while TasaOCuotaP has a value.
-            XMLUtils.CrearAtributoXML(xmlTrasladoP, "TasaOCuotaP", TasaOCuotaP == null ? "" : options.RespetarDecimalesTXT ? TasaOCuotaPTXT : ((double) TasaOCuotaP).ToString(FormatoNumerico), false);
+            XMLUtils.CrearAtributoXML(xmlTrasladoP, "TasaOCuotaP", TasaOCuotaP == null ? "" : options.RespetarDecimalesTXT ? TasaOCuotaPTXT : ((double) TasaOCuotaP).ToString("F6"), false);
             XMLUtils.CrearAtributoXML(xmlTrasladoP, "ImporteP", ImporteP == null ? "" : options.RespetarDecimalesTXT ? ImportePTXT : ((double) ImporteP).ToString(FormatoNumerico), false);
             return xmlTrasladoP;
         }
