@@ -1130,7 +1130,8 @@ namespace IxdeRex.LogicaNegocios
 
         /// <summary>
         /// This is the variant that posts the signed request with headers from ConfiguracionV3. The
-        /// request XML is sent with a JSON content type.
+        /// request XML is sent with a JSON content type. A successful answer carrying the acuse XML
+        /// is returned; any other answer is recorded as an error and gives null.
         /// </summary>
         public static EAcuseCancelacionSAT SolicitarCancelacionCFDiAnteElSATV3(EToken Token, ESesion Sesion, Guid? IdentityIDCONTPAQi, EBitacoraTimbrado BitacoraTimbrado, TimbradoV3.ConfigurationV3 ConfiguracionV3)
         {
@@ -1165,6 +1166,13 @@ namespace IxdeRex.LogicaNegocios
                 {
                     content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
                     response = client.PostAsync(url, content).Result;
+                }
+                // The acknowledgement is read as in the other variant: the acuse XML sent as a
+                // JSON string fills the entity and its TextoXML.
+                if (response.IsSuccessStatusCode && WsHelpers.ValidarRespuestaXML(response.Content.ReadAsStringAsync().Result, out string acuseXML))
+                {
+                    ret = Utilerias.FromXml<EAcuseCancelacionSAT>(acuseXML);
+                    ret.TextoXML = acuseXML;
                 }
                 client.Dispose();
                 if (ret == null) throw new ErroresUsuario
