@@ -256,8 +256,9 @@ namespace IxdeRex.LogicaNegocios
                         }
                     }
 
-                    // Each group is incremented independently, and there is no carry into the
-                    // neighbouring group.
+                    // Groups are incremented from the right, so together they count as one number:
+                    // a group that overflows turns to zeros and carries one into the group on its
+                    // left, and the groups further left stay as they are.
                     string[] cadenas = posiciones.TrimEnd('|').Split('|');
 
                     foreach (string cadena in Enumerable.Reverse(cadenas))
@@ -280,18 +281,24 @@ namespace IxdeRex.LogicaNegocios
                         // which ends the run with an empty list.
                         double valorNum = Convert.ToDouble(cad) + 1;
 
-                        // The zero padding keeps the group's width. On overflow the width grows:
-                        // "99" with format "00" gives "100", and the serial becomes one character
-                        // longer.
+                        // The zero padding keeps the group's width. On overflow of the leftmost
+                        // group the width grows: "99" with format "00" gives "100", and the serial
+                        // becomes one character longer.
                         var ceros = "";
                         for (var j = 0; j < cad.Length; j++)
                             ceros += "0";
+                        string valorTxt = valorNum.ToString(ceros);
+                        bool acarreo = valorTxt.Length > cad.Length && cadena != cadenas[0];
+                        if (acarreo)
+                            valorTxt = valorTxt.Substring(1);
 
                         var sbGrupo = new System.Text.StringBuilder(ValorInicial);
                         for (int k = ar.Length - 1; k >= 0; k--)
                             sbGrupo.Remove(Convert.ToInt32(ar[k]), 1);
-                        sbGrupo.Insert(Convert.ToInt32(ar[0]), valorNum.ToString(ceros));
+                        sbGrupo.Insert(Convert.ToInt32(ar[0]), valorTxt);
                         ValorInicial = sbGrupo.ToString();
+                        if (!acarreo)
+                            break;
                     }
 
                     CapaCaptura nc = CapaBase.Clonar();
