@@ -39,10 +39,6 @@ namespace IxdeRex.LogicaNegocios
                     // argument.
                     if (t != null && t.Rows.Count > 0)
                         result.AddRange((from dr in t.AsEnumerable() select new EReporte(dr, "")));
-
-                    // Types listed after Cotizacion are never queried; putting Cotizacion first
-                    // limits the result to that type alone.
-                    if (Tipo == TipoDramelinReport.Cotizacion) break;
                 }
             }
             catch (ArgumentNullException) { }
