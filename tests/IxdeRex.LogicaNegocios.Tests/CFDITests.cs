@@ -126,5 +126,20 @@ namespace IxdeRex.LogicaNegocios.Tests
             Assert.Equal(16, Assert.Single(leidoDocto.TrasladosDR).ImporteDR);
             Assert.Equal(16, Assert.Single(leidoPago.TrasladosP).ImporteP);
         }
+
+        // Rates keep six decimals while the amounts of the complement use a two-decimal format.
+        [Fact]
+        public void Pagos20_LasTasasSeEscribenConSeisDecimales()
+        {
+            var documento = new System.Xml.XmlDocument();
+            var options = new GeneraXML40Options();
+            var retencionDR = new RetencionDR20("F2") { BaseDR = 100, ImpuestoDR = "001", TipoFactorDR = "Tasa", TasaOCuotaDR = 0.106667, ImporteDR = 10.67 };
+            var trasladoDR = new TrasladoDR20("F2") { BaseDR = 100, ImpuestoDR = "002", TipoFactorDR = "Tasa", TasaOCuotaDR = 0.16, ImporteDR = 16 };
+            var trasladoP = new TrasladoP20("F2") { BaseP = 100, ImpuestoP = "002", TipoFactorP = "Tasa", TasaOCuotaP = 0.08, ImporteP = 8 };
+
+            Assert.Equal("0.106667", retencionDR.GeneraXML40(documento, options).GetAttribute("TasaOCuotaDR"));
+            Assert.Equal("0.160000", trasladoDR.GeneraXML40(documento, options).GetAttribute("TasaOCuotaDR"));
+            Assert.Equal("0.080000", trasladoP.GeneraXML40(documento, options).GetAttribute("TasaOCuotaP"));
+        }
     }
 }

@@ -17,5 +17,17 @@ namespace IxdeRex.LogicaNegocios.Tests
 
             Assert.Equal(new[] { "MX-007", "MX-008", "MX-009" }, series.Select(c => c.NumeroSerie));
         }
+
+        // A five-digit serial is split into groups of three and two '#', yet counts as one number.
+        [Fact]
+        public void GenerarSeries_CincoDigitosSiguenElNumero()
+        {
+            var token = new EToken { IdLicencia = 1, IdUsuario = 1 };
+            var sesion = new ESesion { IdEmpresa = 1, IdUsuario = 1 };
+
+            var series = LNProductosCapas.GenerarSeries(token, sesion, new CapaCaptura(), "#####", "00098", 4);
+
+            Assert.Equal(new[] { "00098", "00099", "00100", "00101" }, series.Select(c => c.NumeroSerie));
+        }
     }
 }
