@@ -136,10 +136,11 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                 }
                                 else
                                 {
-                                    // Telefono, Latitud, Longitud, IdPredeterminado and
-                                    // nombreAlmacen keep their initial values for every row; only
-                                    // the sheet columns change.
-                                    bool Resultado = IxdeRex.Almacenes.ModificarAlmacen(Token.IdLicencia, Token.IdUsuario, Almacen.IdAlmacen, Sesion.IdEmpresa, Zona2.IdZona, Almacenes["Almacen"].ToString(), idCiudad, Telefono, Latitud, Longitud, Almacenes["Calle"].ToString(), Almacenes["No_Ext"].ToString(), Almacenes["No_Int"].ToString(), Almacenes["Colonia"].ToString(), Almacenes["Referencia_Domicilio"].ToString(), Almacenes["Municipio"].ToString(), Almacenes["CP"].ToString(), Almacenes["Clave_Gerente"].ToString(), Almacenes["Telefono1"].ToString(), IdPredeterminado, nombreAlmacen, Almacenes["Clave_Supervisor"].ToString());
+                                    // The sheet has no columns for the tax percentages and the
+                                    // AdminPAQ id and code, so the stored ones are sent back. The
+                                    // geographic reference is not read into EAlmacen and still gets
+                                    // Telefono's empty value.
+                                    bool Resultado = IxdeRex.Almacenes.ModificarAlmacen(Token.IdLicencia, Token.IdUsuario, Almacen.IdAlmacen, Sesion.IdEmpresa, Zona2.IdZona, Almacenes["Almacen"].ToString(), idCiudad, Telefono, Almacen.PorcentajeImpuestos, Almacen.PorcentajeImpuestosEsp, Almacenes["Calle"].ToString(), Almacenes["No_Ext"].ToString(), Almacenes["No_Int"].ToString(), Almacenes["Colonia"].ToString(), Almacenes["Referencia_Domicilio"].ToString(), Almacenes["Municipio"].ToString(), Almacenes["CP"].ToString(), Almacenes["Clave_Gerente"].ToString(), Almacenes["Telefono1"].ToString(), LNAlmacen.ObtenerIdAlmacenAdminPAQ(Token, Sesion, Almacen.IdAlmacen), Almacen.CodigoAlmacenAdminPAQ, Almacenes["Clave_Supervisor"].ToString());
                                     if (Resultado)
                                     {
                                         RegistrosExito++;
