@@ -58,8 +58,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                     int ModificadosSuccess = 0;
                     int SinModificacion = 0;
                     // IdEmpresa, Descripcion, UsuarioComunica, Latitud and Longitud never change.
-                    // Every add and update sends 0 or empty for them, overwriting stored values on
-                    // update.
+                    // Every add sends 0 or empty for them; an update sends the stored tax
+                    // percentages and AdminPAQ id and code instead, and still UsuarioComunica's
+                    // empty value as the geographic reference, which EAlmacen does not read.
                     int IdEmpresa = 0;
                     string Descripcion = "";
                     string UsuarioComunica = "";
@@ -184,10 +185,10 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                 {
                                     //llamar al metodo de actualizar almacen al terminar el registro de zonas
                                     bool Resultado = IxdeRex.Almacenes.ModificarAlmacen(Token.IdLicencia, Token.IdUsuario, Almacen.IdAlmacen, Sesion.IdEmpresa, 0, 
-                                        Almacenes["Almacen"].ToString(), intIdCiudad, UsuarioComunica, Latitud, Longitud, 
+                                        Almacenes["Almacen"].ToString(), intIdCiudad, UsuarioComunica, Almacen.PorcentajeImpuestos, Almacen.PorcentajeImpuestosEsp, 
                                         Almacenes["Calle"].ToString(),Almacenes["No_Ext"].ToString(), Almacenes["No_Int"].ToString(), Almacenes["Colonia"].ToString(),Almacenes["Referencia_Domicilio"].ToString(),
                                         Almacenes["Municipio"].ToString(), Almacenes["CP"].ToString(), Almacenes["Clave_Gerente"].ToString(), Almacenes["Telefono1"].ToString(),
-                                        IdEmpresa, Descripcion, Almacenes["Clave_Supervisor"].ToString());
+                                        LNAlmacen.ObtenerIdAlmacenAdminPAQ(Token, Sesion, Almacen.IdAlmacen), Almacen.CodigoAlmacenAdminPAQ, Almacenes["Clave_Supervisor"].ToString());
                                     // A false result counts as an error but leaves the zone links
                                     // already written in place.
                                     if (Resultado)
