@@ -402,9 +402,10 @@ FROM admFoliosDigitales
                                     if (Timbre_Remision.esTimbrado || Timbre_Factura.esTimbrado)
                                     {
                                         int IdConcepto = 0;
-                                        // Maps the POS document type to the accounting concept
-                                        // used to find the stamping configuration. Types not
-                                        // listed keep IdConcepto 0.
+                                        // Maps the POS document type to the document type the
+                                        // stamping configuration is kept under; a sale's is 1, the
+                                        // one it was stamped with. Types not listed keep
+                                        // IdConcepto 0.
                                         int NumTipoDoc = Convert.ToInt32(TipoDocumento);
                                         if (NumTipoDoc == (int)ETipoDocumentoPOS.Remision)
                                             IdConcepto = (int)IdeaTransferContPAQi.EConceptoComercial.Remision;
@@ -419,7 +420,7 @@ FROM admFoliosDigitales
                                             IdConcepto = (int)IdeaTransferContPAQi.EConceptoComercial.NotasCr;
 
                                         if (NumTipoDoc == (int)ETipoDocumentoPOS.Venta)
-                                            IdConcepto = (int)IdeaTransferContPAQi.EConceptoComercial.NotadeVenta;
+                                            IdConcepto = 1;
 
                                         if (NumTipoDoc == (int)ETipoDocumentoPOS.ComercialPremium)
                                             IdConcepto = (int)IdeaTransferContPAQi.EConceptoComercial.Otrosdocumentos;
