@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Data;
+using System.Text.RegularExpressions;
 
 namespace IxdeRex
 {
@@ -708,6 +709,21 @@ namespace IxdeRex
             }
         }        
         
+        /// <summary>
+        /// Returns a grid filter unchanged when it is a DataSet filter expression, the form in which
+        /// the grid's criteria are written (quoted values, bracketed column names, operators), and
+        /// throws otherwise, so that a filter spliced into a query carries no other SQL. Outside
+        /// quoted values and bracketed names it takes only ASCII, without comments or backslashes,
+        /// which SQL Server would read differently from the expression.
+        /// </summary>
+        internal static string FiltroValido(string filtro)
+        {
+            if (Regex.IsMatch(Regex.Replace(filtro, @"'(?:[^']|'')*'|\[[^\]\\]*\]", ""), @"[^\x20-\x7E\t\r\n]|\\|--|/\*"))
+                throw new ArgumentException("El filtro no es una expresión válida.");
+            new DataColumn(null, typeof(bool), filtro); // parses the expression; throws when it is not one
+            return filtro;
+        }
+
         public static SqlParameter ToSqlParameter(this Parametro Parametro)
         {
             if (Parametro == null)
