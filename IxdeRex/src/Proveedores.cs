@@ -389,7 +389,7 @@ namespace IxdeRex
 				if (validaInfoTodasEmpresas)
 					IdEmpresa = 0;
 
-				Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Filtro;
+				Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Sql.FiltroValido(Filtro);
 
                 dt = Sql.ObtenerDTDesdeQuery(idLicencia, string.Format(@"SELECT * FROM (
                        SELECT ROW_NUMBER() OVER (ORDER BY {0}) AS rownumber, * FROM (
@@ -421,7 +421,7 @@ namespace IxdeRex
 				if (validaInfoTodasEmpresas)
 					IdEmpresa = 0;
 
-				Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Filtro;
+				Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Sql.FiltroValido(Filtro);
 
 				object cantItems = Sql.ObtenerEscalar(idLicencia, @"SELECT COUNT(*) FROM (SELECT vp.*, c.Nombre Ciudad FROM vwProveedores vp
                             LEFT JOIN Ciudades c ON vp.IdCiudad = c.IdCiudad
