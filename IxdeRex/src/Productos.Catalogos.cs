@@ -217,7 +217,7 @@ namespace IxdeRex
             {
                 if (MaxRecords > 0)
                 {
-                    Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Filtro;
+                    Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Sql.FiltroValido(Filtro);
 
                     if (TodasEmpresas)
                         IdEmpresa = 0;
@@ -248,7 +248,7 @@ namespace IxdeRex
                 if (TodasEmpresas)
                     idEmpresa = 0;
 
-                Filtro = string.IsNullOrEmpty(Filtro) ? "" : "AND " + Filtro;
+                Filtro = string.IsNullOrEmpty(Filtro) ? "" : "AND " + Sql.FiltroValido(Filtro);
 
                 object Obj = Sql.ObtenerEscalar(idLicencia, @"SELECT COUNT(*) FROM vwProductos vp WHERE vp.IdProducto > 0 AND vp.IdEstatusProducto = 1
                             AND ISNULL(IdEmpresa,0) = CASE WHEN @IdEmpresa = 0 THEN ISNULL(IdEmpresa,0) ELSE @IdEmpresa END " + Filtro
