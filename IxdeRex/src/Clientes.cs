@@ -543,7 +543,7 @@ namespace IxdeRex
             try
             {
                 if (TodasEmpresas) IdEmpresa = 0;
-                Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Filtro;
+                Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Sql.FiltroValido(Filtro);
 
                 dt = Sql.ObtenerDTDesdeQuery(idLicencia, string.Format(@"SELECT * FROM (
                        SELECT ROW_NUMBER() OVER (ORDER BY {0}) AS rownumber, * FROM (
@@ -571,7 +571,7 @@ namespace IxdeRex
             try
             {
                 if (TodasEmpresas) IdEmpresa = 0;
-                Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Filtro;
+                Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Sql.FiltroValido(Filtro);
 
                 object o = Sql.ObtenerEscalar(idLicencia, @"SELECT COUNT(*) FROM (SELECT * FROM vwClientes 
                             WHERE IdEstatusCliente = CASE WHEN @IdEstatus = 0 THEN ISNULL(IdEstatusCliente,0) ELSE @IdEstatus END 
