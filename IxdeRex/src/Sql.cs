@@ -716,7 +716,7 @@ namespace IxdeRex
         /// quoted values and bracketed names it takes only ASCII, without comments or backslashes,
         /// which SQL Server would read differently from the expression.
         /// </summary>
-        internal static string FiltroValido(string filtro)
+        public static string FiltroValido(string filtro)
         {
             if (Regex.IsMatch(Regex.Replace(filtro, @"'(?:[^']|'')*'|\[[^\]\\]*\]", ""), @"[^\x20-\x7E\t\r\n]|\\|--|/\*"))
                 throw new ArgumentException("El filtro no es una expresión válida.");

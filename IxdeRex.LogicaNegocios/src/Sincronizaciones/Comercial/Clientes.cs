@@ -397,7 +397,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                     IxdeRex.Entidades.EResultadoConector ResultadoConexionEmpresa = LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer LicenciaIdeaTransferEmpresa);
                     if (ResultadoConexionEmpresa.Exito && string.IsNullOrEmpty(ResultadoConexionEmpresa.MensajeVersionMinima))
                     {
-                        Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Filtro.Replace("%", "%25");
+                        Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + IxdeRex.Sql.FiltroValido(Filtro).Replace("%", "%25");
                         dt = IdeaTransferContPAQi.Query.ObtenerDTDesdeQuery(LicenciaIdeaTransferEmpresa, string.Format(
                             @"
                             SELECT * FROM (
@@ -454,7 +454,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
             {
                 if (Token == null || Sesion == null)
                     throw new ArgumentNullException(Token == null ? "token" : "Sesión");
-                Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Filtro.Replace("%", "%25");
+                Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + IxdeRex.Sql.FiltroValido(Filtro).Replace("%", "%25");
                 IxdeRex.Entidades.EEmpresa Empresa = LNEmpresa.ObtenerEmpresa(Token, Sesion, Sesion.IdEmpresa);
                 IxdeRex.Entidades.EResultadoConector ResultadoConexionEmpresa = LNConfiguracion.ValidarConexionTransfer(Token, Sesion, Empresa, out IdeaTransferContPAQi.LicenciaIdeaTransfer LicenciaIdeaTransferEmpresa);
                 if (ResultadoConexionEmpresa.Exito && string.IsNullOrEmpty(ResultadoConexionEmpresa.MensajeVersionMinima))

@@ -536,7 +536,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                     if (resCon.Exito && string.IsNullOrEmpty(resCon.MensajeVersionMinima))
                     {
-                        Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Filtro.Replace("%", "%25");
+                        Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + IxdeRex.Sql.FiltroValido(Filtro).Replace("%", "%25");
                         dt = ObtenerDTDesdeQuery(LicenciaIdeaTransferEmpresa,
                             $@"{QuerysComercial.IndicesSelectProductos} SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY {SortColumn}) AS rownumber, * FROM ({QuerysComercial.SelectProductos}) O 
                                 {Filtro}) R WHERE rownumber >= {StartRecord + 1} AND rownumber <= {StartRecord + MaxRecords}", 1200000);
@@ -580,7 +580,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                 if (resCon.Exito && string.IsNullOrEmpty(resCon.MensajeVersionMinima))
                 {
-                    Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Filtro.Replace("%", "%25");
+                    Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + IxdeRex.Sql.FiltroValido(Filtro).Replace("%", "%25");
 
                     DataTable dt = ObtenerDTDesdeQuery(LicenciaIdeaTransferEmpresa, QuerysComercial.IndicesSelectProductos + @"SELECT COUNT(idproducto) AS Cantidad FROM (" + QuerysComercial.SelectProductos + ") R", 10000);
                     if (dt != null && dt.TableName != "Error" && !(dt.Columns.Count > 0 && dt.Columns[0].ColumnName.ToUpperInvariant() == "ERROR"))

@@ -326,7 +326,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                     if (Conexion.Exito && string.IsNullOrEmpty(Conexion.MensajeVersionMinima))
                     {
-                        Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Filtro.Replace("%", "%25");
+                        Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + IxdeRex.Sql.FiltroValido(Filtro).Replace("%", "%25");
                         resultados = Query.ObtenerDTDesdeQuery(LicenciaCompaniaTransfer, string.Format(@"
                             SELECT * FROM (
                             SELECT ROW_NUMBER() OVER (ORDER BY {0}) AS rownumber, * FROM (
@@ -377,7 +377,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
 
                 if (Conexion.Exito && string.IsNullOrEmpty(Conexion.MensajeVersionMinima))
                 {
-                    Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + Filtro.Replace("%", "%25");
+                    Filtro = string.IsNullOrEmpty(Filtro) ? "" : "WHERE " + IxdeRex.Sql.FiltroValido(Filtro).Replace("%", "%25");
                     DataTable Generales = Query.ObtenerDTDesdeQuery(LicenciaCompaniaTransfer, @"SELECT COUNT(idcliente) Cantidad FROM (
                         SELECT 
                             CDENCOMErcial aliascliente, cidclienteproveedor idcliente, MGW10011.CNOMBREcalle calle, cat1.CVALORCLASIFICACION categoríacliente1, cat2.CVALORCLASIFICACION categoríacliente2, cat3.CVALORCLASIFICACION categoríacliente3, 
