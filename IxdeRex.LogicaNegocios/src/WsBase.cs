@@ -235,10 +235,10 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (Exception ex)
             {
-                // A name-resolution failure retries the call with no limit or delay, so a host
-                // that never resolves keeps recursing until the stack overflows.
+                // A host name that does not resolve is a connection failure too: the call is not
+                // repeated.
                 if (ex.InnerException != null && ex.InnerException.Message == "Error: NameResolutionFailure")
-                    Entidad = Post<T>(UrlBase, Datos, Parametros);
+                    throw new Exception("No se puede conectar, revise su conexión a internet", ex);
                 else if
                     (
                      ex.Message.Contains("Failed to connect") ||
@@ -250,8 +250,7 @@ namespace IxdeRex.LogicaNegocios
             }
             finally
             {
-                // The client is created per call and disposed here, also after the retry has run
-                // with its own client.
+                // The client is created per call and disposed here.
                 if (Cliente != null)
                     Cliente.Dispose();
 
@@ -284,9 +283,8 @@ namespace IxdeRex.LogicaNegocios
             }
             catch (Exception ex)
             {
-                // The retry goes through the synchronous Post, so it blocks the awaiting thread.
                 if (ex.InnerException != null && ex.InnerException.Message == "Error: NameResolutionFailure")
-                    Entidad = Post<T>(UrlBase, Datos, Parametros);
+                    throw new Exception("No se puede conectar, revise su conexión a internet", ex);
                 else if
                     (
                      ex.Message.Contains("Failed to connect") ||
@@ -331,7 +329,7 @@ namespace IxdeRex.LogicaNegocios
             catch (Exception ex)
             {
                 if (ex.InnerException != null && ex.InnerException.Message == "Error: NameResolutionFailure")
-                    Resultado = this.Post(UrlBase, Datos, Parametros);
+                    throw new Exception("No se puede conectar, revise su conexión a internet", ex);
                 else if
                     (
                      ex.Message.Contains("Failed to connect") ||
@@ -369,7 +367,7 @@ namespace IxdeRex.LogicaNegocios
             catch (Exception ex)
             {
                 if (ex.InnerException != null && ex.InnerException.Message == "Error: NameResolutionFailure")
-                    Entidad = await this.GetAsync<T>(UrlBase, Parametros).ConfigureAwait(false);
+                    throw new Exception("No se puede conectar, revise su conexión a internet", ex);
                 else if (ex.Message.Contains("Failed to connect"))
                     throw new Exception("No se puede conectar, revise su conexión a internet", ex);
                 else throw;
@@ -399,7 +397,7 @@ namespace IxdeRex.LogicaNegocios
             catch (Exception ex)
             {
                 if (ex.InnerException != null && ex.InnerException.Message == "Error: NameResolutionFailure")
-                    Entidad = this.Get<T>(UrlBase, Parametros);
+                    throw new Exception("No se puede conectar, revise su conexión a internet", ex);
                 else if (ex.Message.Contains("Failed to connect"))
                     throw new Exception("No se puede conectar, revise su conexión a internet", ex);
                 else throw;
@@ -434,7 +432,7 @@ namespace IxdeRex.LogicaNegocios
             catch (Exception ex)
             {
                 if (ex.InnerException != null && ex.InnerException.Message == "Error: NameResolutionFailure")
-                    Entidad = this.DeleteAsync<T>(UrlBase, Parametros);
+                    throw new Exception("No se puede conectar, revise su conexión a internet", ex);
                 else if
                     (
                      ex.Message.Contains("Failed to connect") ||
@@ -477,7 +475,7 @@ namespace IxdeRex.LogicaNegocios
             catch (Exception ex)
             {
                 if (ex.InnerException != null && ex.InnerException.Message == "Error: NameResolutionFailure")
-                    Resultado = this.GetString(UrlBase, Parametros);
+                    throw new Exception("No se puede conectar, revise su conexión a internet", ex);
                 else if (ex.Message.Contains("Failed to connect"))
                     throw new Exception("No se puede conectar, revise su conexión a internet", ex);
                 else throw new Exception(!string.IsNullOrWhiteSpace(Resultado) ? Resultado : "Ocurrió un error al procesar la solicitud.");
