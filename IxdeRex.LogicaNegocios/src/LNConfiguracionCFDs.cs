@@ -7,10 +7,11 @@ using System.Linq;
 namespace IxdeRex.LogicaNegocios
 {
     /// <summary>
-    /// Stateless facade over the ConfiguracionCFDs data layer. No public method lets an exception
-    /// reach the caller. Each one returns a default value (0, an empty list, a blank entity or an
-    /// EResultado with Exito false) and logs through LNBitacoras only for exceptions other than the
-    /// argument and operation checks.
+    /// Stateless facade over the ConfiguracionCFDs data layer. Except for the last-folio lookup,
+    /// which throws so that its failure is not taken for "no folio yet", no public method lets an
+    /// exception reach the caller. Each other one returns a default value (an empty list, a blank
+    /// entity or an EResultado with Exito false) and logs through LNBitacoras only for exceptions
+    /// other than the argument and operation checks.
     /// </summary>
     public static class LNConfiguracionCFDs
     {
@@ -34,9 +35,8 @@ namespace IxdeRex.LogicaNegocios
                 {
                     throw new ArgumentNullException(Token == null ? "Token" : "Sesión");
                 }
-                // Any failure, including a null argument, yields 0. Callers therefore cannot tell
-                // "no folio issued yet" from an error by the return value. The EResultado filled
-                // in the catch is never returned.
+                // Any failure here, including a null argument, is logged and thrown with the
+                // message filled in the catch instead of being returned as 0.
                 retorno = ConfiguracionCFDs.ObtenerUltimoFolioConfiguracionCFDs(Token.IdLicencia, Token.IdUsuario, seriee, TipoDocumento);
             }
             catch (Exception ex)
@@ -45,6 +45,7 @@ namespace IxdeRex.LogicaNegocios
                 retorno = 0;
                 resultado.Info.Estado = EstadoEntidad.Error;
                 resultado.Info.Mensaje = "Ocurrió un error al  buscar el último folio configuración CFD.";
+                throw new Exception(resultado.Info.Mensaje.ToString(), ex);
             }
             return retorno;
         }

@@ -92,5 +92,16 @@ namespace IxdeRex.LogicaNegocios.Tests
 
             Assert.Equal(1, LNDocumentos.ObtenerTipoDocumentoIdea(new EBitacoraTimbrado(tabla.Rows[0]).TipoDocumento));
         }
+
+        // A last-folio lookup that fails must not answer 0, the answer for a series with no folio
+        // yet, or the next document would take folio 1 again.
+        [Fact]
+        public void UltimoFolio_UnaBusquedaFallidaNoDaCero()
+        {
+            var token = new EToken { IdLicencia = 1, IdUsuario = 1 };
+            var sesion = new ESesion { IdEmpresa = 1, IdUsuario = 1 };
+
+            Assert.ThrowsAny<System.Exception>(() => LNConfiguracionCFDs.ObtenerUltimoFolioConfiguracionCFDs(token, sesion, null, 1));
+        }
     }
 }
