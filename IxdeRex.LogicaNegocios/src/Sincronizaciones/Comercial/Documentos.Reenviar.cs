@@ -387,9 +387,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                         Doc.Destinatario = Doc.RazonSocial;
                                         int CIDSUCURSALDOCUMENTO = 0;
                                         int CIDSUCURSALCLIENTE = 0;
-                                        // A PPD sale gives the payment the method text "PDD";
+                                        // A PPD sale gives the payment the method text "PPD";
                                         // every other payment mode gives "PUE".
-                                        Doc.MetodoPago = (Ped.ModalidadPago == ModalidadPago.CREDITO) ? "PDD" : "PUE";
+                                        Doc.MetodoPago = (Ped.ModalidadPago == ModalidadPago.CREDITO) ? "PPD" : "PUE";
                                         // The encrypted string is appended to TextoExtra3, and the
                                         // result is cut to 50 characters. The characters / | & . '
                                         // # are stripped from it first, so only the stripped form
