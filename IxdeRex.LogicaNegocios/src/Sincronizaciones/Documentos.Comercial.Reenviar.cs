@@ -400,9 +400,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                             int idUsoCFDPedido = 0;
                                             int idFormaPagoPedido = 0;
 
-                                            // A sale with partial payment terms gets "PDD", and
+                                            // A sale with partial payment terms gets "PPD", and
                                             // any other sale gets "PUE".
-                                            docComercial.MetodoPago = (pedidoAsociado.ModalidadPago == ModalidadPago.CREDITO ? "PDD" : "PUE");
+                                            docComercial.MetodoPago = (pedidoAsociado.ModalidadPago == ModalidadPago.CREDITO ? "PPD" : "PUE");
 
                                             // Appends "|--|" and an encrypted string made of the
                                             // document's ids, amounts, series, folio and type.
