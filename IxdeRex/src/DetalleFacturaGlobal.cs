@@ -224,18 +224,19 @@ namespace IxdeRex
         }
 
         /// <summary>
-        /// Matches on IdDocumento alone, without IdTipoDocumento, so a document of one type can
-        /// count for another type that has the same number.
+        /// Matches on IdDocumento and IdTipoDocumento together, so a document of another type with
+        /// the same number does not count.
         /// </summary>
-        public static bool ExisteIdDocumentoEnDetalleFacturaGlobal(int idLicencia, int idUsuario, int IdDocumento)
+        public static bool ExisteIdDocumentoEnDetalleFacturaGlobal(int idLicencia, int idUsuario, int IdTipoDocumento, int IdDocumento)
         {
             try
             {
                 bool Resultado = false;
                 var Resp = Sql.ObtenerEscalar(
                     idLicencia,
-                    "SELECT Count(IdDetalleFacturaGlobal) FROM DetalleFacturaGlobal WHERE IdDocumento = @IdDocumento AND BAJA = 0",
+                    "SELECT Count(IdDetalleFacturaGlobal) FROM DetalleFacturaGlobal WHERE IdTipoDocumento = @IdTipoDocumento AND IdDocumento = @IdDocumento AND BAJA = 0",
                     System.Data.CommandType.Text,
+                    new Sql.Parametro("@IdTipoDocumento", System.Data.SqlDbType.Int, IdTipoDocumento),
                     new Sql.Parametro("@IdDocumento", System.Data.SqlDbType.Int, IdDocumento)
                 );
 
