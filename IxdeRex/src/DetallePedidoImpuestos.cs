@@ -912,12 +912,13 @@ namespace IxdeRex
             decimal importe = 0;
             try
             {
-                object valor = Sql.ObtenerEscalar(idLicencia, @"SELECT ROUND(sum(ISNULL(dpi.Importe, 0)), 4) as Importe FROM vwDetallePedidoImpuestos dpi
+                // One rounded amount per tax group; the outer SUM adds the groups up.
+                object valor = Sql.ObtenerEscalar(idLicencia, @"SELECT SUM(g.Importe) FROM (SELECT ROUND(sum(ISNULL(dpi.Importe, 0)), 4) as Importe FROM vwDetallePedidoImpuestos dpi
                                                             LEFT JOIN dbo.DetallePedido AS dp ON dpi.IdDetallePedido = dp.IdDetallePedido
                                                             LEFT JOIN Productos P ON dp.IdProducto = P.IdProducto
                                                             WHERE dpi.IdDetallePedido in (select IdDetallePedido from DetallePedido where IdPedido =  @IdPedido) AND Desglosar = 'No Desglosar' AND dpi.Tipo <> 'Retenido'
                                                                 AND ((@ValidarClaveObjetoImp = 1 AND (P.ClaveObjetoImp IS NULL OR P.ClaveObjetoImp = '' OR P.ClaveObjetoImp = '02')) OR @ValidarClaveObjetoImp = 0)
-                                                            group by TasaOCuota, ClaveImpuesto, TipoFactor, tipo", CommandType.Text,
+                                                            group by TasaOCuota, ClaveImpuesto, TipoFactor, tipo) AS g", CommandType.Text,
                     new Sql.Parametro("@IdPedido", SqlDbType.Int, idPedido),
                     new Sql.Parametro("@ValidarClaveObjetoImp", SqlDbType.Bit, ValidarClaveObjetoImp)
                     );
