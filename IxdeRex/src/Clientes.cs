@@ -1708,13 +1708,14 @@ namespace IxdeRex
         }
 
         // Valida la existencia del codigo de UsoCFDI ingresado por el usuario
-        public static bool ExisteCFDIClave(int idLicencia, int idUsuario, Int32 clave)
+        public static bool ExisteCFDIClave(int idLicencia, int idUsuario, string clave)
         {
             Int32 registros = 0;
             bool existe = false;
             try
             {
-                DataTable dt = Sql.ObtenerDTDesdeQuery(idLicencia, "select count(c_UsoCFDI) Existe from c_UsoCFDI where c_UsoCFDI='" + clave.ToString() + "'");
+                DataTable dt = Sql.ObtenerDTDesdeQuery(idLicencia, "select count(c_UsoCFDI) Existe from c_UsoCFDI where c_UsoCFDI = @Clave",
+                    new Sql.Parametro("@Clave", SqlDbType.NVarChar, clave));
                 registros = dt.Rows.Count > 0 ? Convert.ToInt32(dt.Rows[0]["Existe"].ToString()) : 0;
 
                 //validar si existe
