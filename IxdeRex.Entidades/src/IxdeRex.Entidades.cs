@@ -143,7 +143,7 @@ namespace IxdeRex.Entidades
 
         public static DateTime ConvertFromMultiplePossibleFormats(this string FechaOrigen)
         {
-            CultureInfo culture = new CultureInfo("en-MX");
+            CultureInfo culture = CultureInfo.InvariantCulture;
             if (Int64.TryParse(FechaOrigen, out Int64 NowMilliseconds))
                 return NowMilliseconds.FromUnixTime();
             else

@@ -136,6 +136,21 @@ namespace IxdeRex.Entidades.Tests
         }
     }
 
+    public class ErroresTests
+    {
+        // The timbrado log stores its errors as this JSON and reads them back to add the next one.
+        [Fact]
+        public void ErroresServicio_SeLeeDeVueltaDelJsonQueGuarda()
+        {
+            var errores = new ErroresServicio();
+            errores.ErroresUsuario.Add(new ErroresUsuario { TipoError = TiposErrores.ErrorWebService, Mensaje = "m", FechaHora = new DateTime(2024, 1, 5, 10, 20, 30) });
+
+            var leidos = Newtonsoft.Json.JsonConvert.DeserializeObject<ErroresServicio>(Newtonsoft.Json.JsonConvert.SerializeObject(errores));
+
+            Assert.Equal(new DateTime(2024, 1, 5, 10, 20, 30), leidos.ErroresUsuario[0].FechaHora);
+        }
+    }
+
     public class ProgresoTests
     {
         [Fact]
