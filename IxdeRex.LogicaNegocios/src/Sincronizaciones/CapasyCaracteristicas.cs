@@ -395,9 +395,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             if (dicCapasProductoPOS.TryGetValue(IdProducto.ToString(),out List<DataRow>capasProductoPos))
                             {
                                 // An existing store layer is matched by comparing its
-                                // IdCapaCONTPAQ, as text, with either the serial id or the layer
-                                // id.
-                                DataRow drCapasPOS = capasProductoPos.AsEnumerable().Where(c => (c["IdCapaCONTPAQ"] != DBNull.Value && c["IdCapaCONTPAQ"].ToString() == cIdSerie.ToString()) || c["IdCapaCONTPAQ"].ToString() == cIdCapa.ToString()).FirstOrDefault();
+                                // IdCapaCONTPAQ, as text, with the id it is stored under: the
+                                // serial id when nonzero, otherwise the layer id.
+                                DataRow drCapasPOS = capasProductoPos.AsEnumerable().Where(c => (c["IdCapaCONTPAQ"] != DBNull.Value && c["IdCapaCONTPAQ"].ToString() == (cIdSerie != 0 ? cIdSerie : cIdCapa).ToString())).FirstOrDefault();
                                 if (drCapasPOS==null)
                                 {
                                     // All three dates and CNUMADUANA go through Convert, which
