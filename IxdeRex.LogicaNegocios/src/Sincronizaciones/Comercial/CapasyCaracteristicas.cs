@@ -487,12 +487,9 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                             if(DicCapasProductoPOS.TryGetValue(IdProducto.ToString(), out lstProdCapasPOS))
                             {
                                 // An existing layer matches when its stored CONTPAQi id equals
-                                // either the series id or the layer id, since each POS layer
-                                // stores a single id: the series id when nonzero, otherwise the
-                                // layer id. A stored id of 0 also matches when this row's layer id
-                                // is 0.
-                                DataRow drExiste = lstProdCapasPOS.AsEnumerable().Where(c => (c["IdCapaCONTPAQ"] != DBNull.Value && c["IdCapaCONTPAQ"].ToString() == IdSerieCONTPAQ.ToString())
-                                                                           || c["IdCapaCONTPAQ"].ToString() == IdCapaCONTPAQ.ToString()).FirstOrDefault();
+                                // the id this row is stored under, since each POS layer stores a
+                                // single id: the series id when nonzero, otherwise the layer id.
+                                DataRow drExiste = lstProdCapasPOS.AsEnumerable().Where(c => (c["IdCapaCONTPAQ"] != DBNull.Value && c["IdCapaCONTPAQ"].ToString() == (IdSerieCONTPAQ != 0 ? IdSerieCONTPAQ : IdCapaCONTPAQ).ToString())).FirstOrDefault();
 
                                 if(drExiste == null)
                                 {
