@@ -80,7 +80,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                             int cIdSerie = Convert.ToInt32(drCapa["Identificador_Serie"]);
 
                             //Verificamos si el lote ya ha sido importado.
-                            DataRow drProductoCapa = dtProductoCapas.AsEnumerable().Where(c => (c["IdCapaCONTPAQ"] != DBNull.Value && c["IdCapaCONTPAQ"].ToString() == cIdSerie.ToString()) || c["IdCapaCONTPAQ"].ToString() == cIdCapa.ToString()).FirstOrDefault();
+                            DataRow drProductoCapa = dtProductoCapas.AsEnumerable().Where(c => (c["IdCapaCONTPAQ"] != DBNull.Value && c["IdCapaCONTPAQ"].ToString() == (cIdSerie != 0 ? cIdSerie : cIdCapa).ToString())).FirstOrDefault();
                             if (drProductoCapa == null)
                             {
 
