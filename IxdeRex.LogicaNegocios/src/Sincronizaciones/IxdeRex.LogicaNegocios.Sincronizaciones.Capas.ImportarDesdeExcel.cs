@@ -46,11 +46,12 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                             int cIdSerie = Convert.ToInt32(Row["Identificador_Serie"]);
 
                             // A layer counts as already on record when the stored accounting id
-                            // equals either the row's serial id or its layer id. The list is read
-                            // once before the loop, so layers added in this run are not in it, and
-                            // repeated spreadsheet rows are not caught as duplicates.
+                            // equals the row's serial id, or its layer id when the serial id is 0.
+                            // The list is read once before the loop, so layers added in this run
+                            // are not in it, and repeated spreadsheet rows are not caught as
+                            // duplicates.
                             DataRow DrCapaDuplicada = dtProductosCapasAgregados.AsEnumerable()
-                                .Where(c => (c["IdCapaCONTPAQ"] != DBNull.Value && c["IdCapaCONTPAQ"].ToString() == cIdSerie.ToString()) || c["IdCapaCONTPAQ"].ToString() == cIdCapa.ToString()).FirstOrDefault();
+                                .Where(c => (c["IdCapaCONTPAQ"] != DBNull.Value && c["IdCapaCONTPAQ"].ToString() == (cIdSerie != 0 ? cIdSerie : cIdCapa).ToString())).FirstOrDefault();
 
                             if (DrCapaDuplicada == null)
                             {
