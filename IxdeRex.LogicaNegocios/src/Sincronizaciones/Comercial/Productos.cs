@@ -1024,7 +1024,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Comercial
                                     {
                                         foreach (var rowCapa in rowsCapas)
                                         {
-                                            DataRow rowPOS = rowsCapasPOS.Where(r => r["IdCapaCONTPAQ"] != System.DBNull.Value && (r["IdCapaCONTPAQ"].ToString() == rowCapa["CIDCAPA"].ToString() || r["IdCapaCONTPAQ"].ToString() == rowCapa["CIDSERIE"].ToString())).FirstOrDefault();
+                                            DataRow rowPOS = rowsCapasPOS.Where(r => r["IdCapaCONTPAQ"] != System.DBNull.Value && r["IdCapaCONTPAQ"].ToString() == (System.Convert.ToInt32(rowCapa["CIDSERIE"]) != 0 ? rowCapa["CIDSERIE"] : rowCapa["CIDCAPA"]).ToString()).FirstOrDefault();
 
                                             if (rowPOS == null)
                                             {
