@@ -62,7 +62,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                         // warehouse changes, so this order lets one header gather all of a
                         // warehouse's detail lines instead of opening a new header each time the
                         // warehouse alternates.
-                        dtProductos = dtProductos.AsEnumerable().OrderBy(r => r["Almacen"]).CopyToDataTable();
+                        dtProductos = dtProductos.AsEnumerable().OrderBy(r => r["Almacen"].ToString()).CopyToDataTable();
                         foreach (DataRow prod in dtProductos.Rows)
                         {
                             try
@@ -283,7 +283,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                                     {
                                                         // The warehouse name match ignores case and
                                                         // surrounding spaces. If no warehouse matches, the
-                                                        // row is skipped with no log entry.
+                                                        // stock is left as it is and the missing warehouse is logged.
                                                         DataRow dtAlmacen = dtAlmacenes.AsEnumerable().Where(a => a["Almacen"].ToString().Trim().ToUpperInvariant() == prod["Almacen"].ToString().Trim().ToUpperInvariant()).FirstOrDefault();
                                                         if (dtAlmacen != null)
                                                         {
@@ -327,12 +327,12 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones
                                                                 DetalleAjuste.AgregarDetalleAjuste(Token.IdLicencia, Token.IdUsuario, ajuste.IdAjuste, ajuste.Almacen?.IdAlmacen ?? 0, idProducto, Math.Abs(DiferenciaExistencia), DiferenciaExistencia > decimal.Zero ? "S" : "E", decimal.One, claveUnidadAjuste, claveUnidadAjuste, Math.Abs(DiferenciaExistencia));
                                                             }
                                                         }
+                                                        else
+                                                        {
+                                                            LNBitacoras.RegistrarErrorPersonalizado(Token, Sesion, $"No se afectaron las existencias del Producto {prod["descripción"].ToString()} porque el Almacén {prod["Almacen"].ToString()} no existe.", "", "Sincronizaciones.Productos.ImportarDesdeExcel.cs");
+                                                        }
                                                     }
                                                 }
-                                            }
-                                            else
-                                            {
-                                                LNBitacoras.RegistrarErrorPersonalizado(Token, Sesion, $"No se afectaron las existencias del Producto {prod["descripción"].ToString()} porque el Almacén {prod["Almacen"].ToString()} no existe.", "", "Sincronizaciones.Productos.ImportarDesdeExcel.cs");
                                             }
                                         }
                                     }
@@ -1473,7 +1473,7 @@ WHERE mgw10005.CIDPRODUCTO = mgw10005.CIDPRODUCTO and mgw10005.CCODIGOPRODUCTO =
                                                     foreach (DataRow rowCapa in listaCapas)
                                                     {
                                                         //buscar en lista de capas del producto si se encuentra cada una de las capas para verificar si son diferentes.
-                                                        DataRow rowCapa2 = lstCapasPos.AsEnumerable().Where(r => r["IdCapaCONTPAQ"] != DBNull.Value && (r["IdCapaCONTPAQ"].ToString() == rowCapa["CIDCAPA"].ToString() || r["IdCapaCONTPAQ"].ToString() == rowCapa["CIDSERIE"].ToString())).FirstOrDefault();
+                                                        DataRow rowCapa2 = lstCapasPos.AsEnumerable().Where(r => r["IdCapaCONTPAQ"] != DBNull.Value && r["IdCapaCONTPAQ"].ToString() == (Convert.ToInt32(rowCapa["CIDSERIE"]) != 0 ? rowCapa["CIDSERIE"] : rowCapa["CIDCAPA"]).ToString()).FirstOrDefault();
 
                                                         if (rowCapa2 == null)
                                                         {
