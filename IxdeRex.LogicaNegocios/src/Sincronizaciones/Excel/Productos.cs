@@ -67,7 +67,7 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                         // together, since an adjustment header is reused only while the warehouse
                         // stays the same. CopyToDataTable throws on a table with no rows, and the
                         // outer catch then reports the import as failed.
-                        dtProductos = dtProductos.AsEnumerable().OrderBy(r => r["Almacen"]).CopyToDataTable();
+                        dtProductos = dtProductos.AsEnumerable().OrderBy(r => r["Almacen"].ToString()).CopyToDataTable();
                         foreach (DataRow prod in dtProductos.Rows)
                         {
                             try
@@ -441,12 +441,12 @@ namespace IxdeRex.LogicaNegocios.Sincronizaciones.Excel
                                                                 Math.Abs(decCantidad));
                                                         }
                                                     }
+                                                    else
+                                                    {
+                                                        LNBitacoras.RegistrarErrorPersonalizado(Token, Sesion, "No se afectaron las existencias del Producto " + prod["descripción"].ToString() + " porque el Almacén " + prod["Almacen"].ToString() + " no existe.", "", "Sincronizaciones.Productos.ImportarDesdeExcel.cs");
+                                                    }
                                                 }
                                             }
-                                        }
-                                        else
-                                        {
-                                            LNBitacoras.RegistrarErrorPersonalizado(Token, Sesion, "No se afectaron las existencias del Producto " + prod["descripción"].ToString() + " porque el Almacén " + prod["Almacen"].ToString() + " no existe.", "", "Sincronizaciones.Productos.ImportarDesdeExcel.cs");
                                         }
                                     }
                                 }
