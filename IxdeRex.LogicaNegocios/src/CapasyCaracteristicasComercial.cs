@@ -215,7 +215,7 @@ namespace IxdeRex.LogicaNegocios
                     {
                         if (dicCapasProductoPOS.TryGetValue(IdProducto.ToString(), out List<DataRow> dr1))
                         {
-                            var capa = dr1.AsEnumerable().Where(c => (c["IdCapaCONTPAQ"] != DBNull.Value && c["IdCapaCONTPAQ"].ToString() == IdSerie.ToString()) || (c["IdCapaCONTPAQ"].ToString() == IdCapa.ToString())).FirstOrDefault();
+                            var capa = dr1.AsEnumerable().Where(c => c["IdCapaCONTPAQ"] != DBNull.Value && c["IdCapaCONTPAQ"].ToString() == (IdSerie != 0 ? IdSerie : IdCapa).ToString()).FirstOrDefault();
                             if (capa == null)
                             {
                                 IdCapaCONPAQi = ProductosCapas.AgregarProductoCapaRetId(IdLicencia, IdUsuario, IdProducto, row["CNUMEROSERIE"].ToString(), row["CNUMEROLOTE"].ToString(),

@@ -542,12 +542,11 @@ namespace IxdeRex.LogicaNegocios
                         // and pass the marker filter unchanged.
                         if (capasyCaracteristicasComercial.dicCapas.ContainsKey(dr["IdProductoCONTPAQi"].ToString()))
                         {
-                            // A lot row matches either by its lot id or by its serial id, both
-                            // compared with the single IdCapaCONTPAQ column, so one column serves
-                            // lots and serial numbers.
+                            // A Comercial row matches by the id its layer is stored under in the
+                            // single IdCapaCONTPAQ column: its serial id when nonzero, otherwise
+                            // its lot id.
                             var drExistenciaComercial = capasyCaracteristicasComercial.dicCapas[dr["IdProductoCONTPAQi"].ToString()].FirstOrDefault(drC => drC["CIDALMACEN"].ToString() == dr["IdAlmacenAdminPAQ"].ToString()
-                            && (drC["CIDCAPA"].ToString() == dr["IdCapaCONTPAQ"].ToString()
-                            || drC["CIDSERIE"].ToString() == dr["IdCapaCONTPAQ"].ToString()));
+                            && (Convert.ToInt32(drC["CIDSERIE"]) != 0 ? drC["CIDSERIE"] : drC["CIDCAPA"]).ToString() == dr["IdCapaCONTPAQ"].ToString());
                             if (drExistenciaComercial != null)
                                 dr["Existencia"] = drExistenciaComercial["CEXISTENCIA"];
                             else
@@ -619,8 +618,7 @@ namespace IxdeRex.LogicaNegocios
                                     if (capasyCaracteristicasComercial.dicCapas.ContainsKey(dr["IdProductoCONTPAQi"].ToString()))
                                     {
                                         var drExistenciaComercial = capasyCaracteristicasComercial.dicCapas[dr["IdProductoCONTPAQi"].ToString()].FirstOrDefault(drC => drC["CIDALMACEN"].ToString() == dr["IdAlmacenAdminPAQ"].ToString()
-                                        && (drC["CIDCAPA"].ToString() == dr["IdCapaCONTPAQ"].ToString()
-                                        || drC["CIDSERIE"].ToString() == dr["IdCapaCONTPAQ"].ToString()));
+                                        && (Convert.ToInt32(drC["CIDSERIE"]) != 0 ? drC["CIDSERIE"] : drC["CIDCAPA"]).ToString() == dr["IdCapaCONTPAQ"].ToString());
                                         dr.BeginEdit();
                                         if (drExistenciaComercial != null)
                                             dr["Existencia"] = drExistenciaComercial["CEXISTENCIA"];
@@ -715,8 +713,7 @@ namespace IxdeRex.LogicaNegocios
                                 if (capasyCaracteristicasComercial.dicCapas.ContainsKey(dr["IdProductoCONTPAQi"].ToString()))
                                 {
                                     var drExistenciaComercial = capasyCaracteristicasComercial.dicCapas[dr["IdProductoCONTPAQi"].ToString()].FirstOrDefault(drC => drC["CIDALMACEN"].ToString() == dr["IdAlmacenAdminPAQ"].ToString()
-                                        && (drC["CIDCAPA"].ToString() == dr["IdCapaCONTPAQ"].ToString()
-                                        || drC["CIDSERIE"].ToString() == dr["IdCapaCONTPAQ"].ToString()));
+                                        && (Convert.ToInt32(drC["CIDSERIE"]) != 0 ? drC["CIDSERIE"] : drC["CIDCAPA"]).ToString() == dr["IdCapaCONTPAQ"].ToString());
                                     // EndEdit is not called per row; the single AcceptChanges
                                     // after the loop ends any pending edits and commits them.
                                     dr.BeginEdit();
@@ -798,8 +795,7 @@ namespace IxdeRex.LogicaNegocios
                         if (capasyCaracteristicasComercial.dicCapas.ContainsKey(dr["IdProductoCONTPAQi"].ToString()))
                         {
                             var drExistenciaComercial = capasyCaracteristicasComercial.dicCapas[dr["IdProductoCONTPAQi"].ToString()].FirstOrDefault(drC => drC["CIDALMACEN"].ToString() == dr["IdAlmacenAdminPAQ"].ToString()
-                            && (drC["CIDCAPA"].ToString() == dr["IdCapaCONTPAQ"].ToString()
-                            || drC["CIDSERIE"].ToString() == dr["IdCapaCONTPAQ"].ToString()));
+                            && (Convert.ToInt32(drC["CIDSERIE"]) != 0 ? drC["CIDSERIE"] : drC["CIDCAPA"]).ToString() == dr["IdCapaCONTPAQ"].ToString());
                             dr.BeginEdit();
                             if (drExistenciaComercial != null)
                                 dr["Existencia"] = drExistenciaComercial["CEXISTENCIA"];
